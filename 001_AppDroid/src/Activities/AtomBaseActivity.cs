@@ -1,0 +1,35 @@
+namespace App.Droid.Activities
+{
+    using Android.App;
+    using App.Droid.Utils;
+    using Base.Droid.Activities;
+
+    [Activity(Label = "AtomBaseActivity")]
+    public abstract class AtomBaseActivity : AppBaseActivity
+    {
+        private InstrumentPanelBase instrumentPanel;
+
+        /// <summary>
+        /// The instrument panel is disposed before the base class tears down the activity.
+        /// </summary>
+        protected override void OnDestroy()
+        {
+            if (instrumentPanel != null)
+            {
+                instrumentPanel.Dispose();
+            }
+            base.OnDestroy();
+        }
+
+        /// <summary>
+        /// Does nothing when no instrument panel is set.
+        /// </summary>
+        public void ClearInstrumentEvent()
+        {
+            if (instrumentPanel != null)
+            {
+                instrumentPanel.ClearEvent();
+            }
+        }
+    }
+}

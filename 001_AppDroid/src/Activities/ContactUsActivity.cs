@@ -1,0 +1,73 @@
+using Android.App;
+using Android.Content.PM;
+using App.Droid.Methods;
+using App.Droid.Utils;
+using System;
+using Android.Views;
+using Android.Widget;
+using Base.Droid.Utils;
+using Services.Pcl.Utils;
+
+namespace App.Droid.Activities
+{
+    /// <summary>
+    /// Contact page; content and views come from ContactUsBaseActivity, and this class only sets
+    /// the title and disposes the instrument panel.
+    /// </summary>
+    [Activity(Label = "ImportManageActivity", Icon = "@drawable/ic_action_atom", ScreenOrientation = ScreenOrientation.Portrait, ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
+    public class ContactUsActivity : ContactUsBaseActivity
+    {
+        #region Vars
+
+        private InstrumentPanelBase instrumentPanel;
+
+        #endregion
+
+        #region Overrides
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            if (ActionBar != null)
+            {
+                AtomActionBarMethods.SetTitle(ActionBar, Resources.GetString(Resource.String.contact_us), PlateauService.jobService.ActiveJob);
+            }
+        }
+
+        protected override void DestroyEvents()
+        {
+
+        }
+
+        protected override void DestroyObjects()
+        {
+            if (null != instrumentPanel)
+            {
+                // The panel is disposed only if set; nothing in this class assigns it.
+                instrumentPanel.Dispose();
+            }
+        }
+
+        protected override void FindViews()
+        {
+            base.FindViews();
+        }
+
+        protected override void InitFields()
+        {
+            base.InitFields();
+        }
+
+        protected override void InitConfig()
+        {
+
+        }
+
+        protected override void InitViews()
+        {
+ 
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,2079 @@
+using System;
+using System.Collections.Generic;
+using Android.Content.Res;
+using App.Droid.Utils;
+using App.Droid.Utils.Font;
+using Services.Pcl;
+using Services.Pcl.Poco;
+using Services.Pcl.Utils;
+using Utils.Pcl;
+using Trimble.Ems;
+using Trimble.Ems.Bsi.Communication;
+using Trimble.Ems.Bsi.Link;
+using Trimble.Ems.Definition;
+using Trimble.Ems.Lsi;
+using Trimble.Ems.Units;
+using App.Droid.Utils.Language;
+
+namespace App.Droid.Methods
+{
+    /// <summary>
+    /// Static helpers that turn stored enum values, ids and names into localized display text and
+    /// back again. Each To-text and From-text pair must use the same resource ids, because the
+    /// reverse lookup compares the exact localized string the user picked.
+    /// </summary>
+    public class AtomTypeParseMethods
+    {
+        /// <summary>
+        /// Unknown unit values are shown as meters, matching the fallback in GetLengthType.
+        /// </summary>
+        public static string GetLengthString(Resources rscs, DistanceType type)
+        {
+            switch (type)
+            {
+                case DistanceType.METERS:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_length_meter);
+                    }
+
+                case DistanceType.FOOT:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_length_foot);
+                    }
+
+                case DistanceType.US_FOOT:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_length_usfoot);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_length_meter);
+                    }
+            }
+        }
+
+        public static string GetAreaString(Resources rscs, AreaType type)
+        {
+            switch (type)
+            {
+                case AreaType.SquareMeter:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_area_squaremeter);
+                    }
+
+                case AreaType.Hectare:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_area_hectare);
+                    }
+
+                case AreaType.Acre:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_area_acre);
+                    }
+
+                case AreaType.SQFoot:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_area_squarefoot);
+                    }
+
+                case AreaType.US_SQFoot:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_area_ussquarefoot);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_area_squaremeter);
+                    }
+            }
+        }
+
+        public static string GetAngleString(Resources rscs, AngleType type)
+        {
+            switch (type)
+            {
+                case AngleType.DEGREES:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_angle_degree);
+                    }
+
+                case AngleType.RADIANS:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_angle_radian);
+                    }
+
+                case AngleType.GRADS:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_angle_grad);
+                    }
+
+                case AngleType.MILS:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_angle_mil);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_angle_degree);
+                    }
+            }
+        }
+
+        public static string GetTemperatureString(Resources rscs, TemperatureType type)
+        {
+            switch (type)
+            {
+                case TemperatureType.CELCIUS:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_temperature_c);
+                    }
+
+                case TemperatureType.FAHRENHEIT:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_temperature_f);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_temperature_c);
+                    }
+            }
+        }
+
+        public static string GetPressureString(Resources rscs, PressureType type)
+        {
+            switch (type)
+            {
+                case PressureType.MILLIBAR:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_pressure_mbar);
+                    }
+
+                case PressureType.MM_OF_HG:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_pressure_mm_hg);
+                    }
+
+                case PressureType.INCH_OF_HG:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_pressure_in_hg);
+                    }
+
+                case PressureType.PSI:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_pressure_psi);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.res_unit_pressure_mbar);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text falls back to meters. The comparison is an exact ordinal match
+        /// against the current locale's string, so text saved under another language will not
+        /// match.
+        /// </summary>
+        public static DistanceType GetLengthType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return DistanceType.METERS;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_length_meter))
+            {
+                return DistanceType.METERS;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_length_foot))
+            {
+                return DistanceType.FOOT;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_length_usfoot))
+            {
+                return DistanceType.US_FOOT;
+            }
+            else
+            {
+                return DistanceType.METERS;
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text falls back to square meters.
+        /// </summary>
+        public static AreaType GetAreaType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return AreaType.SquareMeter;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_area_squaremeter))
+            {
+                return AreaType.SquareMeter;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_area_hectare))
+            {
+                return AreaType.Hectare;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_area_acre))
+            {
+                return AreaType.Acre;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_area_squarefoot))
+            {
+                return AreaType.SQFoot;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_area_ussquarefoot))
+            {
+                return AreaType.US_SQFoot;
+            }
+            else
+            {
+                return AreaType.SquareMeter;
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text falls back to degrees.
+        /// </summary>
+        public static AngleType GetAngleType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return AngleType.DEGREES;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_angle_degree))
+            {
+                return AngleType.DEGREES;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_angle_radian))
+            {
+                return AngleType.RADIANS;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_angle_grad))
+            {
+                return AngleType.GRADS;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_angle_mil))
+            {
+                return AngleType.MILS;
+            }
+            else
+            {
+                return AngleType.DEGREES;
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text falls back to Celsius.
+        /// </summary>
+        public static TemperatureType GetTemperatureType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return TemperatureType.CELCIUS;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_temperature_c))
+            {
+                return TemperatureType.CELCIUS;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_temperature_f))
+            {
+                return TemperatureType.FAHRENHEIT;
+            }
+            else
+            {
+                return TemperatureType.CELCIUS;
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text falls back to millibar.
+        /// </summary>
+        public static PressureType GetPressureType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return PressureType.MILLIBAR;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_pressure_mbar))
+            {
+                return PressureType.MILLIBAR;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_pressure_mm_hg))
+            {
+                return PressureType.MM_OF_HG;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_pressure_in_hg))
+            {
+                return PressureType.INCH_OF_HG;
+            }
+            else if (type == rscs.GetString(Resource.String.res_unit_pressure_psi))
+            {
+                return PressureType.PSI;
+            }
+            else
+            {
+                return PressureType.MILLIBAR;
+            }
+        }
+
+        /// <summary>
+        /// There is no null guard. A null input simply fails every comparison and falls back to
+        /// Bluetooth.
+        /// </summary>
+        public static LinkParameterType GetLinkParameterType(Resources rscs, string type)
+        {
+            if (type == rscs.GetString(Resource.String.common_linktype_rs232))
+            {
+                return LinkParameterType.RS232;
+            }
+            else if (type == rscs.GetString(Resource.String.common_linktype_bluetooth))
+            {
+                return LinkParameterType.BLUETOOTH;
+            }
+            else if (type == rscs.GetString(Resource.String.common_linktype_tcp_ip))
+            {
+                return LinkParameterType.TCPIP;
+            }
+            else if (type == rscs.GetString(Resource.String.common_linktype_xnet))
+            {
+                return LinkParameterType.XNET;
+            }
+            else if (type == rscs.GetString(Resource.String.common_linktype_tsip))
+            {
+                return LinkParameterType.TSIP;
+            }
+            else if (type == rscs.GetString(Resource.String.common_linktype_internal_gnss))
+            {
+                return LinkParameterType.INTERNAL_GNSS;
+            }
+            else if (type == rscs.GetString(Resource.String.common_linktype_xnet_dual_antenna))
+            {
+                return LinkParameterType.XNET_DUAL_ANTENNA;
+            }
+            else if (type == rscs.GetString(Resource.String.common_linktype_uhf_slave))
+            {
+                return LinkParameterType.UHF_SLAVE;
+            }
+            else if (type == rscs.GetString(Resource.String.common_linktype_virtual_base))
+            {
+                return LinkParameterType.VIRTUAL_BASE;
+            }
+            else
+            {
+                return LinkParameterType.BLUETOOTH;
+            }
+        }
+
+        /// <summary>
+        /// Unlisted link types are shown as "other", which GetLinkParameterType does not read back;
+        /// that text becomes Bluetooth.
+        /// </summary>
+        public static string GetLinkTypeString(Resources rscs, LinkParameterType type)
+        {
+            switch (type)
+            {
+                case LinkParameterType.RS232:
+                    {
+                        return rscs.GetString(Resource.String.common_linktype_rs232);
+                    }
+
+                case LinkParameterType.BLUETOOTH:
+                    {
+                        return rscs.GetString(Resource.String.common_linktype_bluetooth);
+                    }
+
+                case LinkParameterType.TCPIP:
+                    {
+                        return rscs.GetString(Resource.String.common_linktype_tcp_ip);
+                    }
+
+                case LinkParameterType.XNET:
+                    {
+                        return rscs.GetString(Resource.String.common_linktype_xnet);
+                    }
+
+                case LinkParameterType.TSIP:
+                    {
+                        return rscs.GetString(Resource.String.common_linktype_tsip);
+                    }
+
+                case LinkParameterType.INTERNAL_GNSS:
+                    {
+                        return rscs.GetString(Resource.String.common_linktype_internal_gnss);
+                    }
+
+                case LinkParameterType.XNET_DUAL_ANTENNA:
+                    {
+                        return rscs.GetString(Resource.String.common_linktype_xnet_dual_antenna);
+                    }
+
+                case LinkParameterType.UHF_SLAVE:
+                    {
+                        return rscs.GetString(Resource.String.common_linktype_uhf_slave);
+                    }
+
+                case LinkParameterType.VIRTUAL_BASE:
+                    {
+                        return rscs.GetString(Resource.String.common_linktype_virtual_base);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.res_other);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Unrecognised text, including the "none" label and null, gives no parity.
+        /// </summary>
+        public static Parity GetParityType(Resources rscs, string type)
+        {
+            if (type == rscs.GetString(Resource.String.port_odd))
+            {
+                return Parity.ODD_PARITY;
+            }
+            else if (type == rscs.GetString(Resource.String.port_even))
+            {
+                return Parity.EVEN_PARITY;
+            }
+            else if (type == rscs.GetString(Resource.String.port_mark))
+            {
+                return Parity.MARK_PARITY;
+            }
+            else if (type == rscs.GetString(Resource.String.port_space))
+            {
+                return Parity.SPACE_PARITY;
+            }
+            else
+            {
+                return Parity.NONE_PARITY;
+            }
+        }
+
+        /// <summary>
+        /// Anything other than the 2 or 1.5 labels, including null, gives one stop bit.
+        /// </summary>
+        public static StopBits GetStopBitsType(Resources rscs, string type)
+        {
+            if (type == rscs.GetString(Resource.String.port_2))
+            {
+                return StopBits.TWO_STOPBITS;
+            }
+            else if (type == rscs.GetString(Resource.String.port_1_5))
+            {
+                return StopBits.ONE5_STOPBITS;
+            }
+            else
+            {
+                return StopBits.ONE_STOPBIT;
+            }
+        }
+
+        public static string GetParityString(Resources rscs, Parity parity)
+        {
+            switch (parity)
+            {
+                case Parity.NONE_PARITY:
+                    {
+                        return rscs.GetString(Resource.String.port_none);
+                    }
+
+                case Parity.ODD_PARITY:
+                    {
+                        return rscs.GetString(Resource.String.port_odd);
+                    }
+
+                case Parity.EVEN_PARITY:
+                    {
+                        return rscs.GetString(Resource.String.port_even);
+                    }
+
+                case Parity.MARK_PARITY:
+                    {
+                        return rscs.GetString(Resource.String.port_mark);
+                    }
+
+                case Parity.SPACE_PARITY:
+                    {
+                        return rscs.GetString(Resource.String.port_space);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.port_none);
+                    }
+            }
+        }
+
+        public static string GetStopBitsString(Resources rscs, StopBits stopbits)
+        {
+            switch (stopbits)
+            {
+                case StopBits.ONE_STOPBIT:
+                    {
+                        return rscs.GetString(Resource.String.port_1);
+                    }
+
+                case StopBits.TWO_STOPBITS:
+                    {
+                        return rscs.GetString(Resource.String.port_2);
+                    }
+
+                case StopBits.ONE5_STOPBITS:
+                    {
+                        return rscs.GetString(Resource.String.port_1_5);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.port_1);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// These literal names are the stored keys for three built-in coordinate systems. They must
+        /// match the stored data exactly, including the trailing underscore, or the localized name
+        /// will not appear.
+        /// </summary>
+        public static string GetCoordSysShowName(Resources rscs, string name)
+        {
+            if (name == "No datum no projection")
+            {
+                return rscs.GetString(Resource.String.settings_datum_nodatnoproj);
+            }
+            else if (name == "Grid scale 1.0")
+            {
+                return rscs.GetString(Resource.String.settings_datum_gridscale);
+            }
+            else if (name == "Broadcast RTCM_")
+            {
+                return rscs.GetString(Resource.String.collect_sigma);
+            }
+
+            // Any other coordinate system name is user or library data and is shown unchanged.
+            return name;
+        }
+
+        /// <summary>
+        /// This is the inverse of GetCoordSysShowName. The literals here and there must stay
+        /// identical, or a saved system will not be found again after editing.
+        /// </summary>
+        public static string GetCoordSysRealName(Resources rscs, string name)
+        {
+            if (name == rscs.GetString(Resource.String.settings_datum_nodatnoproj))
+            {
+                return "No datum no projection";
+            }
+            else if (name == rscs.GetString(Resource.String.settings_datum_gridscale))
+            {
+                return "Grid scale 1.0";
+            }
+            else if (name == rscs.GetString(Resource.String.collect_sigma))
+            {
+                return "Broadcast RTCM_";
+            }
+
+            // Text that matches no localized label is taken as a real name already.
+            return name;
+        }
+
+        /// <summary>
+        /// These are the stored ellipsoid identifiers, and names not listed pass through unchanged.
+        /// </summary>
+        public static string GetEllipsoidShowName(Resources rscs, string name)
+        {
+            if (name == EllipsoidTypeUsed.CGCS2000)
+            {
+                return rscs.GetString(Resource.String.ellipsoid_cgcs2000);
+            }
+            else if (name == EllipsoidTypeUsed.IAG1975)
+            {
+                return rscs.GetString(Resource.String.ellipsoid_iag1975);
+            }
+            else if (name == EllipsoidTypeUsed.Krassowsky1940)
+            {
+                return rscs.GetString(Resource.String.ellipsoid_krassowsky1940);
+            }
+            else if (name == EllipsoidTypeUsed.WGS84)
+            {
+                return rscs.GetString(Resource.String.ellipsoid_wgs84);
+            }
+            else if (name == EllipsoidTypeUsed.WGS72)
+            {
+                return rscs.GetString(Resource.String.ellipsoid_wgs72);
+            }
+            else if (name == EllipsoidTypeUsed.GRS1980)
+            {
+                return rscs.GetString(Resource.String.ellipsoid_grs1980);
+            }
+
+            return name;
+        }
+
+        /// <summary>
+        /// This is the exact inverse of GetEllipsoidShowName. Each localized string must be unique,
+        /// or the earlier test in this chain wins.
+        /// </summary>
+        public static string GetEllipsoidRealName(Resources rscs, string name)
+        {
+            if (name == rscs.GetString(Resource.String.ellipsoid_cgcs2000))
+            {
+                return EllipsoidTypeUsed.CGCS2000;
+            }
+            else if (name == rscs.GetString(Resource.String.ellipsoid_iag1975))
+            {
+                return EllipsoidTypeUsed.IAG1975;
+            }
+            else if (name ==rscs.GetString( Resource.String.ellipsoid_krassowsky1940))
+            {
+                return EllipsoidTypeUsed.Krassowsky1940;
+            }
+            else if (name == rscs.GetString(Resource.String.ellipsoid_wgs84))
+            {
+                return EllipsoidTypeUsed.WGS84;
+            }
+            else if (name == rscs.GetString(Resource.String.ellipsoid_wgs72))
+            {
+                return EllipsoidTypeUsed.WGS72;
+            }
+            else if (name == rscs.GetString(Resource.String.ellipsoid_grs1980))
+            {
+                return EllipsoidTypeUsed.GRS1980;
+            }
+
+            return name;
+        }
+
+        /// <summary>
+        /// This returns a resource id, not text, so the caller resolves it with its own Resources.
+        /// </summary>
+        public static int GetErrorMsgByRetLicenseStatus(RetLicenseStatus status)
+        {
+            switch (status)
+            {
+                case RetLicenseStatus.NoError_LicenseUpdataSuccessed:
+                    {
+                        return Resource.String.productreg_activate_success;
+                    }
+
+                case RetLicenseStatus.Error_PopnAlreadyUsed:
+                    {
+                        return Resource.String.err_activationalreadyused;
+                    }
+
+                case RetLicenseStatus.Error_PopnNotFound:
+                    {
+                        return Resource.String.err_licensed;
+                    }
+
+                case RetLicenseStatus.Error_NetwrokException:
+                    {
+                        return Resource.String.err_network_connect_license;
+                    }
+
+                case RetLicenseStatus.Error_SaveLicenseFailed:
+                    {
+                        return Resource.String.err_save_license;
+                    }
+
+                case RetLicenseStatus.Error_UnknowError:
+                    {
+                        return Resource.String.err_unknowerror;
+                    }
+
+                case RetLicenseStatus.Error_TrialAlreadyUsed:
+                    {
+                        return Resource.String.err_trialalreadyused;
+                    }
+
+                case RetLicenseStatus.Error_CheckLicFailed:
+                    {
+                        return Resource.String.err_update_lic_connect_err;
+                    }
+
+                case RetLicenseStatus.Error_PopnInvaild:
+                    {
+                        return Resource.String.err_activationinvalidid;
+                    }
+
+                // Status values not listed here, such as members added later, get the generic
+                // unknown error message.
+                default:// Error_UnknowError
+                    {
+                        return Resource.String.err_unknowerror;
+                    }
+            }
+        }
+
+        /// <summary>
+        /// This also returns a resource id. Both success and failure statuses map to a message, so
+        /// the caller decides how to present each.
+        /// </summary>
+        public static int GetImportRXLStatus(ImportRXLStatus status)
+        {
+            switch (status)
+            {
+                case ImportRXLStatus.LicIncorrect:
+                    {
+                        return Resource.String.import_rxl_lic_incorrect;
+                    }
+
+                case ImportRXLStatus.LicLocked:
+                    {
+                        return Resource.String.import_rxl_lic_locked;
+                    }
+
+                case ImportRXLStatus.LicExpired:
+                    {
+                        return Resource.String.import_rxl_lic_expired;
+                    }
+
+                // An exceeded licence shows the same text as a locked one.
+                case ImportRXLStatus.LicExceeded:
+                    {
+                        return Resource.String.import_rxl_lic_locked;
+                    }
+
+                case ImportRXLStatus.LicUnknown:
+                    {
+                        return Resource.String.import_rxl_lic_unknown;
+                    }
+
+                case ImportRXLStatus.RXLCorrupt:
+                    {
+                        return Resource.String.common_file_invalid;
+                    }
+
+                case ImportRXLStatus.RXLNotFoundOrSecurity:
+                    {
+                        return Resource.String.common_file_notfound;
+                    }
+
+                case ImportRXLStatus.CSNSendFailed:
+                    {
+                        return Resource.String.common_report_receiver_sn_copyfailed;
+                    }
+
+                case ImportRXLStatus.Success:
+                    {
+                        return Resource.String.ErrorCodeSucess;
+                    }
+
+                case ImportRXLStatus.CSNSendSuccess:
+                    {
+                        return Resource.String.common_report_receiver_sn_copied;
+                    }
+
+                case ImportRXLStatus.NetworkError:
+                    {
+                        return Resource.String.common_gnss_survey_login_nonetwork_error;
+                    }
+
+                case ImportRXLStatus.NetworkSuccess:
+                    {
+                        return Resource.String.common_file_imported;
+                    }
+
+                // Status values not listed here get the generic unknown-import message.
+                default:
+                    {
+                        return Resource.String.import_rxl_unknown;
+                    }
+            }
+        }
+
+        /// <summary>
+        /// The dual-point text maps to Grid. Unrecognised text or null also gives Grid.
+        /// </summary>
+        public static CoordinateType GetCoordinateTypeByString(Resources rscs, string type)
+        {
+            if (rscs.GetString(Resource.String.common_coordinate_dual_point) == type)
+            {
+                return CoordinateType.Grid;
+            }
+            else if (rscs.GetString(Resource.String.common_coordinate_local_point) == type)
+            {
+                return CoordinateType.Local;
+            }
+            else if (rscs.GetString(Resource.String.common_coordinate_geodetic_point) == type)
+            {
+                return CoordinateType.Geodetic;
+            }
+            else
+            {
+                return CoordinateType.Grid;
+            }
+        }
+
+        /// <summary>
+        /// Unlisted values are shown as the dual-point text, the Grid label.
+        /// </summary>
+        public static string GetStringByCoordinateType(Resources rscs, CoordinateType type)
+        {
+            if (type == CoordinateType.Grid)
+            {
+                return rscs.GetString(Resource.String.common_coordinate_dual_point);
+            }
+            else if (CoordinateType.Local == type)
+            {
+                return rscs.GetString(Resource.String.common_coordinate_local_point);
+            }
+            else if (CoordinateType.Geodetic == type)
+            {
+                return rscs.GetString(Resource.String.common_coordinate_geodetic_point);
+            }
+            else
+            {
+                return rscs.GetString(Resource.String.common_coordinate_dual_point);
+            }
+        }
+
+        public static string GetPointType(PointPoco point, Resources rscs)
+        {
+            // SourceType is a flag set, so a point can carry several origins. The tests run in a
+            // fixed priority order, and only the first flag present decides the label: Survey,
+            // then ImportFile, Intersection, Manual and Xls.
+            if ((point.SourceType & FeatureSourceType.Survey) == FeatureSourceType.Survey)
+            {
+                return rscs.GetString(Resource.String.switch_dimension_ground_surveyed);
+            }
+            else if ((point.SourceType & FeatureSourceType.ImportFile) == FeatureSourceType.ImportFile)
+            {
+                return rscs.GetString(Resource.String.switch_dimension_file_imported);
+            }
+            else if ((point.SourceType & FeatureSourceType.Intersection) == FeatureSourceType.Intersection)
+            {
+                return rscs.GetString(Resource.String.switch_dimension_calculated);
+            }
+            else if ((point.SourceType & FeatureSourceType.Manual) == FeatureSourceType.Manual)
+            {
+                return rscs.GetString(Resource.String.switch_dimension_data_entry);
+            }
+            else if ((point.SourceType & FeatureSourceType.Xls) == FeatureSourceType.Xls)
+            {
+                return rscs.GetString(Resource.String.switch_dimension_xls_imported);
+            }
+            else
+            {
+                // This covers a point with none of the listed flags, including a value of zero.
+                return rscs.GetString(Resource.String.res_other);
+            }
+        }
+
+        /// <summary>
+        /// A null name gives an empty string rather than null, so callers can bind the result
+        /// directly.
+        /// </summary>
+        public static string GetZoneShowName(Resources rscs, string name)
+        {
+            if (name == null)
+            {
+                return string.Empty;
+            }
+
+            // Each keyword is applied in table order, and every replacement feeds the next check,
+            // so an earlier keyword can change the text a later one sees. Reordering
+            // AtomConst.ZoneKeywordList can change the result.
+            foreach (KeyValuePair<ZoneShow, int> zone in AtomConst.ZoneKeywordList)
+            {
+                // IsEnd entries are suffix rules. Only a match at the very end of the name is
+                // replaced, and the rest of the name is left as it is.
+                if (zone.Key.IsEnd)
+                {
+                    if (name.EndsWith(zone.Key.Name))
+                    {
+                        // LastIndexOf cuts at the final occurrence, which is the suffix that
+                        // EndsWith just confirmed. For example, with a keyword "N" and the name
+                        // "Zone 50N", this keeps "Zone 50" and appends the localized text.
+                        name = name.Substring(0, name.LastIndexOf(zone.Key.Name)) + rscs.GetString(zone.Value);
+                    }
+                }
+                else
+                {
+                    // Other entries replace every occurrence anywhere in the name, not only the
+                    // first.
+                    if (name.Contains(zone.Key.Name))
+                    {
+                        name = name.Replace(zone.Key.Name, rscs.GetString(zone.Value));
+                    }
+                }
+            }
+
+            return name;
+        }
+
+        public static string GetZoneRealName(Resources rscs, string name)
+        {
+            if (name == null)
+            {
+                return string.Empty;
+            }
+
+            // This reverses GetZoneShowName by walking the same table with the localized text and
+            // the stored keyword swapped. A round trip returns the original name only if no
+            // localized value is itself a substring of another entry's text.
+            foreach (KeyValuePair<ZoneShow, int> zone in AtomConst.ZoneKeywordList)
+            {
+                if (zone.Key.IsEnd)
+                {
+                    if (name.EndsWith(rscs.GetString(zone.Value)))
+                    {
+                        // The localized suffix is removed at its last occurrence and the stored
+                        // keyword is put back. The resource string is looked up twice, so both
+                        // lookups must return the same text.
+                        name = name.Substring(0, name.LastIndexOf(rscs.GetString(zone.Value))) + zone.Key.Name;
+                    }
+                }
+                else
+                {
+                    // If a localized value also appears inside ordinary parts of a name, that text
+                    // is rewritten too. Localized strings therefore need to be distinctive.
+                    if (name.Contains(rscs.GetString(zone.Value)))
+                    {
+                        name = name.Replace(rscs.GetString(zone.Value), zone.Key.Name);
+                    }
+                }
+            }
+
+            return name;
+        }
+
+        /// <summary>
+        /// The list passed in decides which projections have localized names. The reverse call must
+        /// get the same dictionary.
+        /// </summary>
+        public static string GetProjectionShowName(
+            Dictionary<ProjectionTypes, int> list,
+            Resources rscs,
+            string name)
+        {
+            if (name == null)
+            {
+                return string.Empty;
+            }
+
+            // An exact match on the enum's ToString name is required. Renaming a ProjectionTypes
+            // member changes which stored names are recognised.
+            foreach (KeyValuePair<ProjectionTypes, int> projection in list)
+            {
+                if (name.Equals(projection.Key.ToString()))
+                {
+                    return rscs.GetString(projection.Value);
+                }
+            }
+
+            // An unmatched name is returned unchanged, so a user-defined projection name passes
+            // through both directions as it is.
+            return name;
+        }
+
+        public static string GetProjectionRealName(
+            Dictionary<ProjectionTypes, int> list,
+            Resources rscs,
+            string name)
+        {
+            if (name == null)
+            {
+                return string.Empty;
+            }
+
+            foreach (KeyValuePair<ProjectionTypes, int> projection in list)
+            {
+                if (name.Equals(rscs.GetString(projection.Value)))
+                {
+                    // The stored form is the enum member name, so this must stay the exact inverse
+                    // of GetProjectionShowName.
+                    return projection.Key.ToString();
+                }
+            }
+
+            // An unmatched display text is taken as already being the stored name.
+            return name;
+        }
+
+        /// <summary>
+        /// A null name gives an empty string. An empty dictionary returns the name unchanged.
+        /// </summary>
+        public static string GetShowName(
+            Dictionary<string, int> list,
+            Resources rscs,
+            string name)
+        {
+            if (name == null)
+            {
+                return string.Empty;
+            }
+
+            foreach (KeyValuePair<string, int> projection in list)
+            {
+                // This is a substring replace, not a whole-name match. Several keys can apply to
+                // one name in turn, and the dictionary's enumeration order decides which key is
+                // applied first when keys overlap.
+                if (name.Contains(projection.Key))
+                {
+                    name = name.Replace(projection.Key, rscs.GetString(projection.Value));
+                }
+            }
+
+            return name;
+        }
+
+        public static string GetRealName(
+            Dictionary<string, int> list,
+            Resources rscs,
+            string name)
+        {
+            if (name == null)
+            {
+                return string.Empty;
+            }
+
+            foreach (KeyValuePair<string, int> projection in list)
+            {
+                // This is the mirror of GetShowName. Every occurrence of the localized text is
+                // turned back into its key, so a localized value contained in another key's text
+                // can change the round trip.
+                if (name.Contains(rscs.GetString(projection.Value)))
+                {
+                    name = name.Replace(rscs.GetString(projection.Value), projection.Key);
+                }
+            }
+
+            return name;
+        }
+
+        public static string GetSolutionType(Resources rscs, string solutionType)
+        {
+            // A missing solution type is shown as the generic "other" text instead of failing on
+            // ToLowerInvariant.
+            if (solutionType == null)
+            {
+                return rscs.GetString(Resource.String.res_other);
+            }
+
+            // Matching ignores case because the input is lowered first. The SolutionTypeStr
+            // constants must therefore be lowercase, or they will never match.
+            string s = solutionType.ToLowerInvariant();
+            // Order matters: the first substring that is contained wins. A solution text that
+            // contains several of these tokens is labelled by the earliest test, so a new token
+            // must be placed with its overlaps in mind.
+            if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.auto))
+            {
+                return rscs.GetString(Resource.String.rtk_solution_auto);
+            }
+            else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.floatType))
+            {
+                return rscs.GetString(Resource.String.common_solution_type_float);
+            }
+            else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.differential))
+            {
+                return rscs.GetString(Resource.String.common_solution_type_differential);
+            }
+            else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.dgps))
+            {
+                return rscs.GetString(Resource.String.common_solution_type_dgps);
+            }
+            else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.rtkFixed))
+            {
+                return rscs.GetString(Resource.String.common_solution_type_rtk_fixed);
+            }
+            else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.hdRtk))
+            {
+                return rscs.GetString(Resource.String.common_solution_type_hd_rtk);
+            }
+            else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.internalGPS))
+            {
+                return rscs.GetString(Resource.String.rtk_solution_internalgps);
+            }
+            else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.rtx))
+            {
+                return rscs.GetString(Resource.String.common_solution_type_rtx);
+            }
+            else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.sbas))
+            {
+                return rscs.GetString(Resource.String.common_solution_type_sbas);
+            }
+            else
+            {
+                // Unknown solution texts are shown in their original casing rather than the
+                // lowered copy.
+                return solutionType;
+            }
+        }
+
+        public static FeatureFlag GetAllFeatureFlagExcept(FeatureFlag flag)
+        {
+            // The full set is built from exactly these six flags. A new FeatureFlag member is not
+            // included until it is added here.
+            var ret = FeatureFlag.Id
+                .Add(FeatureFlag.Name)
+                .Add(FeatureFlag.Description)
+                .Add(FeatureFlag.Code)
+                .Add(FeatureFlag.NoteAttributes)
+                .Add(FeatureFlag.PhotoAttributes);
+
+            // Removing a flag that is not in the set leaves the set unchanged, as far as Add and
+            // Remove behave as plain set operations.
+            return ret.Remove(flag);
+        }
+
+        public static FeatureSourceType GetAllSourceTypeExcept(FeatureSourceType type)
+        {
+            // As above, only these five source types make up "all". Point labels in GetPointType
+            // check the same five.
+            var ret = FeatureSourceType.Survey
+                .Add(FeatureSourceType.Intersection)
+                .Add(FeatureSourceType.ImportFile)
+                .Add(FeatureSourceType.Xls)
+                .Add(FeatureSourceType.Manual);
+
+            return ret.Remove(type);
+        }
+
+        public static string GetLanguageNativeString(Resources rscs, LanguagePoco poco)
+        {
+            // A language matches only when both Language and Country are equal. An entry with an
+            // empty Country is therefore distinct from the same language with a region.
+            foreach (KeyValuePair<int, LanguagePoco> language in AtomConst.LanguageTable)
+            {
+                if (language.Value.Language == poco.Language && language.Value.Country == poco.Country)
+                {
+                    return rscs.GetString(language.Key);
+                }
+            }
+
+            // Any pair not listed in the table is shown as automatic selection, which is the same
+            // pair that GetLanguageTypeStr writes for unknown text.
+            return rscs.GetString(Resource.String.settings_autoselect);
+        }
+
+        /// <summary>
+        /// This fills the caller's LanguagePoco in place instead of returning a value. The object
+        /// passed in must be non-null.
+        /// </summary>
+        public static void GetLanguageTypeStr(Resources rscs, string language, LanguagePoco poco)
+        {
+            foreach (KeyValuePair<int, LanguagePoco> lang in AtomConst.LanguageTable)
+            {
+                // The lookup compares against the localized native name, so it works only with the
+                // same Resources the list was shown with.
+                if (rscs.GetString(lang.Key) == language)
+                {
+                    poco.Language = lang.Value.Language;
+                    poco.Country = lang.Value.Country;
+
+                    return;
+                }
+            }
+
+            // Unknown text falls back to automatic language with an empty country.
+            // GetLanguageNativeString maps this pair back only if the table has no entry for it.
+            poco.Language = global::Utils.Pcl.LanguageList.Auto;
+            poco.Country = string.Empty;
+        }
+
+        /// <summary>
+        /// Each short suffix starts with a space so that it can be appended directly to a datum
+        /// name. Other transformation types add nothing.
+        /// </summary>
+        public static string GetDatumTypeShortString(DatumTransformationTypes type)
+        {
+            switch (type)
+            {
+                case Trimble.Ems.Lsi.DatumTransformationTypes.MOLODENSKY:
+                    {
+                        return " (Mol)";
+                    }
+
+                case Trimble.Ems.Lsi.DatumTransformationTypes.TRANSFORM_7_PARM:
+                    {
+                        return " (7P)";
+                    }
+
+                case Trimble.Ems.Lsi.DatumTransformationTypes.TRANSFORM_GRID:
+                    {
+                        return " (Grid)";
+                    }
+
+                default:
+                    {
+                        return string.Empty;
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Only the "measured" text selects Normal. Everything else, including null and the
+        /// "refmeasured" text, becomes Auto.
+        /// </summary>
+        public static MeasurementType GetOpticalMeasureMethodType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return MeasurementType.Auto;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalflood_measured))
+            {
+                return MeasurementType.Normal;
+            }
+            else
+            {
+                return MeasurementType.Auto;
+            }
+        }
+
+        /// <summary>
+        /// Any value other than Normal, not only Auto, is shown with the refmeasured text, which
+        /// GetOpticalMeasureMethodType reads back as Auto.
+        /// </summary>
+        public static string GetOpticalMeasureMethodString(Resources rscs, MeasurementType type)
+        {
+            if (type == MeasurementType.Normal)
+            {
+                return rscs.GetString(Resource.String.opticalflood_measured);
+            }
+            else
+            {
+                return rscs.GetString(Resource.String.opticalflood_refmeasured);
+            }
+        }
+
+        /// <summary>
+        /// The Fog choice is keyed by the same opticalfloodfirst text that GetFaceOrderSurveyType
+        /// uses for First. Each method sees only its own list, so the shared text is unambiguous
+        /// here.
+        /// </summary>
+        public static Services.Pcl.Utils.FaceOrderMeasureRounds GetFaceOrderMeasureRoundsType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Utils.FaceOrderMeasureRounds.Group;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodrep_grp))
+            {
+                return Services.Pcl.Utils.FaceOrderMeasureRounds.Group;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodrep_sgl))
+            {
+                return Services.Pcl.Utils.FaceOrderMeasureRounds.Single;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodfirst))
+            {
+                return Services.Pcl.Utils.FaceOrderMeasureRounds.Fog;
+            }
+            else
+            {
+                return Services.Pcl.Utils.FaceOrderMeasureRounds.Group;
+            }
+        }
+
+        public static string GetFaceOrderMeasureRoundsString(Resources rscs, Services.Pcl.Utils.FaceOrderMeasureRounds type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Utils.FaceOrderMeasureRounds.Group:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodrep_grp);
+                    }
+
+                case Services.Pcl.Utils.FaceOrderMeasureRounds.Single:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodrep_sgl);
+                    }
+
+                case Services.Pcl.Utils.FaceOrderMeasureRounds.Fog:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodfirst);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodrep_grp);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives First.
+        /// </summary>
+        public static Services.Pcl.Utils.FaceOrderSurvey GetFaceOrderSurveyType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Utils.FaceOrderSurvey.First;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodfirst))
+            {
+                return Services.Pcl.Utils.FaceOrderSurvey.First;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodsecond))
+            {
+                return Services.Pcl.Utils.FaceOrderSurvey.Second;
+            }
+            else
+            {
+                return Services.Pcl.Utils.FaceOrderSurvey.First;
+            }
+        }
+
+        public static string GetFaceOrderSurveyString(Resources rscs, Services.Pcl.Utils.FaceOrderSurvey type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Utils.FaceOrderSurvey.First:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodfirst);
+                    }
+
+                case Services.Pcl.Utils.FaceOrderSurvey.Second:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodsecond);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodfirst);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives Backsight.
+        /// </summary>
+        public static Services.Pcl.Utils.OpticalStakeoutPerspective GetStakeoutPerspectiveType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Utils.OpticalStakeoutPerspective.Backsight;
+            }
+            else if (type == rscs.GetString(Resource.String.stakeout_setting_backsight))
+            {
+                return Services.Pcl.Utils.OpticalStakeoutPerspective.Backsight;
+            }
+            else if (type == rscs.GetString(Resource.String.stakeout_setting_instrument))
+            {
+                return Services.Pcl.Utils.OpticalStakeoutPerspective.Instrument;
+            }
+            else
+            {
+                return Services.Pcl.Utils.OpticalStakeoutPerspective.Backsight;
+            }
+        }
+
+        public static string GetStakeoutPerspectiveString(Resources rscs, Services.Pcl.Utils.OpticalStakeoutPerspective type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Utils.OpticalStakeoutPerspective.Backsight:
+                    {
+                        return rscs.GetString(Resource.String.stakeout_setting_backsight);
+                    }
+
+                case Services.Pcl.Utils.OpticalStakeoutPerspective.Instrument:
+                    {
+                        return rscs.GetString(Resource.String.stakeout_setting_instrument);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.stakeout_setting_backsight);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives Fis.
+        /// </summary>
+        public static Services.Pcl.Utils.ObervationOrder GetObervationOrderType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Utils.ObervationOrder.Fis;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodfis))
+            {
+                return Services.Pcl.Utils.ObervationOrder.Fis;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodsif))
+            {
+                return Services.Pcl.Utils.ObervationOrder.Sif;
+            }
+            else
+            {
+                return Services.Pcl.Utils.ObervationOrder.Fis;
+            }
+        }
+
+        public static string GetObervationOrderString(Resources rscs, Services.Pcl.Utils.ObervationOrder type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Utils.ObervationOrder.Fis:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodfis);
+                    }
+
+                case Services.Pcl.Utils.ObervationOrder.Sif:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodsif);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodfis);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives Face1.
+        /// </summary>
+        public static FaceType GetFaceType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return FaceType.Face1;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodface_1))
+            {
+                return FaceType.Face1;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodface_2))
+            {
+                return FaceType.Face2;
+            }
+            else
+            {
+                return FaceType.Face1;
+            }
+        }
+
+        public static string GetFaceString(Resources rscs, FaceType type)
+        {
+            switch (type)
+            {
+                case FaceType.Face1:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodface_1);
+                    }
+
+                case FaceType.Face2:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodface_2);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodface_1);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives Right.
+        /// </summary>
+        public static Services.Pcl.Utils.TurnAngleType GetTurnAngleType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Utils.TurnAngleType.Right;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodrightangle))
+            {
+                return Services.Pcl.Utils.TurnAngleType.Right;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalflooddirectionangle))
+            {
+                return Services.Pcl.Utils.TurnAngleType.Direction;
+            }
+            else
+            {
+                return Services.Pcl.Utils.TurnAngleType.Right;
+            }
+        }
+
+        public static string GetTurnAngleString(Resources rscs, Services.Pcl.Utils.TurnAngleType type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Utils.TurnAngleType.Right:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodrightangle);
+                    }
+
+                case Services.Pcl.Utils.TurnAngleType.Direction:
+                    {
+                        return rscs.GetString(Resource.String.opticalflooddirectionangle);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodrightangle);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives Open.
+        /// </summary>
+        public static Services.Pcl.Utils.TraverseType GetTraverseType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Utils.TraverseType.Open;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodopen))
+            {
+                return Services.Pcl.Utils.TraverseType.Open;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodclosed))
+            {
+                return Services.Pcl.Utils.TraverseType.Closed;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodcorrecting))
+            {
+                return Services.Pcl.Utils.TraverseType.Correcting;
+            }
+            else
+            {
+                return Services.Pcl.Utils.TraverseType.Open;
+            }
+        }
+
+        public static string GetTraverseTypeString(Resources rscs, Services.Pcl.Utils.TraverseType type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Utils.TraverseType.Open:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodopen);
+                    }
+
+                case Services.Pcl.Utils.TraverseType.Closed:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodclosed);
+                    }
+
+                case Services.Pcl.Utils.TraverseType.Correcting:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodcorrecting);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodopen);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives ascending time order.
+        /// </summary>
+        public static DataOrder GetGeometriesOrderType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return DataOrder.TimeAscending;
+            }
+            else if (type == rscs.GetString(Resource.String.geometries_timeascending))
+            {
+                return DataOrder.TimeAscending;
+            }
+            else if (type == rscs.GetString(Resource.String.geometries_timedescending))
+            {
+                return DataOrder.TimeDescending;
+            }
+            else
+            {
+                return DataOrder.TimeAscending;
+            }
+        }
+
+        public static string GetDataOrderString(Resources rscs, DataOrder type)
+        {
+            switch (type)
+            {
+                case DataOrder.TimeAscending:
+                    {
+                        return rscs.GetString(Resource.String.geometries_timeascending);
+                    }
+
+                case DataOrder.TimeDescending:
+                    {
+                        return rscs.GetString(Resource.String.geometries_timedescending);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.geometries_timeascending);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives ThroughRP.
+        /// </summary>
+        public static Services.Pcl.Utils.ArcType GetArcType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Utils.ArcType.ThroughRP;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodthroughrp))
+            {
+                return Services.Pcl.Utils.ArcType.ThroughRP;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodthroughpp))
+            {
+                return Services.Pcl.Utils.ArcType.ThroughPP;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodthroughscrew))
+            {
+                return Services.Pcl.Utils.ArcType.ThroughScrew;
+            }
+            else
+            {
+                return Services.Pcl.Utils.ArcType.ThroughRP;
+            }
+        }
+
+        public static string GetArcTypeString(Resources rscs, Services.Pcl.Utils.ArcType type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Utils.ArcType.ThroughRP:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodthroughrp);
+                    }
+
+                case Services.Pcl.Utils.ArcType.ThroughPP:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodthroughpp);
+                    }
+
+                case Services.Pcl.Utils.ArcType.ThroughScrew:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodthroughscrew);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodthroughrp);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives Middle.
+        /// </summary>
+        public static TransitionType GetTransitionType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return TransitionType.Middle;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodmiddle))
+            {
+                return TransitionType.Middle;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodtail))
+            {
+                return TransitionType.Tail;
+            }
+            else
+            {
+                return TransitionType.Middle;
+            }
+        }
+
+        public static string GetTransitionTypeString(Resources rscs, TransitionType type)
+        {
+            switch (type)
+            {
+                case TransitionType.Middle:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodmiddle);
+                    }
+
+                case TransitionType.Tail:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodtail);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodmiddle);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives Forward.
+        /// </summary>
+        public static LineDirection GetLineDirection(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return LineDirection.Forward;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodforward))
+            {
+                return LineDirection.Forward;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodbackward))
+            {
+                return LineDirection.Backward;
+            }
+            else
+            {
+                return LineDirection.Forward;
+            }
+        }
+
+        public static string GetLineDirectionString(Resources rscs, LineDirection type)
+        {
+            switch (type)
+            {
+                case LineDirection.Forward:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodforward);
+                    }
+
+                case LineDirection.Backward:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodbackward);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodforward);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives Left.
+        /// </summary>
+        public static Services.Pcl.Utils.ArcCenterLiesAtChord GetArcCenterLiesAtChord(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Utils.ArcCenterLiesAtChord.Left;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodleft))
+            {
+                return Services.Pcl.Utils.ArcCenterLiesAtChord.Left;
+            }
+            else if (type == rscs.GetString(Resource.String.opticalfloodright))
+            {
+                return Services.Pcl.Utils.ArcCenterLiesAtChord.Right;
+            }
+            else
+            {
+                return Services.Pcl.Utils.ArcCenterLiesAtChord.Left;
+            }
+        }
+
+        public static string GetArcCenterLiesAtChordString(Resources rscs, Services.Pcl.Utils.ArcCenterLiesAtChord type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Utils.ArcCenterLiesAtChord.Left:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodleft);
+                    }
+
+                case Services.Pcl.Utils.ArcCenterLiesAtChord.Right:
+                    {
+                        return rscs.GetString(Resource.String.opticalfloodright);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.geometries_timeascending);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// The transition text maps to Spiral, and null or unrecognised text gives Line.
+        /// </summary>
+        public static Services.Pcl.Roads.AlignmentHorizontalElementType GetAlignmentHorizontalElementType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalElementType.Line;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_line))
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalElementType.Line;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_arc))
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalElementType.Arc;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_transition))
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalElementType.Spiral;
+            }
+            else
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalElementType.Line;
+            }
+        }
+
+        public static string GetAlignmentHorizontalElementTypeString(Resources rscs, Services.Pcl.Roads.AlignmentHorizontalElementType type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Roads.AlignmentHorizontalElementType.Line:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_line);
+                    }
+
+                case Services.Pcl.Roads.AlignmentHorizontalElementType.Arc:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_arc);
+                    }
+
+                case Services.Pcl.Roads.AlignmentHorizontalElementType.Spiral:
+                    {
+
+                        return rscs.GetString(Resource.String.theoretical_transition);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_line);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// The vertical-curve text maps to ParabolCurve, the grade-transition text to Spiral, and
+        /// anything else to Tangent.
+        /// </summary>
+        public static Services.Pcl.Roads.AlignmentVerticalElementType GetAlignmentVerticalElementType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Roads.AlignmentVerticalElementType.Tangent;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_grade_grade))
+            {
+                return Services.Pcl.Roads.AlignmentVerticalElementType.Tangent;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_vertical_curve))
+            {
+                return Services.Pcl.Roads.AlignmentVerticalElementType.ParabolCurve;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_grade_transition))
+            {
+                return Services.Pcl.Roads.AlignmentVerticalElementType.Spiral;
+            }
+            else
+            {
+                return Services.Pcl.Roads.AlignmentVerticalElementType.Tangent;
+            }
+        }
+
+        public static string GetAlignmentVerticalElementTypeString(Resources rscs, Services.Pcl.Roads.AlignmentVerticalElementType type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Roads.AlignmentVerticalElementType.Tangent:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_grade_grade);
+                    }
+
+                case Services.Pcl.Roads.AlignmentVerticalElementType.ParabolCurve:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_vertical_curve);
+                    }
+
+                case Services.Pcl.Roads.AlignmentVerticalElementType.Spiral:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_grade_transition);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_grade_grade);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// The intersection point types reuse the vertical grade resource strings. The three texts
+        /// must stay distinct from each other for the reverse lookup to work.
+        /// </summary>
+        public static Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType GetAlignmentHorizontalIntersectionPointType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.ZPC;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_grade_grade))
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.ZPC;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_grade_break))
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.PVI;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_grade_transition))
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Point;
+            }
+            else
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.ZPC;
+            }
+        }
+
+        /// <summary>
+        /// This is the inverse of GetAlignmentHorizontalIntersectionPointType and must use the same
+        /// resource for each member.
+        /// </summary>
+        public static string GetAlignmentHorizontalIntersectionPointTypeString(Resources rscs, Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.ZPC:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_grade_grade);
+                    }
+
+                case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.PVI:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_grade_break);
+                    }
+
+                case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Point:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_grade_transition);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.theoretical_grade_grade);
+                    }
+            }
+        }
+
+        /// <summary>
+        /// This reads the same resource-to-value pairs that
+        /// GetAlignmentHorizontalDefineMethodString writes: rdownstream text with Upstream, and
+        /// rupstream text with Downstream. Both methods must be changed together to keep the round
+        /// trip.
+        /// </summary>
+        public static Services.Pcl.Roads.AlignmentHorizontalDefineMethod GethorizontalDefineMethod(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Upstream;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_arc_rdownstream))
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Upstream;
+            }
+            else if (type == rscs.GetString(Resource.String.theoretical_arc_rupstream))
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Downstream;
+            }
+            else
+            {
+                return Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Upstream;
+            }
+        }
+
+        /// <summary>
+        /// This is the mirror of GethorizontalDefineMethod. Any value other than Downstream is
+        /// shown with the rdownstream text.
+        /// </summary>
+        public static string GetAlignmentHorizontalDefineMethodString(Resources rscs, Services.Pcl.Roads.AlignmentHorizontalDefineMethod type)
+        {
+            if (type == Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Upstream)
+            {
+                return rscs.GetString(Resource.String.theoretical_arc_rdownstream);
+            }
+            else if (type == Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Downstream)
+            {
+                return rscs.GetString(Resource.String.theoretical_arc_rupstream);
+            }
+            else
+            {
+                return rscs.GetString(Resource.String.theoretical_arc_rdownstream);
+            }
+        }
+
+        /// <summary>
+        /// Null or unrecognised text gives Intersection.
+        /// </summary>
+        public static Services.Pcl.Utils.RoadPileType GetRoadPileType(Resources rscs, string type)
+        {
+            if (type == null)
+            {
+                return Services.Pcl.Utils.RoadPileType.Intersection;
+            }
+            else if (type == rscs.GetString(Resource.String.pile_intersection))
+            {
+                return Services.Pcl.Utils.RoadPileType.Intersection;
+            }
+            else if (type == rscs.GetString(Resource.String.pile_center))
+            {
+                return Services.Pcl.Utils.RoadPileType.Center;
+            }
+            else if (type == rscs.GetString(Resource.String.pile_right))
+            {
+                return Services.Pcl.Utils.RoadPileType.Right;
+            }
+            else if (type == rscs.GetString(Resource.String.pile_left))
+            {
+                return Services.Pcl.Utils.RoadPileType.Left;
+            }
+            else
+            {
+                return Services.Pcl.Utils.RoadPileType.Intersection;
+            }
+        }
+
+        public static string GetRoadPileTypeString(Resources rscs, Services.Pcl.Utils.RoadPileType type)
+        {
+            switch (type)
+            {
+                case Services.Pcl.Utils.RoadPileType.Intersection:
+                    {
+                        return rscs.GetString(Resource.String.pile_intersection);
+                    }
+
+                case Services.Pcl.Utils.RoadPileType.Center:
+                    {
+                        return rscs.GetString(Resource.String.pile_center);
+                    }
+
+                case Services.Pcl.Utils.RoadPileType.Right:
+                    {
+                        return rscs.GetString(Resource.String.pile_right);
+                    }
+
+                case Services.Pcl.Utils.RoadPileType.Left:
+                    {
+                        return rscs.GetString(Resource.String.pile_left);
+                    }
+
+                default:
+                    {
+                        return rscs.GetString(Resource.String.pile_intersection);
+                    }
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace App.Droid.Utils
+{
+	/// <summary>
+	/// Sort order by time for lists of records.
+	/// </summary>
+	public enum DataOrder
+	{
+		TimeAscending,
+		TimeDescending
+	}
+}

@@ -1,0 +1,13 @@
+namespace Services.Pcl.Roads
+{
+    /// <summary>
+    /// Members take implicit values from 0, so reordering them changes how stored values are read
+    /// back.
+    /// </summary>
+    public enum AlignmentHorizontalIntersectionPointType
+    {
+        StartPoint,
+        IntersectionPoint,
+        EndPoint
+    }
+}
