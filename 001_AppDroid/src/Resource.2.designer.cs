@@ -5,7 +5,7 @@ namespace App.Droid {
 	
 	public partial class Resource {
 		
-		public class Drawable
+		public partial class Drawable
 		{
 			public const int action_bar_back_layer_list = 2130837504;
 			

@@ -34,7 +34,7 @@ namespace App.Droid {
 		/// <summary>
 		/// Style resources
 		/// </summary>
-		public class Style {
+		public partial class Style {
 			
 			// aapt resource value: 0x7f0a002f
 			public const int ActionBarDivider = 2131361839;
@@ -931,6 +931,8 @@ namespace App.Droid.Utils
 
     public class AtomConst
     {
+        public const string AtomIcon = "@drawable/ic_action_atom";
+
         /// <summary>
         /// Width in pixels, not dp, so it does not scale with screen density.
         /// </summary>

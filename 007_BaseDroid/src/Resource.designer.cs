@@ -1838,6 +1838,21 @@ namespace Base.Droid {
 			// aapt resource value: 0x7f0a002c
 			public static int time = 2131361836;
 
+			// aapt resource value: 0x7f0a0041
+			public static int btn_measure = 2131361857;
+
+			// aapt resource value: 0x7f0a0042
+			public static int btn_point_define = 2131361858;
+
+			// aapt resource value: 0x7f0a0043
+			public static int btn_point_nearme = 2131361859;
+
+			// aapt resource value: 0x7f0a0044
+			public static int btn_select_from_list = 2131361860;
+
+			// aapt resource value: 0x7f0a0045
+			public static int btn_select_site_from_map = 2131361861;
+
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1956,6 +1971,9 @@ namespace Base.Droid {
 
 			// aapt resource value: 0x7f03001f
 			public static int value_spinner = 2130903071;
+
+			// aapt resource value: 0x7f030020
+			public static int layout_element_item_down = 2130903072;
 
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -2240,6 +2258,9 @@ namespace Base.Droid {
 
 			// aapt resource value: 0x7f090028
 			public static int ViewPager = 2131296296;
+
+			// aapt resource value: 0x7f09003b
+			public static int PopupDownAnimation = 2131296315;
 
 			static Style() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

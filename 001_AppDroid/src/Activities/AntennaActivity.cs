@@ -5,12 +5,11 @@ using App.Droid.Utils;
 using System;
 using Trimble.Ems.Cross;
 using Newtonsoft.Json;
+using App.Droid.Methods;
 using static App.Droid.Methods.AtomActionBarMethods;
-using static App.Droid.Methods.AtomSensorMethods;
 using static App.Droid.Methods.AtomNavMethods;
 using static Base.Droid.Methods.BaseViewMethods;
 using static Base.Droid.Methods.BasePopupMethods;
-using static Base.Droid.Methods.BaseNavMethods;
 
 namespace App.Droid.Activities
 {
@@ -61,7 +60,7 @@ namespace App.Droid.Activities
         {
             base.OnResume();
             if (ActionBar != null)
-                SetTitle(ActionBar, Resources.GetString(Resource.String.button_selectAntenna_Text),
+                AtomActionBarMethods.SetTitle(ActionBar, Resources.GetString(Resource.String.button_selectAntenna_Text),
                     PlateauService.jobService.ActiveJob);
         }
 

@@ -7,7 +7,6 @@ namespace App.Droid.Activities
     using Android.OS;
     using Android.Views;
     using Android.Widget;
-    using Base.Droid.Interfaces;
     using Base.Droid.Methods;
     using Base.Droid.Utils;
     using Methods;
@@ -18,7 +17,6 @@ namespace App.Droid.Activities
     using Fragments;
     using Trimble.Ssi.Core.Portable.Models.LicenseManagementTool;
     using Utils;
-    using Utils.Cross;
     using Android.Support.V4.Widget;
     using Android.Text.Style;
     using Base.Droid.Activities;

@@ -121,15 +121,15 @@ namespace App.Droid.Activities
 
 		protected override void FindViews()
 		{
-			this.area2dRow = this.FindViewById<TableRow>(viewList, Resource.Id.area2dRow);
-			this.area2d = this.FindViewById<AreaTextView>(viewList, Resource.Id.area2d);
-			this.area3dRow = this.FindViewById<TableRow>(viewList, Resource.Id.area3dRow);
-			this.area3d = this.FindViewById<AreaTextView>(viewList, Resource.Id.area3d);
-			this.perimeter2dRow = this.FindViewById<TableRow>(viewList, Resource.Id.perimeter2dRow);
-			this.perimeter2d = this.FindViewById<DistanceTextView>(viewList, Resource.Id.perimeter2d);
-			this.perimeter3dRow = this.FindViewById<TableRow>(viewList, Resource.Id.perimeter3dRow);
-			this.perimeter3d = this.FindViewById<DistanceTextView>(viewList, Resource.Id.perimeter3d);
-			this.calculate = this.FindViewById<Button>(viewList, Resource.Id.calculate);
+			this.area2dRow = viewList.FindViewById<TableRow>(this, Resource.Id.area2dRow);
+			this.area2d = viewList.FindViewById<AreaTextView>(this, Resource.Id.area2d);
+			this.area3dRow = viewList.FindViewById<TableRow>(this, Resource.Id.area3dRow);
+			this.area3d = viewList.FindViewById<AreaTextView>(this, Resource.Id.area3d);
+			this.perimeter2dRow = viewList.FindViewById<TableRow>(this, Resource.Id.perimeter2dRow);
+			this.perimeter2d = viewList.FindViewById<DistanceTextView>(this, Resource.Id.perimeter2d);
+			this.perimeter3dRow = viewList.FindViewById<TableRow>(this, Resource.Id.perimeter3dRow);
+			this.perimeter3d = viewList.FindViewById<DistanceTextView>(this, Resource.Id.perimeter3d);
+			this.calculate = viewList.FindViewById<Button>(this, Resource.Id.calculate);
 		}
 		
 		protected override void InitFields()

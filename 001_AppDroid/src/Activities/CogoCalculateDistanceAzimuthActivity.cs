@@ -19,7 +19,6 @@ using Trimble.Ssi.Survey;
 using Base.Droid;
 using Base.Droid.CustomViews;
 using Base.Droid.Methods;
-using Base.Droid.Models;
 using Base.Droid.Utils;
 
 using Services.Pcl.Poco;
@@ -269,9 +268,9 @@ namespace App.Droid.Activities
 
     private void InitVisible()
     {
-      // The reference point is only used in point-to-line mode, so its table is hidden for No and
+      // The reference point is only used in point-to-line mode, so its table is hidden for Point2Point and
       // OffsetSurvey.
-      if (cogoCalcDistAzimuthParam.calcDistanceAzimuthType == CalcDistanceAzimuthType.No || cogoCalcDistAzimuthParam.calcDistanceAzimuthType == CalcDistanceAzimuthType.OffsetSurvey)
+      if (cogoCalcDistAzimuthParam.calcDistanceAzimuthType == CalcDistanceAzimuthType.Point2Point || cogoCalcDistAzimuthParam.calcDistanceAzimuthType == CalcDistanceAzimuthType.OffsetSurvey)
         refPointTable.Visibility = ViewStates.Gone;
       else
       {
@@ -315,9 +314,9 @@ namespace App.Droid.Activities
         PointPoco pointStart = null;
         PointPoco pointEnd = null;
 
-        // Only the No and OffsetSurvey modes build points and call the cogo service. In any other
+        // Only the Point2Point and OffsetSurvey modes build points and call the cogo service. In any other
         // mode the outputs keep their 0.0 starting values.
-        if (cogoCalcDistAzimuthParam.calcDistanceAzimuthType == CalcDistanceAzimuthType.No || cogoCalcDistAzimuthParam.calcDistanceAzimuthType == CalcDistanceAzimuthType.OffsetSurvey)
+        if (cogoCalcDistAzimuthParam.calcDistanceAzimuthType == CalcDistanceAzimuthType.Point2Point || cogoCalcDistAzimuthParam.calcDistanceAzimuthType == CalcDistanceAzimuthType.OffsetSurvey)
         {
           pointStart = new PointPoco()
           {

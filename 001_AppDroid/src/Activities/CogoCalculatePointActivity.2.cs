@@ -264,7 +264,7 @@ namespace App.Droid.Activities
         /// </summary>
         private void InitVisible()
         {
-            if (cogoCalcPtParam.calcPointType == CalcPointType.PointAzimuth)
+            if (cogoCalcPtParam.calcPointType == CalcPointType.Azimuth)
             {
                 refPointTable.Visibility = ViewStates.Gone;
                 azimuthRow.Visibility = ViewStates.Visible;
@@ -371,7 +371,7 @@ namespace App.Droid.Activities
                 GeometryPointPoco targetGeometryA = null;
                 GeometryPointPoco targetGeometryB = null;
 
-                if (cogoCalcPtParam.calcPointType == CalcPointType.PointAzimuth)
+                if (cogoCalcPtParam.calcPointType == CalcPointType.Azimuth)
                 {
                     if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(azimuth.AngleText))
                     {
@@ -618,7 +618,7 @@ namespace App.Droid.Activities
 
                     // Source name and offsets are recorded only for the two modes that project
                     // from a single point. An intersection point is saved without them.
-                    if (cogoCalcPtParam.calcPointType == CalcPointType.PointAzimuth || cogoCalcPtParam.calcPointType == CalcPointType.TurnedAngle)
+                    if (cogoCalcPtParam.calcPointType == CalcPointType.Azimuth || cogoCalcPtParam.calcPointType == CalcPointType.TurnedAngle)
                     {
                         // This is the name shown for the picked source point. If the coordinates
                         // were typed in rather than loaded, it may be empty or left over from an
@@ -671,7 +671,7 @@ namespace App.Droid.Activities
         /// </summary>
         private PointCreationType GetPointCreationType()
         {
-            if (cogoCalcPtParam.calcPointType == CalcPointType.PointAzimuth)
+            if (cogoCalcPtParam.calcPointType == CalcPointType.Azimuth)
             { return PointCreationType.LocalTerrestrial3DAngleScaledDistanceOrheight; }
             else if (cogoCalcPtParam.calcPointType == CalcPointType.TurnedAngle)
             { return PointCreationType.OccupiedPointBackSightTypeAppliedAngleAppliedDistanceOrHeight; }

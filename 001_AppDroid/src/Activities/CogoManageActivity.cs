@@ -79,21 +79,21 @@ namespace App.Droid.Activities
 
 		protected override void FindViews ()
 		{
-            this.distanceAzimuth = this.FindViewById<RelativeLayout>(viewList, Resource.Id.distanceAzimuth);
+            this.distanceAzimuth = viewList.FindViewById<RelativeLayout>(this, Resource.Id.distanceAzimuth);
 
-            this.turnedAngle = this.FindViewById<RelativeLayout>(viewList, Resource.Id.turnedAngle);
+            this.turnedAngle = viewList.FindViewById<RelativeLayout>(this, Resource.Id.turnedAngle);
 
-            this.distanceDistance = this.FindViewById<RelativeLayout>(viewList, Resource.Id.distance2Distance);
+            this.distanceDistance = viewList.FindViewById<RelativeLayout>(this, Resource.Id.distance2Distance);
 
-            this.point2Point = this.FindViewById<RelativeLayout>(viewList, Resource.Id.point2Point);
+            this.point2Point = viewList.FindViewById<RelativeLayout>(this, Resource.Id.point2Point);
 
             // Point-to-line is hidden, but its click handler is still attached in InitViews.
-            this.point2Line = this.FindViewById<RelativeLayout>(viewList, Resource.Id.point2Line);
+            this.point2Line = viewList.FindViewById<RelativeLayout>(this, Resource.Id.point2Line);
             this.point2Line.Visibility = ViewStates.Gone;
 
-            this.areaPerimeter2D = this.FindViewById<RelativeLayout>(viewList, Resource.Id.areaPerimeter2D);
+            this.areaPerimeter2D = viewList.FindViewById<RelativeLayout>(this, Resource.Id.areaPerimeter2D);
 
-            this.areaPerimeter3D = this.FindViewById<RelativeLayout>(viewList, Resource.Id.areaPerimeter3D);
+            this.areaPerimeter3D = viewList.FindViewById<RelativeLayout>(this, Resource.Id.areaPerimeter3D);
 		    // The 3D area tool is hidden, which matches the area screen computing results only in
 		    // 2D mode.
 		    this.areaPerimeter3D.Visibility = ViewStates.Gone;

@@ -112,7 +112,7 @@ namespace App.Droid.Activities
                 Close();
             }
             // 선형 보기 모드
-            else if(param.viewAlignmentsType == ViewAlignmentsType.View)
+            else if(param.viewAlignmentsType == ViewAlignmentsType.ViewOnly)
             {
                 Intent intent = new Intent(this, typeof(AlignmentHorizontalActivity));
                 // NewTask with ClearTop starts the view screen in a new task and clears activities

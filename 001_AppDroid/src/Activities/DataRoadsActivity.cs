@@ -145,7 +145,7 @@ namespace App.Droid.Activities
 
         private void roadTable_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            if (param.viewRoadsType == ViewRoadsType.View)
+            if (param.viewRoadsType == ViewRoadsType.ViewOnly)
             {
                 Intent intent = new Intent(this, typeof(RoadActivity));
                 // SingleTop with ClearTop reuses an existing RoadActivity and drops any activities

@@ -104,7 +104,7 @@ namespace App.Droid.Activities
         private void traverseTable_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             // Modes other than View and ViewAndSelect ignore the tap.
-            if (traverseParam.viewTraversesType == ViewTraversesType.View)
+            if (traverseParam.viewTraversesType == ViewTraversesType.ViewOnly)
             {
                 Intent intent = new Intent(this, typeof(DataTraversesDetailActivity));
                 intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);

@@ -121,7 +121,7 @@ namespace App.Droid.Activities
 
 						// End point and end foresight rows only apply to closed traverses and are
 						// hidden for every other type.
-						if (traverse.TraverseType != TraverseType.Closed)
+						if (traverse.TraverseType != TraverseType.ClosedTraverse)
 						{
 							((View)endPointName.Parent).Visibility = ViewStates.Gone;
 							((View)endPointForesightName.Parent).Visibility = ViewStates.Gone;

@@ -134,7 +134,7 @@ namespace App.Droid.Activities
 			if (ActionBar != null)
 			{
 				string title = string.Empty;
-				if (defineParam.lineType == LineType.Straight)
+				if (defineParam.lineType == LineType.StraightLine)
 				{
 					title = Resources.GetString(Resource.String.textViewLine);
 				}
@@ -293,7 +293,7 @@ namespace App.Droid.Activities
 		{
 			// A transition has no end point row, because its end is computed from azimuth, length
 			// and radii instead of being picked.
-			if (defineParam.lineType == LineType.Straight)
+			if (defineParam.lineType == LineType.StraightLine)
 			{
 				arcTypeRow.Visibility = Android.Views.ViewStates.Gone;
 				directionRow.Visibility = Android.Views.ViewStates.Gone;
@@ -367,7 +367,7 @@ namespace App.Droid.Activities
 				// defined value.
 				startStation.Station = 0;
 				jobPoco = PlateauService.jobService.GetActiveJob();
-				crs = AtomMiscMethods.GetCrs(jobPoco, out isGridCoor);
+				crs = AtomMiscMethods.GetCrs(jobPoco, ref isGridCoor);
 
 				// Each picker fragment is created only if its container exists in the layout, and
 				// DestroyEvents checks each for null for the same reason.
@@ -376,7 +376,7 @@ namespace App.Droid.Activities
 				InitGetElementFragmentCenterPoint();
 				InitGetElementFragmentArcPoint();
 
-				if (defineParam.lineType == LineType.Straight)
+				if (defineParam.lineType == LineType.StraightLine)
 				{
 					// The full name list is loaded once so that duplicate names can be refused at
 					// save time. Until the task ends the list stays empty, and a failed or empty
@@ -649,7 +649,7 @@ namespace App.Droid.Activities
 			// A blank name stops every line type before any type-specific check.
 			if (BaseValidateMethods.IsInputEmptyOrOnlySpacePopup(this, name.Text, Resource.String.textViewName)) return;
 
-			if (defineParam.lineType == LineType.Straight)
+			if (defineParam.lineType == LineType.StraightLine)
 			{
 				DefineStraightLine();
 			}

@@ -166,11 +166,11 @@ namespace App.Droid.Activities
                     }
                     else
                     {
-                        AlertOK(this, Resource.String.delete_data_failed);
+                        BasePopupMethods.AlertOK(this, Resource.String.delete_data_failed);
                     }
                 }
             };
-            AlertSelect(activity, btnText, doActions, Resources.GetString(Resource.String.select), null);
+            BasePopupMethods.AlertSelect(activity, btnText, doActions, Resources.GetString(Resource.String.select), null);
         }
 
         private void PreviewLine(object sender, EventArgs e)

@@ -366,7 +366,7 @@ namespace App.Droid.Activities
                                         }
                                         else
                                         {
-                                            ToastShow(this, Resources.GetString(Resource.String.instrument_name) + " " + device.Name + " " + Resources.GetString(Resource.String.existence_update_failed), ToastLength.Short);
+                                            BasePopupMethods.ToastShow(this, Resources.GetString(Resource.String.instrument_name) + " " + device.Name + " " + Resources.GetString(Resource.String.existence_update_failed), ToastLength.Short);
                                         }                                        
                                     }
                                     else
@@ -385,7 +385,7 @@ namespace App.Droid.Activities
                                     }
                                     else
                                     {
-                                        ToastShow(this, Resources.GetString(Resource.String.instrument_name) + " " + device.Name + " " + Resources.GetString(Resource.String.existence_add_failed), ToastLength.Short);
+                                        BasePopupMethods.ToastShow(this, Resources.GetString(Resource.String.instrument_name) + " " + device.Name + " " + Resources.GetString(Resource.String.existence_add_failed), ToastLength.Short);
                                     }
                                 }
                             }

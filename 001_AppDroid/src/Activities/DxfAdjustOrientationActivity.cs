@@ -26,7 +26,6 @@ using Android.Graphics.Drawables;
 using Android.Graphics;
 using App.Droid.Fragments;
 using Utils.Pcl;
-using Services.Pcl.Api.DataService;
 using App.Droid.Adapters;
 
 namespace App.Droid.Activities
@@ -292,7 +291,7 @@ namespace App.Droid.Activities
                         dxfAdjustOrientationParam.dxfConfiguration.northAdjust = pointPairs[0].Item1.North - pointPairs[0].Item2.North;
                         dxfAdjustOrientationParam.dxfConfiguration.eastAdjust = pointPairs[0].Item1.East - pointPairs[0].Item2.East;
                         dxfAdjustOrientationParam.dxfConfiguration.pointAdjust = pointPairs[0].Item2;
-                        dxfAdjustOrientationParam.dxfConfiguration.orientation = DxfOrientation.Adjust;
+                        dxfAdjustOrientationParam.dxfConfiguration.orientation = DxfOrientation.Adjusted;
 
                         // The first callback returns the adjusted configuration to the calling
                         // activity and closes this screen. The second opens the map to preview the
@@ -390,7 +389,7 @@ namespace App.Droid.Activities
             {
                 // I created a new layer for adjusting
                 adjustLayer = PlateauService.dataService.CreateDataSet(
-                        jobPoco.Name + ConfigTags.ConfigSeparator + FeatureSourceType.Dxf.ToString() + "_" + dxfAdjustOrientationParam.dxfConfiguration.name.Substring(0, dxfAdjustOrientationParam.dxfConfiguration.name.LastIndexOf(".")) + "Adjust" + new Random().NextDouble(),
+                        jobPoco.Name + ConfigTags.ConfigSeparator + FeatureSourceType.DXF.ToString() + "_" + dxfAdjustOrientationParam.dxfConfiguration.name.Substring(0, dxfAdjustOrientationParam.dxfConfiguration.name.LastIndexOf(".")) + "Adjust" + new Random().NextDouble(),
                         jobPoco.CoordSys.GetId(PlateauService.coordSysService),
                         Trimble.Ems.Definition.DataSetType.GeodeticEngineering
                         );

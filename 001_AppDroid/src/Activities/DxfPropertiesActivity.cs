@@ -172,7 +172,7 @@ namespace App.Droid.Activities
                 {
                     LoadMapOriginalFragment();
                 }
-                else if (dxfPropertiesParam.dxfConfiguration.orientation == DxfOrientation.Adjust)
+                else if (dxfPropertiesParam.dxfConfiguration.orientation == DxfOrientation.Adjusted)
                 {
                     LoadMapAdjustFragment();
                 }
@@ -222,7 +222,7 @@ namespace App.Droid.Activities
                 MapParam mapParam = new MapParam();
                 mapParam.operationType = MapOperationType.PreviewDxf;
                 mapParam.dxfConfiguration = dxfPropertiesParam.dxfConfiguration;
-                mapParam.dxfConfiguration.orientation = DxfOrientation.Adjust;
+                mapParam.dxfConfiguration.orientation = DxfOrientation.Adjusted;
 
                 Bundle bundle = new Bundle();
                 bundle.PutString(ConstValue.NavToKey, JsonConvert.SerializeObject(mapParam));
@@ -337,7 +337,7 @@ namespace App.Droid.Activities
                     {
                         SelectedOrientationItem = Resources.GetString(Resource.String.dxf_properties_original);
                     }
-                    else if (dxfPropertiesParam.dxfConfiguration.orientation == DxfOrientation.Adjust)
+                    else if (dxfPropertiesParam.dxfConfiguration.orientation == DxfOrientation.Adjusted)
                     {
                         SelectedOrientationItem = Resources.GetString(Resource.String.dxf_properties_adjust);
                     }
@@ -557,7 +557,7 @@ namespace App.Droid.Activities
                 }
                 else if (SelectedOrientationItem == Resources.GetString(Resource.String.dxf_properties_adjust))
                 {
-                    dxfPropertiesParam.dxfConfiguration.orientation = DxfOrientation.Adjust;
+                    dxfPropertiesParam.dxfConfiguration.orientation = DxfOrientation.Adjusted;
                 }
 
                 if (SelectedVisibilityItem == Resources.GetString(Resource.String.dxf_properties_on))

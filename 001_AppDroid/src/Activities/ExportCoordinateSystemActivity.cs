@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Services.Pcl;
-using Services.Pcl.Utility.DataFile;
 using Trimble.Ssi.Datamodel;
 using Trimble.Ssi.Definition;
 using Utils.Pcl;
@@ -17,7 +16,6 @@ using App.Droid.Utils;
 using Trimble.Ems.Extension;
 using Base.Droid.CustomViews;
 using Base.Droid.Activities;
-using ManageFiles = Services.Pcl.Utility.DataFile.ManageFiles;
 using Android.Content.PM;
 using Trimble.Ssi.DataModel;
 using Trimble.Ems.Definition;
@@ -25,11 +23,9 @@ using Base.Droid.Utils;
 using App.Droid.CustomViews;
 using App.Droid.Methods;
 using Base.Droid.Methods;
-using Base.Droid.Popup;
 using Newtonsoft.Json;
 using Services.Pcl.Poco;
 using Trimble.Ems.Cross;
-using SQLite.Net.Platform.XamarinAndroid;
 
 namespace App.Droid.Activities
 {

@@ -24,12 +24,8 @@ using static Android.Manifest;
 using Android.Graphics;
 using Android.Views.Animations;
 using System.Text;
-using Base.Droid.Services;
-using Base.Droid.Widgets;
 using Trimble.Ems.Cross;
 using Services.Pcl.Services;
-using Services.Pcl.Storage;
-using Services.Pcl.Model;
 using Services.Pcl.Interface;
 using Trimble.Ems.Lsi;
 using System.Globalization;
@@ -190,7 +186,7 @@ namespace App.Droid.Activities
                                     progress.Show();
                                     crs = await PlateauService.importExportService.ImportJobXMLCrsAsync(path);
                                     JudgeCrsBeforeImportData(crs, path, dataLayerName);
-                                }, needCleanData: true);
+                                });
                                 // Import resumes inside the download callback; falling through
                                 // here would import a second time with the stale CRS.
                                 return;

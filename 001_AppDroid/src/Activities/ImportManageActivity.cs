@@ -4,9 +4,7 @@ using Android.OS;
 using Android.Widget;
 using Base.Droid.Adapters;
 using Base.Droid.Methods;
-using Base.Droid.Services;
 using Base.Droid.Utils;
-using Base.Droid.Widgets;
 using System;
 using System.Collections.Generic;
 using Trimble.Ems.Cross;
@@ -110,7 +108,7 @@ namespace App.Droid.Activities
                     StartActivity(intent);
                 }
             }
-            else if (addListInfo[e.Position].textId == Resource.String.import_dxf)
+            else if (addListInfo[e.Position].textId == Resource.String.auto_cad_dxf)
             {
                 if (PlateauService.jobService.GetActiveJob() == null)
                 {
@@ -133,13 +131,13 @@ namespace App.Droid.Activities
                 intent.SetFlags(ActivityFlags.ReorderToFront | ActivityFlags.NewTask);
                 StartActivity(intent);
             }
-            else if (addListInfo[e.Position].textId == Resource.String.import_jxl)
+            else if (addListInfo[e.Position].textId == Resource.String.trimble_jxl)
             {
                 Intent intent = new Intent(this, typeof(ImportJxlActivity));
                 intent.SetFlags(ActivityFlags.ReorderToFront | ActivityFlags.NewTask);
                 StartActivity(intent);
             }
-            else if (addListInfo[e.Position].textId == Resource.String.import_rxl)
+            else if (addListInfo[e.Position].textId == Resource.String.trimble_road_design_rxl)
             {
                 Intent intent = new Intent(this, typeof(ImportRxlActivity));
                 intent.SetFlags(ActivityFlags.ReorderToFront | ActivityFlags.NewTask);

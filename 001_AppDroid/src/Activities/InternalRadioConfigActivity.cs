@@ -46,6 +46,7 @@ namespace App.Droid.Activities
         List<string> powerItems = new List<string>();
 
         InstrumentPanelBase instrumentPanel;
+        BaseRover BaseRover;
 
         private string selectedProtocolIndexItem;
         private int selectedSpeedItem;

@@ -16,8 +16,6 @@ using Services.Pcl.Poco;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Services.Pcl.Model;
-using Services.Pcl.Api;
 using Services.Pcl.Interface;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Cross;
@@ -403,7 +401,7 @@ namespace App.Droid.Activities
                     open.Visibility = ViewStates.Visible;
                 }
             }
-            else if (jobParam.operationType == JobOperationType.Create)
+            else if (jobParam.operationType == JobOperationType.New)
             {
                 var last_job_poco = PlateauService.jobService.GetJobLastOpened();
                 if (!last_job_poco.IsNullNamePoco())
@@ -442,7 +440,7 @@ namespace App.Droid.Activities
             {
                 // When creating a job, the existing definition is deleted first, so the lookup
                 // below misses and the CRS is rebuilt with default parameters.
-                if (jobParam.operationType == JobOperationType.Create)
+                if (jobParam.operationType == JobOperationType.New)
                 {
                     PlateauService.coordSysService.DeleteCoordSysByName("No datum no projection");
                 }
@@ -859,7 +857,7 @@ namespace App.Droid.Activities
         private void ok_Click(object sender, EventArgs e)
         {
             // Name checks apply only to Create. Modify and Open keep the existing, locked name.
-            if (jobParam.operationType == JobOperationType.Create)
+            if (jobParam.operationType == JobOperationType.New)
             {
                 // Stops here when the job-count limit is reached.
                 if (AtomTrialMethods.IsJobNumberExceed(this))
@@ -1126,7 +1124,7 @@ namespace App.Droid.Activities
                             // Grid scale keeps its azimuth on the job. A new job copies the last
                             // opened job's azimuth, or true north if there is none; other
                             // operations use the edited job's value.
-                            if (jobParam.operationType == JobOperationType.Create)
+                            if (jobParam.operationType == JobOperationType.New)
                             {
                                 var last_job_poco = PlateauService.jobService.GetJobLastOpened();
                                 if (last_job_poco == null)
@@ -1697,7 +1695,7 @@ namespace App.Droid.Activities
                         AcceptConfirmClose(coordSysPoco);
                     }
                 }
-                else if (jobParam.operationType == JobOperationType.Create)
+                else if (jobParam.operationType == JobOperationType.New)
                 {
                     // Confirm accept after close job success
                     AcceptConfirmClose(coordSysPoco);
@@ -1714,7 +1712,7 @@ namespace App.Droid.Activities
             if (AcceptConfirm(coordSysPoco))
             {
                 // Create returns the new job to the caller; Modify closes without a result.
-                if (jobParam.operationType == JobOperationType.Create)
+                if (jobParam.operationType == JobOperationType.New)
                 {
                     CloseJob(jobPoco);
                 }
@@ -1747,7 +1745,7 @@ namespace App.Droid.Activities
             try
             {
                 // Create job poco
-                if (jobParam.operationType == JobOperationType.Create)
+                if (jobParam.operationType == JobOperationType.New)
                 {
                     // The name checks are repeated here because this method is also reached from
                     // dialog callbacks, after ok_Click has already run.
@@ -1790,7 +1788,7 @@ namespace App.Droid.Activities
                     }
                 }
 
-                if (jobParam.operationType == JobOperationType.Create)
+                if (jobParam.operationType == JobOperationType.New)
                 {
                     // The CRS id is passed only for an existing CRS or "No datum no projection";
                     // anything else, Grid scale included, passes 0.
@@ -1832,7 +1830,7 @@ namespace App.Droid.Activities
             {
                 // If creation throws, the datasets added to the job are deleted so nothing is left
                 // orphaned.
-                if (jobParam.operationType == JobOperationType.Create)
+                if (jobParam.operationType == JobOperationType.New)
                 {
                     foreach (var dataSetId in jobPoco.DataSetList)
                     {

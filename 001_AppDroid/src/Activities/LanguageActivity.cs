@@ -160,7 +160,7 @@ namespace App.Droid.Activities
                 int index = languageList.SelectedDataList.FirstOrDefault().Control.Tag.ToInt();
                 string selectLanguage = this.Resources.GetStringArray(Resource.Array.LanguageChoice)[index];
                 PlateauService.historyService.SetHistoryCurLanguageData(new HistoryCurLanguagePoco { selectLanguage = selectLanguage });
-                AtomTypeParseMethods.SetCurrentLanguage(Resources, CurrentLanguage, selectLanguage);
+                AtomTypeParseMethods.SetCurrentLanguage(Resources, CurrentLanguage.language, selectLanguage);
                 // 返回的界面
                 Intent.SetFlags(ActivityFlags.NoAnimation | ActivityFlags.NoHistory | ActivityFlags.NewTask | ActivityFlags.SingleTop);
                 StartActivity(Intent);

@@ -133,7 +133,7 @@ namespace App.Droid.Activities
                     return true;
                 }, null);
                 return true;
-            }, null, ok_str: Resource.String.popupMenu_Trial);
+            }, null, okId: Resource.String.popupMenu_Trial);
         }
 
         private string beforeText = "";
@@ -268,7 +268,7 @@ namespace App.Droid.Activities
                         if (x.IsCompleted && x.Status == TaskStatus.RanToCompletion)
                     {
                         //服务器不允许授权
-                        if (x.Result != RetLicenseStatus.eNullError)
+                        if (x.Result != RetLicenseStatus.Ok)
                         {
                             BasePopupMethods.AlertOK(this, AtomTypeParseMethods.GetErrorMsgByRetLicenseStatus(x.Result));
                         }

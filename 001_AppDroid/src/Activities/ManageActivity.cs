@@ -10,7 +10,6 @@ using Android.Util;
 using Android.Support.V4.View;
 using Base.Droid.Methods;
 using Base.Droid.Utils;
-using Base.Droid.Widget;
 using System.Collections.Generic;
 using App.Droid.Methods;
 using App.Droid.Utils;
@@ -367,7 +366,7 @@ namespace App.Droid.Activities
                 {
                     typeActivity = this.GetType(),
                     viewRoverConfigurationsType = ViewRoverConfigurationsType.ViewOnly,
-                    roverBaseType = BaseRover.ROVER
+                    roverBaseType = BaseRover.Rover
                 }));
             this.StartActivity(intent);
         }

@@ -8,7 +8,6 @@ using Android.Widget;
 using Trimble.Ems.Lsi;
 using System.Collections.Generic;
 using System.Linq;
-using Base.Droid.Services;
 using Newtonsoft.Json;
 using Base.Droid.Utils;
 using Services.Pcl.Poco;

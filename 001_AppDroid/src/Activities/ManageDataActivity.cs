@@ -8,9 +8,10 @@ using System;
 using System.Collections.Generic;
 using Trimble.Ems.Bsi.Sensors;
 using Trimble.Ems.Cross;
+using App.Droid.Methods;
+using Base.Droid.Methods;
 using static App.Droid.Methods.AtomActionBarMethods;
 using static App.Droid.Methods.AtomNavMethods;
-using static Base.Droid.Methods.BaseNavMethods;
 using static Base.Droid.Methods.BasePopupMethods;
 using static Base.Droid.Methods.BaseViewMethods;
 using static Base.Droid.Methods.BaseDisposeMethods;
@@ -52,7 +53,7 @@ namespace App.Droid.Activities
             // ActionBar can be null depending on the theme, so the title is set only when one
             // exists.
             if (ActionBar != null)
-                SetTitle(ActionBar, Resources.GetString(Resource.String.button_impFile_Text),
+                AtomActionBarMethods.SetTitle(ActionBar, Resources.GetString(Resource.String.button_impFile_Text),
                     PlateauService.jobService.ActiveJob);
         }
 
@@ -148,7 +149,7 @@ namespace App.Droid.Activities
                 // jobPocos still matching the row order at that time.
                 acts = new List<Action>() { () =>
                                                              {
-                                                                 StartDataPointsActivity(this, new ViewPointsParam { viewPointsType = ViewPointsType.ViewOnlySelectedJob, jobPoco = jobPocos[e.Position] });
+                                                                 AtomNavMethods.StartDataPointsActivity(this, new ViewPointsParam { viewPointsType = ViewPointsType.ViewOnlySelectedJob, jobPoco = jobPocos[e.Position] });
                                                              },                                                            
                                                              () =>
                                                              {
@@ -203,7 +204,7 @@ namespace App.Droid.Activities
                                                                        Resources.GetString(Resource.String.button_viewAlignments_Text)};
                 acts = new List<Action>() { () =>
                                                              {
-                                                                 StartDataPointsActivity(this, new ViewPointsParam { viewPointsType = ViewPointsType.ViewOnlySelectedJob, jobPoco = jobPocos[e.Position] });
+                                                                 AtomNavMethods.StartDataPointsActivity(this, new ViewPointsParam { viewPointsType = ViewPointsType.ViewOnlySelectedJob, jobPoco = jobPocos[e.Position] });
                                                              },                                                            
                                                              () =>
                                                              {
@@ -238,7 +239,7 @@ namespace App.Droid.Activities
 
             // Shows the choices as a selection popup with an empty title; picking an entry runs
             // its matching action.
-            AlertSelect(this, strs, acts, "", null);            
+            BasePopupMethods.AlertSelect(this, strs, acts, "", null);            
         }
         #endregion
     }

@@ -8,9 +8,10 @@ using System.Collections.Generic;
 using Trimble.Ems.Cross;
 using Android.OS;
 using Android.Content;
+using App.Droid.Methods;
+using Base.Droid.Methods;
 using static App.Droid.Methods.AtomActionBarMethods;
 using static App.Droid.Methods.AtomNavMethods;
-using static Base.Droid.Methods.BaseNavMethods;
 using static Base.Droid.Methods.BasePopupMethods;
 using static Base.Droid.Methods.BaseViewMethods;
 using static Base.Droid.Methods.BaseDisposeMethods;
@@ -64,7 +65,7 @@ namespace App.Droid.Activities
         {
             base.OnResume();
             if (ActionBar != null)
-                SetTitle(ActionBar, Resources.GetString(Resource.String.button_configure_manage_Text),
+                AtomActionBarMethods.SetTitle(ActionBar, Resources.GetString(Resource.String.button_configure_manage_Text),
                     PlateauService.jobService.ActiveJob);
         }
 
@@ -83,7 +84,7 @@ namespace App.Droid.Activities
 
         protected override void DestroyObjects()
         {
-            DisposeAdapter(roverBaseTypeAdapter);
+            BaseDisposeMethods.DisposeAdapter(roverBaseTypeAdapter);
         }
 
         protected override void FindViews()
@@ -107,9 +108,9 @@ namespace App.Droid.Activities
 
             // Clears first so repeated initialization does not duplicate the two entries; index 0
             // is rover and index 1 is base.
-            CollectionViewClear(RoverBaseTypeItems, roverBaseTypeAdapter);//clear spinner
-            CollectionViewAdd(RoverBaseTypeItems, roverBaseTypeAdapter, Resources.GetString(Resource.String.roverBaseType_rover));
-            CollectionViewAdd(RoverBaseTypeItems, roverBaseTypeAdapter, Resources.GetString(Resource.String.roverBaseType_base));
+            BaseCollectionMethods.CollectionViewClear(RoverBaseTypeItems, roverBaseTypeAdapter);//clear spinner
+            BaseCollectionMethods.CollectionViewAdd(RoverBaseTypeItems, roverBaseTypeAdapter, Resources.GetString(Resource.String.roverBaseType_rover));
+            BaseCollectionMethods.CollectionViewAdd(RoverBaseTypeItems, roverBaseTypeAdapter, Resources.GetString(Resource.String.roverBaseType_base));
 
         }
 
@@ -166,7 +167,7 @@ namespace App.Droid.Activities
         private void roverBaseConfigs_ItemLongClick(object sender, Android.Widget.AdapterView.ItemLongClickEventArgs e)
         {
             selectedPosition = e.Position;
-            AlertSelect(this, new List<string>() { (Resources.GetString(Resource.String.button_delete)) },
+            BasePopupMethods.AlertSelect(this, new List<string>() { (Resources.GetString(Resource.String.button_delete)) },
                                        new List<Action>() {
                                                                    () =>
                                                                    {
@@ -212,11 +213,11 @@ namespace App.Droid.Activities
             {
                 if (SelectedRoverBaseTypeItem == Resources.GetString(Resource.String.roverBaseType_rover))
                 {
-                    AlertOK(this, Resource.String.button_selectedRoverConfigUsedByProject);
+                    BasePopupMethods.AlertOK(this, Resource.String.button_selectedRoverConfigUsedByProject);
                 }
                 else
                 {
-                    AlertOK(this, Resource.String.button_selectedBaseConfigUsedByProject);
+                    BasePopupMethods.AlertOK(this, Resource.String.button_selectedBaseConfigUsedByProject);
                 }
             }
         }
@@ -257,7 +258,7 @@ namespace App.Droid.Activities
             {
                 // The type and list change only when the spinner accepts the index; otherwise the
                 // previous selection and rows stay.
-                if (SetSpinnerSelection(roverBaseType, GetConstIndex(RoverBaseTypeItems, value)))//rover base spinner
+                if (BaseViewMethods.SetSpinnerSelection(roverBaseType, BaseCollectionMethods.GetConstIndex(RoverBaseTypeItems, value)))//rover base spinner
                 {
                     selectedRoverBaseTypeItem = value;
                     // pocos stays null for a value matching neither label, and then the rows are

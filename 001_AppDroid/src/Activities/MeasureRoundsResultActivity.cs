@@ -9,10 +9,8 @@ using App.Droid.Methods;
 using App.Droid.Utils;
 using Base.Droid.Activities;
 using Base.Droid.Methods;
-using Base.Droid.Services;
 using Base.Droid.Utils;
 using Newtonsoft.Json;
-using Services.Pcl.Data;
 using Services.Pcl.Poco;
 using Services.Pcl.Utils;
 using System;
@@ -143,7 +141,7 @@ namespace App.Droid.Activities
                     SelectedRoundItem = RoundItems[0];
 
                     // isGridCoor is filled here and later used when the averaged points are saved.
-                    crs = AtomMiscMethods.GetCrs(jobPoco, out isGridCoor, false);
+                    crs = AtomMiscMethods.GetCrs(jobPoco, ref isGridCoor, false);
                 }
             }
             catch (Exception e)
@@ -248,7 +246,7 @@ namespace App.Droid.Activities
 
                         // Interior angle between the two azimuths, measured left or right as the
                         // traverse settings say.
-                        param.TraversePoint.Interior = PlateauService.surveyService.GetTraverseSettings().TurnAngleType == TurnAngleType.Left ?  
+                        param.TraversePoint.Interior = PlateauService.surveyService.GetTraverseSettings().TurnAngleType == TurnAngleType.LeftAngle ?  
                             PlateauService.opticalAlgorithService.CalcLeftInteriorByTwoAzimuth(backsightAzimuth, foresightAzimuth) : PlateauService.opticalAlgorithService.CalcRightInteriorByTwoAzimuth(backsightAzimuth, foresightAzimuth);
 
                         Intent intent = new Intent(this, param.typeActivity);

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using App.Droid.Interfaces;
 using App.Droid.Methods;
 using App.Droid.Utils;
 using Base.Droid.Activities;

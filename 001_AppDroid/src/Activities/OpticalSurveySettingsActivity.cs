@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using App.Droid.Interfaces;
 using App.Droid.Methods;
 using App.Droid.Utils;
 using Base.Droid.Activities;

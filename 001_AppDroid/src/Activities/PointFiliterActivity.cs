@@ -9,10 +9,9 @@ using Newtonsoft.Json;
 using Services.Pcl.Utils;
 using System;
 using Trimble.Ems.Definition;
+using App.Droid.Methods;
 using static App.Droid.Methods.AtomActionBarMethods;
-using static App.Droid.Methods.AtomStyleMethods;
 using static Base.Droid.Methods.BaseDisposeMethods;
-using static Base.Droid.Methods.BaseNavMethods;
 using static Base.Droid.Methods.BasePopupMethods;
 using static Base.Droid.Methods.BaseViewMethods;
 
@@ -45,7 +44,7 @@ namespace App.Droid.Activities
         protected override void Initialize()
         {
             if (ActionBar != null)
-                SetTitle(ActionBar, Resources.GetString(Resource.String.dataType_arc),
+                AtomActionBarMethods.SetTitle(ActionBar, Resources.GetString(Resource.String.dataType_arc),
                     PlateauService.jobService.ActiveJob);
 
             // The caller must pass a PointParam as JSON under NavToKey; GetFragment reads it to

@@ -25,7 +25,6 @@ using Android.App.Admin;
 using Trimble.Ems.Bsi.Sensors;
 using Trimble.Ems.Bsi.SpectraPrecisionReceiver;
 using Base.Droid.Adapters;
-using Services.Pcl.OpenNTrip;
 using static Trimble.Ems.Cross.Log;
 
 namespace App.Droid.Activities

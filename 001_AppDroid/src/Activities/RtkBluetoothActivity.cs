@@ -16,7 +16,7 @@ using Android.Content;
 using Newtonsoft.Json;
 using App.Droid.Methods;
 using Base.Droid.Utils;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 using System.Linq;
 using Trimble.Ems.Definition;
 
@@ -141,7 +141,7 @@ namespace App.Droid.Activities
 
 			// The internal-receiver Bluetooth case shows the rover device list and actions; every
 			// other case shows only the base format table.
-			if (param.baseRover == BaseRover.BaseReceiverInternalBT)
+			if (param.baseRover == BaseRover.Base)
 			{
 				baseLayout.Visibility = ViewStates.Gone;
 				bluetoothDevices.Visibility = ViewStates.Visible;
@@ -173,7 +173,7 @@ namespace App.Droid.Activities
 					// Rover formats are offered for the internal receiver and base formats
 					// otherwise, with RTCM 2.1, 2.2 and 2.3 always filtered out.
 					BaseCollectionMethods.CollectionViewAddRange(BroadcastFormatItems, broadcastFormatAdapter,
-						(param.baseRover == BaseRover.BaseReceiverInternalBT
+						(param.baseRover == BaseRover.Base
 						? gnssCapability.SupportedBluetoothRoverDataFormats.ToList()
 						: gnssCapability.SupportedBluetoothBaseDataFormats.ToList())
 						.Where(t => t != CorrectionDataFormatString.RTCM21 && t != CorrectionDataFormatString.RTCM22 && t != CorrectionDataFormatString.RTCM23)
@@ -193,7 +193,7 @@ namespace App.Droid.Activities
 					SelectedBroadcastFormatItem = poco.RtkBluetooth.BroadcastFormat;
 				}
 
-				if (param.baseRover == BaseRover.BaseReceiverInternalBT && poco != null && poco.RtkBluetooth != null)
+				if (param.baseRover == BaseRover.Base && poco != null && poco.RtkBluetooth != null)
 				{
 					if (poco.RtkBluetooth.Devices != null)
 					{
@@ -270,7 +270,7 @@ namespace App.Droid.Activities
 			poco = new RtkRtxPoco();
 			poco.LinkParameterType = LinkParameterType.BSI;
 			// The source type is set from param.baseRover, just as in the rover handler.
-			poco.CorrectionDataSourceType = param.baseRover == BaseRover.BaseReceiverInternalBT ? CorrectionDataSourceType.InternalReceiverBluetooth : CorrectionDataSourceType.ExternalReceiverBluetooth;
+			poco.CorrectionDataSourceType = param.baseRover == BaseRover.Base ? CorrectionDataSourceType.InternalReceiverBluetooth : CorrectionDataSourceType.ExternalReceiverBluetooth;
 			poco.RtkBluetooth = new RtkBluetoothPoco();
 			poco.RtkBluetooth.BroadcastFormat = SelectedBroadcastFormatItem;
 
@@ -382,7 +382,7 @@ namespace App.Droid.Activities
 
 				poco = new RtkRtxPoco();
 				poco.LinkParameterType = LinkParameterType.BSI;
-				poco.CorrectionDataSourceType = param.baseRover == BaseRover.BaseReceiverInternalBT ? CorrectionDataSourceType.InternalReceiverBluetooth : CorrectionDataSourceType.ExternalReceiverBluetooth;
+				poco.CorrectionDataSourceType = param.baseRover == BaseRover.Base ? CorrectionDataSourceType.InternalReceiverBluetooth : CorrectionDataSourceType.ExternalReceiverBluetooth;
 				poco.RtkBluetooth = new RtkBluetoothPoco();
 				// Every listed device is returned, not only the selected one. Name and MAC are
 				// split back out of the combined display text, so that text format must

@@ -82,7 +82,7 @@ namespace App.Droid.Activities
             {
                 // The field and the layout change only when SetSpinnerSelection reports success. A
                 // value the spinner cannot select leaves the previous selection in place.
-                if (this.linkType.SetSpinnerSelection(GetConstIndex(LinkTypeItems, value)))
+                if (this.linkType.SetSpinnerSelection(BaseCollectionMethods.GetConstIndex(LinkTypeItems, value)))
                 {
                     selectedLinkTypeItem = value;
                     // The phone data link shows the APN, PIN and GPRS login rows. The internet
@@ -119,7 +119,7 @@ namespace App.Droid.Activities
             {
                 // The new protocol is stored before the capability check. When no capability was
                 // read, the mount point row and the format list stay as they were.
-                if (this.protocolType.SetSpinnerSelection(GetConstIndex(ProtocolTypeItems, value)))
+                if (this.protocolType.SetSpinnerSelection(BaseCollectionMethods.GetConstIndex(ProtocolTypeItems, value)))
                 {
                     selectedProtocolTypeItem = value;
 
@@ -132,7 +132,7 @@ namespace App.Droid.Activities
                     // NTRIP shows the mount point row and lists the receiver's NTRIP rover
                     // formats. Only rovers ever get NTRIP, because InitFields adds it for Rover
                     // alone.
-                    if (selectedProtocolTypeItem == RtkNetworkProtocolType.NTRIP)
+                    if (selectedProtocolTypeItem == RtkNetworkProtocolType.Ntrip)
                     {
                         this.mountPointLayout.Visibility = ViewStates.Visible;
                         BroadcastFormatItems.CollectionViewClear(broadcastFormatAdapter);
@@ -192,7 +192,7 @@ namespace App.Droid.Activities
             get { return selectedMountPointItem; }
             set
             {
-                if (this.mountPoint.SetSpinnerSelection(GetConstIndex(MountPointItems, value)))
+                if (this.mountPoint.SetSpinnerSelection(BaseCollectionMethods.GetConstIndex(MountPointItems, value)))
                 {
                     selectedMountPointItem = value;
                 }
@@ -216,7 +216,7 @@ namespace App.Droid.Activities
             get { return selectedBroadcastFormatItem; }
             set
             {
-                if (this.broadcastFormat.SetSpinnerSelection(GetConstIndex(BroadcastFormatItems, value)))
+                if (this.broadcastFormat.SetSpinnerSelection(BaseCollectionMethods.GetConstIndex(BroadcastFormatItems, value)))
                 {
                     selectedBroadcastFormatItem = value;
                 }
@@ -351,7 +351,7 @@ namespace App.Droid.Activities
             ProtocolTypeItems.CollectionViewClear(protocolTypeAdapter);
             if (param.baseRover == BaseRover.Rover)
             {
-                ProtocolTypeItems.CollectionViewAdd(protocolTypeAdapter, RtkNetworkProtocolType.NTRIP);
+                ProtocolTypeItems.CollectionViewAdd(protocolTypeAdapter, RtkNetworkProtocolType.Ntrip);
             }
 
             ProtocolTypeItems.CollectionViewAdd(protocolTypeAdapter, RtkNetworkProtocolType.IP);
@@ -441,12 +441,12 @@ namespace App.Droid.Activities
                 // which is the reverse of the mapping in ok_Click.
                 SelectedProtocolTypeItem = param.rtkRtxPoco.CorrectionDataSourceType
                     == CorrectionDataSourceType.IpBase
-                            ? RtkNetworkProtocolType.NTRIP
+                            ? RtkNetworkProtocolType.Ntrip
                             : RtkNetworkProtocolType.IP;
 
                 // The mount point list saved last time is restored as is, so the user can confirm
                 // without fetching from the caster again.
-                if (SelectedProtocolTypeItem == RtkNetworkProtocolType.NTRIP)
+                if (SelectedProtocolTypeItem == RtkNetworkProtocolType.Ntrip)
                 {
                     MountPointItems.CollectionViewClear(mountPointAdapter);
                     MountPointItems.CollectionViewAddRange(mountPointAdapter, poco.RtkNetwork.MountPoint);
@@ -645,7 +645,7 @@ namespace App.Droid.Activities
                 }
 
                 //為ntrip時，確認MountPoint的內容
-                if (SelectedProtocolTypeItem == RtkNetworkProtocolType.NTRIP &&
+                if (SelectedProtocolTypeItem == RtkNetworkProtocolType.Ntrip &&
                     this.mountPoint.Adapter.Count == 0)
                 {
                     BasePopupMethods.AlertOK(this, Resource.String.PLEASE_SELECT_APPLICABLE_VALUE);
@@ -666,7 +666,7 @@ namespace App.Droid.Activities
                 poco.LinkParameterType = Methods.AtomTypeParseMethods.GetLinkParameterType(this.Resources, SelectedLinkTypeItem);
                 // NTRIP becomes IpBase. Direct IP becomes OwnNetwork for a rover and Hybrid for a
                 // base. LoadRtkNetworkPoco relies on this mapping.
-                poco.CorrectionDataSourceType = SelectedProtocolTypeItem == RtkNetworkProtocolType.NTRIP
+                poco.CorrectionDataSourceType = SelectedProtocolTypeItem == RtkNetworkProtocolType.Ntrip
                                         ? CorrectionDataSourceType.IpBase
                                         : (param.baseRover == BaseRover.Rover
                                             ? CorrectionDataSourceType.OwnNetwork
@@ -691,7 +691,7 @@ namespace App.Droid.Activities
                     poco.RtkNetwork.GprsPassword = this.gprsPassword.Text.Trim();
                 }
 
-                if (SelectedProtocolTypeItem == RtkNetworkProtocolType.NTRIP)
+                if (SelectedProtocolTypeItem == RtkNetworkProtocolType.Ntrip)
                 {
                     // The whole mount point list is stored with the choice, so reopening the
                     // screen can repopulate the spinner.

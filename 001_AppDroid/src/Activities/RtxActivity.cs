@@ -280,7 +280,7 @@ namespace App.Droid.Activities
         /// </summary>
         protected override void InitFields()
         {
-            this.progressCancel = new Base.Droid.CustomViews.ProgressDialogView(this, Resource.String.AndroidProgressDialogMessageAlert, isCircle: true);
+            this.progressCancel = new Base.Droid.CustomViews.ProgressDialogView(this, Resource.String.AndroidProgressDialogMessageAlert);
         }
         /// <summary>
         /// Initialize Configuration

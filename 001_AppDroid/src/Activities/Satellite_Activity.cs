@@ -19,7 +19,6 @@ using App.Droid.Methods;
 using App.Droid.Utils;
 using Base.Droid.CustomViews;
 using Base.Droid.Methods;
-using Services.Pcl.Base;
 using Trimble.Ems.Cross;
 using Trimble.Ems.Definition;
 using Trimble.Ssi.Interfaces.Gnss.Satellites;

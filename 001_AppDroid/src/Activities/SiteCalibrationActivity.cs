@@ -105,7 +105,7 @@ namespace App.Droid.Activities
                 // In edit mode the custom action bar with the preview action is not installed.
                 if (siteCalibrationParam.type != OperationType.Edit)
                 {
-                    actionViewList = BaseActionBarMethods.setActionBarCustomView(this, ActionBar, Resource.String.site_calibration, actions);
+                    actionViewList = BaseActionBarMethods.setActionBarCustomView(this, ActionBar, Resource.Layout.action_preview, actions);
                 }
             }
             base.Initialize();

@@ -18,13 +18,11 @@ using Services.Pcl.Poco;
 using Trimble.Ems.Lsi;
 using Trimble.Ssi.Interfaces.Common.Portable.Dal;
 using Trimble.Ssi.Core.Portable.Utils.Exception;
-using AppBase.Droid.Methods;
 using Base.Droid.Activities;
 using Java.Lang;
 using Trimble.Ems.Calculation;
 
 using App.Droid.Adapters;
-using App.Droid.Cells;
 using App.Droid.Methods;
 using App.Droid.Utils;
 

@@ -151,6 +151,7 @@ namespace App.Droid.Activities
                 PlateauService.targetService = Trimble.Ems.PlatBase.GetService<Services.Pcl.Interface.ITargetService>();
                 PlateauService.opticalAlgorithService = Trimble.Ems.PlatBase.GetService<Services.Pcl.Interface.IOpticalAlgorithmService>();
                 PlateauService.dataEnvironmentService = Trimble.Ems.PlatBase.GetService<Services.Pcl.Interface.IDataEnvironmentService>();
+                PlateauService.historyService = Trimble.Ems.PlatBase.GetService<Services.Pcl.Interface.IHistoryService>();
 
                 // Unit and decimal count are copied into statics at startup, so a change to system
                 // settings made later does not reach them through this path.

@@ -40,6 +40,9 @@ namespace App.Droid.Activities
     {
         private FrameLayout positionLayout;
         private App.Droid.CustomViews.StakeoutNavigation stakeoutNavigation;
+        private GuideArrowHorizontal guideArrowHorizontal = new GuideArrowHorizontal();
+        private GuideArrowVertical guideArrowVertical = new GuideArrowVertical();
+        private GuideArrow guideArrowCompass = new GuideArrow();
         private ScrollView operationLayout;
         private TableRow nameRow;
         private TextView name;

@@ -929,6 +929,23 @@ namespace App.Droid.Activities
 		}
 
 		/// <summary>
+		/// The measured position becomes the observed point, and navigation guides from it to the
+		/// target point of the current station and offset.
+		/// </summary>
+		private void StartStakeout(PointPoco position)
+		{
+			observedPoint = position;
+			targetPoint = param.isRoad ? CalcRoadTargetPoint() : CalcAlignmentTargetPoint();
+			stakeoutNavigation.CurrentPoint = observedPoint;
+			stakeoutNavigation.TargetPoint = targetPoint;
+			stakeoutNavigation.StationPoint = stationSetup.station;
+			stakeoutNavigation.SetNavigation();
+			SetStakeoutTargetVisible(false);
+			SetStakeoutOperVissible(false);
+			SetStakeoutDirectionVisible(true);
+		}
+
+		/// <summary>
 		/// The face alternates between Face1 and Face2 on each call.
 		/// </summary>
 		private void ChangeFace()

@@ -9,6 +9,7 @@ using Android.Widget;
 using App.Droid.CustomViews;
 using App.Droid.Fragments;
 using App.Droid.Methods;
+using App.Droid.Utils;
 using Base.Droid.CustomViews;
 using Base.Droid.Methods;
 using Base.Droid.Utils;
@@ -19,7 +20,7 @@ using System.Globalization;
 using System.Threading;
 using Trimble.Ems.Base;
 using Trimble.Ems.Bsi.Sensors;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Lsi;
 using Trimble.Ems.Units;
@@ -32,19 +33,15 @@ using static App.Droid.Methods.AtomActionBarMethods;
 using static App.Droid.Methods.AtomMiscMethods;
 using static App.Droid.Methods.AtomNavMethods;
 using static App.Droid.Methods.AtomPositionMethods;
-using static App.Droid.Methods.AtomTransformCoordinateMethods;
 using static App.Droid.Methods.AtomTrialMethods;
 using static App.Droid.Methods.AtomValidateMethods;
-using static App.Droid.Methods.AtomViewListMethods;
 using static App.Droid.Methods.AtomViewMethods;
 using static App.Droid.Utils.PlateauService;
 using static Base.Droid.Methods.BaseActionBarMethods;
 using static Base.Droid.Methods.BaseDisposeMethods;
 using static Base.Droid.Methods.BaseMiscMethods;
 using static Base.Droid.Methods.BasePopupMethods;
-using static Base.Droid.Methods.BaseTransformCoordinateMethods;
 using static Base.Droid.Methods.BaseValidateMethods;
-using static Base.Droid.Methods.BaseViewListMethods;
 using static Base.Droid.Methods.BaseViewMethods;
 
 namespace App.Droid.Activities
@@ -153,7 +150,7 @@ namespace App.Droid.Activities
             if (this.ActionBar != null)
             {
                 string title = string.Empty;
-                if (param.lineType == LineType.Line)
+                if (param.lineType == LineType.StraightLine)
                 {
                     title = this.Resources.GetString(Resource.String.main_stakeout_line);
                 }
@@ -165,13 +162,13 @@ namespace App.Droid.Activities
                 {
                     title = this.Resources.GetString(Resource.String.main_stakeout_transition);
                 }
-                SetTitle(this.ActionBar, title, jobService.ActiveJob ?? null);
+                AtomActionBarMethods.SetTitle(this.ActionBar, title, jobService.ActiveJob ?? null);
                 actions = new List<CustomViewAction>()
                 {
                     new CustomViewAction(Resource.Drawable.ic_action_settings, new EventHandler(ShowStakeoutSettings)),
                     new CustomViewAction(Resource.Drawable.ic_action_map, new EventHandler(ShowMap))
                 };
-                actionViewList = setActionBarCustomView(this, this.ActionBar, Resource.Layout.actionbar_show_name_uncenter, actions);
+                actionViewList = BaseActionBarMethods.setActionBarCustomView(this, this.ActionBar, Resource.Layout.actionbar_show_name_uncenter, actions);
             }
             InitPositionReport();
             InitCameraAndBubbleLeveling();
@@ -468,12 +465,12 @@ namespace App.Droid.Activities
                 jobPoco = jobService.GetActiveJob();
                 if (jobPoco != null)
                 {
-                    crs = GetCrs(jobPoco, ref isGridCoor, true, stakeoutNavigation);
+                    crs = AtomMiscMethods.GetCrs(jobPoco, ref isGridCoor, true, stakeoutNavigation);
                     UpdateStakeoutView();
                 }
                 else
                 {
-                    AlertOK(this, Resource.String.Common_No_Active_Job);
+                    BasePopupMethods.AlertOK(this, Resource.String.Common_No_Active_Job);
                 }
             }
             catch (Exception ex)
@@ -492,7 +489,7 @@ namespace App.Droid.Activities
         /// </summary>
         private void LoadLastSaved()
         {
-            if (param.lineType == LineType.Line)
+            if (param.lineType == LineType.StraightLine)
             {
                 if (jobPoco.LastStakeoutLine.Id != -1)
                 {
@@ -570,7 +567,7 @@ namespace App.Droid.Activities
                     if (stakeoutNavigation.CurrentPoint != null)
                     {
                         double station = 0;
-                        if (param.lineType == LineType.Line)
+                        if (param.lineType == LineType.StraightLine)
                         {
                             station = stakeoutService.GetLineRealtimeStation(linePoco, stakeoutNavigation.CurrentPoint);
                             toCurrentStation.DistanceText = station.ToString(CultureInfo.InvariantCulture);
@@ -693,21 +690,21 @@ namespace App.Droid.Activities
 
         private void SetStakeoutTargetVisible(bool visible)
         {
-            nameRow.Visibility = GetVisblility(visible);
-            stationLeft.Visibility = GetVisblility(visible);
-            stationRight.Visibility = GetVisblility(visible);
-            designElevationRow.Visibility = GetVisblility(visible);
-            northRow.Visibility = GetVisblility(visible);
-            eastRow.Visibility = GetVisblility(visible);
-            toleranceRow.Visibility = GetVisblility(visible);
+            nameRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            stationLeft.Visibility = BaseViewMethods.GetVisblility(visible);
+            stationRight.Visibility = BaseViewMethods.GetVisblility(visible);
+            designElevationRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            northRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            eastRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            toleranceRow.Visibility = BaseViewMethods.GetVisblility(visible);
         }
 
         private void SetStakeoutOperVissible(bool visible)
         {
-            start.Visibility = GetVisblility(visible);
-            end.Visibility = GetVisblility(!visible);
-            endAndSave.Visibility = GetVisblility(!visible);
-            measure.Visibility = GetVisblility(!visible);
+            start.Visibility = BaseViewMethods.GetVisblility(visible);
+            end.Visibility = BaseViewMethods.GetVisblility(!visible);
+            endAndSave.Visibility = BaseViewMethods.GetVisblility(!visible);
+            measure.Visibility = BaseViewMethods.GetVisblility(!visible);
         }
 
         /// <summary>
@@ -720,40 +717,40 @@ namespace App.Droid.Activities
             {
                 if (guideType == StakeoutGuideType.Direction)
                 {
-                    toNorthRow.Visibility = GetVisblility(visible);
-                    toEastRow.Visibility = GetVisblility(visible);
-                    forwardBackwardRow.Visibility = GetVisblility(!visible);
-                    leftRightRow.Visibility = GetVisblility(!visible);
+                    toNorthRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                    toEastRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                    forwardBackwardRow.Visibility = BaseViewMethods.GetVisblility(!visible);
+                    leftRightRow.Visibility = BaseViewMethods.GetVisblility(!visible);
                 }
                 else if (guideType == StakeoutGuideType.Orient)
                 {
-                    toNorthRow.Visibility = GetVisblility(!visible);
-                    toEastRow.Visibility = GetVisblility(!visible);
-                    forwardBackwardRow.Visibility = GetVisblility(visible);
-                    leftRightRow.Visibility = GetVisblility(visible);
+                    toNorthRow.Visibility = BaseViewMethods.GetVisblility(!visible);
+                    toEastRow.Visibility = BaseViewMethods.GetVisblility(!visible);
+                    forwardBackwardRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                    leftRightRow.Visibility = BaseViewMethods.GetVisblility(visible);
                 }
             }
             else
             {
-                toNorthRow.Visibility = GetVisblility(visible);
-                toEastRow.Visibility = GetVisblility(visible);
-                forwardBackwardRow.Visibility = GetVisblility(visible);
-                leftRightRow.Visibility = GetVisblility(visible);
+                toNorthRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                toEastRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                forwardBackwardRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                leftRightRow.Visibility = BaseViewMethods.GetVisblility(visible);
             }
-            toCurrentStationRow.Visibility = GetVisblility(visible);
-            toLineOffsetRow.Visibility = GetVisblility(visible);
-            toTargetOffsetRow.Visibility = GetVisblility(visible);
-            toUpRow.Visibility = GetVisblility(visible);
-            stakeoutNavigation.Visibility = GetVisblility(visible);
-            positionLayout.Visibility = GetVisblility(!visible);
+            toCurrentStationRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            toLineOffsetRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            toTargetOffsetRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            toUpRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            stakeoutNavigation.Visibility = BaseViewMethods.GetVisblility(visible);
+            positionLayout.Visibility = BaseViewMethods.GetVisblility(!visible);
         }
 
         private void SetStakeoutEnable(bool enable)
         {
             station.Enabled = enable;
             offset.Enabled = enable;
-            SwitchViewPaddingAndBackground(station, enable, Resource.Drawable.common_edittext, Resource.Color.common_text_bg_primary, 0, 0, 10, 0);
-            SwitchViewPaddingAndBackground(offset, enable, Resource.Drawable.common_edittext, Resource.Color.common_text_bg_primary, 0, 0, 10, 0);
+            AtomViewMethods.SwitchViewPaddingAndBackground(station, enable, Resource.Drawable.common_edittext, Resource.Color.common_text_bg_primary, 0, 0, 10, 0);
+            AtomViewMethods.SwitchViewPaddingAndBackground(offset, enable, Resource.Drawable.common_edittext, Resource.Color.common_text_bg_primary, 0, 0, 10, 0);
         }
 
         protected override void InitViews()
@@ -776,17 +773,17 @@ namespace App.Droid.Activities
 
         private void SelectFromList_Click(object sender, EventArgs e)
         {
-            if (param.lineType == LineType.Line)
+            if (param.lineType == LineType.StraightLine)
             {
-                StartDataLinesActivity(this, new ViewLinesParam() { typeActivity = GetType(), viewLinesType = ViewLinesType.ViewAndSelect, jobPoco = jobPoco }, AtomRequestCode.stakeout_line_select_from_list);
+                AtomNavMethods.StartDataLinesActivity(this, new ViewLinesParam() { typeActivity = GetType(), viewLinesType = ViewLinesType.ViewAndSelect, jobPoco = jobPoco }, AtomRequestCode.stakeout_line_select_from_list);
             }
             else if (param.lineType == LineType.Arc)
             {
-                StartDataArcsActivity(this, new ViewArcsParam() { typeActivity = GetType(), viewArcsType = ViewArcsType.ViewAndSelect, jobPoco = jobPoco }, AtomRequestCode.stakeout_arc_select_from_list);
+                AtomNavMethods.StartDataArcsActivity(this, new ViewArcsParam() { typeActivity = GetType(), viewArcsType = ViewArcsType.ViewAndSelect, jobPoco = jobPoco }, AtomRequestCode.stakeout_arc_select_from_list);
             }
             else if (param.lineType == LineType.Transition)
             {
-                StartDataTransitionsActivity(this, new ViewTransitionsParam() { typeActivity = GetType(), viewTransitionsType = ViewTransitionsType.ViewAndSelect, jobPoco = jobPoco }, AtomRequestCode.stakeout_transition_select_from_list);
+                AtomNavMethods.StartDataTransitionsActivity(this, new ViewTransitionsParam() { typeActivity = GetType(), viewTransitionsType = ViewTransitionsType.ViewAndSelect, jobPoco = jobPoco }, AtomRequestCode.stakeout_transition_select_from_list);
             }
         }
 
@@ -795,7 +792,7 @@ namespace App.Droid.Activities
             Intent intent = new Intent(this, typeof(MapActivity));
             intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new MapParam() { typeActivity = GetType(), operationType = MapOperationType.SelectGeometry }));
             int requestCode = 0;
-            if (param.lineType == LineType.Line)
+            if (param.lineType == LineType.StraightLine)
             {
                 requestCode = AtomRequestCode.stakeout_line_select_from_map;
             }
@@ -832,7 +829,7 @@ namespace App.Droid.Activities
 
         private void ChangeTargePointCoordinate()
         {
-            if (param.lineType == LineType.Line)
+            if (param.lineType == LineType.StraightLine)
             {
                 ChangeLineTargetPointCoordinate();
             }
@@ -914,7 +911,7 @@ namespace App.Droid.Activities
             double compareStation = station.Station - linePoco.StartStation;
             if (double.IsNaN(compareStation))
             {
-                AlertOK(this, Resource.String.Common_Valid_LineStationBetweenStartAndEnd);
+                BasePopupMethods.AlertOK(this, Resource.String.Common_Valid_LineStationBetweenStartAndEnd);
                 return null;
             }
             var cal = cogoService.CalcLineCoordinateByStation(linePoco, compareStation);
@@ -922,7 +919,7 @@ namespace App.Droid.Activities
             pos.North = cal.North;
             // The perpendicular offset is applied only when the offset field holds a number.
             // Otherwise the point on the alignment itself is used.
-            if (!IsNullWhiteSpaceOrNaN(offset.DistanceText))
+            if (!BaseValidateMethods.IsNullWhiteSpaceOrNaN(offset.DistanceText))
             {
                 double targetOffset = ValueParseMethods.DoubleParse(offset.DistanceText);
                 var off = cogoService.CalcLineCustomizedOffset(new double[2] { cal.East, cal.North }, linePoco.Azimuth, targetOffset);
@@ -942,13 +939,13 @@ namespace App.Droid.Activities
             double compareStation = station.Station - arcPoco.StartStation;
             if (double.IsNaN(compareStation))
             {
-                AlertOK(this, Resource.String.Common_Valid_LineStationBetweenStartAndEnd);
+                BasePopupMethods.AlertOK(this, Resource.String.Common_Valid_LineStationBetweenStartAndEnd);
                 return null;
             }
             var cal = cogoService.CalcArcCoordinateByStation(arcPoco, compareStation);
             pos.East = cal.East;
             pos.North = cal.North;
-            if (!IsNullWhiteSpaceOrNaN(offset.DistanceText))
+            if (!BaseValidateMethods.IsNullWhiteSpaceOrNaN(offset.DistanceText))
             {
                 Degree tglAz;
                 // The tangent direction is derived from the azimuth from the arc centre to the
@@ -981,7 +978,7 @@ namespace App.Droid.Activities
             double compareStation = station.Station - transitionPoco.StartStation;
             if (double.IsNaN(compareStation))
             {
-                AlertOK(this, Resource.String.Common_Valid_LineStationBetweenStartAndEnd);
+                BasePopupMethods.AlertOK(this, Resource.String.Common_Valid_LineStationBetweenStartAndEnd);
                 return null;
             }
             var cal = cogoService.CalcTransitionCoordinateByStation(transitionPoco, compareStation);
@@ -993,7 +990,7 @@ namespace App.Droid.Activities
             }
             pos.East = cal.East;
             pos.North = cal.North;
-            if (!IsNullWhiteSpaceOrNaN(offset.DistanceText))
+            if (!BaseValidateMethods.IsNullWhiteSpaceOrNaN(offset.DistanceText))
             {
                 double targetOffset = ValueParseMethods.DoubleParse(offset.DistanceText);
                 // The offset direction comes from the tangent azimuth of the transition at the
@@ -1013,7 +1010,7 @@ namespace App.Droid.Activities
             intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
             intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new DefineLinesParam() { typeActivity = GetType(), lineType = param.lineType }));
             int requestCode = 0;
-            if (param.lineType == LineType.Line)
+            if (param.lineType == LineType.StraightLine)
             {
                 requestCode = AtomRequestCode.stakeout_line_define;
             }
@@ -1038,28 +1035,28 @@ namespace App.Droid.Activities
         {
             try
             {
-                HideKeyboard(this, CurrentFocus);
-                if (param.lineType == LineType.Line)
+                BaseMiscMethods.HideKeyboard(this, CurrentFocus);
+                if (param.lineType == LineType.StraightLine)
                 {
                     // This ratio is the number of station intervals between the start station and
                     // the requested station. For example, station 150 on a line that starts at 100
                     // with a 10 m interval gives 5. A zero interval yields infinity or NaN, and
                     // IsStakeoutStationExceed has to cope with that.
-                    if (IsStakeoutStationExceed(this, jobPoco, Math.Abs(station.Station - linePoco.StartStation) / linePoco.Interval))
+                    if (AtomTrialMethods.IsStakeoutStationExceed(this, jobPoco, Math.Abs(station.Station - linePoco.StartStation) / linePoco.Interval))
                     {
                         return;
                     }
                 }
                 else if (param.lineType == LineType.Arc)
                 {
-                    if (IsStakeoutStationExceed(this, jobPoco, Math.Abs(station.Station - arcPoco.StartStation) / arcPoco.Interval))
+                    if (AtomTrialMethods.IsStakeoutStationExceed(this, jobPoco, Math.Abs(station.Station - arcPoco.StartStation) / arcPoco.Interval))
                     {
                         return;
                     }
                 }
                 else if (param.lineType == LineType.Transition)
                 {
-                    if (IsStakeoutStationExceed(this, jobPoco, Math.Abs(station.Station - transitionPoco.StartStation) / transitionPoco.Interval))
+                    if (AtomTrialMethods.IsStakeoutStationExceed(this, jobPoco, Math.Abs(station.Station - transitionPoco.StartStation) / transitionPoco.Interval))
                     {
                         return;
                     }
@@ -1067,7 +1064,7 @@ namespace App.Droid.Activities
                 //判断定位状态
                 if (!positionReportFragment.IsPosReporting)
                 {
-                    AlertOK(this, Resource.String.Common_Not_Postioning);
+                    BasePopupMethods.AlertOK(this, Resource.String.Common_Not_Postioning);
                     return;
                 }
                 double east_forScale = 0.0;
@@ -1075,7 +1072,7 @@ namespace App.Droid.Activities
                 double elevation_forScale = 0.0;
                 if (double.IsNaN(station.Station))
                 {
-                    AlertOK(this, Resource.String.common_validate_station_correct);
+                    BasePopupMethods.AlertOK(this, Resource.String.common_validate_station_correct);
                     return;
                 }
                 if (IsNullWhiteSpaceOrNaNPopup(this, offset.DistanceText, Resource.String.main_stakeout_line_offset))
@@ -1084,11 +1081,11 @@ namespace App.Droid.Activities
                 }
                 // The target coordinates and the design elevation are parsed only when the job has
                 // a coordinate system. Without one, staking out is refused.
-                if (IsCoordSysExist(jobPoco.CoordSys))
+                if (AtomValidateMethods.IsCoordSysExist(jobPoco.CoordSys))
                 {
-                    if (IsNullWhiteSpaceOrNaN(north.DistanceText) || IsNullWhiteSpaceOrNaN(east.DistanceText) || IsNullWhiteSpaceOrNaN(designElevation.DistanceText))
+                    if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(north.DistanceText) || BaseValidateMethods.IsNullWhiteSpaceOrNaN(east.DistanceText) || BaseValidateMethods.IsNullWhiteSpaceOrNaN(designElevation.DistanceText))
                     {
-                        AlertOK(this, Resource.String.Common_Valid_StakeoutLineTargetPoint);
+                        BasePopupMethods.AlertOK(this, Resource.String.Common_Valid_StakeoutLineTargetPoint);
                         return;
                     }
                     east_forScale = ValueParseMethods.DoubleParse(east.DistanceText);
@@ -1097,7 +1094,7 @@ namespace App.Droid.Activities
                 }
                 else
                 {
-                    AlertOK(this, Resource.String.Common_No_Projection_In_Job);
+                    BasePopupMethods.AlertOK(this, Resource.String.Common_No_Projection_In_Job);
                     return;
                 }
                 if (IsNullWhiteSpaceOrNaNPopup(this, tolerance.RangeText, Resource.String.main_stakeout_line_tolerance))
@@ -1112,7 +1109,7 @@ namespace App.Droid.Activities
                 // recomputed here. Those fields are refreshed only by the station and offset
                 // text-change handlers.
                 stakeoutNavigation.TargetPoint = new PointPoco() { East = east_forScale, North = north_forScale, Elevation = elevation_forScale };
-                if (param.lineType == LineType.Line)
+                if (param.lineType == LineType.StraightLine)
                 {
                     stakeoutNavigation.StartPoint = linePoco.StartPosition;
                     stakeoutNavigation.EndPoint = linePoco.EndPosition;
@@ -1178,7 +1175,7 @@ namespace App.Droid.Activities
                 }
                 else
                 {
-                    AlertConfirm(this, Resource.String.Common_Unreached_Confirm_End, Resource.String.main_not_reached,
+                    BasePopupMethods.AlertConfirm(this, Resource.String.Common_Unreached_Confirm_End, Resource.String.main_not_reached,
                             () =>
                             {
                                 EndStakeout(save);
@@ -1228,7 +1225,7 @@ namespace App.Droid.Activities
             try
             {
                 string name = string.Empty;
-                if (param.lineType == LineType.Line)
+                if (param.lineType == LineType.StraightLine)
                 {
                     name = linePoco.Name;
                 }
@@ -1250,12 +1247,12 @@ namespace App.Droid.Activities
                 EditText savePtCode = tableLayout.FindViewById<EditText>(Resource.Id.common_save_pt_code);
                 savePtName.Text = position.Name;
                 savePtCode.Text = position.Code;
-                AlertCustomView(this, Resource.String.RECORD_MenuItem_SavePoint, tableLayout,
+                BasePopupMethods.AlertCustomView(this, Resource.String.RECORD_MenuItem_SavePoint, tableLayout,
                     () =>
                     {
                         try
                         {
-                            HideKeyboard(this, tableLayout.WindowToken);
+                            BaseMiscMethods.HideKeyboard(this, tableLayout.WindowToken);
 
                             // The name and code are taken from the dialog fields and trimmed
                             // before saving.
@@ -1271,9 +1268,9 @@ namespace App.Droid.Activities
                         }
                         finally
                         {
-                            DisposeView(savePtName);
-                            DisposeView(savePtCode);
-                            DisposeView(tableLayout);
+                            BaseDisposeMethods.DisposeView(savePtName);
+                            BaseDisposeMethods.DisposeView(savePtCode);
+                            BaseDisposeMethods.DisposeView(tableLayout);
                         }
                     });
             }
@@ -1287,7 +1284,7 @@ namespace App.Droid.Activities
         {
             try
             {
-                if (IsPointNumberExceed(this, jobPoco))
+                if (AtomTrialMethods.IsPointNumberExceed(this, jobPoco))
                 {
                     return;
                 }
@@ -1310,10 +1307,10 @@ namespace App.Droid.Activities
                     return;
                 }
                 // The antenna height offset is passed negated.
-                var result = dataService.SavePoint(position, crs, coordSysService.DefaultCrs, IsCoordSysExist(jobPoco.CoordSys), -antennaService.GetAntennaHeightOffset(antenna));
+                var result = dataService.SavePoint(position, crs, coordSysService.DefaultCrs, AtomValidateMethods.IsCoordSysExist(jobPoco.CoordSys), -antennaService.GetAntennaHeightOffset(antenna));
                 if (!result.Status.IsSuccess())
                 {
-                    AlertOK(this, Resource.String.RECORD_Save_Failed);
+                    BasePopupMethods.AlertOK(this, Resource.String.RECORD_Save_Failed);
                 }
             }
             catch (Exception ex)
@@ -1503,7 +1500,7 @@ namespace App.Droid.Activities
                     }
                     // This would throw if a Load call left the poco null. The exception is logged,
                     // and jobService.Save is skipped.
-                    if (param.lineType == LineType.Line && !string.IsNullOrWhiteSpace(linePoco.Name))
+                    if (param.lineType == LineType.StraightLine && !string.IsNullOrWhiteSpace(linePoco.Name))
                     {
                         jobPoco.LastStakeoutLine.Id = linePoco.Id;
                         jobPoco.LastStakeoutLine.Station = station.Station;

@@ -227,7 +227,7 @@ namespace App.Droid.Activities
             if (this.ActionBar != null)
             {
                 var title = string.Empty;
-                if (this.param.lineType == LineType.Line)
+                if (this.param.lineType == LineType.StraightLine)
                 {
                     title = this.Resources.GetString(Resource.String.title_activity_stakeout_line);
                 }
@@ -437,7 +437,7 @@ namespace App.Droid.Activities
         /// </summary>
         private void LoadLastSaved()
         {
-            if (this.param.lineType == LineType.Line)
+            if (this.param.lineType == LineType.StraightLine)
             {
                 // An Id of -1 means no geometry was used before for this type.
                 if (this.jobPoco.LastStakeoutLine.Id != -1)
@@ -559,7 +559,7 @@ namespace App.Droid.Activities
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         private void SelectFromList_Click(object sender, EventArgs e)
         {
-            if (this.param.lineType == LineType.Line)
+            if (this.param.lineType == LineType.StraightLine)
             {
                 this.StartDataLinesActivity(
                     new ViewLinesParam
@@ -610,7 +610,7 @@ namespace App.Droid.Activities
                 }));
 
             int requestCode = 0;
-            if (this.param.lineType == LineType.Line)
+            if (this.param.lineType == LineType.StraightLine)
             {
                 requestCode = AtomRequestCode.stakeout_optical_line_select_from_map;
             }
@@ -671,7 +671,7 @@ namespace App.Droid.Activities
         /// </summary>
         private void ChangeTargePointCoordinate()
         {
-            if (this.param.lineType == LineType.Line)
+            if (this.param.lineType == LineType.StraightLine)
             {
                 this.ChangeLineTargetPointCoordinate();
             }
@@ -897,7 +897,7 @@ namespace App.Droid.Activities
                 }));
 
             int requestCode = 0;
-            if (this.param.lineType == LineType.Line)
+            if (this.param.lineType == LineType.StraightLine)
             {
                 requestCode = AtomRequestCode.stakeout_optical_line_define;
             }
@@ -932,7 +932,7 @@ namespace App.Droid.Activities
             try
             {
                 BaseMiscMethods.HideKeyboard(this, this.CurrentFocus);
-                if (this.param.lineType == LineType.Line)
+                if (this.param.lineType == LineType.StraightLine)
                 {
                     // The station count is the chainage distance from the start divided by the
                     // interval; IsStakeoutStationExceed can stop the stakeout before any input is
@@ -1087,7 +1087,7 @@ namespace App.Droid.Activities
             this.stakeoutNavigation.StationPoint = this.stationSetup.station;
             // Only a straight line passes start and end points to the navigation view; arcs and
             // transitions leave them as they were.
-            if (this.param.lineType == LineType.Line)
+            if (this.param.lineType == LineType.StraightLine)
             {
                 this.stakeoutNavigation.StartPoint = this.linePoco.StartPosition;
                 this.stakeoutNavigation.EndPoint = this.linePoco.EndPosition;
@@ -1101,7 +1101,7 @@ namespace App.Droid.Activities
             // Starts from the line's start station; each branch below overwrites it with the
             // measured chainage for its geometry type.
             var targetStation = this.linePoco.StartStation;
-            if (this.param.lineType == LineType.Line)
+            if (this.param.lineType == LineType.StraightLine)
             {
                 targetStation = PlateauService.stakeoutService.GetLineRealtimeStation(this.linePoco, this.stakeoutNavigation.CurrentPoint);
                 this.toCurrentStation.DistanceText = targetStation.ToString(CultureInfo.InvariantCulture);
@@ -1302,7 +1302,7 @@ namespace App.Droid.Activities
             if (tempStation >= 0 && tempStation < this.linePoco.Length)
             {
                 GeometryPointPoco centerPoint = null;
-                if (this.param.lineType == LineType.Line)
+                if (this.param.lineType == LineType.StraightLine)
                 {
                     centerPoint = PlateauService.cogoService.CalcLineCoordinateByStation(this.linePoco, tempStation);
                 }
@@ -1331,7 +1331,7 @@ namespace App.Droid.Activities
                 centerPointV[0] = ValueParseMethods.DoubleParse(this.east.DistanceText);
                 centerPointV[1] = ValueParseMethods.DoubleParse(this.north.DistanceText);
                 Degree designAzi = new Degree();
-                if (this.param.lineType == LineType.Line)
+                if (this.param.lineType == LineType.StraightLine)
                 {
                     designAzi = this.linePoco.Azimuth;
                 }
@@ -1449,7 +1449,7 @@ namespace App.Droid.Activities
             try
             {
                 var lineName = string.Empty;
-                if (this.param.lineType == LineType.Line)
+                if (this.param.lineType == LineType.StraightLine)
                 {
                     lineName = this.linePoco.Name;
                 }
@@ -1827,7 +1827,7 @@ namespace App.Droid.Activities
 
                 // The last-used geometry is stored only when it has a name, so an empty default
                 // geometry does not overwrite the saved one.
-                if (this.param.lineType == LineType.Line && !string.IsNullOrWhiteSpace(this.linePoco.Name))
+                if (this.param.lineType == LineType.StraightLine && !string.IsNullOrWhiteSpace(this.linePoco.Name))
                 {
                     this.jobPoco.LastStakeoutLine.Id = this.linePoco.Id;
                     this.jobPoco.LastStakeoutLine.Station = this.station.Station;

@@ -153,7 +153,7 @@ namespace App.Droid.Activities
                     new CustomViewAction(Resource.Id.goToMap, new EventHandler(ShowMap)),
                 };
 
-                this.actionViewList = setActionBarCustomView(this, ActionBar, Resource.Layout.actionbar_custom_view, actions);
+                this.actionViewList = BaseActionBarMethods.setActionBarCustomView(this, ActionBar, Resource.Layout.actionbar_custom_view, actions);
             }
 
             InitPositionReport();
@@ -485,7 +485,7 @@ namespace App.Droid.Activities
                 }
                 else
                 {
-                    AlertOK(this, Resource.String.no_active_job);
+                    BasePopupMethods.AlertOK(this, Resource.String.no_active_job);
                 }
             }
             catch (Exception ex)
@@ -624,21 +624,21 @@ namespace App.Droid.Activities
 
         private void SetStakeoutTargetVisible(bool visible)
         {
-            stakeoutPointContainer.Visibility = GetVisblility(visible);
+            stakeoutPointContainer.Visibility = BaseViewMethods.GetVisblility(visible);
 
-            northRow.Visibility = GetVisblility(visible);
-            eastRow.Visibility = GetVisblility(visible);
-            elevationRow.Visibility = GetVisblility(visible);
-            toleranceRow.Visibility = GetVisblility(visible);
+            northRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            eastRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            elevationRow.Visibility = BaseViewMethods.GetVisblility(visible);
+            toleranceRow.Visibility = BaseViewMethods.GetVisblility(visible);
         }
 
         private void SetStakeoutOperVissible(bool visible)
         {
-            start.Visibility = GetVisblility(visible);
+            start.Visibility = BaseViewMethods.GetVisblility(visible);
 
-            end.Visibility = GetVisblility(!visible);
-            endAndSave.Visibility = GetVisblility(!visible);
-            measure.Visibility = GetVisblility(!visible);
+            end.Visibility = BaseViewMethods.GetVisblility(!visible);
+            endAndSave.Visibility = BaseViewMethods.GetVisblility(!visible);
+            measure.Visibility = BaseViewMethods.GetVisblility(!visible);
         }
 
         /// <summary>
@@ -651,35 +651,35 @@ namespace App.Droid.Activities
             {
                 if (guideType == StakeoutGuideType.Class)
                 {
-                    toNorthRow.Visibility = GetVisblility(visible);
-                    toEastRow.Visibility = GetVisblility(visible);
+                    toNorthRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                    toEastRow.Visibility = BaseViewMethods.GetVisblility(visible);
 
-                    forwardBackwardRow.Visibility = GetVisblility(!visible);
-                    leftRightRow.Visibility = GetVisblility(!visible);
+                    forwardBackwardRow.Visibility = BaseViewMethods.GetVisblility(!visible);
+                    leftRightRow.Visibility = BaseViewMethods.GetVisblility(!visible);
                 }
                 else if (guideType == StakeoutGuideType.Grid)
                 {
-                    toNorthRow.Visibility = GetVisblility(!visible);
-                    toEastRow.Visibility = GetVisblility(!visible);
+                    toNorthRow.Visibility = BaseViewMethods.GetVisblility(!visible);
+                    toEastRow.Visibility = BaseViewMethods.GetVisblility(!visible);
 
-                    forwardBackwardRow.Visibility = GetVisblility(visible);
-                    leftRightRow.Visibility = GetVisblility(visible);
+                    forwardBackwardRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                    leftRightRow.Visibility = BaseViewMethods.GetVisblility(visible);
                 }
 
             }
             else
             {
-                toNorthRow.Visibility = GetVisblility(visible);
-                toEastRow.Visibility = GetVisblility(visible);
+                toNorthRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                toEastRow.Visibility = BaseViewMethods.GetVisblility(visible);
 
-                forwardBackwardRow.Visibility = GetVisblility(visible);
-                leftRightRow.Visibility = GetVisblility(visible);
+                forwardBackwardRow.Visibility = BaseViewMethods.GetVisblility(visible);
+                leftRightRow.Visibility = BaseViewMethods.GetVisblility(visible);
             }
 
-            toUpRow.Visibility = GetVisblility(visible);
+            toUpRow.Visibility = BaseViewMethods.GetVisblility(visible);
 
-            stakeoutNavigation.Visibility = GetVisblility(visible);
-            positionLayout.Visibility = GetVisblility(!visible);
+            stakeoutNavigation.Visibility = BaseViewMethods.GetVisblility(visible);
+            positionLayout.Visibility = BaseViewMethods.GetVisblility(!visible);
         }
 
         protected override void InitViews()
@@ -708,24 +708,24 @@ namespace App.Droid.Activities
         {
             try
             {
-                HideKeyboard(this, this.CurrentFocus);
+                BaseMiscMethods.HideKeyboard(this, this.CurrentFocus);
 
                 if (!this.positionReportFragment.IsPosReporting)
                 {
-                    AlertOK(this, Resource.String.instrument_connect_wait);
+                    BasePopupMethods.AlertOK(this, Resource.String.instrument_connect_wait);
                     return;
                 }
 
                 double east;
                 double north;
                 double elevation;
-                if (IsCoordSysExist(jobPoco.CoordSys) == true)
+                if (AtomValidateMethods.IsCoordSysExist(jobPoco.CoordSys) == true)
                 {
-                    if (IsNullWhiteSpaceOrNaN(this.north.DistanceText)
-                       || IsNullWhiteSpaceOrNaN(this.east.DistanceText)
-                       || IsNullWhiteSpaceOrNaN(this.elevation.DistanceText))
+                    if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(this.north.DistanceText)
+                       || BaseValidateMethods.IsNullWhiteSpaceOrNaN(this.east.DistanceText)
+                       || BaseValidateMethods.IsNullWhiteSpaceOrNaN(this.elevation.DistanceText))
                     {
-                        AlertOK(this, Resource.String.missing_point_coordinates);
+                        BasePopupMethods.AlertOK(this, Resource.String.missing_point_coordinates);
                         return;
                     }
                     else
@@ -738,13 +738,13 @@ namespace App.Droid.Activities
                 }
                 else
                 {
-                    AlertOK(this, Resource.String.define_cs_missing);
+                    BasePopupMethods.AlertOK(this, Resource.String.define_cs_missing);
                     return;
                 }
 
-                if (IsNullWhiteSpaceOrNaN(this.tolerance.RangeText))
+                if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(this.tolerance.RangeText))
                 {
-                    AlertOK(this, Resource.String.stakeout_tolerance_missing);
+                    BasePopupMethods.AlertOK(this, Resource.String.stakeout_tolerance_missing);
                     return;
                 }
 
@@ -828,7 +828,7 @@ namespace App.Droid.Activities
                 }
                 else
                 {
-                    AlertConfirm(this, Resource.String.end_stakeout, Resource.String.end_stakeout_prompt,
+                    BasePopupMethods.AlertConfirm(this, Resource.String.end_stakeout, Resource.String.end_stakeout_prompt,
                           new Func<bool>(() =>
                           {
                               EndStakeout(save);
@@ -897,14 +897,14 @@ namespace App.Droid.Activities
                 savePtName.Text = position.Name;
                 savePtCode.Text = position.Code;
 
-                AlertCustomView(this,
+                BasePopupMethods.AlertCustomView(this,
                     Resource.String.save_point,
                     saveLayout,
                     new Func<bool>(() =>
                     {
                         try
                         {
-                            HideKeyboard(this, saveLayout.WindowToken);
+                            BaseMiscMethods.HideKeyboard(this, saveLayout.WindowToken);
                             position.Name = savePtName.Text.Trim();
                             position.Code = savePtCode.Text.Trim();
                             DoSavePoint(position);
@@ -919,10 +919,10 @@ namespace App.Droid.Activities
                         }
                         finally
                         {
-                            DisposeView(savePtName);
-                            DisposeView(savePtCode);
+                            BaseDisposeMethods.DisposeView(savePtName);
+                            BaseDisposeMethods.DisposeView(savePtCode);
 
-                            DisposeView(saveLayout);
+                            BaseDisposeMethods.DisposeView(saveLayout);
                         }
                     }),
                     null);
@@ -939,7 +939,7 @@ namespace App.Droid.Activities
             {
                 // When the job's point limit is exceeded, the save is dropped without going
                 // further.
-                if (IsPointNumberExceed(this, jobPoco) == true)
+                if (AtomTrialMethods.IsPointNumberExceed(this, jobPoco) == true)
                 {
                     return;
                 }
@@ -971,12 +971,12 @@ namespace App.Droid.Activities
 
                 // The antenna height offset is passed negated. Success returns silently, and only
                 // a failure alerts the user.
-                if (dataService.SavePoint(position, crs, coordSysService.DefaultCrs, IsCoordSysExist(jobPoco.CoordSys), -antennaService.GetAntennaHeightOffset(antennaPoco)).Status.IsSuccess())
+                if (dataService.SavePoint(position, crs, coordSysService.DefaultCrs, AtomValidateMethods.IsCoordSysExist(jobPoco.CoordSys), -antennaService.GetAntennaHeightOffset(antennaPoco)).Status.IsSuccess())
                 {
                     return;
                 }
 
-                AlertOK(this, Resource.String.failed_to_save_data);
+                BasePopupMethods.AlertOK(this, Resource.String.failed_to_save_data);
             }
             catch (Exception ex)
             {

@@ -235,7 +235,7 @@ namespace App.Droid.Activities
                 if (jobPoco != null)
                 {
                     stationSetup = PlateauService.jobService.GetStationSetup(jobPoco);
-                    crs = AtomMiscMethods.GetCrs(jobPoco, out isGridCoor, true, null, stakeoutNavigation);
+                    crs = AtomMiscMethods.GetCrs(jobPoco, ref isGridCoor, true, null, stakeoutNavigation);
                     UpdateStakeoutView();
                     // -1 marks a job with no saved stakeout position. In that case no page is
                     // loaded here.
@@ -387,7 +387,7 @@ namespace App.Droid.Activities
             // final position, and ChangeFace to flip faceType between shots. f1Point receives the
             // first-face result for the face order in the settings.
             AtomPositionMethods.MeasureWithFace(this, position, MeasurementType.Normal, Measure, StartStakeout
-            , opticalSurveySettings.FaceOrder, faceType, ChangeFace, out f1Point
+            , opticalSurveySettings.FaceOrder, faceType, ChangeFace, ref f1Point
             , target.PrismConstant, target.TargetHight, stationSetup);
         }
         /// <summary>

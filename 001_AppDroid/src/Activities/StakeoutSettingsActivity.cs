@@ -4,6 +4,7 @@ using Android.Content.PM;
 using Android.OS;
 using System.Collections.Generic;
 using Base.Droid.Methods;
+using Base.Droid.Utils;
 using App.Droid.Utils;
 using Android.Content;
 using Android.Widget;

@@ -243,7 +243,7 @@ namespace App.Droid.Activities
                 {
                     SelectedSetupTypeItem = Resources.GetString(Resource.String.ah_ssc_3);
                 }
-                else if (stationSetup.StationSetupType == StationSetupType.ByResection)
+                else if (stationSetup.StationSetupType == StationSetupType.Resection)
                 {
                     SelectedSetupTypeItem = Resources.GetString(Resource.String.ah_ssc_4);
                 }
@@ -258,7 +258,7 @@ namespace App.Droid.Activities
                     backsightPoint = stationSetup.Backsight.BacksightPoint;
                     LoadBacksightPoint(backsightPoint);
                 }
-                if (stationSetup.StationSetupType == StationSetupType.ByResection)
+                if (stationSetup.StationSetupType == StationSetupType.Resection)
                 {
                     // For resection the target height field shows the stored backsight height,
                     // overriding the current target's height set in ConfigStationSetup.
@@ -266,7 +266,7 @@ namespace App.Droid.Activities
                 }
                 backsightAzimuth.AngleText = stationSetup.BacksightAzimuth.ToString(CultureInfo.InvariantCulture);
                 combinedScaleFactor = stationSetup.CombineScaleFactor;
-                if (stationSetup.StationSetupType == StationSetupType.ByResection)
+                if (stationSetup.StationSetupType == StationSetupType.Resection)
                 {
                     // The stored backsights are split back into the two parallel lists: known
                     // points and their measurements, in the same order.
@@ -930,7 +930,7 @@ namespace App.Droid.Activities
                 stationSetup.IsDefault = false;
                 if (SelectedSetupTypeItem == Resources.GetString(Resource.String.ah_ssc_4))
                 {
-                    stationSetup.StationSetupType = StationSetupType.ByResection;
+                    stationSetup.StationSetupType = StationSetupType.Resection;
                 }
                 else if (SelectedSetupTypeItem == Resources.GetString(Resource.String.ah_ssc_2))
                 {
@@ -1054,7 +1054,7 @@ namespace App.Droid.Activities
                 }
                 // Only a resection creates a new station point; the other setup types reuse an
                 // existing point.
-                if (stationSetup.StationSetupType == StationSetupType.ByResection)
+                if (stationSetup.StationSetupType == StationSetupType.Resection)
                 {
                     AtomPositionMethods.ConfigTotalStationPositionLinkNames(pointResection, stationSetup, target, true);
                     PlateauService.dataService.SavePoint(pointResection, crs, PlateauService.coordSysService.DefaultCrs, isGridCoor, 0.0);
@@ -1073,7 +1073,7 @@ namespace App.Droid.Activities
         /// </summary>
         private List<StationRecordResectionPoint> GetStationRecordResectionPoints()
         {
-            if (stationSetup.StationSetupType == StationSetupType.ByResection)
+            if (stationSetup.StationSetupType == StationSetupType.Resection)
             {
                 var resectionPoints = new List<StationRecordResectionPoint>();
                 foreach (var backsight in stationSetup.Backsights)

@@ -731,7 +731,7 @@ namespace App.Droid.Activities
                 double antennaHeight;
                 string measureTo;
 
-                this.GetAntennaHeightAndMesureTo(antennaPoco, instrumentType, out antennaHeight, out measureTo);
+                AtomAntennaMethods.GetAntennaHeightAndMesureTo(antennaPoco, instrumentType, out antennaHeight, out measureTo);
 
                 // Starts the session with the selected interval, a fixed duration, the antenna
                 // values and the shown folder. Point logging is requested separately with the log
@@ -922,7 +922,7 @@ namespace App.Droid.Activities
                 double antennaHeight;
                 string measureTo;
 
-                this.GetAntennaHeightAndMesureTo(antennaPoco, instrumentType, out antennaHeight, out measureTo);
+                AtomAntennaMethods.GetAntennaHeightAndMesureTo(antennaPoco, instrumentType, out antennaHeight, out measureTo);
 
                 PlateauService.receiverService.StartStopAndGoSurveyLog(pointName.Text, pointCode.Text, antennaHeight, measureTo).ContinueWith((t) =>
                     {
@@ -1080,7 +1080,7 @@ namespace App.Droid.Activities
                 double antennaHeight;
                 string measureTo;
 
-                this.GetAntennaHeightAndMesureTo(antennaPoco, instrumentType, out antennaHeight, out measureTo);
+                AtomAntennaMethods.GetAntennaHeightAndMesureTo(antennaPoco, instrumentType, out antennaHeight, out measureTo);
 
                 PlateauService.receiverService.StopStopAndGoSurveyLog(pointName.Text, pointCode.Text, antennaHeight, measureTo).ContinueWith((t) =>
                 {

@@ -13,7 +13,7 @@ using Base.Droid.Utils;
 using Newtonsoft.Json;
 using Services.Pcl.Poco;
 using Trimble.Ems.Bsi.Sensors;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 
 using AtomDroidMethods = App.Droid.Methods.AtomValidateMethods;
 using AtomBaseMethods = Base.Droid.Methods.BaseViewMethods;

@@ -17,7 +17,7 @@ using App.Droid.Adapters;
 using Services.Pcl.Poco;
 using App.Droid.Utils;
 using System.Collections.Generic;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 
 namespace App.Droid.Activities
 {

@@ -5,7 +5,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Trimble.Ems.Bsi.Core;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -907,7 +907,7 @@ namespace App.Droid.Activities
             // this is face 2.
             if ((measureRoundsSettings.FaceOrder == FaceOrderMeasureRounds.AlwaysStartOnF1 || measureRoundsSettings.FaceOrder == FaceOrderMeasureRounds.OppositeEachFace) && faceType == FaceType.Face1 || measureRoundsSettings.FaceOrder == FaceOrderMeasureRounds.AlwaysStartAndEndFace2 && faceType == FaceType.Face2)
             {
-                if(currentRoundIndex== 0 && this.OpticalPointType == OpticalPointType.Foresights)
+                if(currentRoundIndex== 0 && this.OpticalPointType == OpticalPointType.Foresight)
                     this.endFace.Visibility = ViewStates.Visible;
             }
 
@@ -1194,14 +1194,14 @@ namespace App.Droid.Activities
                 if (measureRoundsSettings.FaceOrder == FaceOrderMeasureRounds.AlwaysStartOnF1)
                 {
                     currentForesightIndex = 0;
-                    OpticalPointType = OpticalPointType.Foresights;
+                    OpticalPointType = OpticalPointType.Foresight;
                 }
                 else if (measureRoundsSettings.FaceOrder == FaceOrderMeasureRounds.OppositeEachFace)
                 {
                     if (measureRoundsSettings.ObervationOrder == ObervationOrder.BacksightThenForesights)
                     {
                         currentForesightIndex = 0;
-                        OpticalPointType = OpticalPointType.Foresights;
+                        OpticalPointType = OpticalPointType.Foresight;
                     }
                     else
                     {
@@ -1210,7 +1210,7 @@ namespace App.Droid.Activities
                         if (faceType == FaceType.Face1)
                         {
                             currentForesightIndex = 0;
-                            OpticalPointType = OpticalPointType.Foresights;
+                            OpticalPointType = OpticalPointType.Foresight;
                         }
                         else
                         {
@@ -1226,7 +1226,7 @@ namespace App.Droid.Activities
                     if (faceType == FaceType.Face2)
                     {
                         currentForesightIndex = 0;
-                        OpticalPointType = OpticalPointType.Foresights;
+                        OpticalPointType = OpticalPointType.Foresight;
                     }
                     ChangeFace();
                 }
@@ -1819,7 +1819,7 @@ namespace App.Droid.Activities
                 {
                     pointType.Text = this.Resources.GetString(Resource.String.status_measure_backsight);
                 }
-                else if (opticalPointType == OpticalPointType.Foresights)
+                else if (opticalPointType == OpticalPointType.Foresight)
                 {
                     pointType.Text = this.Resources.GetString(Resource.String.status_measure_foresight);
                 }
@@ -1906,7 +1906,7 @@ namespace App.Droid.Activities
                 this.pointCode.Text = string.Empty;
                 this.pointName.Enabled = true;
                 this.pointCode.Enabled = true;
-                OpticalPointType = OpticalPointType.Foresights;
+                OpticalPointType = OpticalPointType.Foresight;
             }
 
             // Resetting always restarts at face 1, round index 0 and foresight 0, whatever face
@@ -1971,7 +1971,7 @@ namespace App.Droid.Activities
                         
                         if(feedback !=null)
                         {
-                            if(feedback.MRResultOprType == MRResultOprationType.Logrm)
+                            if(feedback.MRResultOprType == MRResultOprationType.AddRound)
                             {
                                 isCompleted = false;
                                 RemoveRound(feedback.DeleteIndexes);

@@ -3,7 +3,6 @@ using Android.Content.PM;
 using App.Droid.Methods;
 using App.Droid.Utils;
 using Base.Droid.Activities;
-using Base.Droid.Fragments;
 
 namespace App.Droid.Activities
 {

@@ -277,7 +277,7 @@ namespace App.Droid.Activities
                     }
                     jobPoco.LastTraverse = traversePoco;
                     PlateauService.jobService.Save(jobPoco);
-                    if (traversePoco.TraverseType == Services.Pcl.Utils.TraverseType.Open)
+                    if (traversePoco.TraverseType == Services.Pcl.Utils.TraverseType.OpenTraverse)
                     {
                         lastStationRow.Visibility = ViewStates.Gone;
                     }
@@ -497,15 +497,15 @@ namespace App.Droid.Activities
             try
             {
                 this.HideKeyboard(this.CurrentFocus);
-                if (pointName.IsInputEmptyOrOnlySpacePopup(Resource.String.PointNameNoEmpty))
+                if (BaseValidateMethods.IsInputEmptyOrOnlySpacePopup(this, pointName.Text, Resource.String.PointNameNoEmpty))
                 {
                     return;
                 }
-                if (instrumentHeight.DistanceText.IsNullWhiteSpaceOrNaNPopup(Resource.String.InstrumentHeight))
+                if (BaseValidateMethods.IsNullWhiteSpaceOrNaNPopup(this, instrumentHeight.DistanceText, Resource.String.InstrumentHeight))
                 {
                     return;
                 }
-                if (targetHeight.DistanceText.IsNullWhiteSpaceOrNaNPopup(Resource.String.CurrentTargetHeight))
+                if (BaseValidateMethods.IsNullWhiteSpaceOrNaNPopup(this, targetHeight.DistanceText, Resource.String.CurrentTargetHeight))
                 {
                     return;
                 }
@@ -1256,7 +1256,7 @@ namespace App.Droid.Activities
                         var feedback = JsonConvert.DeserializeObject<MRResultFeedback>(data.GetStringExtra(ConstValue.NavBackKey));
                         if (feedback != null)
                         {
-                            if (feedback.MRResultOprType == MRResultOprationType.AppendNewRound)
+                            if (feedback.MRResultOprType == MRResultOprationType.AddRound)
                             {
                                 isCompleted = false;
                                 RemoveRound(feedback.DeleteIndexes);

@@ -20,7 +20,7 @@ using Newtonsoft.Json.Linq;
 using System.Linq;
 using Services.Pcl.Utils;
 using Android.Views.InputMethods;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 
 namespace App.Droid.Activities
 {
@@ -334,7 +334,7 @@ namespace App.Droid.Activities
                     TraverseResultFeedback feedback = JsonConvert.DeserializeObject<TraverseResultFeedback>(data.GetStringExtra(ConstValue.NavBackKey));
                     // Only a Save result closes this list; any other result, or a cancelled result
                     // screen, leaves the user here to keep editing.
-                    if (feedback != null && feedback.TraverseResultOprationType == TraverseResultOprationType.Save)
+                    if (feedback != null && feedback.TraverseResultOprationType == TraverseResultOprationType.Completed)
                     {
                         Close();
                     }

@@ -103,7 +103,7 @@ namespace App.Droid.Activities
 
                     // Each handler checks its own minimum point count and shows an alert instead
                     // of computing when the traverse is too short.
-                    if (traversePoco.TraverseType == TraverseType.Open)
+                    if (traversePoco.TraverseType == TraverseType.OpenTraverse)
                     {
                         OpenTraverseHandler();
                     }
@@ -111,7 +111,7 @@ namespace App.Droid.Activities
                     {
                         ConnectingTraverseHandler();
                     }
-                    else if (traversePoco.TraverseType == TraverseType.Closed)
+                    else if (traversePoco.TraverseType == TraverseType.ClosedTraverse)
                     {
                         ClosedTraverseHandler();
                     }
@@ -148,7 +148,7 @@ namespace App.Droid.Activities
                         // final foresight row is a new station and is saved.
                         int startIndex = 1;
                         int endIndex = 0;
-                        if (traversePoco.TraverseType == TraverseType.Closed ||
+                        if (traversePoco.TraverseType == TraverseType.ClosedTraverse ||
                             traversePoco.TraverseType == TraverseType.Connected)
                         {
                             endIndex = pointsResult.Count - 1;
@@ -281,7 +281,7 @@ namespace App.Droid.Activities
                 double endAzimuth = PlateauService.opticalAlgorithService.CalcAzimuthByTwoPoints(traversePoco.EndPoint, traversePoco.EndPointForesight);
 
                 double angleClosureError = PlateauService.opticalAlgorithService.CalcConnectingTraverseAngleClosureError(
-                    interiors,traversePoco.TurnAngleType == TurnAngleType.Left,
+                    interiors,traversePoco.TurnAngleType == TurnAngleType.LeftAngle,
                     startAzimuth,
                     endAzimuth);
                 DoAngleClosureErrorCorrection(interiors,angleClosureError,false);
@@ -511,7 +511,7 @@ namespace App.Droid.Activities
             double initialAzimuth = PlateauService.opticalAlgorithService.CalcAzimuthByTwoPoints(point0Backsight, point0Station);
             // Once the angles have been complemented they no longer follow the job's left-turn
             // convention, so the left flag is forced off for transformed lists.
-            return PlateauService.opticalAlgorithService.CalcTraverseAzimuths(traversePoco.TurnAngleType == TurnAngleType.Left && !transformed, initialAzimuth, interiors);
+            return PlateauService.opticalAlgorithService.CalcTraverseAzimuths(traversePoco.TurnAngleType == TurnAngleType.LeftAngle && !transformed, initialAzimuth, interiors);
         }
 
         private List<double> CalcDistances(bool isClosed)

@@ -11,7 +11,7 @@ using Services.Pcl.Utils;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 using Utils.Pcl.Methods;
 
 namespace App.Droid.Activities

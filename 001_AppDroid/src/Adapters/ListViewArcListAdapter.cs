@@ -5,7 +5,6 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using Base.Droid.CustomViews;
-using Base.Lang;
 using Services.Pcl.Poco;
 
 using Services.Pcl.Utils;

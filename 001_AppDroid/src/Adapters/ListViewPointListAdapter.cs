@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using TabActivity = Base.Droid.Activities.TabAppCompatActivity;
 using DistanceTextView = Base.Droid.CustomViews.DistanceTextView;
 using AngleTextView = Base.Droid.CustomViews.AngleTextView;
 using TextView = Android.Widget.TextView;

@@ -5,7 +5,7 @@ using Android.Widget;
 using App.Droid.Utils;
 using Base.Droid.CustomViews;
 using Base.Droid.Utils;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 using Trimble.Ems.Droid;
 using Trimble.Ssi.Gnss;
 using Trimble.Ssi.Interfaces.Gnss;

@@ -5,7 +5,7 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using App.Droid.Utils;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 using Trimble.Ssi.Interfaces.Gnss.Satellites;
 
 namespace App.Droid.Adapters

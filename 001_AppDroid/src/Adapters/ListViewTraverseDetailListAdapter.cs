@@ -6,7 +6,6 @@ using App.Droid.Utils;
 using Utils.Pcl;
 using Services.Pcl.Utils;
 using Services.Pcl.Poco;
-using Base.Lang;
 using Android.AppWidget;
 using Base.Droid.CustomViews;
 using System.Globalization;
@@ -60,7 +59,7 @@ namespace App.Droid.Adapters
                 holder.interiorName = convertView.FindViewById<TextView>(Resource.Id.tx_interior_name);
                 // The interior-angle label is built once per inflated row. This is enough because
                 // turnAngleType cannot change after construction.
-                string turnAngleTypeText = turnAngleType == TurnAngleType.Left ? context.Resources.GetString(Resource.String.text_traverse_left) : context.Resources.GetString(Resource.String.text_traverse_right);
+                string turnAngleTypeText = turnAngleType == TurnAngleType.LeftAngle ? context.Resources.GetString(Resource.String.text_traverse_left) : context.Resources.GetString(Resource.String.text_traverse_right);
                 // The label puts the angle name on one line and the Left or Right direction in
                 // parentheses on the next.
                 holder.interiorName.Text = context.Resources.GetString(Resource.String.text_traverse_point_point_interior_angle) + "\n(" + turnAngleTypeText + ")";

@@ -5,7 +5,7 @@ namespace App.Droid.Application
     using System;
     using Trimble.Ems.Cross;
 
-	[Application]
+	[global::Android.App.Application]
 	public class AtomApplication : global::Android.App.Application
 	{
 	    public AtomApplication(IntPtr handle, JniHandleOwnership ownerShip)

@@ -7,7 +7,6 @@ using Android.Widget;
 using App.Droid;
 using App.Droid.Adapters;
 using App.Droid.Utils;
-using App.Droid.Utils.Converters;
 using Base.Droid.Methods;
 using Services.Pcl.Utils;
 using Trimble.Ems.Cross;
@@ -161,12 +160,12 @@ namespace App.Droid.Fragments
                 filterSolutionTypeItems = new List<PointFilterChecked>()
                 {
                     new PointFilterChecked { Name = Resources.GetString(Resource.String.filterAll), SolutionType = SolutionType.All, Checked = true},
-                    new PointFilterChecked { Name = Resources.GetString(Resource.String.precisefix), SolutionType = SolutionType.Fixed, Checked = false},
+                    new PointFilterChecked { Name = Resources.GetString(Resource.String.precisefix), SolutionType = SolutionType.RtkFixed, Checked = false},
                     new PointFilterChecked { Name = Resources.GetString(Resource.String.SF3), SolutionType = SolutionType.Dgnss, Checked = false},
                     new PointFilterChecked { Name = Resources.GetString(Resource.String.MF4), SolutionType = SolutionType.Manual, Checked = false},
                     new PointFilterChecked { Name = Resources.GetString(Resource.String.postprocessed), SolutionType = SolutionType.LockUntilReproject, Checked = false},
                     new PointFilterChecked { Name = Resources.GetString(Resource.String.MF3), SolutionType = SolutionType.Autonomous, Checked = false},
-                    new PointFilterChecked { Name = Resources.GetString(Resource.String.predictedprecision), SolutionType = SolutionType.Float, Checked = false},
+                    new PointFilterChecked { Name = Resources.GetString(Resource.String.predictedprecision), SolutionType = SolutionType.FloatType, Checked = false},
                     new PointFilterChecked { Name = Resources.GetString(Resource.String.SF2), SolutionType = SolutionType.Tilt, Checked = false},
                     new PointFilterChecked { Name = Resources.GetString(Resource.String.stopped), SolutionType = SolutionType.Stopped, Checked = false},
                     new PointFilterChecked { Name = Resources.GetString(Resource.String.automatic), SolutionType = SolutionType.Automatic, Checked = false}

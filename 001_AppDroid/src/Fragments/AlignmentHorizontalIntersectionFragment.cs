@@ -20,8 +20,6 @@ using Base.Droid.CustomViews;
 using App.Droid.Utils;
 using Base.Droid.Utils;
 using App.Droid.Methods;
-using App.Droid.Services;
-using App.Droid.Cogo;
 using App.Droid.Adapters;
 
 namespace App.Droid.Fragments

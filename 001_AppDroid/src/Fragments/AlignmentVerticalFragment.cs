@@ -14,7 +14,6 @@ using Android.Views;
 using Android.Widget;
 using Base.Droid.Methods;
 using Base.Droid.Utils;
-using Base.Droid.ViewClasses;
 using Utils.Pcl.Methods;
 
 namespace App.Droid.Fragments
@@ -346,7 +345,7 @@ namespace App.Droid.Fragments
                 BaseMiscMethods.HideKeyboard(context, base.Activity.CurrentFocus);
                 // An elevation is required for every type. A curve radius is required only for a
                 // parabola, which is checked further down.
-                if (BaseValidateMethods.IsNullWhiteSpaceOrNaNPopup(context, elevation.DistanceText, Resource.String.atom_Invalid_Elevation))
+                if (BaseValidateMethods.IsNullWhiteSpaceOrNaNPopup(context, this.elevation.DistanceText, Resource.String.atom_Invalid_Elevation))
                     return;
                 double station = this.station.Station;
                 double elevation = ValueParseMethods.DoubleParse(this.elevation.DistanceText);

@@ -15,8 +15,6 @@ using Utils.Pcl.Methods;
 
 using Base.Droid.Activities;
 using Base.Droid.CustomViews;
-using Base.Droid.Fragments;
-using Base.Droid.Interfaces;
 using Base.Droid.Methods;
 using Base.Droid.Utils;
 
@@ -26,7 +24,6 @@ using Trimble.Ems.Lsi;
 using Trimble.Ems.Units;
 using Trimble.Ems.Calculation;
 
-using App.Droid.Activities.TotalStation;
 using App.Droid.CustomViews;
 using App.Droid.Methods;
 using App.Droid.Utils;
@@ -566,7 +563,7 @@ namespace App.Droid.Fragments
                     var files = new List<string>();
                     files.Add(grid);
 
-                    AtomMiscMethods.DownloadGeoFiles(Activity, files, null, () => { (sender as Spinner).SetSpinnerSelection(0); }, downloadAll: true);
+                    AtomMiscMethods.DownloadGeoFiles(Activity, files, null, () => { (sender as Spinner).SetSpinnerSelection(0); });
                 }
             }
         }
@@ -905,7 +902,7 @@ namespace App.Droid.Fragments
                     var files = new List<string>();
                     files.Add(grid.Filename);
 
-                    AtomMiscMethods.DownloadGeoFiles(Activity, files, SuccesfulAction, FailedAction, downloadAll : true);
+                    AtomMiscMethods.DownloadGeoFiles(Activity, files, SuccesfulAction, FailedAction);
                 }
                 else
                 {
@@ -945,7 +942,7 @@ namespace App.Droid.Fragments
                     var files = new List<string>();
                     files.Add(geoid.Filename);
 
-                    AtomMiscMethods.DownloadGeoFiles(Activity, files, SuccesfulAction, FailedAction, downloadAll: true);
+                    AtomMiscMethods.DownloadGeoFiles(Activity, files, SuccesfulAction, FailedAction);
                 }
                 else
                 {

@@ -2,12 +2,9 @@ using System;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Base.Droid.Fragments;
-using Services.Pcl.Manager.Interfaces;
 using System.Collections.Generic;
 using App.Droid.Adapters;
 using App.Droid.Utils;
-using Services.Pcl.Manager;
 using System.Linq;
 using Services.Pcl.Poco;
 using Services.Pcl.Utils;
@@ -163,7 +160,7 @@ namespace App.Droid.Fragments
                 CheckPoints.Clear();
                 // These modes work on the active job. ViewOnlySelectedJob looks up the job passed
                 // in the parameters.
-                if (pointsParam.viewPointsType == ViewPointsType.ViewOnAllJob
+                if (pointsParam.viewPointsType == ViewPointsType.ViewOnlyActiveJob
                         || pointsParam.viewPointsType == ViewPointsType.ViewFromStakeout
                         || pointsParam.viewPointsType == ViewPointsType.ViewAndSelect
                         || pointsParam.viewPointsType == ViewPointsType.ViewAndSelectDxf
@@ -479,7 +476,7 @@ namespace App.Droid.Fragments
             {
                 // The delete menu is offered only when viewing a chosen job outside multi-select
                 // mode. The second test is always true once the first one holds.
-                if (pointsParam.viewPointsType == ViewPointsType.ViewOnlySelectedJob && pointsParam.viewPointsType != ViewPointsType.ViewOnAllJob && !isMultiple)
+                if (pointsParam.viewPointsType == ViewPointsType.ViewOnlySelectedJob && pointsParam.viewPointsType != ViewPointsType.ViewOnlyActiveJob && !isMultiple)
                 {
                     List<string> list = new List<string>();
                     list.Add(Resources.GetString(Resource.String.base_text_delete));

@@ -18,16 +18,14 @@ namespace App.Droid.Fragments
 
     using Base.Droid;
     using Base.Droid.CustomViews;
-    using Base.Droid.Interfaces;
     using Base.Droid.Methods;
     using Base.Droid.Utils;
     using Services.Pcl.Locales;
     using Services.Pcl.Poco;
     using Services.Pcl.Utils;
-    using Services.Pcl.Utils.Extensions;
 
     using Trimble.Ems.Bsi.Sensors;
-    using Trimble.Ems.Cross.Log;
+    using Trimble.Ems.Cross;
     using Trimble.Ems.Definition;
     using Trimble.Ems.Survey;
     using Trimble.Ssi.Core;
@@ -279,8 +277,8 @@ namespace App.Droid.Fragments
                         #endregion
 
                         AtomNavMethods.StartDefinePointActivity(
-                            fragment: this,
-                            definePointParam: new DefineParam()
+                            fromFragment: this,
+                            param: new DefineParam()
                             {
                                 typeActivity = GetType(),
                                 type = OperationType.Edit,
@@ -291,8 +289,8 @@ namespace App.Droid.Fragments
                     else
                     {
                         AtomNavMethods.StartDefinePointActivity(
-                            fragment: this,
-                            definePointParam: new DefineParam() { typeActivity = GetType() },
+                            fromFragment: this,
+                            param: new DefineParam() { typeActivity = GetType() },
                             requestCode: AtomRequestCode.get_point_define);
                     }
                 }
@@ -311,8 +309,8 @@ namespace App.Droid.Fragments
             {
                 if (this.ElementType == AtomElementType.Point)
                     AtomNavMethods.StartDefinePointActivity(
-                        fragment: this,
-                        definePointParam: new DefineParam() { typeActivity = GetType() },
+                        fromFragment: this,
+                        param: new DefineParam() { typeActivity = GetType() },
                         requestCode: AtomRequestCode.get_point_define);
 
                 if (popupWindow != null && popupWindow.IsShowing) popupWindow.Dismiss();
@@ -356,7 +354,7 @@ namespace App.Droid.Fragments
                         bool over = false;
                         // GetCrs sets over through ref, and it is passed on to GetPoint, so the
                         // call order matters.
-                        var crs = AtomMiscMethods.GetCrs(JobPoco, ref over, grid: false);
+                        var crs = AtomMiscMethods.GetCrs(JobPoco, ref over, isStakeout: false);
                         var target = PlateauService.antennaService.GetAntenna(PlateauService.instrumentService.CurrentInstrumentSerie);
                         // The antenna height offset is negated before it is passed.
                         var point = PlateauService.surveyService.GetPoint(target.antenna.AntennaHeight,
@@ -401,8 +399,8 @@ namespace App.Droid.Fragments
         private void AntennaFragment_OnClose(int id)
         {
             AtomNavMethods.StartSurveyGnssActivity(
-                fragment: this,
-                surveyGnssParam: new SurveyGnssParam() { surveyType = SurveyGnssType.Point, purpose = SurveyPurpose, typeActivity = GetType() },
+                fromFragment: this,
+                param: new SurveyGnssParam() { surveyType = SurveyGnssType.Point, purpose = SurveyPurpose, typeActivity = GetType() },
                 requestCode: id);
         }
 

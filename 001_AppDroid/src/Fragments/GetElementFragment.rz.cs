@@ -1,5 +1,5 @@
 namespace App.Droid.Fragments {
-    using Trimble.Ems.Cross.Log;
+    using Trimble.Ems.Cross;
 
     /// <summary>
     ///GetElementFragment
@@ -97,8 +97,8 @@ namespace App.Droid.Fragments {
                             instrumentType: this.instrumentType = App.Droid.Utils.PlateauService.utilService.GetInstrumentType(),
                             antennaFragment: out this.antennaFragment,
                             targetFragment: out this.targetFragment,
-                            onTargetFragmentClosed: this.TargetFragment_OnClose,
-                            onAntennaFragmentClosed: this.AntennaFragment_OnClose
+                            TargetFragment_OnClose: this.TargetFragment_OnClose,
+                            AntennaFragment_OnClose: this.AntennaFragment_OnClose
                             );
                     }
                     catch (System.Exception e)

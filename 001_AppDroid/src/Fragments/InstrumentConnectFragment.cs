@@ -10,7 +10,6 @@ using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
 using App.Droid.Activities;
-using App.Droid.Customs;
 using App.Droid.Methods;
 using App.Droid.Utils;
 using Java.Interop;
@@ -40,6 +39,7 @@ namespace App.Droid.Fragments {
 		private Button connect, disconnect;
 		private ImageView disconnectExpand;
 		private bool filterInstrumentName = true;
+		private PositionInstrumentType instrumentType;
 
 		private List<Services.Pcl.Poco.DevicePoco> deviceItems = new List<Services.Pcl.Poco.DevicePoco>();
 

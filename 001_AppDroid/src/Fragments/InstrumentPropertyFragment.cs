@@ -2,7 +2,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using App.Droid.Adapters;
-using App.Droid.Resources;
 using App.Droid.Utils;
 using Base.Droid.Methods;
 using System;

@@ -20,7 +20,7 @@ using Trimble.Ems.Base;
 using Trimble.Ems.Base.Interfaces;
 using Trimble.Ems.Cogo;
 using Trimble.Ems.Cross;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 using Trimble.Ems.Cross.Mathematic;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Geometries;

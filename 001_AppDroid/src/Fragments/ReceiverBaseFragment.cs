@@ -461,8 +461,8 @@ namespace App.Droid.Fragments
         protected override void InitFields()
         {
             // The start and stop dialogs are created once and reused for every start and stop.
-            progressStart = new ProgressDialogView(context, Resource.String.Atom_Rtk_Config_Base_Starting, true, false, null, false, false, streamingType: StreamingType.boardcast);
-            progressStop = new ProgressDialogView(context, Resource.String.Atom_Rtk_Config_Base_Stopping, true, false, null, false, false, streamingType: StreamingType.boardcast);
+            progressStart = new ProgressDialogView(context, Resource.String.Atom_Rtk_Config_Base_Starting, true, false, null, false, false);
+            progressStop = new ProgressDialogView(context, Resource.String.Atom_Rtk_Config_Base_Stopping, true, false, null, false, false);
 
             currPoint = new PointPoco();
 
@@ -1070,7 +1070,7 @@ namespace App.Droid.Fragments
                 // adds a new setup.
                 if (BaseValidateMethods.IsStringExist(configList.Select(t => t.Name).ToList(), name))
                 {
-                    BasePopupMethods.AlertConfirm(context, Resource.String.Atom_Title_Warning, Resource.String.Atom_Rver_Config_SamenameConfirm, delegateYesAfter: () =>
+                    BasePopupMethods.AlertConfirm(context, Resource.String.Atom_Title_Warning, Resource.String.Atom_Rver_Config_SamenameConfirm, actionOk: () =>
                     {
                         this.UpdateConfig(name); return true;
                     });

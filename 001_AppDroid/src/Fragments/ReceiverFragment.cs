@@ -84,7 +84,7 @@ namespace App.Droid.Fragments
                     baseFragment = null;
                     break;
                 case InstrumentSeries.Sps:
-                case InstrumentSeries.Sp:
+                case InstrumentSeries.SP:
                     roverFragment = new ReceiverRoverFragment();
                     baseFragment = new ReceiverBaseFragment();
                     break;

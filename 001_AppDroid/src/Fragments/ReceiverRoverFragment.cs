@@ -35,13 +35,6 @@ using Trimble.Ems.Trl.Software.Interface;/*-----Trimble end-----*/
 using /*-----Atom start-----*/AppBase.Droid;
 using Base.Droid;/*-----Atom end-----*/
 
-using /*-----SP series start-----*/AppSPSeries.Droid;
-using BaseSPSeries.Droid;
-using Services.Pcl.Poco.SpSeries_Poco;/*-----SP series end-----*/
-
-using /*-----BaseSputnik start-----*/BaseSputnik.Droid;
-using AppSputnik.Droid;/*-----BaseSputnik end-----*/
-
 namespace App.Droid.Fragments
 {
     public class ReceiverRoverFragment : AtomV4BaseFragment

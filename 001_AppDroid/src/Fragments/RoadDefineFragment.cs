@@ -290,7 +290,7 @@ namespace App.Droid.Fragments
                         BasePopupMethods.AlertOK(context, Resource.String.main_road_alignment_vertical_min_count);
                         return;
                     }
-                    if (road.alignmentVerticals[road.alignmentVerticals.Count - 1].type != AlignmentVerticalElementType.ENDPOINT)
+                    if (road.alignmentVerticals[road.alignmentVerticals.Count - 1].type != AlignmentVerticalElementType.EndPoint)
                     {
                         BasePopupMethods.AlertOK(context, Resource.String.main_road_alignment_vertical_invaild_end_type);
                         return;

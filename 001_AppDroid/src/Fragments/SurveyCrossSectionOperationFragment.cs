@@ -348,7 +348,7 @@ namespace App.Droid.Fragments
                     {
                         stationSetup = PlateauService.jobService.GetStationSetup(jobPoco);
                     }
-                    crs = AtomMiscMethods.GetCrs(jobPoco, out isGridCoor);
+                    crs = AtomMiscMethods.GetCrs(jobPoco, ref isGridCoor);
                     // The cached list of cross sections is used for name matching when deciding
                     // between update and create.
                     crossSections = PlateauService.roadService.ListCrossSection(AtomMiscMethods.IsDataOrderDesending());
@@ -908,7 +908,7 @@ namespace App.Droid.Fragments
             // The retry callback re-enters Measure, so validation and the station-overwrite prompt
             // run again for each face. Saving goes through SavePoint, and the measured first-face
             // point is written to f1Point.
-            AtomPositionMethods.MeasureWithFace(context, position, MeasurementType.F1F2, () => Measure(), SavePoint, 0/*first face*/, FaceType.Face1, null, out f1Point, target.PrismConstant, target.TargetHight, stationSetup);
+            AtomPositionMethods.MeasureWithFace(context, position, MeasurementType.F1F2, () => Measure(), SavePoint, 0/*first face*/, FaceType.Face1, null, ref f1Point, target.PrismConstant, target.TargetHight, stationSetup);
         }
 
         private void SavePoint(PointPoco position)

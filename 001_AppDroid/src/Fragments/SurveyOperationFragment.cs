@@ -42,7 +42,6 @@ using SurveyGnssType = App.Droid.Utils.SurveyGnssType;
 using SurveyPurpose = App.Droid.Utils.SurveyPurpose;
 using AtomAntennaMethods = App.Droid.Methods.AtomAntennaMethods;
 using PlateauService = App.Droid.Utils.PlateauService;
-using AtomActivityMethods = App.Droid.Methods.AtomActivityMethods;
 using ActivityNavParam = App.Droid.Utils.ActivityNavParam;
 
 namespace App.Droid.Fragments

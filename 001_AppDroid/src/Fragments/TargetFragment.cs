@@ -11,7 +11,6 @@ using Base.Droid.CustomViews;
 using System.Linq;
 using Trimble.Ems.Definition;
 using System.Threading.Tasks;
-using App.Droid.EmsCross;
 using Trimble.Ssi.Interfaces.TotalStation;
 using Services.Pcl.Utils;
 using System.Globalization;

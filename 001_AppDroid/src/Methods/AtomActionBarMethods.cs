@@ -12,12 +12,12 @@ namespace App.Droid.Methods
 	/// Builds the action bar titles and the instrument panel and menu that match the connected
 	/// instrument type.
 	/// </summary>
-	public class AtomActionBarMethods
+	public static class AtomActionBarMethods
 	{
 		/// <summary>
 		/// With no active job, the job part of the title is empty.
 		/// </summary>
-		public static void SetTitle(ActionBar actionBar, string activityName, NamePoco activedJobPoco = null)
+		public static void SetTitle(this ActionBar actionBar, string activityName, NamePoco activedJobPoco = null)
 		{
 			if (activedJobPoco != null) {
 				BaseMethods.SetTitle (actionBar, activityName, activedJobPoco.Name);

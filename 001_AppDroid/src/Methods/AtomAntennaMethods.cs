@@ -13,7 +13,7 @@ using Trimble.Licensing;
 
 namespace App.Droid.Methods
 {
-	public class AtomAntennaMethods
+	public static class AtomAntennaMethods
 	{
 		public static int TransformAntennaId(string receiverModel, int antennaId)
 		{

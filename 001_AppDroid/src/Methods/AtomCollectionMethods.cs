@@ -3,7 +3,7 @@ using Services.Pcl.Poco;
 
 namespace App.Droid.Methods
 {
-	public class AtomCollectionMethods
+	public static class AtomCollectionMethods
 	{
 		/// <summary>
 		/// An item matches only when both Id and Name are equal. Returns int.MaxValue when nothing

@@ -10,13 +10,13 @@ using Services.Pcl.Roads;
 
 namespace App.Droid.Methods
 {
-	public class AtomDataMethods
+	public static class AtomDataMethods
 	{
 		/// <summary>
 		/// Updates only the first Features data set found, then returns that update's result.
 		/// Returns false when the job has no Features data set.
 		/// </summary>
-		public static bool UpdateDataSetSrid(JobPoco jobPoco)
+		public static bool UpdateDataSetSrid(this JobPoco jobPoco)
 		{
 			foreach (int item in jobPoco.DataSetList) {
 				var metadata = PlateauService.dataService.GetDataSet (item);

@@ -17,7 +17,7 @@ using Trimble.Ems.Cross;
 
 namespace App.Droid.Methods
 {
-    public class AtomLicenseMethod
+    public static class AtomLicenseMethod
     {
         public static void CheckAppLicense(Activity context)
         {

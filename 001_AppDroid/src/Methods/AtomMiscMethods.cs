@@ -29,7 +29,6 @@ using Utils.Pcl.Methods;
 
 using Services.Pcl.Poco;
 using Services.Pcl.Utils;
-using Services.Pcl.CoordSys;
 using Services.Pcl.ImportExport;
 
 using App.Droid.CustomViews;
@@ -39,7 +38,7 @@ using App.Droid.Utils;
 namespace App.Droid.Methods
 {
     // 方法 雜項
-    public class AtomMiscMethods
+    public static class AtomMiscMethods
     {
         // 衛星來源
         public static void SwitchPositionSource()
@@ -56,7 +55,7 @@ namespace App.Droid.Methods
         }
 
         // 強制檔案可見
-        public static void FourceFileVisble(Context context, string[] fileAbsPaths)
+        public static void FourceFileVisble(this Context context, params string[] fileAbsPaths)
         {
             try
             {
@@ -441,7 +440,7 @@ namespace App.Droid.Methods
         }
 
         // 取得衛星遮罩參數名稱
-        public static string GetSatelliteMaskParameterType(string type)
+        public static string GetSatelliteMaskParameterType(this string type)
         {
             // This returns the first enum name that contains the text, ignoring case, or null if
             // none does. An empty type matches the first name, and a null type throws.
@@ -628,7 +627,7 @@ namespace App.Droid.Methods
         }
 
         // 取得座標系統
-        public static ICrs GetCrs(JobPoco jobPoco, ref bool isGridCoor, bool isStakeout = false, StakeoutNavigation stakeoutNavigation = null, StakeoutNavigationOptical stakeoutNavigationOptical = null)
+        public static ICrs GetCrs(this JobPoco jobPoco, ref bool isGridCoor, bool isStakeout = false, StakeoutNavigation stakeoutNavigation = null, StakeoutNavigationOptical stakeoutNavigationOptical = null)
         {
             try
             {
@@ -714,7 +713,7 @@ namespace App.Droid.Methods
         }
 
         // 取得 Instrument Model
-        public static string GetInstrumentModel(string model)
+        public static string GetInstrumentModel(this string model)
         {
             try
             {

@@ -15,7 +15,7 @@ namespace App.Droid.Methods
     /// Fragment. Each target receives its parameter object as JSON under ConstValue.NavToKey, so
     /// the parameter type must round-trip through Newtonsoft.Json.
     /// </summary>
-    public class AtomNavMethods
+    public static class AtomNavMethods
     {
         /// <summary>
         /// A requestCode of -1 is the "no result wanted" sentinel. Any other value, including 0,
@@ -68,7 +68,7 @@ namespace App.Droid.Methods
 
         #region View PointsActivity
 
-        public static void StartDataPointsActivity(Activity fromActivity, ViewPointsParam param, int requestCode = -1)
+        public static void StartDataPointsActivity(this Activity fromActivity, ViewPointsParam param, int requestCode = -1)
         {
             // Any failure, such as a null param or fragment or an Activity missing from the
             // manifest, is logged and swallowed. Callers get no signal that navigation did not
@@ -83,7 +83,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static void StartDataPointsActivity(Android.Support.V4.App.Fragment fromFragment, ViewPointsParam param, int requestCode = -1)
+        public static void StartDataPointsActivity(this Android.Support.V4.App.Fragment fromFragment, ViewPointsParam param, int requestCode = -1)
         {
             try
             {
@@ -97,7 +97,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static void StartDataPointsActivity(Fragment fromFragment, ViewPointsParam param, int requestCode = -1)
+        public static void StartDataPointsActivity(this Fragment fromFragment, ViewPointsParam param, int requestCode = -1)
         {
             try
             {
@@ -130,7 +130,7 @@ namespace App.Droid.Methods
 
         #region View LinesActivity
 
-        public static void StartDataLinesActivity(Activity fromActivity, ViewLinesParam param, int requestCode = -1)
+        public static void StartDataLinesActivity(this Activity fromActivity, ViewLinesParam param, int requestCode = -1)
         {
             try
             {
@@ -142,7 +142,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static void StartDataLinesActivity(Android.Support.V4.App.Fragment fromFragment, ViewLinesParam param, int requestCode = -1)
+        public static void StartDataLinesActivity(this Android.Support.V4.App.Fragment fromFragment, ViewLinesParam param, int requestCode = -1)
         {
             try
             {
@@ -167,7 +167,7 @@ namespace App.Droid.Methods
 
         #region View ArcsActivity
 
-        public static void StartDataArcsActivity(Activity fromActivity, ViewArcsParam param, int requestCode = -1)
+        public static void StartDataArcsActivity(this Activity fromActivity, ViewArcsParam param, int requestCode = -1)
         {
             try
             {
@@ -179,7 +179,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static void StartDataArcsActivity(Android.Support.V4.App.Fragment fromFragment, ViewArcsParam param, int requestCode = -1)
+        public static void StartDataArcsActivity(this Android.Support.V4.App.Fragment fromFragment, ViewArcsParam param, int requestCode = -1)
         {
             try
             {
@@ -204,7 +204,7 @@ namespace App.Droid.Methods
 
         #region View TransitionsActivity
 
-        public static void StartDataTransitionsActivity(Activity fromActivity, ViewTransitionsParam param, int requestCode = -1)
+        public static void StartDataTransitionsActivity(this Activity fromActivity, ViewTransitionsParam param, int requestCode = -1)
         {
             try
             {
@@ -216,7 +216,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static void StartDataTransitionsActivity(Android.Support.V4.App.Fragment fromFragment, ViewTransitionsParam param, int requestCode = -1)
+        public static void StartDataTransitionsActivity(this Android.Support.V4.App.Fragment fromFragment, ViewTransitionsParam param, int requestCode = -1)
         {
             try
             {

@@ -11,14 +11,14 @@ namespace App.Droid.Methods
     /// Lookups over NamePoco lists, and conversion between those lists and NameChecked checkbox
     /// rows.
     /// </summary>
-    public class AtomPocoMethods
+    public static class AtomPocoMethods
     {
         /// <summary>
         /// Never returns null. When the list is null or holds no exact, case-sensitive match, this
         /// returns a fresh T that copies the Name and Status of AtomConst.NullPoco. With duplicate
         /// names the first match wins.
         /// </summary>
-        public static T GetPocobyName<T>(List<T> pocoList, string name) where T : NamePoco, new()
+        public static T GetPocobyName<T>(this List<T> pocoList, string name) where T : NamePoco, new()
         {
             if (pocoList != null)
             {
@@ -39,7 +39,7 @@ namespace App.Droid.Methods
             return tt;
         }
 
-        public static bool IsNullNamePoco(NamePoco poco)
+        public static bool IsNullNamePoco(this NamePoco poco)
         {
             // Treats null, the shared NullPoco instance and any blank or whitespace name as "no
             // poco". The comparison is by reference, not by value.

@@ -1,7 +1,6 @@
 using Android.Content;
 using App.Droid.Utils;
 using Base.Droid.Methods;
-using Services.Pcl.Map;
 using Services.Pcl.Poco;
 using Services.Pcl.Utils;
 using System;
@@ -14,7 +13,7 @@ using Trimble.Ems.Lsi;
 using Utils.Pcl.Common;
 namespace App.Droid.Methods
 {
-	public class AtomPositionMethods
+	public static class AtomPositionMethods
 	{
 		public static void TransPositionPoco(PointPoco position, ICrs crs, SinglePointOffset singlePointOffset)
 		{
@@ -60,7 +59,7 @@ namespace App.Droid.Methods
 			AtomPositionMethods.TransPositionPoco(reading2, crs, singlePointOffset);
 			return reading2;
 		}
-		public static void MeasureWithFace(Context context, PointPoco position, MeasurementType measurementType, Action actionMeasure, Action<PointPoco> actionAfterMeasure, FaceOrderSurvey faceOrder, FaceType faceType, Action actionChangeFace, ref PointPoco f1Point, double prismconst, double targetHeight, OpticalStation opticalStation, bool isBacksight)
+		public static void MeasureWithFace(Context context, PointPoco position, MeasurementType measurementType, Action actionMeasure, Action<PointPoco> actionAfterMeasure, FaceOrderSurvey faceOrder, FaceType faceType, Action actionChangeFace, ref PointPoco f1Point, double prismconst, double targetHeight, OpticalStation opticalStation, bool isBacksight = false)
 		{
 			bool isF2PositionMatch = true;
 			// The mismatch flag decides whether the face change runs on confirm (position matched)
@@ -337,7 +336,7 @@ namespace App.Droid.Methods
 		/// and the rest stay as they were. When hasStation is false, stationSetup is not read for
 		/// the station name.
 		/// </summary>
-		public static void ConfigTotalStationPositionLinkNames(PointPoco point, OpticalStation stationSetup, OpticalTarget target, bool hasStation = true)
+		public static void ConfigTotalStationPositionLinkNames(this PointPoco point, OpticalStation stationSetup, OpticalTarget target, bool hasStation = true)
 		{
 			try
 			{
@@ -356,7 +355,7 @@ namespace App.Droid.Methods
 				Log.Logger("ConfigTotalStationPositionLinkNames").Error(ex.ToString());
 			}
 		}
-		public static string GetTotalStationRecordName(DevicePoco device)
+		public static string GetTotalStationRecordName(this DevicePoco device)
 		{
 			if (device == null)
 			{

@@ -17,7 +17,7 @@ namespace App.Droid.Methods
 	/// just abort the action. Outside trial mode every check returns false without querying any
 	/// service.
 	/// </summary>
-	public class AtomTrialMethods
+	public static class AtomTrialMethods
 	{
 		public static bool IsJobNumberExceed(Context context)
 		{
@@ -112,7 +112,7 @@ namespace App.Droid.Methods
 		/// StationNumberStakeout rather than counting items. A station equal to the limit is
 		/// rejected as well.
 		/// </summary>
-		public static bool IsStakeoutStationExceed(Context context, JobPoco job, double station)
+		public static bool IsStakeoutStationExceed(this Context context, JobPoco job, double station)
 		{
 			if (LicenseManager.Instance().IsTrialMode && station >= TrialVersionLimitation.StationNumberStakeout)
 			{
@@ -142,13 +142,13 @@ namespace App.Droid.Methods
 			BasePopupMethods.AlertOK(context, context.Resources.GetString(Resource.String.dxf_exceed).Replace(ConstValue.StringReplaceX, TrialVersionLimitation.DxfNumber.ToString(CultureInfo.InvariantCulture)));
 		}
 
-		public static bool IsPointNumberExceed(Context context, JobPoco job)
+		public static bool IsPointNumberExceed(this Context context, JobPoco job)
 		{
 			// The returned count is compared with the limit. The other arguments pass the current
 			// sort order, the default CRS, the feature flag, the source type and a 0, 20 range to
 			// the service query.
 			if (LicenseManager.Instance().IsTrialMode && PlateauService.dataService
-				.GetPointsNumberOfJob(job, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.ATOM_ADVANCEDONLY, FeatureSourceType.BOTH, 0, 20, SolutionType.ALL_SOLUTION_TYPES) >= TrialVersionLimitation.PointNumberInJob)
+				.GetPointsNumberOfJob(job, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.ATOM_ADVANCEDONLY, FeatureSourceType.BOTH, 0, 20, SolutionType.All) >= TrialVersionLimitation.PointNumberInJob)
 			{
 				ShowPointNumberExceed(context);
 				return true;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Android.Content.Res;
 using App.Droid.Utils;
-using App.Droid.Utils.Font;
 using Services.Pcl;
 using Services.Pcl.Poco;
 using Services.Pcl.Utils;
@@ -13,7 +12,6 @@ using Trimble.Ems.Bsi.Link;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Lsi;
 using Trimble.Ems.Units;
-using App.Droid.Utils.Language;
 
 namespace App.Droid.Methods
 {
@@ -22,12 +20,12 @@ namespace App.Droid.Methods
     /// back again. Each To-text and From-text pair must use the same resource ids, because the
     /// reverse lookup compares the exact localized string the user picked.
     /// </summary>
-    public class AtomTypeParseMethods
+    public static class AtomTypeParseMethods
     {
         /// <summary>
         /// Unknown unit values are shown as meters, matching the fallback in GetLengthType.
         /// </summary>
-        public static string GetLengthString(Resources rscs, DistanceType type)
+        public static string GetLengthString(this Resources rscs, DistanceType type)
         {
             switch (type)
             {
@@ -53,7 +51,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetAreaString(Resources rscs, AreaType type)
+        public static string GetAreaString(this Resources rscs, AreaType type)
         {
             switch (type)
             {
@@ -89,7 +87,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetAngleString(Resources rscs, AngleType type)
+        public static string GetAngleString(this Resources rscs, AngleType type)
         {
             switch (type)
             {
@@ -120,7 +118,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetTemperatureString(Resources rscs, TemperatureType type)
+        public static string GetTemperatureString(this Resources rscs, TemperatureType type)
         {
             switch (type)
             {
@@ -141,7 +139,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetPressureString(Resources rscs, PressureType type)
+        public static string GetPressureString(this Resources rscs, PressureType type)
         {
             switch (type)
             {
@@ -177,7 +175,7 @@ namespace App.Droid.Methods
         /// against the current locale's string, so text saved under another language will not
         /// match.
         /// </summary>
-        public static DistanceType GetLengthType(Resources rscs, string type)
+        public static DistanceType GetLengthType(this Resources rscs, string type)
         {
             if (type == null)
             {
@@ -204,7 +202,7 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text falls back to square meters.
         /// </summary>
-        public static AreaType GetAreaType(Resources rscs, string type)
+        public static AreaType GetAreaType(this Resources rscs, string type)
         {
             if (type == null)
             {
@@ -239,7 +237,7 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text falls back to degrees.
         /// </summary>
-        public static AngleType GetAngleType(Resources rscs, string type)
+        public static AngleType GetAngleType(this Resources rscs, string type)
         {
             if (type == null)
             {
@@ -270,7 +268,7 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text falls back to Celsius.
         /// </summary>
-        public static TemperatureType GetTemperatureType(Resources rscs, string type)
+        public static TemperatureType GetTemperatureType(this Resources rscs, string type)
         {
             if (type == null)
             {
@@ -293,7 +291,7 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text falls back to millibar.
         /// </summary>
-        public static PressureType GetPressureType(Resources rscs, string type)
+        public static PressureType GetPressureType(this Resources rscs, string type)
         {
             if (type == null)
             {
@@ -658,7 +656,7 @@ namespace App.Droid.Methods
         {
             switch (status)
             {
-                case RetLicenseStatus.NoError_LicenseUpdataSuccessed:
+                case RetLicenseStatus.Ok:
                     {
                         return Resource.String.productreg_activate_success;
                     }
@@ -1002,7 +1000,7 @@ namespace App.Droid.Methods
         /// A null name gives an empty string. An empty dictionary returns the name unchanged.
         /// </summary>
         public static string GetShowName(
-            Dictionary<string, int> list,
+            this Dictionary<string, int> list,
             Resources rscs,
             string name)
         {
@@ -1026,7 +1024,7 @@ namespace App.Droid.Methods
         }
 
         public static string GetRealName(
-            Dictionary<string, int> list,
+            this Dictionary<string, int> list,
             Resources rscs,
             string name)
         {
@@ -1180,10 +1178,35 @@ namespace App.Droid.Methods
         }
 
         /// <summary>
+        /// The string id of the language's native name in AtomConst.LanguageTable; a pair not in
+        /// the table gives the automatic selection.
+        /// </summary>
+        public static int GetLanguageCode(Resources rscs, LanguagePoco poco)
+        {
+            foreach (KeyValuePair<int, LanguagePoco> language in AtomConst.LanguageTable)
+            {
+                if (language.Value.Language == poco.Language && language.Value.Country == poco.Country)
+                {
+                    return language.Key;
+                }
+            }
+
+            return Resource.String.settings_autoselect;
+        }
+
+        /// <summary>
+        /// Sets the current language in place from the native name chosen in the list.
+        /// </summary>
+        public static void SetCurrentLanguage(Resources rscs, LanguagePoco currentLanguage, string selectLanguage)
+        {
+            GetLanguageTypeStr(rscs, selectLanguage, currentLanguage);
+        }
+
+        /// <summary>
         /// Each short suffix starts with a space so that it can be appended directly to a datum
         /// name. Other transformation types add nothing.
         /// </summary>
-        public static string GetDatumTypeShortString(DatumTransformationTypes type)
+        public static string GetDatumTypeShortString(this DatumTransformationTypes type)
         {
             switch (type)
             {
@@ -1483,11 +1506,11 @@ namespace App.Droid.Methods
         {
             if (type == null)
             {
-                return Services.Pcl.Utils.TurnAngleType.Right;
+                return Services.Pcl.Utils.TurnAngleType.RightAngle;
             }
             else if (type == rscs.GetString(Resource.String.opticalfloodrightangle))
             {
-                return Services.Pcl.Utils.TurnAngleType.Right;
+                return Services.Pcl.Utils.TurnAngleType.RightAngle;
             }
             else if (type == rscs.GetString(Resource.String.opticalflooddirectionangle))
             {
@@ -1495,7 +1518,7 @@ namespace App.Droid.Methods
             }
             else
             {
-                return Services.Pcl.Utils.TurnAngleType.Right;
+                return Services.Pcl.Utils.TurnAngleType.RightAngle;
             }
         }
 
@@ -1503,7 +1526,7 @@ namespace App.Droid.Methods
         {
             switch (type)
             {
-                case Services.Pcl.Utils.TurnAngleType.Right:
+                case Services.Pcl.Utils.TurnAngleType.RightAngle:
                     {
                         return rscs.GetString(Resource.String.opticalfloodrightangle);
                     }
@@ -1527,15 +1550,15 @@ namespace App.Droid.Methods
         {
             if (type == null)
             {
-                return Services.Pcl.Utils.TraverseType.Open;
+                return Services.Pcl.Utils.TraverseType.OpenTraverse;
             }
             else if (type == rscs.GetString(Resource.String.opticalfloodopen))
             {
-                return Services.Pcl.Utils.TraverseType.Open;
+                return Services.Pcl.Utils.TraverseType.OpenTraverse;
             }
             else if (type == rscs.GetString(Resource.String.opticalfloodclosed))
             {
-                return Services.Pcl.Utils.TraverseType.Closed;
+                return Services.Pcl.Utils.TraverseType.ClosedTraverse;
             }
             else if (type == rscs.GetString(Resource.String.opticalfloodcorrecting))
             {
@@ -1543,7 +1566,7 @@ namespace App.Droid.Methods
             }
             else
             {
-                return Services.Pcl.Utils.TraverseType.Open;
+                return Services.Pcl.Utils.TraverseType.OpenTraverse;
             }
         }
 
@@ -1551,12 +1574,12 @@ namespace App.Droid.Methods
         {
             switch (type)
             {
-                case Services.Pcl.Utils.TraverseType.Open:
+                case Services.Pcl.Utils.TraverseType.OpenTraverse:
                     {
                         return rscs.GetString(Resource.String.opticalfloodopen);
                     }
 
-                case Services.Pcl.Utils.TraverseType.Closed:
+                case Services.Pcl.Utils.TraverseType.ClosedTraverse:
                     {
                         return rscs.GetString(Resource.String.opticalfloodclosed);
                     }
@@ -1596,7 +1619,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetDataOrderString(Resources rscs, DataOrder type)
+        public static string GetDataOrderString(this Resources rscs, DataOrder type)
         {
             switch (type)
             {
@@ -1717,7 +1740,7 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives Forward.
         /// </summary>
-        public static LineDirection GetLineDirection(Resources rscs, string type)
+        public static LineDirection GetLineDirection(this Resources rscs, string type)
         {
             if (type == null)
             {
@@ -1737,7 +1760,7 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetLineDirectionString(Resources rscs, LineDirection type)
+        public static string GetLineDirectionString(this Resources rscs, LineDirection type)
         {
             switch (type)
             {
@@ -1805,7 +1828,7 @@ namespace App.Droid.Methods
         /// <summary>
         /// The transition text maps to Spiral, and null or unrecognised text gives Line.
         /// </summary>
-        public static Services.Pcl.Roads.AlignmentHorizontalElementType GetAlignmentHorizontalElementType(Resources rscs, string type)
+        public static Services.Pcl.Roads.AlignmentHorizontalElementType GetAlignmentHorizontalElementType(this Resources rscs, string type)
         {
             if (type == null)
             {
@@ -2029,15 +2052,15 @@ namespace App.Droid.Methods
             }
             else if (type == rscs.GetString(Resource.String.pile_center))
             {
-                return Services.Pcl.Utils.RoadPileType.Center;
+                return Services.Pcl.Utils.RoadPileType.CenterLine;
             }
             else if (type == rscs.GetString(Resource.String.pile_right))
             {
-                return Services.Pcl.Utils.RoadPileType.Right;
+                return Services.Pcl.Utils.RoadPileType.RightEdge;
             }
             else if (type == rscs.GetString(Resource.String.pile_left))
             {
-                return Services.Pcl.Utils.RoadPileType.Left;
+                return Services.Pcl.Utils.RoadPileType.LeftEdge;
             }
             else
             {
@@ -2054,17 +2077,17 @@ namespace App.Droid.Methods
                         return rscs.GetString(Resource.String.pile_intersection);
                     }
 
-                case Services.Pcl.Utils.RoadPileType.Center:
+                case Services.Pcl.Utils.RoadPileType.CenterLine:
                     {
                         return rscs.GetString(Resource.String.pile_center);
                     }
 
-                case Services.Pcl.Utils.RoadPileType.Right:
+                case Services.Pcl.Utils.RoadPileType.RightEdge:
                     {
                         return rscs.GetString(Resource.String.pile_right);
                     }
 
-                case Services.Pcl.Utils.RoadPileType.Left:
+                case Services.Pcl.Utils.RoadPileType.LeftEdge:
                     {
                         return rscs.GetString(Resource.String.pile_left);
                     }

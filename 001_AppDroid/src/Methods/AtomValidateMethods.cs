@@ -12,7 +12,7 @@ using Services.Pcl.Poco;
 
 namespace App.Droid.Methods
 {
-    public class AtomValidateMethods
+    public static class AtomValidateMethods
     {
         #region Coordinate System
 
@@ -20,7 +20,7 @@ namespace App.Droid.Methods
         /// A coordinate system counts as set only when it is non-null and is neither of the two
         /// customized placeholder zones.
         /// </summary>
-        public static bool IsCoordSysExist(CoordSysPoco coordSys)
+        public static bool IsCoordSysExist(this CoordSysPoco coordSys)
         {
             if (coordSys == null)
                 return false;
@@ -38,7 +38,7 @@ namespace App.Droid.Methods
             return true;
         }
 
-        public static bool IsNoDatumNoProjection(CoordSysPoco coordSys)
+        public static bool IsNoDatumNoProjection(this CoordSysPoco coordSys)
         {
             if (coordSys == null)
                 return false;
@@ -52,7 +52,7 @@ namespace App.Droid.Methods
             return systemName == PlateauService.coordSysService.CustomizedSystem && zoneName == "No datum no projection";
         }
 
-        public static bool IsGridScale(CoordSysPoco coordSys)
+        public static bool IsGridScale(this CoordSysPoco coordSys)
         {
             if (coordSys == null)
                 return false;
@@ -144,7 +144,7 @@ namespace App.Droid.Methods
         /// Validate if current point is control point
         /// </summary>
         /// <returns>Text telling whether the point is a control point</returns>
-        public static string IsCtrlPoint(PointPoco point, Resources rscs)
+        public static string IsCtrlPoint(this PointPoco point, Resources rscs)
         {
             // The point counts as a control point only when every bit of ControlFlag is set.
             if ((point.Flags & PointFlagsEnum.ControlFlag) != PointFlagsEnum.ControlFlag)
@@ -154,7 +154,7 @@ namespace App.Droid.Methods
             return rscs.GetString(Resource.String.look_csl_is_ctrl);
         }
 
-        public static bool IsAngleOnlyPoint(PointPoco point, Resources rscs)
+        public static bool IsAngleOnlyPoint(this PointPoco point, Resources rscs)
         {
             return (point.Flags & PointFlagsEnum.AngleOnly) == PointFlagsEnum.AngleOnly;
         }
@@ -242,7 +242,7 @@ namespace App.Droid.Methods
         /// Devices match on both Name and MacAddress, and the first match in list order wins. The
         /// connection type is reported separately rather than required to match.
         /// </summary>
-        public static bool IsDeviceExist(List<DevicePoco> deviceList, DevicePoco poco, out int index, out bool isConnectTypeMatch)
+        public static bool IsDeviceExist(this List<DevicePoco> deviceList, DevicePoco poco, out int index, out bool isConnectTypeMatch)
         {
             if (deviceList == null)
             {

@@ -29,7 +29,7 @@ using ImageView = Android.Widget.ImageView;
 
 namespace App.Droid.Methods
 {
-    public class AtomViewMethods
+    public static class AtomViewMethods
     {
         public static void TolerenceExceedJudgeGnss(Context context, Resources resource, PointPoco position,
                                                 bool freeze, Action<PointPoco, bool> actionOk, Action actionCancel = null)
@@ -116,7 +116,7 @@ namespace App.Droid.Methods
                 {
                     if (actionCancel != null) actionCancel();
 
-                }, cancelBtnVisible: true, okBtnTextRsc: Resource.String.atom_prompt_goon, okBtnTextResBg: 0, hasTitle: true, hasCancelButtons: true, hasOKButtons: true, hasCloseButton: true);
+                }, cancelVisible: true, okId: Resource.String.atom_prompt_goon);
             }
             catch (Exception e)
             {
@@ -208,7 +208,7 @@ namespace App.Droid.Methods
                 }, Resource.String.cancel, (sc, ec) =>
                 {
                     if (actionCancel != null) actionCancel();
-                }, cancelBtnVisible: true, okBtnTextRsc: Resource.String.atom_prompt_goon, okBtnTextResBg: 0, hasTitle: true, hasCancelButtons: true, hasOKButtons: true, hasCloseButton: true);
+                }, cancelVisible: true, okId: Resource.String.atom_prompt_goon);
             }
             catch (Exception e)
             {
@@ -221,7 +221,7 @@ namespace App.Droid.Methods
         /// holds the earlier rounds as (F1, F2) pairs. If nothing exceeds its limit, actionOk runs
         /// directly.
         /// </summary>
-        public static void MeasureRoundsF2TolerenceExceed(Context context, MeasureRoundsSettings measureRoundsSettings, PointPoco pointF1, PointPoco pointF2,
+        public static void MeasureRoundsF2TolerenceExceed(this Context context, MeasureRoundsSettings measureRoundsSettings, PointPoco pointF1, PointPoco pointF2,
             List<Tuple<PointPoco, PointPoco>> pointList, Action actionOk, Action actionCancel = null)
         {
             try
@@ -361,7 +361,7 @@ namespace App.Droid.Methods
                     {
                         if (actionCancel != null) actionCancel();
 
-                    }, cancelBtnVisible: true, okBtnTextRsc: Resource.String.atom_prompt_goon, okBtnTextResBg: 0, hasTitle: true, hasCancelButtons: true, hasOKButtons: true, hasCloseButton: true);
+                    }, cancelVisible: true, okId: Resource.String.atom_prompt_goon);
 
                 }
                 else
@@ -382,7 +382,7 @@ namespace App.Droid.Methods
         /// ForesightsF2 is indexed by the F1 count, so it must hold at least as many entries as
         /// ForesightsF1.
         /// </summary>
-        public static void TwoCDiscrepancyExceedTolerance(Activity activity, MeasureRoundsData data, double tolerance, Action actionOk, Action actionCancel)
+        public static void TwoCDiscrepancyExceedTolerance(this Activity activity, MeasureRoundsData data, double tolerance, Action actionOk, Action actionCancel)
         {
             var twoCs = new List<double>();
             if (data.BacksightIncluded)
@@ -401,7 +401,7 @@ namespace App.Droid.Methods
         /// <summary>
         /// A traverse round has a single foresight, so the list holds one or two 2C values.
         /// </summary>
-        public static void TwoCDiscrepancyExceedTolerance(Activity activity, TraverseMeasureRoundsData data, double tolerance, Action actionOk, Action actionCancel)
+        public static void TwoCDiscrepancyExceedTolerance(this Activity activity, TraverseMeasureRoundsData data, double tolerance, Action actionOk, Action actionCancel)
         {
             var twoCs = new List<double>();
             if (data.BacksightIncluded)
@@ -435,7 +435,7 @@ namespace App.Droid.Methods
                 }, null, 0, (o, e) =>
                 {
                     if (actionCancel != null) actionCancel();
-                }, cancelBtnVisible: true, okBtnTextRsc: Resource.String.atom_prompt_goon, okBtnTextResBg: Resource.String.atom_cancel, hasTitle: true, hasCancelButtons: true, hasOKButtons: true, hasCloseButton: true);
+                }, cancelVisible: true, okId: Resource.String.atom_prompt_goon, cancelId: Resource.String.atom_cancel);
             }
             else
             {
@@ -456,13 +456,13 @@ namespace App.Droid.Methods
             animation0.FillAfter = fillAfter;
             view.StartAnimation(animation0);
         }
-        public static void SwitchViewPaddingAndBackground(View view, bool opt, int rsc0, int rsc1, int left = 0, int bottom = 0, int right = 10, int top = 0)
+        public static void SwitchViewPaddingAndBackground(this View view, bool opt, int rsc0 = 0, int rsc1 = 0, int left = 0, int bottom = 0, int right = 10, int top = 0)
         {
             view.SetPadding(left, bottom, right, top);
             view.SetBackgroundResource(opt ? rsc0 : rsc1);
         }
 
-        public static void GetImportExportFileSystemInfo(Context context, ImageView imageAnimation, Action<string> callback, ImportExport importExport)
+        public static void GetImportExportFileSystemInfo(this Context context, ImageView imageAnimation, Action<string> callback, ImportExport importExport)
         {
             try
             {
@@ -539,7 +539,7 @@ namespace App.Droid.Methods
                             return false;
                         }
 
-                    }, null, 0, null, cancelBtnVisible: true);
+                    }, null, 0, null, cancelVisible: true);
                 });
 
                 // The empty string is passed as the menu's title argument. The cancel handler only
@@ -559,7 +559,7 @@ namespace App.Droid.Methods
         /// File picker that opens at defaultPath. The callback receives the full name of the chosen
         /// entry, and only once something has been selected.
         /// </summary>
-        public static void SelectPath(Context context, string defaultPath, Action<string> callback)
+        public static void SelectPath(this Context context, string defaultPath, Action<string> callback)
         {
             var view = (LinearLayout)((LayoutInflater)context.GetSystemService(Context.LayoutInflaterService)).Inflate(Resource.Layout.view_file_manager, null);
             var path = view.FindViewById<TextView>(Resource.Id.view_file_manager_path);
@@ -601,7 +601,7 @@ namespace App.Droid.Methods
                     return false;
                 }
 
-            }, null, 0, null, cancelBtnVisible: true);
+            }, null, 0, null, cancelVisible: true);
         }
     }
 }

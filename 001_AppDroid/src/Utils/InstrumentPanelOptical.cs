@@ -2,7 +2,6 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using App.Droid.Activities;
-using App.Droid.Services;
 using Base.Droid.CustomViews;
 using Base.Droid.Methods;
 using System;
@@ -11,7 +10,6 @@ using System.Threading.Tasks;
 using Trimble.Ems.Cross;
 using Trimble.Ems.Definition;
 using Trimble.Ssi.Interfaces.TotalStation.Targets;
-using App.Droid.ViewModel;
 using Android.Content;
 
 namespace App.Droid.Utils

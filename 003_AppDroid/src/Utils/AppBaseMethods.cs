@@ -22,7 +22,7 @@ namespace App.Droid.Utils
     /// <summary>
     /// 基本方法
     /// </summary>
-    public class AppBaseMethods
+    public static class AppBaseMethods
     {
         /// <summary>
         /// Returns a context that uses newLocale. Callers must use the returned context, because on

@@ -31,5 +31,8 @@ namespace App.Droid.Utils
         public static ITargetService targetService;
         public static IOpticalAlgorithmService opticalAlgorithService;
         public static IDataEnvironmentService dataEnvironmentService;
+        public static IHistoryService historyService;
+        public static IDistanceMockService distanceMockService;
+        public static bool isDebugDirect;
     }
 }

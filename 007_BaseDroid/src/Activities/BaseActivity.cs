@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -5,7 +6,7 @@ using Android.Support.V4.App;
 using Android.Views;
 using Base.Droid.Methods;
 using Java.Text;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 
 namespace Base.Droid.Activities
 {
@@ -85,6 +86,14 @@ namespace Base.Droid.Activities
         {
             HideKeyboard();
             Finish();
+        }
+
+        /// <summary>
+        /// Looks the view up in this screen and records it in the list, as BaseViewMethods does.
+        /// </summary>
+        protected T FindViewById<T>(List<View> list, Activity activity, int id) where T : View
+        {
+            return BaseViewMethods.FindViewById<T>(list, activity, id);
         }
     }
 }

@@ -27,6 +27,13 @@ namespace Base.Droid.CustomViews
         int unitLength;
         string distanceText = string.Empty;
 
+        // The short unit names and the unit conversions this view reads unqualified.
+        const DistanceType meter = DistanceType.Meter, feet = DistanceType.Foot, US_feet = DistanceType.USFoot;
+        static double MeterToFeet(double value) { return UnitMethods.MeterToFeet(value); }
+        static double MeterToFeetUS(double value) { return UnitMethods.MeterToFeetUS(value); }
+        static double FeetToMeter(double value) { return UnitMethods.FeetToMeter(value); }
+        static double FeetUSToMeter(double value) { return UnitMethods.FeetUSToMeter(value); }
+
         /// <summary>
         /// Set up user interface for DistanceEditText.
         /// </summary>
@@ -308,7 +315,7 @@ namespace Base.Droid.CustomViews
                     {
                         // A null, whitespace or NaN value shows only the unit format string, and
                         // distanceText holds the same string.
-                        if (IsNullWhiteSpaceOrNaN(value))
+                        if (value.IsNullWhiteSpaceOrNaN())
                         {
                             distanceText = context.GetString(UnitSymbol.mFormat);
                             this.Text = distanceText;
@@ -322,7 +329,7 @@ namespace Base.Droid.CustomViews
                     }
                     else if (unit == feet)
                     {
-                        if (IsNullWhiteSpaceOrNaN(value))
+                        if (value.IsNullWhiteSpaceOrNaN())
                         {
                             distanceText = context.GetString(UnitSymbol.ftFormat);
                             this.Text = distanceText;
@@ -335,7 +342,7 @@ namespace Base.Droid.CustomViews
                     }
                     else if (unit == US_feet)
                     {
-                        if (IsNullWhiteSpaceOrNaN(value))
+                        if (value.IsNullWhiteSpaceOrNaN())
                         {
                             distanceText = context.GetString(UnitSymbol.ftUSFormat);
                             this.Text = distanceText;

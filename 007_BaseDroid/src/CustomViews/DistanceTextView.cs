@@ -23,6 +23,13 @@ namespace Base.Droid.CustomViews
         DistanceType unit;
         string distanceText = string.Empty;
 
+        // The short unit names and the unit conversions this view reads unqualified.
+        const DistanceType meter = DistanceType.Meter, feet = DistanceType.Foot, US_feet = DistanceType.USFoot;
+        static double MeterToFeet(double value) { return UnitMethods.MeterToFeet(value); }
+        static double MeterToFeetUS(double value) { return UnitMethods.MeterToFeetUS(value); }
+        static double FeetToMeter(double value) { return UnitMethods.FeetToMeter(value); }
+        static double FeetUSToMeter(double value) { return UnitMethods.FeetUSToMeter(value); }
+
         /// <summary>
         /// Set up user interface for DistanceTextView.
         /// </summary>

@@ -128,6 +128,15 @@ namespace Base.Droid.CustomViews
 
 
         /// <summary>
+        /// The shown station in meters, as DistanceText holds it.
+        /// </summary>
+        public double Station
+        {
+            get { return DistanceText.DoubleParse(); }
+            set { DistanceText = value.ToString(CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
         /// Takes and returns meters as an invariant-culture string. Only the shown Text uses the
         /// locale decimal separator.
         /// </summary>

@@ -6,13 +6,13 @@ using Base.Droid.Utils;
 
 namespace Base.Droid.Methods
 {
-    public class BaseActionBarMethods
+    public static class BaseActionBarMethods
     {
         /// <summary>
         /// The custom view has to be set before the click handlers are wired, because FindViewById
         /// runs against the current layout.
         /// </summary>
-        public static List<Android.Views.View> setActionBarCustomView(Activity activity, ActionBar actionBar, int layoutId, List<CustomViewAction> actions)
+        public static List<Android.Views.View> setActionBarCustomView(this Activity activity, ActionBar actionBar, int layoutId, List<CustomViewAction> actions)
         {
             actionBar.SetCustomView(layoutId);
             return setActionBarDisplayAndClick(activity, actionBar, actions);

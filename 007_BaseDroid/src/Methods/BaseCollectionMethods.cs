@@ -5,7 +5,7 @@ using Android.Widget;
 
 namespace Base.Droid.Methods
 {
-    public class BaseCollectionMethods
+    public static class BaseCollectionMethods
     {
         #region generic collection method and value
 
@@ -38,7 +38,7 @@ namespace Base.Droid.Methods
         /// Keeps the list and the adapter in step. A null argument makes this a no-op rather than
         /// throwing.
         /// </summary>
-        public static void CollectionViewAdd<T>(IList<T> list, ArrayAdapter<T> listAdapter, T item)
+        public static void CollectionViewAdd<T>(this IList<T> list, ArrayAdapter<T> listAdapter, T item)
         {
             if (list == null || listAdapter == null || item == null)
             {
@@ -49,7 +49,7 @@ namespace Base.Droid.Methods
             listAdapter.Add(item);
         }
 
-        public static void CollectionViewAddRange<T>(IList<T> list, ArrayAdapter<T> listAdapter, IList<T> items)
+        public static void CollectionViewAddRange<T>(this IList<T> list, ArrayAdapter<T> listAdapter, IList<T> items)
         {
             if (list == null || listAdapter == null || items == null)
             {
@@ -99,7 +99,7 @@ namespace Base.Droid.Methods
             listAdapter.Remove(listAdapter.GetItem(index));
         }
 
-        public static void CollectionViewClear<T>(IList<T> list, ArrayAdapter<T> listAdapter)
+        public static void CollectionViewClear<T>(this IList<T> list, ArrayAdapter<T> listAdapter)
         {
             if (list == null || listAdapter == null)
             {
@@ -113,7 +113,7 @@ namespace Base.Droid.Methods
         /// <summary>
         /// Returns int.MaxValue, not -1, when nothing matches. A null element in the list throws.
         /// </summary>
-        public static int GetConstIndex<T>(IList<T> collection, T selection)
+        public static int GetConstIndex<T>(this IList<T> collection, T selection)
         {
             for (int i = 0; i < collection.Count; i++)
             {

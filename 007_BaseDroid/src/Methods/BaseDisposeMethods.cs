@@ -7,12 +7,12 @@ using Android.Widget;
 
 namespace Base.Droid.Methods
 {
-    public class BaseDisposeMethods
+    public static class BaseDisposeMethods
     {
         /// <summary>
         /// Each helper ignores null and disposes the managed peer of the native object.
         /// </summary>
-        public static void DisposeView(View view)
+        public static void DisposeView(this View view)
         {
             if (view != null)
             {
@@ -31,7 +31,7 @@ namespace Base.Droid.Methods
             }
         }
 
-        public static void DisposeAdapter(BaseAdapter adapter)
+        public static void DisposeAdapter(this BaseAdapter adapter)
         {
             if (adapter != null)
             {

@@ -7,7 +7,7 @@ using Android.Net;
 
 namespace Base.Droid.Methods
 {
-    public class BaseFileMethods
+    public static class BaseFileMethods
     {
         public static void OpenFile(Context context, string absoluteFilePath, string type)
         {
@@ -29,7 +29,7 @@ namespace Base.Droid.Methods
         /// <summary>
         /// Returns false for null input or a path that does not exist, instead of throwing.
         /// </summary>
-        public static bool IsDirectory(FileSystemInfo item)
+        public static bool IsDirectory(this FileSystemInfo item)
         {
             if (item == null || !item.Exists)
             {

@@ -8,12 +8,12 @@ using Utils.Pcl.Methods;
 
 namespace Base.Droid.Methods
 {
-    public class BaseLayoutMethods
+    public static class BaseLayoutMethods
     {
         /// <summary>
         /// Combines the screen size bucket with the density. Undefined sizes stay Normal.
         /// </summary>
-        public static DisplayLevel GetDisplayLevel(ScreenLayout screenLayout, DisplayMetrics metrics)
+        public static DisplayLevel GetDisplayLevel(this ScreenLayout screenLayout, DisplayMetrics metrics)
         {
             DisplayLevel level = DisplayLevel.Normal;
 
@@ -102,22 +102,22 @@ namespace Base.Droid.Methods
             return LayoutIconSize.sizeNormal;
         }
 
-        public static int GetFontSizeByDisplayLevel(DisplayLevel level, int sizeNormal)
+        public static int GetFontSizeByDisplayLevel(this DisplayLevel level, int sizeNormal)
         {
             return GetSizeByDisplayLevel(level, sizeNormal);
         }
 
-        public static float GetFontSizeByDisplayLevel(DisplayLevel level, float sizeNormal)
+        public static float GetFontSizeByDisplayLevel(this DisplayLevel level, float sizeNormal)
         {
             return GetSizeByDisplayLevel(level, sizeNormal);
         }
 
-        public static int GetLineStrokeByDisplayLevel(DisplayLevel level, int sizeNormal)
+        public static int GetLineStrokeByDisplayLevel(this DisplayLevel level, int sizeNormal)
         {
             return GetSizeByDisplayLevel(level, sizeNormal);
         }
 
-        public static float GetLineLengthByDisplayLevel(DisplayLevel level, float sizeNormal)
+        public static float GetLineLengthByDisplayLevel(this DisplayLevel level, float sizeNormal)
         {
             return GetSizeByDisplayLevel(level, sizeNormal);
         }
@@ -126,7 +126,7 @@ namespace Base.Droid.Methods
         /// Scales the value to x0.5, x1, x1.5 or x2. In integer math 7 becomes 3 at Low and 10 at
         /// Large.
         /// </summary>
-        private static int GetSizeByDisplayLevel(DisplayLevel level, int sizeNormal)
+        private static int GetSizeByDisplayLevel(this DisplayLevel level, int sizeNormal)
         {
             if (level == DisplayLevel.Low)
             {
@@ -148,7 +148,7 @@ namespace Base.Droid.Methods
             return sizeNormal;
         }
 
-        private static float GetSizeByDisplayLevel(DisplayLevel level, float sizeNormal)
+        private static float GetSizeByDisplayLevel(this DisplayLevel level, float sizeNormal)
         {
             if (level == DisplayLevel.Low)
             {

@@ -6,7 +6,7 @@ using Utils.Pcl.Methods;
 
 namespace Base.Droid.Methods
 {
-	public class BaseMiscMethods
+	public static class BaseMiscMethods
 	{
         public static bool IsTopActivity(Context context, string activityName)
         {
@@ -53,14 +53,14 @@ namespace Base.Droid.Methods
             }
         }
 
-        public static void HideKeyboard(Context context, Android.OS.IBinder binder)
+        public static void HideKeyboard(this Context context, Android.OS.IBinder binder)
         {
             Android.Views.InputMethods.InputMethodManager inputMethodManager = (Android.Views.InputMethods.InputMethodManager)context.GetSystemService(Context.InputMethodService);
 
             inputMethodManager.HideSoftInputFromWindow(binder, Android.Views.InputMethods.HideSoftInputFlags.None);
         }
 
-        public static void HideKeyboard(Context context, Android.Views.View view)
+        public static void HideKeyboard(this Context context, Android.Views.View view)
         {
             // A null view is ignored; the token overload takes no such check.
             if (view != null)

@@ -9,7 +9,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Base.Droid.Utils;
-using Trimble.Ems.Cross.Log;
+using Trimble.Ems.Cross;
 
 namespace Base.Droid.Methods
 {
@@ -18,14 +18,14 @@ namespace Base.Droid.Methods
     /// anchored popups; every dialog method catches its own exceptions and logs them through the
     /// context logger rather than throwing.
     /// </summary>
-    public class BasePopupMethods
+    public static class BasePopupMethods
     {
-        public static void ToastShow(Context context, int messageId, ToastLength length = ToastLength.Short)
+        public static void ToastShow(this Context context, int messageId, ToastLength length = ToastLength.Short)
         {
             Toast.MakeText(context, messageId, length).Show();
         }
 
-        public static void ToastShow(Context context, string message, ToastLength length = ToastLength.Short)
+        public static void ToastShow(this Context context, string message, ToastLength length = ToastLength.Short)
         {
             // The string is wrapped in a Java string so the text overload of MakeText is used
             // rather than the resource-id overload.
@@ -36,7 +36,7 @@ namespace Base.Droid.Methods
         /// Shows a list dialog where tapping row i runs actionList[i] and then closes the dialog;
         /// itemStrList and actionList are matched by index, so they should be the same length.
         /// </summary>
-        public static void AlertSelect(Context context, List<string> itemStrList, List<Action> actionList, string title = "", EventHandler cancelHandler = null)
+        public static void AlertSelect(this Context context, List<string> itemStrList, List<Action> actionList, string title = "", EventHandler cancelHandler = null)
         {
             try
             {
@@ -157,7 +157,7 @@ namespace Base.Droid.Methods
         /// <summary>
         /// Shows a message with one OK button; touching outside does not close it.
         /// </summary>
-        public static void AlertOK(Context context, string message, string title = "", Func<bool> callback = null)
+        public static void AlertOK(this Context context, string message, string title = "", Func<bool> callback = null)
         {
             try
             {
@@ -198,12 +198,12 @@ namespace Base.Droid.Methods
             }
         }
 
-        public static void AlertOK(Context context, int messageId)
+        public static void AlertOK(this Context context, int messageId)
         {
             AlertOK(context, context.GetString(messageId));
         }
 
-        public static void AlertOK(Context context, string message)
+        public static void AlertOK(this Context context, string message)
         {
             AlertOK(context, message, context.Resources.GetString(Resource.String.warning));
         }
@@ -212,7 +212,7 @@ namespace Base.Droid.Methods
         /// Joins the lines with newlines and removes only the trailing ones; for example {"a","b"}
         /// becomes "a\nb".
         /// </summary>
-        public static void AlertOK(Context context, string[] messages)
+        public static void AlertOK(this Context context, string[] messages)
         {
             string msgStr = string.Empty;
             foreach (var msg in messages)
@@ -222,12 +222,12 @@ namespace Base.Droid.Methods
             AlertOK(context, msgStr.TrimEnd('\n'), context.Resources.GetString(Resource.String.warning));
         }
 
-        public static void AlertOK(Context context, int messageId, Func<bool> callback)
+        public static void AlertOK(this Context context, int messageId, Func<bool> callback)
         {
             AlertOK(context, context.GetString(messageId), callback);
         }
 
-        public static void AlertOK(Context context, string message, Func<bool> callback)
+        public static void AlertOK(this Context context, string message, Func<bool> callback)
         {
             AlertOK(context, message, context.Resources.GetString(Resource.String.warning), callback);
         }
@@ -236,7 +236,7 @@ namespace Base.Droid.Methods
         /// Shows a confirm dialog with OK, cancel and an optional neutral button. The neutral
         /// button is shown only when actionNeutral is not null; neutralStr alone never shows it.
         /// </summary>
-        public static void AlertConfirm(Context context, string title, string message, Func<bool> actionOk, Func<bool> actionNeutral = null, string neutralStr = null, EventHandler actionCancel = null, bool cancelable = true, string okStr = null, string cancelStr = null)
+        public static void AlertConfirm(this Context context, string title, string message, Func<bool> actionOk, Func<bool> actionNeutral = null, string neutralStr = null, EventHandler actionCancel = null, bool cancelable = true, string okStr = null, string cancelStr = null)
         {
             try
             {
@@ -325,7 +325,7 @@ namespace Base.Droid.Methods
         /// Resource-id overload; an id of 0 means use the layout's default label. titleId and
         /// messageId are always looked up, so they must be real resource ids.
         /// </summary>
-        public static void AlertConfirm(Context context, int titleId, int messageId, Func<bool> actionOk, Func<bool> actionNeutral = null, int netralStrId = 0, EventHandler actionCancel = null, bool cancelable = true, int okId = 0, int cancelId = 0)
+        public static void AlertConfirm(this Context context, int titleId, int messageId, Func<bool> actionOk, Func<bool> actionNeutral = null, int netralStrId = 0, EventHandler actionCancel = null, bool cancelable = true, int okId = 0, int cancelId = 0)
         {
             string netralStr = netralStrId == 0 ? null : context.GetString(netralStrId);
             string okStr = okId == 0 ? null : context.GetString(okId);
@@ -338,7 +338,7 @@ namespace Base.Droid.Methods
         /// building it failed. The view is removed from its container before every button-driven
         /// dismiss so it can be attached to another parent later.
         /// </summary>
-        public static AlertDialog AlertCustomView(Context context, string title, View customView, Func<bool> actionOk, Func<bool> actionNeutral = null, string neutralStr = null, EventHandler actionCancel = null, bool cancelable = true, string okStr = null, string cancelStr = null, bool okVisible = true, bool cancelVisible = true, bool operationVisible = true, bool containerPadding = true, bool cancelTouchOutside = false)
+        public static AlertDialog AlertCustomView(this Context context, string title, View customView, Func<bool> actionOk, Func<bool> actionNeutral = null, string neutralStr = null, EventHandler actionCancel = null, bool cancelable = true, string okStr = null, string cancelStr = null, bool okVisible = true, bool cancelVisible = true, bool operationVisible = true, bool containerPadding = true, bool cancelTouchOutside = false)
         {
             try
             {
@@ -458,7 +458,7 @@ namespace Base.Droid.Methods
             }
         }
 
-        public static AlertDialog AlertCustomView(Context context, int titleId, View customView, Func<bool> actionOk, Func<bool> actionNeutral = null, int netralStrId = 0, EventHandler actionCancel = null, bool cancelable = true, int okId = 0, int cancelId = 0, bool okVisible = true, bool cancelVisible = true, bool operationVisible = true, bool containerPadding = true, bool cancelTouchOutside = false)
+        public static AlertDialog AlertCustomView(this Context context, int titleId, View customView, Func<bool> actionOk, Func<bool> actionNeutral = null, int netralStrId = 0, EventHandler actionCancel = null, bool cancelable = true, int okId = 0, int cancelId = 0, bool okVisible = true, bool cancelVisible = true, bool operationVisible = true, bool containerPadding = true, bool cancelTouchOutside = false)
         {
             string netralStr = netralStrId == 0 ? null : context.GetString(netralStrId);
             string okStr = okId == 0 ? null : context.GetString(okId);

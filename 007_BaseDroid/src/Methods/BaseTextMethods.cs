@@ -7,21 +7,21 @@ namespace Base.Droid.Methods
     /// <summary>
     /// Helpers for "name\nmac" display strings and for naming items in a series.
     /// </summary>
-    public class BaseTextMethods
+    public static class BaseTextMethods
     {
-        public static string CombineNameMac(string name, string mac)
+        public static string CombineNameMac(this string name, string mac)
         {
             return name + "\n" + mac;
         }
 
-        public static string GetMacByFullName(string fullName)
+        public static string GetMacByFullName(this string fullName)
         {
             // Expects exactly the CombineNameMac format; a string with no newline throws
             // IndexOutOfRangeException.
             return fullName.Split('\n')[1];
         }
 
-        public static string GetNameByFullName(string fullName)
+        public static string GetNameByFullName(this string fullName)
         {
             return fullName.Split('\n')[0];
         }
@@ -30,7 +30,7 @@ namespace Base.Droid.Methods
         /// Appends "0" when the name does not end in a digit before taking the next name, so "Pt"
         /// becomes "Pt1" and "Pt9" becomes "Pt10".
         /// </summary>
-        public static string NextNameWithNumber(string name)
+        public static string NextNameWithNumber(this string name)
         {
             if (name != null && name.Length > 0)
             {

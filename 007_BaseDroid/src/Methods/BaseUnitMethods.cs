@@ -10,7 +10,7 @@ namespace Base.Droid.Methods
     /// Parsing and formatting for DMS angles and for numbers with a unit suffix; the converters
     /// return 0 or NaN on bad input instead of throwing.
     /// </summary>
-    public class BaseUnitMethods
+    public static class BaseUnitMethods
     {
         /// <summary>
         /// Parses d°m's text using the UnitSymbol markers in that order; for example 10°30'36 gives
@@ -71,7 +71,7 @@ namespace Base.Droid.Methods
         /// Returns the number before the first occurrence of unit, divided by 100 when isPercent is
         /// true, so "50%" gives 0.5. A missing unit or unparseable text gives NaN.
         /// </summary>
-        public static double UnitValueWithUnitToUnitValue(string unit, string value, bool isPercent = false)
+        public static double UnitValueWithUnitToUnitValue(this string unit, string value, bool isPercent = false)
         {
             try
             {
@@ -92,7 +92,7 @@ namespace Base.Droid.Methods
             }
         }
 
-        public static double UnitValueWithUnitToUnitValue(string unit, string value, int decimalCount, out bool zeroEndChanged, bool isPercent = false)
+        public static double UnitValueWithUnitToUnitValue(this string unit, string value, int decimalCount, out bool zeroEndChanged, bool isPercent = false)
         {
             try
             {
@@ -119,12 +119,12 @@ namespace Base.Droid.Methods
             }
         }
 
-        public static string UnitValueToUnitValueWithUnit(string unit, double value, bool isPercent = false)
+        public static string UnitValueToUnitValueWithUnit(this string unit, double value, bool isPercent = false)
         {
             return (isPercent ? value * 100.00 : value) + unit;
         }
 
-        public static string UnitValueToUnitValueWithUnit(string unit, string value, bool isPercent = false)
+        public static string UnitValueToUnitValueWithUnit(this string unit, string value, bool isPercent = false)
         {
             return (isPercent ? ValueParseMethods.DoubleParse(value) * 100.0 + unit : value + unit);
         }
@@ -133,7 +133,7 @@ namespace Base.Droid.Methods
         /// <param name="modRange">范围</param>
         /// <param name="range">参照最小值</param>
         /// <returns>角度差值</returns>
-        public static double TransAngle(double value, double modRange, double range = 0.0)
+        public static double TransAngle(this double value, double modRange, double range = 0.0)
         {
             // Maps value into the modRange range and then subtracts range; for example value -90,
             // modRange 360, range 180 gives 90.

@@ -11,7 +11,7 @@ using Utils.Pcl.Methods;
 
 namespace Base.Droid.Methods
 {
-    public class BaseValidateMethods
+    public static class BaseValidateMethods
     {
         /// <summary>
         /// Parses the text and checks it against min and max. Text that does not parse also raises
@@ -152,6 +152,22 @@ namespace Base.Droid.Methods
                 ShowOutOfRange(context, (double) inputValue, min, max, name, isMinClosed, isMaxClosed);
             }
             return success;
+        }
+
+        /// <summary>
+        /// Checks value against the range [range * lowerTimes, range]; lowerTimes -1 gives the
+        /// symmetric range [-range, range] and 0 gives [0, range]. The colours are the caller's
+        /// in-range and out-of-range marks and do not change the result.
+        /// </summary>
+        public static bool IsBetween(
+            double value,
+            double range,
+            int lowerTimes,
+            object inRangeColor = null,
+            object outRangeColor = null,
+            bool isClosed = true)
+        {
+            return IsLargerThan(value, range * lowerTimes, isClosed) && IsLessThan(value, range, isClosed);
         }
 
         /// <summary>
@@ -329,7 +345,7 @@ namespace Base.Droid.Methods
         /// NaN double takes when turned into a string with the invariant culture.
         /// </summary>
         public static bool IsNullWhiteSpaceOrNaN(
-            string value)
+            this string value)
         {
             return (string.IsNullOrWhiteSpace(value)
                 || value == Double.NaN.ToString(CultureInfo.InvariantCulture));
@@ -372,7 +388,7 @@ namespace Base.Droid.Methods
         }
 
         public static bool IsInputEmptyOrOnlySpacePopup(
-            Context context,
+            this Context context,
             string inputValue,
             int inputNameId)
         {
@@ -387,7 +403,7 @@ namespace Base.Droid.Methods
         /// here.
         /// </summary>
         public static bool IsInputEmptyOrOnlySpacePopup(
-            Context context,
+            this Context context,
             string inputValue,
             string inputName)
         {
@@ -454,7 +470,7 @@ namespace Base.Droid.Methods
         /// isTrim is set, surrounding spaces are ignored on both sides.
         /// </summary>
         public static bool isInputExist(
-            Context context,
+            this Context context,
             string inputValue,
             List<string> exists,
             bool isTrim = true)

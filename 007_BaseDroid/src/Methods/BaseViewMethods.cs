@@ -13,7 +13,7 @@ using Orientation = Android.Widget.Orientation;
 
 namespace Base.Droid.Methods
 {
-    public class BaseViewMethods
+    public static class BaseViewMethods
     {
         public static void SetViewEditable(
             View view,
@@ -27,7 +27,7 @@ namespace Base.Droid.Methods
         /// included. A null group does nothing.
         /// </summary>
         public static void SetViewGroupEditable(
-            ViewGroup vg,
+            this ViewGroup vg,
             bool editable)
         {
             if (vg != null)
@@ -51,7 +51,7 @@ namespace Base.Droid.Methods
         /// <param name="pos">下標</param>
         /// <returns>true:下標不為無效值; false:下標為無效值</returns>
         public static bool SetSpinnerSelection(
-            Spinner spinner,
+            this Spinner spinner,
             int pos)
         {
             //如果下標不為無效值
@@ -73,7 +73,7 @@ namespace Base.Droid.Methods
         /// <param name="visible">可見性</param>
         /// <returns>ViewStates</returns>
         public static ViewStates GetVisblility(
-            bool visible)
+            this bool visible)
         {
             // Hidden views use Gone rather than Invisible, so they take no layout space.
             if (!visible)
@@ -266,7 +266,7 @@ namespace Base.Droid.Methods
         }
 
         public static void SetTextViewTextAppearance(
-            TextView view,
+            this TextView view,
             int resId,
             Context context)
         {
@@ -377,7 +377,7 @@ namespace Base.Droid.Methods
         /// adds null to the list.
         /// </summary>
         public static T FindViewById<T>(
-            List<View> list,
+            this List<View> list,
             Activity activity,
             int id)
             where T : View
@@ -393,7 +393,7 @@ namespace Base.Droid.Methods
         /// Same as above, but the lookup is confined to the given view's subtree.
         /// </summary>
         public static T FindViewById<T>(
-            List<View> list,
+            this List<View> list,
             View view,
             int id)
             where T : View
@@ -427,7 +427,7 @@ namespace Base.Droid.Methods
         /// </summary>
         /// <param name="editText"></param>
         public static void SetEditTextCursorEnd(
-            EditText editText)
+            this EditText editText)
         {
             // The length is read before the null check in SetEditTextCursor runs, so a null
             // EditText fails here.

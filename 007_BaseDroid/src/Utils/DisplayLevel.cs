@@ -6,5 +6,6 @@ namespace Base.Droid.Utils
     public enum DisplayLevel
     {
         Low, Normal, Large, XLarge,
+        Mdpi, Medium, XY, level1,
     }
 }

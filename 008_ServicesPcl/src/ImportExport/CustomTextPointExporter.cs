@@ -5,6 +5,7 @@ namespace Services.Pcl.ImportExport
     using System;
     using System.IO;
 
+    using Trimble.Ems;
     using Trimble.Ems.Base.Interfaces;
     using Trimble.Ems.Cross;
     using Trimble.Ems.Definition;
@@ -182,7 +183,7 @@ namespace Services.Pcl.ImportExport
                 {
                     if (template[i].Name.Equals(ImportExportColName.Latitude, StringComparison.CurrentCultureIgnoreCase))
                     {
-                        if (template[i].ParseExport(this.latitude, out parts[i]) != ErrorCode.OK)
+                        if (template[i].ParseExport(this.latitude, out parts[i]) != ImportExportParseResult.Ok)
                         {
                             return "";
                         }
@@ -195,7 +196,7 @@ namespace Services.Pcl.ImportExport
                     }
                     else if (template[i].Name.Equals(ImportExportColName.Longitude, StringComparison.CurrentCultureIgnoreCase))
                     {
-                        if (template[i].ParseExport(this.longitude, out parts[i]) != ErrorCode.OK)
+                        if (template[i].ParseExport(this.longitude, out parts[i]) != ImportExportParseResult.Ok)
                         {
                             return "";
                         }
@@ -209,7 +210,7 @@ namespace Services.Pcl.ImportExport
                         // For 2D points the Height cell stays null, and Join writes it as empty.
                         if (inputPoint != null)
                         {
-                            if (template[i].ParseExport(this.height, out parts[i]) != ErrorCode.OK)
+                            if (template[i].ParseExport(this.height, out parts[i]) != ImportExportParseResult.Ok)
                             {
                                 return "";
                             }
@@ -221,7 +222,7 @@ namespace Services.Pcl.ImportExport
                     }
                     else if (template[i].Name.Equals(ImportExportColName.North, StringComparison.CurrentCultureIgnoreCase))
                     {
-                        if (template[i].ParseExport(this.north, out parts[i]) != ErrorCode.OK)
+                        if (template[i].ParseExport(this.north, out parts[i]) != ImportExportParseResult.Ok)
                         {
                             return "";
                         }
@@ -232,7 +233,7 @@ namespace Services.Pcl.ImportExport
                     }
                     else if (template[i].Name.Equals(ImportExportColName.East, StringComparison.CurrentCultureIgnoreCase))
                     {
-                        if (template[i].ParseExport(this.east, out parts[i]) != ErrorCode.OK)
+                        if (template[i].ParseExport(this.east, out parts[i]) != ImportExportParseResult.Ok)
                         {
                             return "";
                         }
@@ -245,7 +246,7 @@ namespace Services.Pcl.ImportExport
                     {
                         if (inputPoint != null)
                         {
-                            if (template[i].ParseExport(this.elevation, out parts[i]) != ErrorCode.OK)
+                            if (template[i].ParseExport(this.elevation, out parts[i]) != ImportExportParseResult.Ok)
                             {
                                 return "";
                             }
@@ -278,7 +279,7 @@ namespace Services.Pcl.ImportExport
             string str;
             if (attributes.TryGetValue(template[i].Name, out str))
             {
-                if (template[i].ParseExport(str, out parts[i]) != ErrorCode.OK)
+                if (template[i].ParseExport(str, out parts[i]) != ImportExportParseResult.Ok)
                 {
                     return false;
                 }

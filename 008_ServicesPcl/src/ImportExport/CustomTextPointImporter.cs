@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Brimeto.Ems;
-using Brimeto.Ems.Base.Interfaces;
-using Brimeto.Ems.Cross;
-using Brimeto.Ems.Definition;
-using Brimeto.Ems.Geometries;
-using Brimeto.Ems.Lsi;
+using Trimble.Ems;
+using Trimble.Ems.Base.Interfaces;
+using Trimble.Ems.Cross;
+using Trimble.Ems.Definition;
+using Trimble.Ems.Geometries;
+using Trimble.Ems.Lsi;
 
 namespace Services.Pcl.ImportExport
 {
@@ -207,7 +207,7 @@ namespace Services.Pcl.ImportExport
                 // produce format errors.
                 ImportExportParseResult isTP = this.template[i].ParseImport(items[i].Trim(), out itMp);
                 // 異常を判断する
-                if (isTP != ImportExportParseResult.OK)
+                if (isTP != ImportExportParseResult.Ok)
                 {
                     // Only an empty cell in a non-mandatory column is tolerated; any other parse
                     // failure rejects the whole row.
@@ -339,7 +339,7 @@ namespace Services.Pcl.ImportExport
                     object anyV;
                     // Cells are parsed a second time; an attribute column that failed or was empty
                     // is left out instead of stored.
-                    if (this.template[i].ParseImport(items[i].Trim(), out anyV) == ImportExportParseResult.OK)
+                    if (this.template[i].ParseImport(items[i].Trim(), out anyV) == ImportExportParseResult.Ok)
                     {
                         // Dictionary.Add throws if two attribute columns share a name, so template
                         // names must be unique among attributes.

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using IxMilia.Dxf;
 using IxMilia.Dxf.Entities;
-using Brimeto.Ems;
-using Brimeto.Ems.Base;
-using Brimeto.Ems.Base.Interfaces;
-using Brimeto.Ems.Cross;
-using Brimeto.Ems.Definition;
-using Brimeto.Ems.Geometries;
-using Brimeto.Ems.Lsi;
+using Trimble.Ems;
+using Trimble.Ems.Base;
+using Trimble.Ems.Base.Interfaces;
+using Trimble.Ems.Cross;
+using Trimble.Ems.Definition;
+using Trimble.Ems.Geometries;
+using Trimble.Ems.Lsi;
 
 namespace Services.Pcl.ImportExport
 {

@@ -6,11 +6,13 @@ using	IxMilia.Dxf.Objects;
 using	IxMilia.Dxf.Sections;
 using System;
 using System.Collections.Generic;
+using Trimble.Ems;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Geometries;
 using Trimble.Ems.Cross;
 using Trimble.Ems.Base.Interfaces;
 using Trimble.Ems.Lsi;
+using Trimble.Ems.Units;
 
 using Utils.Pcl;
 
@@ -27,7 +29,7 @@ namespace Services.Pcl.ImportExport
 	using Trimble.Ems.Geometries;
 	using Trimble.Ems.Lsi;
 
-	using Utils.Pcl;
+	using global::Utils.Pcl;
     using global::Utils.Pcl.Methods;
     using System.IO;
     using System.Collections;
@@ -211,7 +213,7 @@ namespace Services.Pcl.ImportExport
             height = 0;
 
             // crs is only set in ReadBegin when the file is not WGS84.
-            crs.Transform(CoordinateTypes.Ecef, X, Y, Z, CoordinateTypes.Llh, out latitude, out longitude, out height);
+            crs.Transform(CoordinateTypes.Ecef, X, Y, Z, CoordinateTypes.LLH, out latitude, out longitude, out height);
 
             return true;
         }

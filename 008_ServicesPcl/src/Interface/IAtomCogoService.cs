@@ -4,6 +4,7 @@ using Services.Pcl.Utils;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Lsi;
 using Trimble.Ems.Units;
+using Trimble.Ems.Base.Interfaces;
 
 namespace Services.Pcl.Interface
 {
@@ -36,6 +37,18 @@ namespace Services.Pcl.Interface
         /// of the two points.
         /// </summary>
         double CalcSlopDistance(GeometryPointPoco startPt, GeometryPointPoco refPt);
+
+        /// <summary>
+        /// Crossing in plan of the line through p1 and p2 with the line through p3 and p4; false
+        /// for parallel lines. The crossing has Z 0.
+        /// </summary>
+        bool LinesIntersect(IHasXYZ p1, IHasXYZ p2, IHasXYZ p3, IHasXYZ p4, out IHasXYZ intersection);
+
+        /// <summary>
+        /// The point of the arc nearest to the point in plan: on the radius towards it, or the
+        /// nearer end when that radius misses the arc. Angles run counterclockwise from east.
+        /// </summary>
+        PointPoco GetNearestPointOnArc(ArcPoco arc, PointPoco point);
         /// <summary>
         /// Gives grid values for the pair as one call, so the distances and the azimuth describe
         /// the same pair of points.

@@ -46,6 +46,20 @@ namespace Services.Pcl.Interface
             Action<PointPoco, ICrs, SinglePointOffset> trans = null, bool isControl = true);
 
         /// <summary>
+        /// The two GetPoint calls with the antenna's real height (mark to phase centre) as well.
+        /// Readings already carry the height correction of the positioning service's height
+        /// filter, so the real height is not applied a second time.
+        /// </summary>
+        PointPoco GetPoint(double antennaHeight, double antennaRealHeight, ReferenceStation referenceStation, bool isGrid = false, ICrs crs = null,
+            SinglePointOffset singlePointOffset = null,
+            Action<PointPoco, ICrs, SinglePointOffset> trans = null);
+
+        void GetPoint(double antennaHeight, double antennaRealHeight, ReferenceStation referenceStation, int epochs,
+            Action<PointPoco> callback, CancellationToken ct, bool isGrid = false, ICrs crs = null,
+            SinglePointOffset singlePointOffset = null,
+            Action<PointPoco, ICrs, SinglePointOffset> trans = null, bool isControl = true);
+
+        /// <summary>
         /// To get the traverse setting value
         /// </summary>
         /// <returns>A model object contain setting values into it</returns>

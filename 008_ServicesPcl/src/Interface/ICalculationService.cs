@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Services.Pcl.Poco;
+using Services.Pcl.Utils;
 using Trimble.Ems.Calculation;
 using Trimble.Ems.Lsi;
 
@@ -44,5 +45,13 @@ namespace Services.Pcl.Interface
         ///     Get the reversed 7Paras with the input per7.
         /// </summary>
         bool Reverse7Paras(Param7 p7, out Param7 reversedP7);
+
+        /// <summary>
+        /// Site calibration from the pairs in use: the horizontal transform from the pairs that
+        /// control horizontally, the vertical adjustment (a constant for one or two pairs, an
+        /// inclined plane for three or more) from those that control vertically. Null when a part
+        /// that has pairs cannot be solved.
+        /// </summary>
+        SiteCalibrationResult CalibratorCalculate(List<CalibrationPointPair> pointPairs);
     }
 }

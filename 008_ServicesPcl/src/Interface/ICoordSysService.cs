@@ -73,6 +73,8 @@ namespace Services.Pcl.Interface
         ///     Delete the coordinate system which its name equals the specified one.
         /// </summary>
         ReturnCode DeleteCoordSys(string name);
+        ReturnCode DeleteCoordSysByName(string name);
+        IReadOnlyList<ICrs> GetAllCustomizedSystem();
 
         /// <summary>
         /// Replaces the parts of the stored system with this name and returns the updated CRS.
@@ -132,6 +134,10 @@ namespace Services.Pcl.Interface
         /// <summary>
         ///     Get the combined factor.
         /// </summary>
+        /// <summary>
+        /// Latitude, longitude and height to north, east and elevation of the system.
+        /// </summary>
+        double[] Transform(ICrs crs, double[] from);
         double GetCombinedFactor(ICrs crs, CoordinateTypes fromType, double lat, double lon, double height);
 
         /// <summary>
@@ -157,6 +163,18 @@ namespace Services.Pcl.Interface
         ///     Whether the geofiles is in device.
         /// </summary>
         bool GeofileExists(string fileName);
+
+        /// <summary>
+        /// Folder of the geoid, grid and datum files.
+        /// </summary>
+        string GeodataDirPath { get; }
+
+        /// <summary>
+        /// EPSG codes of the global datums (reference frames): of all datums, and of the datums of
+        /// the coordinate system database.
+        /// </summary>
+        IReadOnlyList<int> GlobalDatumEPSGIDList { get; }
+        IReadOnlyList<int> DatabaseGlobalDatumEPSGIDList { get; }
 
         /// <summary>
         ///     When this file is not exist in the device, try to download the corresponding file from the from FusionCorsLocator

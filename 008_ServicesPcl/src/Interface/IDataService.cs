@@ -456,13 +456,13 @@ namespace Services.Pcl.Interface
         /// </returns>
         Task<List<PointPoco>> ListPointsOfJobAsync(
             JobPoco jobPoco,
-            bool reverse,
-            ICrs crsDefault = null,
-            FeatureFlag flag = FeatureFlag.All,
-            FeatureSourceType sourceType = FeatureSourceType.All,
-            int startIndex = 0,
-            int count = 20,
-            SolutionType solutionType = SolutionType.All);
+            bool over,
+            ICrs crs = null,
+            FeatureFlag optsFlag = FeatureFlag.All,
+            FeatureSourceType sourceTypes = FeatureSourceType.All,
+            int start = 0,
+            int end = 20,
+            SolutionType solution = SolutionType.All);
 
         /// <summary>
         /// The list points of data layer.
@@ -720,6 +720,13 @@ namespace Services.Pcl.Interface
         /// The <see cref="PointPoco"/>.
         /// </returns>
         PointPoco GetPoint(NamePoco pointPoco, ICrs crs = null, ICrs crsDefault = null);
+        PointPoco GetPoint(int id, ICrs crs = null, ICrs crsDefault = null);
+
+        /// <summary>
+        /// A copy of a grid point of the system crs with its latitude, longitude and height in the
+        /// default system (WGS 84) filled in; the point itself is left as it is.
+        /// </summary>
+        PointPoco PointCoordSysToLocal(PointPoco point, ICrs crs, ICrs crsDefault);
 
         /// <summary>
         /// The get lines number of job async.
@@ -800,6 +807,12 @@ namespace Services.Pcl.Interface
         /// The <see cref="LinePoco"/>.
         /// </returns>
         LinePoco GetLine(int id, ICrs crs = null, ICrs crsDefault = null);
+
+        /// <summary>
+        /// The line as straight segments: one for a line of this app, one per pair of neighbouring
+        /// vertices for a polyline imported from DXF (isDxf).
+        /// </summary>
+        List<LinePoco> GetLines(int id, ICrs crs, ICrs crsDefault, bool isDxf);
 
         /// <summary>
         /// The list lines of job async.
@@ -920,6 +933,12 @@ namespace Services.Pcl.Interface
         /// The <see cref="ArcPoco"/>.
         /// </returns>
         ArcPoco GetArc(int id, ICrs crs = null, ICrs crsDefault = null);
+
+        /// <summary>
+        /// An arc or circle imported from DXF (isDxf) carries only its geometry; a circle becomes
+        /// an arc from 0 to 360 degrees.
+        /// </summary>
+        ArcPoco GetArc(int id, ICrs crs, ICrs crsDefault, bool isDxf);
 
         /// <summary>
         /// The list arcs of job async.
@@ -1145,6 +1164,7 @@ namespace Services.Pcl.Interface
         /// The <see cref="NamePoco"/>.
         /// </returns>
         NamePoco DeleteGeometry(int id);
+        NamePoco DeleteGeometry(int id, int dataSetId);
 
         /// <summary>
         /// The delete geometry async.
@@ -1204,6 +1224,11 @@ namespace Services.Pcl.Interface
         /// The <see cref="NamePoco"/>.
         /// </returns>
         NamePoco SavePoint(PointPoco point, ICrs crs, ICrs crsDefault, bool isGridCoor);
+
+        /// <summary>
+        /// Saves the point with the antenna height it was measured with.
+        /// </summary>
+        NamePoco SavePoint(PointPoco point, ICrs crs, ICrs crsDefault, bool isGridCoor, double antennaHeight);
 
         /// <summary>
         /// The save points.

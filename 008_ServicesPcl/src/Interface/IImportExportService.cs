@@ -117,6 +117,12 @@ namespace Services.Pcl.Interface
         IEnumerable<string> ListFiles(bool importOrExport, string serachPattern = "*.*");
 
         /// <summary>
+        /// Names (with extension) of the files in the folder that match the pattern, e.g. "*.csv";
+        /// none for a folder that does not exist.
+        /// </summary>
+        IEnumerable<string> ListFiles(string directory, string searchPattern);
+
+        /// <summary>
         /// The import crs.
         /// </summary>
         /// <param name="fileName">
@@ -134,6 +140,11 @@ namespace Services.Pcl.Interface
         ReturnCode ImportCrs(string fileName, string ext, out byte[] content);
 
         /// <summary>
+        /// As above, for a file name that already carries its extension.
+        /// </summary>
+        ReturnCode ImportCrs(string fileName, out byte[] content);
+
+        /// <summary>
         /// The export crs.
         /// </summary>
         /// <param name="fileName">
@@ -149,6 +160,11 @@ namespace Services.Pcl.Interface
         /// The <see cref="ReturnCode"/>.
         /// </returns>
         ReturnCode ExportCrs(string fileName, string ext, byte[] content);
+
+        /// <summary>
+        /// As above, for a file name that already carries its extension.
+        /// </summary>
+        ReturnCode ExportCrs(string fileName, byte[] content);
 
         /// <summary>
         /// The export static survey report.
@@ -266,6 +282,13 @@ namespace Services.Pcl.Interface
         /// The result of Export JobXML.
         /// </returns>
         ReturnCode ExportJobXML(string fileName, JxlExportInfo jxlExportInfo);
+
+        /// <summary>
+        /// Export JobXML file of a job with its environment records; for a broadcast RTCM job the
+        /// datum file (jxlExportInfo.RtdFileName) is handed to copyRtdFile, and a failed copy fails
+        /// the export.
+        /// </summary>
+        Task<ReturnCode> ExportJobXMLAsync(string fileName, JxlExportInfo jxlExportInfo, DataEnvironment dataEnvironment, System.Func<string, bool> copyRtdFile);
 
         /// <summary>
         /// The export cross section async.

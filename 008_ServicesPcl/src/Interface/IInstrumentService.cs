@@ -47,6 +47,26 @@ namespace Services.Pcl.Interface
         Task<bool> SetInstrumentSeriesDriver(Utils.InstrumentSeries series);
 
         /// <summary>
+        /// As above, for the product of the given name and id.
+        /// </summary>
+        Task<bool> SetInstrumentSeriesDriver(Utils.InstrumentSeries series, string productName, string productId);
+
+        /// <summary>
+        /// Whether a Bluetooth device of this name is a GNSS receiver of a supported series.
+        /// </summary>
+        bool IsBluetoothRtkSeries(string name);
+
+        /// <summary>
+        /// The kind of positioning instrument the app works with.
+        /// </summary>
+        PositionInstrumentType InstrumentType { get; set; }
+
+        /// <summary>
+        /// Reports a power status read outside the instrument managers (the device's own battery).
+        /// </summary>
+        void instrumentManager_OnPowerStatusChanged(PowerStatus obj);
+
+        /// <summary>
         /// The is instrument in current series.
         /// </summary>
         /// <param name="name">

@@ -1,4 +1,5 @@
 using System;
+using Services.Pcl.Poco;
 using Trimble.Ems.Bsi.Sensors;
 using Trimble.Ems.Lsi;
 
@@ -17,7 +18,7 @@ namespace Services.Pcl.Interface
 
         PositionProviderType Source { get; }
 
-        event EventHandler<PositionArgs> PositionChanged;
+        event EventHandler<PointPoco> PositionChanged;
 
         event EventHandler<PositionSourceArgs> PositionSourceChanged;
 

@@ -17,7 +17,7 @@ namespace Services.Pcl.Interface
     {
         LoggingState LoggingState { get; set; }
 
-        ReferenceStation ReferenceStation { get; }
+        ReferenceStation ReferenceStation { get; set; }
 
         GnssSurveyState SurveyState { get; }
 
@@ -239,6 +239,35 @@ namespace Services.Pcl.Interface
 
         // Base Check Task
         Task<ReturnCode> StartStaticCheck();
+
+        // Static and stop-and-go sessions with the folder and file name the app keeps the logs
+        // under; the receiver logs to its own memory either way.
+        Task<ReturnCode> StartStaticSurvey(string name, string code, double interval, int duration, double antennaHeight, string measureMethod, string directory, string fileName, SurveyType surveyType);
+        Task<ReturnCode> StartStopAndGoSurvey(double interval, int duration, double antennaHeight, string measureMethod, string directory, string fileName, SurveyType surveyType);
+        Task<ReturnCode> StartStopAndGoSurveyLog(string name, string code, double antennaHeight, string measureMethod, string directory, string fileName);
+        Task<ReturnCode> StopStopAndGoSurveyLog(string name, string code, double antennaHeight, string measureMethod, string directory, string fileName);
+
+        // A stop-and-go session started here whose logging is no longer active (e.g. after the
+        // receiver was reconnected) can be started again with the same settings.
+        bool IsContinueFastStatic { get; }
+        Task<ReturnCode> ContinueStaticLogSession();
+
+        // Corrections and internal radio
+        Task<ReturnCode> DisconnectCorrectionSourceAsync(LinkParameterType linkParameterType);
+        Task<RadioChannel> GetRadioChannelAsyn(GnssInstrumentCapability instrumentCapability);
+        IEnumerable<string> ListSupportedRadioModes();
+        void GetInternalRadioRelatedParameters(string protocol, out GNSSRadio gnssRadio, out List<int> speeds, out List<double> powers, out List<string> sensitivities);
+        Task<ReturnCode> SetInternalRadioParameters(GNSSRadio gnssRadio);
+
+        // Antenna of the receiver: its type id and serial number
+        bool SetAntenna(int antennaId, string antennaSerialNumber);
+
+        // Datum of broadcast RTCM: a datum message arrived (the handler returns whether it took
+        // it), and a datum file to apply (recreate, file name, first one received, and the answer
+        // whether to keep the file).
+        event Func<bool> OnDatumRtcmRecieved;
+        event Action<int, string, bool, Action<bool>> OnDatumRtcmUpdate;
+        void TestBroadcastRtcm(int step);
 
         /// <summary>
         /// isStatic chooses between the static report and the stop-and-go report.

@@ -100,7 +100,7 @@ namespace Services.Pcl.Interface
         /// <param name="path">The path.</param>
         /// <param name="rename">The rename.</param>
         /// <returns></returns>
-        Task<ImportRXLStatus> ImportRxlRoadAsync(string path, string rename);
+        Task<ImportRXLStatus> ImportRxlRoadAsync(string path, string rename = null);
 
         /// <summary>
         /// Gets the station and offset by point.
@@ -123,7 +123,7 @@ namespace Services.Pcl.Interface
         /// <summary>
         /// Returns full alignment objects instead of names only.
         /// </summary>
-        List<AlignmentHorizontal> ListAlignmentInfo(NamePoco job);
+        List<AlignmentHorizontal> ListAlignmentInfo(NamePoco job, bool reverse = false);
 
         /// <summary>
         /// Opens the named alignment within the given job.

@@ -31,6 +31,8 @@ namespace Services.Pcl.Interface
         /// Reached is based on the horizontal tolerance.
         /// </summary>
         bool Reached { get; } //是否到达
+        StakeoutGuideInfo guideInfo { get; } // guidance to the target
+        StakeoutOffsetInfo offsetInfo { get; } // offset from an alignment; null for a point
     }
 
     /// <summary>

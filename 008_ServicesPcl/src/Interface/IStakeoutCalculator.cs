@@ -3,7 +3,7 @@ using Trimble.Ems.Bsi.Sensors;
 
 namespace Services.Pcl.Interface
 {
-    using Services.Pcl.Poco;
+    using global::Services.Pcl.Poco;
 
     /// <summary>
     /// Event data naming the provider that now supplies positions.

@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using Services.Pcl.Poco;
 using Services.Pcl.Roads;
 using Services.Pcl.Utils;
+using Trimble.Ems.Base;
+using Trimble.Ems.Definition;
 using Trimble.Ems.Lsi;
 
 
@@ -52,6 +54,12 @@ namespace Services.Pcl.Interface
         /// <returns></returns>
         double GetLineRealtimeStation(LinePoco line, PointPoco point);
 
+        /// <summary>
+        /// Signed distance (as GetShortestDistanceToLine) from the point to the nearest point of
+        /// the segment between the line's start and end; that nearest point is returned too.
+        /// </summary>
+        double GetShortestDistanceToLineSegment(LinePoco line, PointPoco point, out PointPoco nearestPoint);
+
         #endregion line
 
         #region arc
@@ -89,6 +97,12 @@ namespace Services.Pcl.Interface
         /// Gives the station and offset of the point measured against the transition.
         /// </summary>
         void GetTransitionRealtimeStationAndOffset(TransitionPoco transitionPoco, PointPoco point, out double station, out double offset);
+
+        /// <summary>
+        /// As above, also giving the point of the transition at that station (X north, Y east) and
+        /// the length along the transition from its start to it.
+        /// </summary>
+        void GetTransitionRealtimeStationAndOffset(TransitionPoco transitionPoco, PointPoco point, out double station, out double offset, out Coordinate nearestPoint, out double length);
 
         #endregion Transition
 

@@ -1,6 +1,7 @@
 using System;
 using Services.Pcl.Poco;
 using Trimble.Ems.Bsi.Sensors;
+using Trimble.Ems.Cross;
 using Trimble.Ems.Lsi;
 
 namespace Services.Pcl.Interface
@@ -27,6 +28,26 @@ namespace Services.Pcl.Interface
         bool SetMapSettings(MapSettingsPoco poco);
 
         bool IsInChina(PointPoco position, string wkt);
+
+        /// <summary>
+        /// Day of the last online licence check; DateTime.MinValue before the first one.
+        /// </summary>
+        DateTime GetLicenseOnlineCheckDate();
+        bool SetLicenseOnlineCheckDate(DateTime date);
+
+        /// <summary>
+        /// Folder the static and stop-and-go logs are written to; empty until one is chosen.
+        /// </summary>
+        string GetPostProcessingDirectory();
+        bool SetPostProcessingDirectory(string directory);
+
+        /// <summary>
+        /// Camera calibration of the levelling view: the stored one, or the generic one when none
+        /// is stored.
+        /// </summary>
+        CameraViewParameter GetCameraViewParameters();
+        CameraViewParameter GetCameraViewGenericParameters();
+        bool SetCameraViewParameters(CameraViewParameter parameter);
 
     }
 

@@ -91,6 +91,18 @@ namespace Services.Pcl.Interface
             // when the target is behind.
             ToLeft = (distToLeftRight >= 0 && ToFront >= 0 || distToLeftRight <= 0 && ToFront <= 0 ? 1 : -1) * Math.Abs(distToLeftRight);
 
+            guideInfo = new StakeoutGuideInfo
+            {
+                Point = new Poco.PointPoco { East = CurrPosition[0], North = CurrPosition[1], Elevation = CurrPosition[2] },
+                Course = GetCourse(x_offset, y_offset),
+                Slope = SlopeDist,
+                North = GridYOffset,
+                East = GridXOffset,
+                Elevation = VertOffset,
+                ForwardBackward = ToFront,
+                LeftRight = ToLeft
+            };
+
             // Strict comparison: a distance equal to the tolerance does not count as reached.
             Reached = (this.HoriDist < this.HTolerance);
 
@@ -126,6 +138,28 @@ namespace Services.Pcl.Interface
         public double GridYOffset { get; private set; }
 
         public bool Reached { get; private set; }
+
+        public StakeoutGuideInfo guideInfo { get; private set; }
+
+        /// <summary>
+        /// A point stakeout has no alignment, so there is no offset information.
+        /// </summary>
+        public StakeoutOffsetInfo offsetInfo { get { return null; } }
+
+        /// <summary>
+        /// Heading of the last move in degrees from north, clockwise; the last heading is kept
+        /// while the move is below the filter threshold.
+        /// </summary>
+        private double GetCourse(double x_offset, double y_offset)
+        {
+            if (Math.Abs(x_offset) >= FilterThreshold || Math.Abs(y_offset) >= FilterThreshold)
+            {
+                course = (Math.Atan2(x_offset, y_offset) * 180 / Math.PI + 360) % 360;
+            }
+            return course;
+        }
+
+        private double course;
 
         public double[] DestPoint { get; private set; }
 

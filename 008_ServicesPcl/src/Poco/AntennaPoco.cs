@@ -4,30 +4,39 @@ namespace Services.Pcl.Poco
 {
     public class Antenna
     {
-        public AntennaType AntennaType { get; set; }
+        public AntennaModel AntennaModel { get; set; }
         public string MeasureTo { get; set; }
         public string MeasureMethodOriginal { get; set; }
         public double AntennaHeight { get; set; }
+
+        /// <summary>
+        /// Internal antenna of the receiver or an external one; an antenna with no model carries
+        /// its own horizontal and vertical offsets.
+        /// </summary>
+        public bool IsInternal { get; set; }
+        public bool HasModel { get; set; }
+        public double HOffset { get; set; }
+        public double VOffset { get; set; }
     }
     /// <summary>
-    /// Antenna description; equality looks only at Name and Type and ignores MeasureMethod.
+    /// Antenna description; equality looks only at Name and TypeCode and ignores MeasureMethod.
     /// </summary>
-    public class AntennaType
+    public class AntennaModel
     {
-        public AntennaType() { }
+        public AntennaModel() { }
         /// <summary>
         /// Copies the fields of a platform antenna, so later changes to the source object do not
         /// reach this one.
         /// </summary>
-        public AntennaType(IAntenna antenna)
+        public AntennaModel(IAntenna antenna)
         {
             MeasureMethod = antenna.MeasureMethod;
             Name = antenna.Name;
-            Type = antenna.Type;
+            TypeCode = antenna.Type;
         }
         public string[] MeasureMethod { get; set; }
         public string Name { get; set; }
-        public int Type { get; set; }
+        public int TypeCode { get; set; }
         public override string ToString()
         {
             return Name;
@@ -35,12 +44,12 @@ namespace Services.Pcl.Poco
         public override bool Equals(object obj)
         {
             // The type test is false for null too, so the null check after it is never reached.
-            if (!(obj is AntennaType))
+            if (!(obj is AntennaModel))
                 return false;
             if (obj == null)
                 return false;
-            AntennaType t = obj as AntennaType;
-            return t.Name == Name && t.Type == Type;
+            AntennaModel t = obj as AntennaModel;
+            return t.Name == Name && t.TypeCode == TypeCode;
         }
         /// <summary>
         /// The base hash depends on the instance, so two equal antennas can hash differently; use

@@ -21,7 +21,7 @@ namespace Services.Pcl.Poco
         /// <param name="systemName"></param>
         /// <param name="zoneName"></param>
         /// <param name="coordSysService"></param>
-        public CoordSysPoco(string systemName, string zoneName, ICoordSysService coordSysService = null)
+        public CoordSysPoco(string systemName, string zoneName, ICoordSysService coordSysService = null, bool isBroadcastRtcm = false)
         {
             // Without a service, Id keeps its default and can be resolved later through GetId.
             SystemName = systemName;
@@ -30,6 +30,7 @@ namespace Services.Pcl.Poco
             {
                 Id = coordSysService.GetCrsIdByName(systemName, zoneName);
             }
+            SetBroadcastRtcm(isBroadcastRtcm);
         }
 
         /// <summary>
@@ -39,7 +40,7 @@ namespace Services.Pcl.Poco
         /// <param name="zoneName"></param>
         /// <param name="updateTime"></param>
         /// <param name="coordSysService"></param>
-        public CoordSysPoco(string systemName, string zoneName, System.DateTime updateTime, ICoordSysService coordSysService = null)
+        public CoordSysPoco(string systemName, string zoneName, System.DateTime updateTime, ICoordSysService coordSysService = null, bool isBroadcastRtcm = false)
         {
             // This is the same as the two-name constructor but also records UpdateTime.
             SystemName = systemName;
@@ -49,6 +50,7 @@ namespace Services.Pcl.Poco
             {
                 Id = coordSysService.GetCrsIdByName(systemName, zoneName);
             }
+            SetBroadcastRtcm(isBroadcastRtcm);
         }
 
         /// <summary>
@@ -60,6 +62,26 @@ namespace Services.Pcl.Poco
         /// ZoneName
         /// </summary>
         public string ZoneName { get; set; }
+
+        /// <summary>
+        /// A job that takes its datum from broadcast RTCM keeps the system and zone it was set up
+        /// with here; SystemName and ZoneName later name the system made from the broadcast datum.
+        /// </summary>
+        public bool IsBroadcastRtcm { get; set; }
+
+        public string SystemNameBroadcastRtcm { get; set; }
+
+        public string ZoneNameBroadcastRtcm { get; set; }
+
+        private void SetBroadcastRtcm(bool isBroadcastRtcm)
+        {
+            IsBroadcastRtcm = isBroadcastRtcm;
+            if (isBroadcastRtcm)
+            {
+                SystemNameBroadcastRtcm = SystemName;
+                ZoneNameBroadcastRtcm = ZoneName;
+            }
+        }
 
         /// <summary>
         /// GetId

@@ -2,7 +2,6 @@ using Services.Pcl.Utils;
 using System;
 using System.Globalization;
 using System.IO;
-using Trimble.Ems.Message;
 
 namespace Services.Pcl.Poco
 {

@@ -21,5 +21,12 @@ namespace Services.Pcl.Poco
         /// Flags
         /// </summary>
         public FeatureFlag Flags { get; set; }
+
+        /// <summary>
+        /// Working value a screen attaches to the object (e.g. the nearest point found on it); it
+        /// is not stored.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public object tag { get; set; }
     }
 }

@@ -19,6 +19,12 @@ namespace Services.Pcl.Poco
         /// </summary>
         public bool IsSouthAzimuth { get; set; }
 
+        /// <summary>
+        /// Geoid, shift grid and datum file of a job whose datum comes from broadcast RTCM; null
+        /// for other jobs.
+        /// </summary>
+        public BroadcastRtcmInfo BroadcastRtcmInfo { get; set; }
+
         public JobPoco()
         {
             // Collections start empty rather than null, and azimuths are measured from north

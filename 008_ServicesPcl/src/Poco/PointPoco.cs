@@ -3,11 +3,12 @@ namespace Services.Pcl.Poco
     using System;
     using System.Linq;
 
-    using Services.Pcl.Utils;
+    using global::Services.Pcl.Utils;
 
     using Trimble.Ems.Definition;
+    using Trimble.Ems.Lsi;
 
-    using Utils.Pcl;
+    using global::Utils.Pcl;
 
     /// <summary>
     /// A measured or stored point with the raw and corrected values of GNSS and optical
@@ -205,5 +206,74 @@ namespace Services.Pcl.Poco
         public string ReferenceSystemReferenceFrame { get; set; }
         public string ReferenceSystemTectonicPlate { get; set; }
         public string RtxPositionType { get; set; }
+
+        /// <summary>
+        /// The earth-centred deltas one by one; they read and write ECEFDeltas, which is what is
+        /// stored.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public double ECEFDeltaX
+        {
+            get { return ECEFDeltas == null ? 0 : ECEFDeltas.DeltaX; }
+            set { (ECEFDeltas ?? (ECEFDeltas = new ECEFDeltas())).DeltaX = value; }
+        }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public double ECEFDeltaY
+        {
+            get { return ECEFDeltas == null ? 0 : ECEFDeltas.DeltaY; }
+            set { (ECEFDeltas ?? (ECEFDeltas = new ECEFDeltas())).DeltaY = value; }
+        }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public double ECEFDeltaZ
+        {
+            get { return ECEFDeltas == null ? 0 : ECEFDeltas.DeltaZ; }
+            set { (ECEFDeltas ?? (ECEFDeltas = new ECEFDeltas())).DeltaZ = value; }
+        }
+
+        /// <summary>
+        /// Start and end of the measurement, and how the point was created.
+        /// </summary>
+        public DateTime TimeStampStart { get; set; }
+        public DateTime TimeStampEnd { get; set; }
+        public PointCreationType PointCreationType { get; set; }
+        public int NumberOfPositionsUsed { get; set; }
+
+        /// <summary>
+        /// Face of the optical measurement and the two face readings it was averaged from.
+        /// </summary>
+        public FaceType FaceType { get; set; }
+        public FaceType FirstFaceType { get; set; }
+        public FaceType SecondFaceType { get; set; }
+        public double FirstHA { get; set; }
+        public double FirstVA { get; set; }
+        public double FirstSD { get; set; }
+        public double SecondHA { get; set; }
+        public double SecondVA { get; set; }
+
+        /// <summary>
+        /// Offsets of an offset point from the measured one: left/right, in/out and down/up, or
+        /// azimuth, horizontal and vertical distance from SourcePoint.
+        /// </summary>
+        public double LeftRightOffset { get; set; }
+        public double InOutOffset { get; set; }
+        public double DownUpOffset { get; set; }
+        public string SourcePoint { get; set; }
+        public double OffsetAzimuth { get; set; }
+        public double OffsetHD { get; set; }
+        public double OffsetVD { get; set; }
+
+        /// <summary>
+        /// Names of the environment records (receiver, antennas, reference station, total station,
+        /// station and target) the point was measured with.
+        /// </summary>
+        public string ReceiverRecordName { get; set; }
+        public string AntennaRecordName { get; set; }
+        public string BaseAntennaRecordName { get; set; }
+        public string ReferenceStationRecordName { get; set; }
+        public string TotalStationRecordName { get; set; }
+        public string StationRecordName { get; set; }
+        public string TargetRecordName { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace Services.Pcl.Poco
         public double antennaHeight;
         public string measureMethod;
         public string measureMethodOriginal;
-        public AntennaType antennaType;
+        public AntennaModel antennaModel;
         /// <summary>
         /// Kept apart from duration; this code does not relate the two.
         /// </summary>

@@ -50,6 +50,9 @@ namespace Services.Pcl.Poco
         // This value will filter the InstrumentName when creating new project.
         // True: Not show the device ID; False: show it.
         public bool FilterInstrumentName { get; set; } = true;
+
+        // True: measure with the camera view; False: without it.
+        public bool UseCamera { get; set; }
     }
     
 }

@@ -9,6 +9,14 @@ namespace Services.Pcl.Poco
         public PointPoco Station { get; set; }
         public PointPoco Backsight { get; set; }
         public PointPoco Foresight { get; set; }
+
+        /// <summary>
+        /// Names of the total station, station and target records the traverse point was measured
+        /// with.
+        /// </summary>
+        public string TotalStationRecordName { get; set; }
+        public string StationRecordName { get; set; }
+        public string TargetRecordName { get; set; }
         /// <summary>
         /// The angle at the station between the backsight and foresight directions.
         /// </summary>

@@ -7,6 +7,23 @@ namespace Services.Pcl.Roads
     {
         None =0,
         PI,
-        Element
+        Element,
+        Automatic,
+        ByElement,
+        ByIntersection,
+        ByIntersectionPoint,
+        BySegment,
+        CadInterval,
+        Downstream,
+        ELE,
+        INT,
+        Intersections,
+        InvalidMethod,
+        LengthAndBearing,
+        LineArc,
+        LineLine,
+        StartPointAzimuth,
+        Upstream,
+        XYFS,
     }
 }

@@ -8,5 +8,7 @@ namespace Services.Pcl.Roads
         Line,
         Arc,
         Transition,
+        Curve,
+        Spiral,
     }
 }

@@ -8,6 +8,14 @@ namespace Services.Pcl.Roads
     {
         StartPoint,
         IntersectionPoint,
-        EndPoint
+        EndPoint,
+        Curve,
+        Finish,
+        PVI,
+        Point,
+        Simple,
+        Start,
+        Station,
+        ZPC,
     }
 }

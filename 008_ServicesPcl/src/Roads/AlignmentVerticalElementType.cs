@@ -8,5 +8,13 @@ namespace Services.Pcl.Roads
         StartPoint,
         IntersectionPoint,
         EndPoint,
+        Curve,
+        Line,
+        LinearGradeCurve,
+        ParabolCurve,
+        Spiral,
+        Tangent,
+        VerticalCurve,
+        VerticalParabola,
     }
 }

@@ -54,7 +54,7 @@ namespace Services.Pcl.Services
                 {
                     var defaultAntennaPoco = new AntennaPoco();
                     defaultAntennaPoco.antenna = new Antenna();
-                    defaultAntennaPoco.antenna.AntennaType = new AntennaType(defaultAntenna);
+                    defaultAntennaPoco.antenna.AntennaModel = new AntennaModel(defaultAntenna);
                     // The first measure method is taken, so the antenna type must list at least
                     // one.
                     defaultAntennaPoco.antenna.MeasureTo = defaultAntenna.MeasureMethod[0];
@@ -79,7 +79,7 @@ namespace Services.Pcl.Services
                 {
                     var antennaInfo = new AntennaPoco();
                     antennaInfo.antenna = new Antenna();
-                    antennaInfo.antenna.AntennaType = new AntennaType(antenna);
+                    antennaInfo.antenna.AntennaModel = new AntennaModel(antenna);
                     antennaInfo.antenna.MeasureTo = antenna.MeasureMethod[0];
                     return antennaInfo;
                 }
@@ -170,9 +170,9 @@ namespace Services.Pcl.Services
         {
             if (antennaPoco != null && antennaPoco.antenna != null)
             {
-                if (antennaPoco.antenna.AntennaType != null)
+                if (antennaPoco.antenna.AntennaModel != null)
                 {
-                    var antenna = this.FindAntennaById(antennaPoco.antenna.AntennaType.Type);
+                    var antenna = this.FindAntennaById(antennaPoco.antenna.AntennaModel.TypeCode);
                     if (antenna != null)
                     {
                         if (antenna.IsSlopeHeight(antennaPoco.antenna.MeasureTo))
@@ -197,6 +197,19 @@ namespace Services.Pcl.Services
             return Double.NaN;
         }
 
+        /// <summary>
+        /// The phase centre lies vOffset above the measure point, which lies the antenna height
+        /// above the mark (a slope height is reduced to the vertical first); the offset is that
+        /// height negated, as for an antenna model.
+        /// </summary>
+        public double GetAntennaHeightOffset(double hOffset, double vOffset, double antennaHeight)
+        {
+            double vertical = IsSlopeHeight(hOffset)
+                ? Math.Sqrt(Math.Max(0, antennaHeight * antennaHeight - hOffset * hOffset))
+                : antennaHeight;
+            return -(vertical + vOffset);
+        }
+
         public double GetHOffsetWithMethod(int type, string method)
         {
             var antenna = this.FindAntennaById(type);
@@ -213,6 +226,23 @@ namespace Services.Pcl.Services
             if (antenna != null)
                 return antenna.IsSlopeHeight(method);
             return false;
+        }
+
+        public double GetVOffsetWithMethod(int type, string method)
+        {
+            var antenna = this.FindAntennaById(type);
+            if (antenna != null)
+            {
+                // At a measured height of 0 the phase centre height above the mark is the vertical
+                // offset alone.
+                return antenna.GetAntennaHeightOffset(method, 0);
+            }
+            return Double.NaN;
+        }
+
+        public bool IsSlopeHeight(double hOffset)
+        {
+            return hOffset > 0;
         }
     }
 }

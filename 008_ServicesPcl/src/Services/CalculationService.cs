@@ -4,6 +4,7 @@ using System.Composition;
 using System.Linq;
 using Services.Pcl.Interface;
 using Services.Pcl.Poco;
+using Services.Pcl.Utils;
 using Trimble.Ems.Calculation;
 using Trimble.Ems.Lsi;
 using Trimble.Ems.Lsl;
@@ -155,6 +156,74 @@ namespace Services.Pcl.Services
         public bool Reverse7Paras(Param7 p7, out Param7 reversedP7)
         {
             return Trimble.Ems.Lsl.CalculationManager.Reverse7Paras(p7, out reversedP7);
+        }
+        public SiteCalibrationResult CalibratorCalculate(List<CalibrationPointPair> pointPairs)
+        {
+            var pairs = pointPairs.Where(x => x.IsInUse).ToList();
+            var horizontal = pairs.Where(x => x.ControlRange != ControlRange.Vertical).Select(ToPocoPair).ToList();
+            var vertical = pairs.Where(x => x.ControlRange != ControlRange.Horizontal).Select(ToPocoPair).ToList();
+            var result = new SiteCalibrationResult();
+            if (horizontal.Count > 0)
+            {
+                HorizontalAdjustment horizAdjust;
+                Param4 param4;
+                if (!CalculatePlaneTrans(horizontal, out horizAdjust, out param4))
+                {
+                    return null;
+                }
+                result.HorOriginNorth = param4.CalibrationStartPoint.Y;
+                result.HorOriginEast = param4.CalibrationStartPoint.X;
+                result.TransNorth = param4.DY;
+                result.TransEast = param4.DX;
+                result.Rotation = param4.Ag.Value;
+                result.Scale = param4.M;
+                result.Residuals = param4.Residuals.Select(x => new SiteCalibrationResidual { Residual = x }).ToList();
+                result.RMS = param4.Rms;
+            }
+            if (vertical.Count > 0)
+            {
+                VerticalAdjustment verticalAdjust;
+                if (vertical.Count < 3)
+                {
+                    VerticalConstantCorrection constant;
+                    if (!CalculateConstant(vertical, out verticalAdjust, out constant) && !(vertical.Count == 1 && CalculateConstantOfOnePair(vertical[0], out constant)))
+                    {
+                        return null;
+                    }
+                    result.ConstantAdjustment = constant.C;
+                }
+                else
+                {
+                    VerticalInclinedCorrection inclined;
+                    if (!CalculateInclinedPlane(vertical, out verticalAdjust, out inclined))
+                    {
+                        return null;
+                    }
+                    result.VertOriginNorth = inclined.OriginN;
+                    result.VertOriginEast = inclined.OriginE;
+                    result.SlopeNorth = inclined.SN;
+                    result.SlopeEast = inclined.SE;
+                    result.ConstantAdjustment = inclined.C;
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// One pair fixes the constant height shift on its own.
+        /// </summary>
+        private static bool CalculateConstantOfOnePair(Tuple<PointPoco, PointPoco> pair, out VerticalConstantCorrection constant)
+        {
+            double c = pair.Item2.Elevation - pair.Item1.Elevation;
+            constant = new VerticalConstantCorrection { C = c, Residuals = new[] { 0d }, Rms = 0 };
+            return !double.IsNaN(c);
+        }
+
+        private static Tuple<PointPoco, PointPoco> ToPocoPair(CalibrationPointPair pair)
+        {
+            return Tuple.Create(
+                new PointPoco { North = pair.PointSource.North, East = pair.PointSource.East, Elevation = pair.PointSource.Elev },
+                new PointPoco { North = pair.PointTarget.North, East = pair.PointTarget.East, Elevation = pair.PointTarget.Elev });
         }
         #endregion
     }

@@ -565,5 +565,58 @@ namespace Services.Pcl.Services
             }
             return 0;
         }
+
+        public bool LinesIntersect(IHasXYZ p1, IHasXYZ p2, IHasXYZ p3, IHasXYZ p4, out IHasXYZ intersection)
+        {
+            intersection = null;
+            double d1x = p2.X - p1.X, d1y = p2.Y - p1.Y;
+            double d2x = p4.X - p3.X, d2y = p4.Y - p3.Y;
+            double denominator = d1x * d2y - d1y * d2x;
+            if (Math.Abs(denominator) < 1e-12)
+            {
+                return false;
+            }
+            double t = ((p3.X - p1.X) * d2y - (p3.Y - p1.Y) * d2x) / denominator;
+            intersection = CogoManager.CreateXYZ(p1.X + t * d1x, p1.Y + t * d1y, 0);
+            return true;
+        }
+
+        public PointPoco GetNearestPointOnArc(ArcPoco arc, PointPoco point)
+        {
+            if (arc == null || arc.Center == null || point == null)
+            {
+                return null;
+            }
+            double dEast = point.East - arc.Center.East;
+            double dNorth = point.North - arc.Center.North;
+            double angle = Math.Atan2(dNorth, dEast) * 180 / Math.PI;
+            double sweep = Normalize(arc.EndAngle - arc.StartAngle);
+            if (sweep == 0 || Normalize(angle - arc.StartAngle) <= sweep)
+            {
+                return PointOnArc(arc, angle);
+            }
+            // Off the arc: the nearer of its two ends.
+            var start = PointOnArc(arc, arc.StartAngle);
+            var end = PointOnArc(arc, arc.EndAngle);
+            double toStart = Math.Pow(start.North - point.North, 2) + Math.Pow(start.East - point.East, 2);
+            double toEnd = Math.Pow(end.North - point.North, 2) + Math.Pow(end.East - point.East, 2);
+            return toStart <= toEnd ? start : end;
+        }
+
+        private static double Normalize(double degree)
+        {
+            degree %= 360;
+            return degree < 0 ? degree + 360 : degree;
+        }
+
+        private static PointPoco PointOnArc(ArcPoco arc, double degree)
+        {
+            return new PointPoco
+            {
+                North = arc.Center.North + arc.Radius * Math.Sin(degree * Math.PI / 180),
+                East = arc.Center.East + arc.Radius * Math.Cos(degree * Math.PI / 180),
+                Elevation = 0
+            };
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Composition;
+using System.IO;
 using Services.Pcl.Interface;
 using Services.Pcl.Utils;
 
@@ -191,6 +192,48 @@ namespace Services.Pcl.Services
             return crsManager.DeleteCustomizedCrs(crsManager.GetCrsIdByName(crsManager.CustomizedSystem, name));
         }
 
+        public ReturnCode DeleteCoordSysByName(string name)
+        {
+            return DeleteCoordSys(name);
+        }
+
+        /// <summary>
+        /// The coordinate systems of the customized system, in the order of their zone names.
+        /// </summary>
+        public IReadOnlyList<ICrs> GetAllCustomizedSystem()
+        {
+            return crsManager.GetZoneNamesOfSystem(crsManager.CustomizedSystem)
+                .Select(x => crsManager.GetCrsByName(crsManager.CustomizedSystem, x))
+                .Where(x => x != null)
+                .ToList();
+        }
+
+        public string GeodataDirPath
+        {
+            get { return Path.Combine(DeviceFolder.Path, "geodata"); }
+        }
+
+        /// <summary>
+        /// WGS 84 (EPSG 4326) and the global datums the known datums refer to.
+        /// </summary>
+        public IReadOnlyList<int> GlobalDatumEPSGIDList
+        {
+            get
+            {
+                return new[] { WGS84Epsg }.Concat(DatabaseGlobalDatumEPSGIDList).Distinct().ToList();
+            }
+        }
+
+        public IReadOnlyList<int> DatabaseGlobalDatumEPSGIDList
+        {
+            get
+            {
+                return crsManager.DatumList.Select(x => x.GlobalDatumEPSG).Where(x => x > 0).Distinct().OrderBy(x => x).ToList();
+            }
+        }
+
+        private const int WGS84Epsg = 4326;
+
         /// <summary>
         /// update the coordinate system by delete old and create new.
         /// </summary>
@@ -268,6 +311,11 @@ namespace Services.Pcl.Services
         public ICrs GetCrsFromBytes(byte[] bytes)
         {
             return crsManager.GetCrsFromBytes(bytes);
+        }
+
+        public double[] Transform(ICrs crs, double[] from)
+        {
+            return Transform(crs, from, CoordinateTypes.LLH, CoordinateTypes.Grid);
         }
 
         /// <summary>

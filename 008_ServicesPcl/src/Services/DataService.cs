@@ -520,6 +520,38 @@ namespace Services.Pcl.Services
 		/// <summary>
 		/// Resolves the point by its Id only, then tags it with its data set's source type.
 		/// </summary>
+		public PointPoco PointCoordSysToLocal(PointPoco point, ICrs crs, ICrs crsDefault)
+		{
+			if (point == null)
+			{
+				return null;
+			}
+			var local = new PointPoco
+			{
+				Name = point.Name,
+				Code = point.Code,
+				North = point.North,
+				East = point.East,
+				Elevation = point.Elevation,
+				Latitude = point.Latitude,
+				Longitude = point.Longitude,
+				Height = point.Height
+			};
+			double latitude, longitude, height;
+			if (crs != null && crs.Transform(CoordinateTypes.Grid, point.North, point.East, point.Elevation.IsDefaultValue() ? 0 : point.Elevation, CoordinateTypes.LLH, out latitude, out longitude, out height))
+			{
+				local.Latitude = latitude;
+				local.Longitude = longitude;
+				local.Height = height;
+			}
+			return local;
+		}
+
+		public PointPoco GetPoint(int id, ICrs crs = null, ICrs crsDefault = null)
+		{
+			return GetPoint(new NamePoco { Id = id }, crs, crsDefault);
+		}
+
 		public PointPoco GetPoint(NamePoco pointPoco, ICrs crs = null, ICrs crsDefault = null)
 		{
 			if (pointPoco==null)
@@ -679,6 +711,35 @@ namespace Services.Pcl.Services
 
 		}
 
+		public List<LinePoco> GetLines(int id, ICrs crs, ICrs crsDefault, bool isDxf)
+		{
+			var line = GetLine(id, crs, crsDefault);
+			if (line == null)
+			{
+				return new List<LinePoco>();
+			}
+			if (!isDxf)
+			{
+				return new List<LinePoco> { line };
+			}
+			var lines = new List<LinePoco>();
+			for (int i = 0; i + 1 < line.Points.Count; i++)
+			{
+				lines.Add(new LinePoco
+				{
+					Id = line.Id,
+					DataSetId = line.DataSetId,
+					Flags = line.Flags,
+					Name = line.Name,
+					Code = line.Code,
+					StartPosition = line.Points[i],
+					EndPosition = line.Points[i + 1],
+					Points = new List<PointPoco> { line.Points[i], line.Points[i + 1] }
+				});
+			}
+			return lines;
+		}
+
 		public Task<List<LinePoco>> ListLinesOfJobAsync(JobPoco jobPoco, bool reverse, ICrs crsDefault = null, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 20)
 		{
 			return Task.Factory.StartNew(() => ListLinesOfJob(jobPoco,reverse,crsDefault, flag, sourceType, startIndex, count));
@@ -744,6 +805,51 @@ namespace Services.Pcl.Services
 			{
 				return null;
 			}
+		}
+
+		public ArcPoco GetArc(int id, ICrs crs, ICrs crsDefault, bool isDxf)
+		{
+			if (!isDxf)
+			{
+				return GetArc(id, crs, crsDefault);
+			}
+			IGeoFeature feature;
+			if (!dataManager.TryGetFeature(id, out feature).IsSuccess())
+			{
+				return null;
+			}
+			var arc = feature.ArcToGeometryArcPoco(crs, crsDefault);
+			var circle = arc == null ? feature.CircleToGeometryCirclePoco(crs, crsDefault) : null;
+			if (arc == null && circle == null)
+			{
+				return null;
+			}
+			var arcPoco = new ArcPoco
+			{
+				Id = feature.Id,
+				Flags = feature.Flags,
+				DataSetId = feature.DataSetId,
+				UpdateTime = feature.UpdatedUtc,
+				Center = arc != null ? arc.Center : circle.Center,
+				Radius = arc != null ? arc.Radius : circle.Radius,
+				StartAngle = arc != null ? arc.StartAngle : 0,
+				EndAngle = arc != null ? arc.EndAngle : 360
+			};
+			// DXF angles are counterclockwise from east, in degrees.
+			arcPoco.CenterPoint = new PointPoco { North = arcPoco.Center.North, East = arcPoco.Center.East, Elevation = arcPoco.Center.Elevation };
+			arcPoco.StartPoint = new PointPoco
+			{
+				North = arcPoco.Center.North + arcPoco.Radius * Math.Sin(arcPoco.StartAngle * Math.PI / 180),
+				East = arcPoco.Center.East + arcPoco.Radius * Math.Cos(arcPoco.StartAngle * Math.PI / 180),
+				Elevation = arcPoco.Center.Elevation
+			};
+			arcPoco.EndPoint = new PointPoco
+			{
+				North = arcPoco.Center.North + arcPoco.Radius * Math.Sin(arcPoco.EndAngle * Math.PI / 180),
+				East = arcPoco.Center.East + arcPoco.Radius * Math.Cos(arcPoco.EndAngle * Math.PI / 180),
+				Elevation = arcPoco.Center.Elevation
+			};
+			return arcPoco;
 		}
 
 		public Task<List<ArcPoco>> ListArcsOfJobAsync(JobPoco jobPoco, bool reverse, ICrs crsDefault = null, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 20)
@@ -878,6 +984,15 @@ namespace Services.Pcl.Services
 			return new NamePoco(ReturnCode.InternalError);
 		}
 
+		/// <summary>
+		/// Feature ids are unique over all data sets, so the data set id only names where the
+		/// feature lies.
+		/// </summary>
+		public NamePoco DeleteGeometry(int id, int dataSetId)
+		{
+			return DeleteGeometry(id);
+		}
+
 		public Task<NamePoco> DeleteGeometryAsync(GeometryPoco geometry)
 		{
 			return Task.Factory.StartNew(() =>
@@ -916,6 +1031,12 @@ namespace Services.Pcl.Services
 				Log.Logger<DataService>(this).Error(e.ToString());
 				return new NamePoco(ReturnCode.InternalError);
 			}
+		}
+
+		public NamePoco SavePoint(PointPoco point, ICrs crs, ICrs crsDefault, bool isGridCoor, double antennaHeight)
+		{
+			point.AntennaHeight = antennaHeight;
+			return SavePoint(point, crs, crsDefault, isGridCoor);
 		}
 
 		/// <summary>
@@ -1437,7 +1558,7 @@ namespace Services.Pcl.Services
 				{
 					csPoint = CogoManager.CalcClothoidCoordinate(pocoTransition, lenTemp);
 				}
-				else if (transition.TransitionType == TransitionType.Cubic_Parabola)
+				else if (transition.TransitionType == TransitionType.CubicParabola)
 				{
 					csPoint = CogoManager.CalcCubicParabolaCoordinate(pocoTransition, lenTemp);
 				}

@@ -18,8 +18,6 @@ using Services.Pcl.Poco;
 using Services.Pcl.Utils;
 using Services.Pcl.ImportExport;
 using Utils.Pcl;
-using Services.Pcl.Survey;
-using Services.Pcl.Define;
 namespace Services.Pcl.Services
 {
     [Shared, Export(typeof(IImportExportService))]
@@ -148,6 +146,15 @@ namespace Services.Pcl.Services
                 return importExportManager.ListFiles(importOrExport, "*.*").Where(x => x.ContainsCaseInsensitive(searchPattern.Substring(1)));
         }
 
+        public IEnumerable<string> ListFiles(string directory, string searchPattern)
+        {
+            if (string.IsNullOrEmpty(directory) || !Directory.Exists(directory))
+            {
+                return new List<string>();
+            }
+            return Directory.GetFiles(directory, searchPattern).Select(Path.GetFileName).OrderBy(x => x).ToList();
+        }
+
         /// <summary>
         /// Load a content from within the import directory
         /// </summary>
@@ -173,6 +180,16 @@ namespace Services.Pcl.Services
         public ReturnCode ExportCrs(string fileName, string ext, byte[] content)
         {
             return importExportManager.ExportContent(fileName + ext, content);
+        }
+
+        public ReturnCode ImportCrs(string fileName, out byte[] content)
+        {
+            return ImportCrs(fileName, string.Empty, out content);
+        }
+
+        public ReturnCode ExportCrs(string fileName, byte[] content)
+        {
+            return ExportCrs(fileName, string.Empty, content);
         }
 
         /// <summary>
@@ -423,6 +440,22 @@ namespace Services.Pcl.Services
         public Task<ReturnCode> ExportJobXMLAsync(string fileName,JxlExportInfo jxlExportInfo)
         {
             return Task.Factory.StartNew(() => ExportJobXML(fileName, jxlExportInfo));
+        }
+
+        public Task<ReturnCode> ExportJobXMLAsync(string fileName, JxlExportInfo jxlExportInfo, DataEnvironment dataEnvironment, Func<string, bool> copyRtdFile)
+        {
+            // The JobXML writer has no section for the environment records, so they are not
+            // written; the points and the coordinate system are.
+            return Task.Factory.StartNew(() =>
+            {
+                var code = ExportJobXML(fileName, jxlExportInfo);
+                if (code.IsSuccess() && jxlExportInfo.CoordinateSystemType == CoordinateSystemType.BroadcastRtcm
+                    && !string.IsNullOrEmpty(jxlExportInfo.RtdFileName) && !copyRtdFile(jxlExportInfo.RtdFileName))
+                {
+                    return ReturnCode.InternalError;
+                }
+                return code;
+            });
         }
 
         public ReturnCode ExportJobXML(string fileName, JxlExportInfo jxlExportInfo)

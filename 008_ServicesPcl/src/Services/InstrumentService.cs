@@ -96,7 +96,7 @@ namespace Services.Pcl.Services
         /// The latest power status is cached before listeners run, so LastPowerStatus is already
         /// current inside their handlers.
         /// </summary>
-        private void instrumentManager_OnPowerStatusChanged(PowerStatus obj)
+        public void instrumentManager_OnPowerStatusChanged(PowerStatus obj)
         {
             LastPowerStatus = obj;
             if (this.OnPowerStatusChanged != null)
@@ -164,6 +164,24 @@ namespace Services.Pcl.Services
             }
             return result;
         }
+
+        public Task<bool> SetInstrumentSeriesDriver(InstrumentSeries series, string productName, string productId)
+        {
+            return SetInstrumentSeriesDriver(series);
+        }
+
+        /// <summary>
+        /// The names of the GNSS series that connect over Bluetooth, matched as in
+        /// IsInstrumentInCurrentSeries.
+        /// </summary>
+        public bool IsBluetoothRtkSeries(string name)
+        {
+            var instrumentName = name.ToUpperInvariant();
+            return instrumentName.Contains("SP60") || instrumentName.Contains("SP_") || instrumentName.Contains("S-MAX")
+                || instrumentName.Contains("SPS585") || instrumentName.Contains("SPS985") || instrumentName.Contains("R2");
+        }
+
+        public PositionInstrumentType InstrumentType { get; set; }
 
         /// <summary>
         /// Matches a device name against the current series by uppercase substring. With filter

@@ -438,7 +438,7 @@ namespace Services.Pcl.Services
             try
             {
                 // handle anglular remainder
-                int res1 = (int)(angleClosureError.ModPositive(interiors.Count) + 0.5);
+                int res1 = (int)(MathTool.ModPositive(angleClosureError, interiors.Count) + 0.5);
                 List<TraverseAngleClosureErrSort> tasViewModels = new List<TraverseAngleClosureErrSort>();
                 // points is expected to hold one leg per interior, in the same order, because the
                 // sorted index is used to address interiors.

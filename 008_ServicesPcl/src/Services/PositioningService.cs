@@ -105,13 +105,13 @@ namespace Services.Pcl.Services
             this.tranformationFilter.Srid = isGrid ? crs.Id : 0;
         }
 
-        public event EventHandler<PositionArgs> PositionChanged;
+        public event EventHandler<PointPoco> PositionChanged;
         public event EventHandler<PositionSourceArgs> PositionSourceChanged;
 
         void positionManager_PositionChanged(object sender, Trimble.Ems.Cross.Types.EventArgs<IGnssPositionReading> e)
         {
             if (this.PositionChanged != null)
-                this.PositionChanged(this, new PositionArgs(this.ReadToPoco(e.Value)));
+                this.PositionChanged(this, this.ReadToPoco(e.Value));
         }
 
         PointPoco ReadToPoco(IGnssPositionReading reading)

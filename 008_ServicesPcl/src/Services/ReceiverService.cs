@@ -801,6 +801,7 @@ namespace Services.Pcl.Services
         /// <returns></returns>
         public async Task<ReturnCode> StopStopAndGoSurvey()
         {
+            fastStatic = null;
             if (IsReady)
                 return (await instrumentManager.StopStaticSurvey());
             else
@@ -826,6 +827,124 @@ namespace Services.Pcl.Services
                 return ReturnCode.RECEIVER_BUSY;
         }
         #endregion
+        public Task<ReturnCode> StartStaticSurvey(string name, string code, double interval, int duration, double antennaHeight, string measureMethod, string directory, string fileName, SurveyType surveyType)
+        {
+            return StartStaticSurvey(name, code, interval, duration, antennaHeight, measureMethod, surveyType);
+        }
+
+        /// <summary>
+        /// The settings of a started session are kept for ContinueStaticLogSession.
+        /// </summary>
+        public async Task<ReturnCode> StartStopAndGoSurvey(double interval, int duration, double antennaHeight, string measureMethod, string directory, string fileName, SurveyType surveyType)
+        {
+            var code = await StartStopAndGoSurvey(interval, duration, antennaHeight, measureMethod, surveyType);
+            if (code.IsSuccess())
+            {
+                fastStatic = Tuple.Create(interval, duration, antennaHeight, measureMethod, surveyType);
+            }
+            return code;
+        }
+
+        public Task<ReturnCode> StartStopAndGoSurveyLog(string name, string code, double antennaHeight, string measureMethod, string directory, string fileName)
+        {
+            return StartStopAndGoSurveyLog(name, code, antennaHeight, measureMethod);
+        }
+
+        public Task<ReturnCode> StopStopAndGoSurveyLog(string name, string code, double antennaHeight, string measureMethod, string directory, string fileName)
+        {
+            return StopStopAndGoSurveyLog(name, code, antennaHeight, measureMethod);
+        }
+
+        public bool IsContinueFastStatic
+        {
+            get { return fastStatic != null && IsReady && !loggingState.IsLogging; }
+        }
+
+        public Task<ReturnCode> ContinueStaticLogSession()
+        {
+            if (fastStatic == null)
+            {
+                return Task.FromResult(ReturnCode.InternalError);
+            }
+            return StartStopAndGoSurvey(fastStatic.Item1, fastStatic.Item2, fastStatic.Item3, fastStatic.Item4, fastStatic.Item5);
+        }
+
+        /// <summary>
+        /// Corrections come from one source at a time, so disconnecting it stops RTK.
+        /// </summary>
+        public async Task<ReturnCode> DisconnectCorrectionSourceAsync(LinkParameterType linkParameterType)
+        {
+            if (!IsReady)
+            {
+                return ReturnCode.RECEIVER_BUSY;
+            }
+            return await instrumentManager.StopRTK();
+        }
+
+        public Task<RadioChannel> GetRadioChannelAsyn(GnssInstrumentCapability instrumentCapability)
+        {
+            return Task.FromResult(GetCurrentRadioChannel());
+        }
+
+        public IEnumerable<string> ListSupportedRadioModes()
+        {
+            return instrumentManager.ListSupportedRadioModes();
+        }
+
+        /// <summary>
+        /// The items the receiver supports for the protocol; each list holds the value it offers
+        /// when it has that item, and is empty otherwise.
+        /// </summary>
+        public void GetInternalRadioRelatedParameters(string protocol, out GNSSRadio gnssRadio, out List<int> speeds, out List<double> powers, out List<string> sensitivities)
+        {
+            gnssRadio = instrumentManager.GetInternalRadioSupportedItems(protocol);
+            speeds = gnssRadio.HasSpeed ? new List<int> { gnssRadio.Speed } : new List<int>();
+            powers = gnssRadio.HasPower ? new List<double> { gnssRadio.Power } : new List<double>();
+            sensitivities = gnssRadio.HasSensitivity ? new List<string> { gnssRadio.Sensitivity } : new List<string>();
+        }
+
+        public Task<ReturnCode> SetInternalRadioParameters(GNSSRadio gnssRadio)
+        {
+            return SetInternalRadioParameters(gnssRadio.Protocol, gnssRadio.Speed, gnssRadio.Sensitivity, gnssRadio.Scrambler, gnssRadio.Fec, gnssRadio.Power);
+        }
+
+        /// <summary>
+        /// The receiver's antenna type id and serial number; the instrument manager takes no antenna
+        /// setting, so they are kept here.
+        /// </summary>
+        public bool SetAntenna(int antennaId, string antennaSerialNumber)
+        {
+            this.antennaId = antennaId;
+            this.antennaSerialNumber = antennaSerialNumber;
+            return true;
+        }
+
+        public event Func<bool> OnDatumRtcmRecieved;
+        public event Action<int, string, bool, Action<bool>> OnDatumRtcmUpdate;
+
+        /// <summary>
+        /// Plays the broadcast RTCM datum messages of a receiver: 1 a datum message arrived, 2 the
+        /// first datum file, 3 a changed datum file.
+        /// </summary>
+        public void TestBroadcastRtcm(int step)
+        {
+            switch (step)
+            {
+                case 1:
+                    OnDatumRtcmRecieved?.Invoke();
+                    break;
+                case 2:
+                case 3:
+                    OnDatumRtcmUpdate?.Invoke(0, TestRtdFileName, step == 2, keep => { });
+                    break;
+            }
+        }
+
+        private const string TestRtdFileName = "BroadcastRtcm.rtd";
+        private Tuple<double, int, double, string, SurveyType> fastStatic;
+        private int antennaId;
+        private string antennaSerialNumber;
+
         public async Task<ReturnCode> StartStaticCheck()
         {
             if (IsReady)
@@ -961,7 +1080,7 @@ namespace Services.Pcl.Services
         /// the field.
         /// </summary>
         public LoggingState LoggingState { get => loggingState; set => loggingState = value; }
-        public ReferenceStation ReferenceStation => referenceStation;
+        public ReferenceStation ReferenceStation { get => referenceStation; set => referenceStation = value; }
         public GnssSurveyState SurveyState => instrumentManager.Surveystate;
 
         public List<SatelliteDetails> LastSatelliteStatus { get; private set; }

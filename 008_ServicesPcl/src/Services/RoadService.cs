@@ -1100,7 +1100,7 @@ namespace Services.Pcl.Services
                 return null;
             }
         }
-        public List<AlignmentHorizontal> ListAlignmentInfo(NamePoco job)
+        public List<AlignmentHorizontal> ListAlignmentInfo(NamePoco job, bool reverse = false)
         {
             try
             {
@@ -1114,6 +1114,8 @@ namespace Services.Pcl.Services
                         var ah = ServiceMethod.DeserialContent<AlignmentHorizontal>(item.Item2);
                         alignmentList.Add(ah);
                     });
+                    if (reverse)
+                        alignmentList.Reverse();
                     return alignmentList;
                 }
                 else

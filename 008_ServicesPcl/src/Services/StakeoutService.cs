@@ -6,16 +6,13 @@ using Trimble.Ems.Cross.Mathematic;
 using Services.Pcl.Interface;
 using System.Collections.Generic;
 using Trimble.Ems.Lsi;
-using Trimble.Ems.Tools;
 using Trimble.Ems.Cross;
 using Trimble.Ems.Cross.Types;
 using Trimble.Ems.Base;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Cogo;
 using Trimble.Ems.Geometries;
-using Trimble.Ems.Definition.Configure;
 using Trimble.Ems.Definition.Position;
-using Trimble.Ems.Definition.Geometries;
 using Trimble.Ems.Units;
 using Services.Pcl.Poco;
 using Services.Pcl.Utils;
@@ -76,7 +73,7 @@ namespace Services.Pcl.Services
             }
         }
 
-        private void positionManager_PositionChanged(object sender, EventArgs<IGnssPositionReading> e)
+        private void positionManager_PositionChanged(object sender, Trimble.Ems.Cross.Types.EventArgs<IGnssPositionReading> e)
         {
             // Iterates backwards so that a stakeout removed during the pass does not shift the
             // entries still to visit. The list is read here without the lock that Add and Remove
@@ -209,6 +206,27 @@ namespace Services.Pcl.Services
             {
                 return line.StartStation - distance.Value;
             }
+        }
+
+        public double GetShortestDistanceToLineSegment(LinePoco line, PointPoco point, out PointPoco nearestPoint)
+        {
+            nearestPoint = null;
+            if (line == null || point == null)
+            {
+                return Double.NaN;
+            }
+            var p1 = line.StartPosition;
+            var p2 = line.EndPosition;
+            // The foot of the perpendicular is kept inside the segment: a foot before the start or
+            // past the end is moved to that end point.
+            double dNorth = p2.North - p1.North;
+            double dEast = p2.East - p1.East;
+            double lengthSquared = dNorth * dNorth + dEast * dEast;
+            double t = lengthSquared == 0 ? 0 : ((point.North - p1.North) * dNorth + (point.East - p1.East) * dEast) / lengthSquared;
+            t = Math.Max(0, Math.Min(1, t));
+            nearestPoint = new PointPoco { North = p1.North + t * dNorth, East = p1.East + t * dEast };
+            double distance = Math.Sqrt(Math.Pow(point.North - nearestPoint.North, 2) + Math.Pow(point.East - nearestPoint.East, 2));
+            return lengthSquared != 0 && GetShortestDistanceToLine(line, point) < 0 ? -distance : distance;
         }
 
         private PointPoco CalculatePointOnLineByPerpendicularFromPoint(LinePoco line, PointPoco point)
@@ -347,6 +365,23 @@ namespace Services.Pcl.Services
             // then NaN.
             station = Double.NaN;
             offset = Double.NaN;
+        }
+
+        public void GetTransitionRealtimeStationAndOffset(TransitionPoco transitionPoco, PointPoco point, out double station, out double offset, out Coordinate nearestPoint, out double length)
+        {
+            GetTransitionRealtimeStationAndOffset(transitionPoco, point, out station, out offset);
+            nearestPoint = null;
+            length = Double.NaN;
+            if (double.IsNaN(station))
+            {
+                return;
+            }
+            length = station - transitionPoco.StartStation;
+            var transition = ServiceMethod.TransitionPocoToTransition(transitionPoco);
+            if (transition != null)
+            {
+                nearestPoint = CogoManager.CalcTransitionCoordinateByLength(transition, length);
+            }
         }
 
         /// <summary>

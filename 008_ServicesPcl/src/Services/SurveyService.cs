@@ -176,6 +176,16 @@ namespace Services.Pcl.Services
             });
         }
 
+        public PointPoco GetPoint(double antennaHeight, double antennaRealHeight, ReferenceStation referenceStation, bool isGrid = false, ICrs crs = null, SinglePointOffset singlePointOffset = null, Action<PointPoco, ICrs, SinglePointOffset> trans = null)
+        {
+            return GetPoint(antennaHeight, referenceStation, isGrid, crs, singlePointOffset, trans);
+        }
+
+        public void GetPoint(double antennaHeight, double antennaRealHeight, ReferenceStation referenceStation, int epochs, Action<PointPoco> callback, CancellationToken ct, bool isGrid = false, ICrs crs = null, SinglePointOffset singlePointOffset = null, Action<PointPoco, ICrs, SinglePointOffset> trans = null, bool isControl = true)
+        {
+            GetPoint(antennaHeight, referenceStation, epochs, callback, ct, isGrid, crs, singlePointOffset, trans, isControl);
+        }
+
         /// <summary>
         /// Builds the output point. Raw RTX frames keep the receiver values in the *RTX fields.
         /// Datum coordinates are filled only when crs can transform RTX, and otherwise are NaN.

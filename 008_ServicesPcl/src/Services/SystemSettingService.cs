@@ -6,6 +6,7 @@ using Trimble.Ems.Definition;
 
 using Services.Pcl.Interface;
 using Trimble.Ems.Cross;
+using Trimble.Ems.Units;
 using Utils.Pcl;
 using Services.Pcl.Utils;
 using Services.Pcl.Poco;
@@ -52,7 +53,7 @@ namespace Services.Pcl.Services
 
             settingPoco.Unit = new Unit();
             settingPoco.Unit.Length = DistanceType.Meters;
-            settingPoco.Unit.Angle = AngleType.DMS;
+            settingPoco.Unit.Angle = AngleType.Dms;
             settingPoco.Unit.Area = AreaType.SquareMeters;
             settingPoco.Unit.Temperature = TemperatureType.Celsius;
             settingPoco.Unit.Pressure = PressureType.Hectopascal;

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Services.Pcl.Interface;
 using Services.Pcl.Poco;
-using Trimble.Ems.Cross.Log;
+using static Trimble.Ems.Cross.Log;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Lsi;
 

@@ -486,5 +486,90 @@ namespace Services.Pcl.Services
             }
             return wn;
         }
+
+        private const string LicenseOnlineCheckDate = "atom_license_online_check_date";
+        private const string PostProcessingDirectory = "atom_post_processing_directory";
+        private const string CameraViewParameters = "atom_camera_view_parameters";
+
+        public DateTime GetLicenseOnlineCheckDate()
+        {
+            var date = GetValue<DateTime?>(LicenseOnlineCheckDate);
+            return date.HasValue ? date.Value : DateTime.MinValue;
+        }
+
+        public bool SetLicenseOnlineCheckDate(DateTime date)
+        {
+            return SetValue(LicenseOnlineCheckDate, date);
+        }
+
+        public string GetPostProcessingDirectory()
+        {
+            return GetValue<string>(PostProcessingDirectory) ?? string.Empty;
+        }
+
+        public bool SetPostProcessingDirectory(string directory)
+        {
+            return SetValue(PostProcessingDirectory, directory);
+        }
+
+        public CameraViewParameter GetCameraViewParameters()
+        {
+            return GetValue<CameraViewParameter>(CameraViewParameters) ?? GetCameraViewGenericParameters();
+        }
+
+        /// <summary>
+        /// No offset and no scaling: the bubble is drawn at the centre of the camera view.
+        /// </summary>
+        public CameraViewParameter GetCameraViewGenericParameters()
+        {
+            return new CameraViewParameter { Ax = 0, Ay = 0, Bx = 0, By = 0, Scale = 1, Tx = 0, Ty = 0 };
+        }
+
+        public bool SetCameraViewParameters(CameraViewParameter parameter)
+        {
+            return SetValue(CameraViewParameters, parameter);
+        }
+
+        /// <summary>
+        /// The stored value, or the default of T when the key is missing or cannot be read.
+        /// </summary>
+        private T GetValue<T>(string key)
+        {
+            try
+            {
+                string str;
+                if (configManager.TryGetValue(key, out str).IsSuccess())
+                {
+                    return ServiceMethod.DeserialContent<T>(str);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Logger(this).Error(ex.ToString());
+            }
+            return default(T);
+        }
+
+        /// <summary>
+        /// Adds the key the first time and updates it afterwards.
+        /// </summary>
+        private bool SetValue<T>(string key, T value)
+        {
+            try
+            {
+                string content = ServiceMethod.SerialContent(value);
+                string str;
+                if (configManager.TryGetValue(key, out str).IsSuccess())
+                {
+                    return configManager.Update(key, content).IsSuccess();
+                }
+                return configManager.Add(key, content).IsSuccess();
+            }
+            catch (Exception ex)
+            {
+                Log.Logger(this).Error(ex.ToString());
+                return false;
+            }
+        }
     }
 }

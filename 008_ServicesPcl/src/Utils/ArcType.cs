@@ -8,6 +8,19 @@ namespace Services.Pcl.Utils
         TwoPointsAndCenterPoints,
         TwoPointsAndRadius,
         ThreePoints,
+        ArcCenter,
+        ArcCutAtArc,
+        ArcDeflection,
+        ArcPoint,
+        ArcRadius,
+        By3Points,
+        ByChord,
+        ByRadius,
+        CenterInsideChordCenter,
+        CenterPoint,
+        ThroughPP,
+        ThroughRP,
+        ThroughScrew,
     }
 
     public enum ArcCenterLiesAtChord

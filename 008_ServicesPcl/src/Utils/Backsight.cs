@@ -12,6 +12,7 @@ namespace Services.Pcl.Utils
         public PointPoco BacksightPointMeasured { get; set; }
 
         public double BacksightHeight { get; set; }
+        public string TargetRecordName { get; set; }
         public MeasurementType MeasurementType { get; set; }
 
         public bool HasError { get; set; }

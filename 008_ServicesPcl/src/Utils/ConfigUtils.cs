@@ -170,6 +170,25 @@ namespace Services.Pcl.Utils
         public static readonly String LatitudeRTX = "LatitudeRTX";
         public static readonly String LongitudeRTX = "LongitudeRTX";
         public static readonly String HeightRTX = "HeightRTX";
+        public static readonly String TimeStampStart = "TimeStampStart";
+        public static readonly String TimeStampEnd = "TimeStampEnd";
+        public static readonly String PointCreationType = "PointCreationType";
+        public static readonly String NumberOfPositionsUsed = "NumberOfPositionsUsed";
+        public static readonly String FaceType = "FaceType";
+        public static readonly String LeftRightOffset = "LeftRightOffset";
+        public static readonly String InOutOffset = "InOutOffset";
+        public static readonly String DownUpOffset = "DownUpOffset";
+        public static readonly String OffsetAzimuth = "OffsetAzimuth";
+        public static readonly String OffsetHD = "OffsetHD";
+        public static readonly String OffsetVD = "OffsetVD";
+        public static readonly String SourcePoint = "SourcePoint";
+        public static readonly String ReceiverRecordName = "ReceiverRecordName";
+        public static readonly String AntennaRecordName = "AntennaRecordName";
+        public static readonly String BaseAntennaRecordName = "BaseAntennaRecordName";
+        public static readonly String ReferenceStationRecordName = "ReferenceStationRecordName";
+        public static readonly String TotalStationRecordName = "TotalStationRecordName";
+        public static readonly String StationRecordName = "StationRecordName";
+        public static readonly String TargetRecordName = "TargetRecordName";
         /// <summary>
         /// Horizontal angle, vertical angle and slope distance keys are the short forms given here,
         /// not the property names.

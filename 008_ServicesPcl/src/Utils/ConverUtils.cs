@@ -1,7 +1,4 @@
-using Trimble.Ems.Network.Model;
 using System.Resources;
-using Message;
-using Lang;
 
 namespace Services.Pcl.Utils
 {

@@ -1,4 +1,5 @@
 using Services.Pcl.Poco;
+using Trimble.Ems.Units;
 using Utils.Pcl;
 
 namespace Services.Pcl.Utils

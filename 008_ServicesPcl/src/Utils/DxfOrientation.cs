@@ -7,5 +7,6 @@ namespace Services.Pcl.Utils
     {
         Original,
         Adjusted,
+        Vertical,
     }
 }

@@ -1,33 +1,33 @@
 namespace Services.Pcl.Utils
 {
-    public enum FaceOrderSurvey { F1Only, F1F2 }
+    public enum FaceOrderSurvey { F1Only, F1F2, FIRST_F1_THEN_F2, FaceNormal, First, OppositeEachRound, Second }
 
-    public enum FaceOrderMeasureRounds { F1Only, F1AllF2All, F1F2All }
+    public enum FaceOrderMeasureRounds { F1Only, F1AllF2All, F1F2All, AlwaysStartAndEndFace2, AlwaysStartOnF1, FaceLeftAndRight, FaceRightFirst, Fog, Group, LeftFaceFirst, OppositeEachFace, Single }
 
-    public enum RtkNetworkProtocolType { Ntrip, DirectIP }
+    public enum RtkNetworkProtocolType { Ntrip, DirectIP, IP }
 
     public enum RtxType { Satellite, IP }
 
     public enum ImportExportData { Point_Txt, Point_Csv, Map, Shp, Setting, Dxf }
 
-    public enum ObervationOrder { First123Then123, First123Then321 }
+    public enum ObervationOrder { First123Then123, First123Then321, BacksightThenForesights, DescreasingOrder, Fis, ForesightsThenBacksight, IncreasingOrder, Sif }
 
-    public enum InstrumentSeries { None, SP, SPS585, SPS985, SPS985L, R2, TotalStationNikon }
+    public enum InstrumentSeries { None, SP, SPS585, SPS985, SPS985L, R2, TotalStationNikon, AllEGSDevices, C_Series, Camera, GPS_SPSeries, I75_GX, InternalUnifiedPositioning, MMGIS, Mobile, MobileStation, P7, R10, R8, R8GNSS, Ranger3, SMART, SPS930, SPS986, Spectra, SpectraPrecisionGnss, SpectraPrecisionTotalStation, Spectra_I, Sps, Sps9xx, Sputnik, Trimble, TrimbleR4S, TrimbleR8S, TrimbleTotalStation, UnifiedPositioning, VG }
 
-    public enum StationSetupType { KnownPoint, KnownAzimuth, Resection }
+    public enum StationSetupType { KnownPoint, KnownAzimuth, Resection, AtKnown, Fixed, OnKnown }
 
-    public enum TurnAngleType { LeftAngle, RightAngle }
+    public enum TurnAngleType { LeftAngle, RightAngle, Clockwise, Direction }
 
-    public enum TraverseType { OpenTraverse, ConnectingTraverse, ClosedTraverse }
+    public enum TraverseType { OpenTraverse, ConnectingTraverse, ClosedTraverse, CloseTo, CloseToTwoPoints, Connected, Correcting, InstrumentPosition }
 
-    public enum ViewMeasureRoundsResultType { MeasureRounds, Traverse }
+    public enum ViewMeasureRoundsResultType { MeasureRounds, Traverse, Backsight, None, TraverseResult }
 
 
-    public enum OpticalStakeoutPerspective { FromStation, FromPrism }
+    public enum OpticalStakeoutPerspective { FromStation, FromPrism, Backsight, Instrument, InstrumentStation, Station }
 
     public enum OpticalPointType { Station, Backsight, Foresight }
 
-    public enum RoadPileType { CenterLine, LeftEdge, RightEdge, CustomizeOffset }
+    public enum RoadPileType { CenterLine, LeftEdge, RightEdge, CustomizeOffset, Intersection }
 
 
     /// <summary>
@@ -48,15 +48,27 @@ namespace Services.Pcl.Utils
         Failed_ParseError,
         Failed_AlreadyExist,
         Failed_CreateFailed,
+        CSNSendFailed,
+        CSNSendSuccess,
+        LicExceeded,
+        LicExpired,
+        LicIncorrect,
+        LicLocked,
+        LicUnknown,
+        NetworkError,
+        NetworkSuccess,
+        RXLCorrupt,
+        RXLNotFoundOrSecurity,
+        Success,
     }
 
-    public enum StakeoutGuideType { NorthwardEastward, ForwardLeftward }
+    public enum StakeoutGuideType { NorthwardEastward, ForwardLeftward, Class, Direction, Distance, Grid, Horizontal, Orient, VerticalAndHorizontal }
 
     /// <summary>
-    /// Single-bit values combine as flags, e.g. Measured|KeyIn = 10; All = 255 covers every defined
-    /// bit.
+    /// Single-bit values combine as flags, e.g. Measured|KeyIn = 10; All = 255 covers the first
+    /// eight bits, the names from Alignment on take the bits above them.
     /// </summary>
-    public enum FeatureSourceType : short
+    public enum FeatureSourceType : long
     {
         None = 1,
         Measured = 2,
@@ -66,13 +78,47 @@ namespace Services.Pcl.Utils
         Imported = 32,
         DXF = 64,
         All = 255,
+        Alignment = 1L << 8,
+        BOTH = 1L << 9,
+        Cogo = 1L << 10,
+        Compute = 1L << 11,
+        ComputedFeature = 1L << 12,
+        CrdDatasetFile = 1L << 13,
+        DXF2D = 1L << 14,
+        DXF3D = 1L << 15,
+        Define = 1L << 16,
+        DefinedPoint = 1L << 17,
+        EMS_SOURCE_TYPE_COGO = 1L << 18,
+        Feature = 1L << 19,
+        Field = 1L << 20,
+        Gnss = 1L << 21,
+        ImportFile = 1L << 22,
+        Intersection = 1L << 23,
+        Jxl = 1L << 24,
+        Line = 1L << 25,
+        Manual = 1L << 26,
+        OFFICE = 1L << 27,
+        ObservedRAW = 1L << 28,
+        RawImport = 1L << 29,
+        RawStakeout = 1L << 30,
+        RawSurvey = 1L << 31,
+        Stakeout = 1L << 32,
+        Survey = 1L << 33,
+        TS = 1L << 34,
+        TotalStation = 1L << 35,
+        Xls = 1L << 36,
+        calcpt = 1L << 37,
+        importpt = 1L << 38,
+        measpt = 1L << 39,
+        offsetpt = 1L << 40,
+        remotept = 1L << 41,
     }
 
     /// <summary>
-    /// Single-bit flags, e.g. RtkFixed|RTX = 80; All = 255 sets all eight bits, which is the whole
-    /// low byte of the short.
+    /// Single-bit flags, e.g. RtkFixed|RTX = 80; All = 255 sets the first eight bits, the names
+    /// from Automatic on take the bits above them.
     /// </summary>
-    public enum SolutionType : short
+    public enum SolutionType : int
     {
         None = 1,
         Auto = 2,
@@ -83,5 +129,12 @@ namespace Services.Pcl.Utils
         RTX = 64,
         SBAS = 128,
         All = 255,
+        Automatic = 1 << 8,
+        Autonomous = 1 << 9,
+        Dgnss = 1 << 10,
+        LockUntilReproject = 1 << 11,
+        Manual = 1 << 12,
+        Stopped = 1 << 13,
+        Tilt = 1 << 14,
     }
 }

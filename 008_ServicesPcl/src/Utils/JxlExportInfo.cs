@@ -6,6 +6,10 @@ namespace Services.Pcl.Utils
     public class JxlExportInfo
     {
         public string JobName { get; set; }
+        /// <summary>
+        /// File of the broadcast RTCM datum the job uses; empty when it uses none.
+        /// </summary>
+        public string RtdFileName { get; set; }
 
         public string ProductName { get; set; }
 

@@ -1,4 +1,3 @@
-using Services.Pcl.Measurement;
 using Services.Pcl.Poco;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using Trimble.Ems.Cross;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Geometries;
 using Trimble.Ems.Lsi;
-using Trimble.Ems.PlatBase;
 using Trimble.Ems.Units;
 using Utils.Pcl.Methods;
 
@@ -143,6 +142,14 @@ namespace Services.Pcl.Utils {
 			}
 		}
 
+		/// <summary>
+		/// A missing or unreadable time gives DateTime.MinValue.
+		/// </summary>
+		static DateTime GetAttributeDateTime(IGeoFeature geometryFeature, string key) {
+			DateTime result;
+			return DateTime.TryParseExact(GetAttribute(geometryFeature, key), "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out result) ? result : DateTime.MinValue;
+		}
+
 		static double GetAttributeDouble(IGeoFeature geometryFeature, string key) {
 			try {
 				double result;
@@ -232,6 +239,29 @@ namespace Services.Pcl.Utils {
 													  GetAttributeDouble(geometryFeature, PointAttribute.ECEFDeltas_DeltaY),
 													  GetAttributeDouble(geometryFeature, PointAttribute.ECEFDeltas_DeltaZ));
 				pointPoco.SuiteName = GetAttribute(geometryFeature, PointAttribute.SuiteName);
+				pointPoco.TimeStampStart = GetAttributeDateTime(geometryFeature, PointAttribute.TimeStampStart);
+				pointPoco.TimeStampEnd = GetAttributeDateTime(geometryFeature, PointAttribute.TimeStampEnd);
+				PointCreationType pointCreationType;
+				Enum.TryParse(GetAttribute(geometryFeature, PointAttribute.PointCreationType), out pointCreationType);
+				pointPoco.PointCreationType = pointCreationType;
+				pointPoco.NumberOfPositionsUsed = ValueParseMethods.IntParse(GetAttribute(geometryFeature, PointAttribute.NumberOfPositionsUsed));
+				FaceType faceType;
+				Enum.TryParse(GetAttribute(geometryFeature, PointAttribute.FaceType), out faceType);
+				pointPoco.FaceType = faceType;
+				pointPoco.LeftRightOffset = GetAttributeDouble(geometryFeature, PointAttribute.LeftRightOffset);
+				pointPoco.InOutOffset = GetAttributeDouble(geometryFeature, PointAttribute.InOutOffset);
+				pointPoco.DownUpOffset = GetAttributeDouble(geometryFeature, PointAttribute.DownUpOffset);
+				pointPoco.OffsetAzimuth = GetAttributeDouble(geometryFeature, PointAttribute.OffsetAzimuth);
+				pointPoco.OffsetHD = GetAttributeDouble(geometryFeature, PointAttribute.OffsetHD);
+				pointPoco.OffsetVD = GetAttributeDouble(geometryFeature, PointAttribute.OffsetVD);
+				pointPoco.SourcePoint = GetAttribute(geometryFeature, PointAttribute.SourcePoint);
+				pointPoco.ReceiverRecordName = GetAttribute(geometryFeature, PointAttribute.ReceiverRecordName);
+				pointPoco.AntennaRecordName = GetAttribute(geometryFeature, PointAttribute.AntennaRecordName);
+				pointPoco.BaseAntennaRecordName = GetAttribute(geometryFeature, PointAttribute.BaseAntennaRecordName);
+				pointPoco.ReferenceStationRecordName = GetAttribute(geometryFeature, PointAttribute.ReferenceStationRecordName);
+				pointPoco.TotalStationRecordName = GetAttribute(geometryFeature, PointAttribute.TotalStationRecordName);
+				pointPoco.StationRecordName = GetAttribute(geometryFeature, PointAttribute.StationRecordName);
+				pointPoco.TargetRecordName = GetAttribute(geometryFeature, PointAttribute.TargetRecordName);
 				return pointPoco;
 			} catch(Exception e) {
 			    e.ToString();
@@ -346,7 +376,7 @@ namespace Services.Pcl.Utils {
 		/// With ignore set, the end point fields are passed as zeros instead of being read, so
 		/// EndPointGeometry may be null. Coordinates are always passed as grid type.
 		/// </summary>
-		public static Transition TransitionPocoToTransition(GeometryTransitionPoco transitionPoco, bool ignore, List<Coordinate> coordinates = null) {
+		public static Transition TransitionPocoToTransition(this GeometryTransitionPoco transitionPoco, bool ignore = false, List<Coordinate> coordinates = null) {
 			try {
 				// Any failure while building the transition, including a null start point, returns
 				// null.
@@ -417,6 +447,27 @@ namespace Services.Pcl.Utils {
 			// The timestamp is stored as fixed-width digits with no separators and no zone marker.
 			feature.Attributes.Add(PointAttribute.DateTime, position.UpdateTime.ToString("yyyyMMddHHmmss",CultureInfo.InvariantCulture));
 			feature.Attributes.Add(PointAttribute.SuiteName, position.SuiteName);
+			// Measurement times are kept to the second in the same form as DateTime; the creation
+			// and face types by name.
+			feature.Attributes.Add(PointAttribute.TimeStampStart, position.TimeStampStart.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
+			feature.Attributes.Add(PointAttribute.TimeStampEnd, position.TimeStampEnd.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
+			feature.Attributes.Add(PointAttribute.PointCreationType, position.PointCreationType.ToString());
+			feature.Attributes.Add(PointAttribute.NumberOfPositionsUsed, position.NumberOfPositionsUsed.ToString(CultureInfo.InvariantCulture));
+			feature.Attributes.Add(PointAttribute.FaceType, position.FaceType.ToString());
+			feature.Attributes.Add(PointAttribute.LeftRightOffset, double.IsNaN(position.LeftRightOffset) ? string.Empty : position.LeftRightOffset.ToString(CultureInfo.InvariantCulture));
+			feature.Attributes.Add(PointAttribute.InOutOffset, double.IsNaN(position.InOutOffset) ? string.Empty : position.InOutOffset.ToString(CultureInfo.InvariantCulture));
+			feature.Attributes.Add(PointAttribute.DownUpOffset, double.IsNaN(position.DownUpOffset) ? string.Empty : position.DownUpOffset.ToString(CultureInfo.InvariantCulture));
+			feature.Attributes.Add(PointAttribute.OffsetAzimuth, double.IsNaN(position.OffsetAzimuth) ? string.Empty : position.OffsetAzimuth.ToString(CultureInfo.InvariantCulture));
+			feature.Attributes.Add(PointAttribute.OffsetHD, double.IsNaN(position.OffsetHD) ? string.Empty : position.OffsetHD.ToString(CultureInfo.InvariantCulture));
+			feature.Attributes.Add(PointAttribute.OffsetVD, double.IsNaN(position.OffsetVD) ? string.Empty : position.OffsetVD.ToString(CultureInfo.InvariantCulture));
+			feature.Attributes.Add(PointAttribute.SourcePoint, position.SourcePoint);
+			feature.Attributes.Add(PointAttribute.ReceiverRecordName, position.ReceiverRecordName);
+			feature.Attributes.Add(PointAttribute.AntennaRecordName, position.AntennaRecordName);
+			feature.Attributes.Add(PointAttribute.BaseAntennaRecordName, position.BaseAntennaRecordName);
+			feature.Attributes.Add(PointAttribute.ReferenceStationRecordName, position.ReferenceStationRecordName);
+			feature.Attributes.Add(PointAttribute.TotalStationRecordName, position.TotalStationRecordName);
+			feature.Attributes.Add(PointAttribute.StationRecordName, position.StationRecordName);
+			feature.Attributes.Add(PointAttribute.TargetRecordName, position.TargetRecordName);
 			// The delta attributes are written only when the deltas object exists. Reading them
 			// back without these keys gives NaN for each axis.
 			if(position.ECEFDeltas != null) {
@@ -478,15 +529,67 @@ namespace Services.Pcl.Utils {
 			return feature;
 		}
 
-		public static string SerialContent<T>(T content) {
+		public static string SerialContent<T>(this T content) {
 			return JsonNetSerializer.Serialize(content);
 		}
 
-		public static T DeserialContent<T>(string content) {
+		public static T DeserialContent<T>(this string content) {
 			return JsonNetSerializer.Deserialize<T>(content);
 		}
 
 		public static GeometryFactory GeoFactory { get { return geometryFactory; } }
+
+		/// <summary>
+		/// Names of the environment records a point links to; a record is found again by the name
+		/// built from the same fields. Antenna: receiver serial, antenna number and reduced height;
+		/// reference station: id and name; station: station name and backsight azimuth; target:
+		/// instrument serial, prism constant and target height. Parts are joined with no separator.
+		/// </summary>
+		public static string GetAntennaRecordName(string receiverSerialNumber, string antennaNumber, double? reducedHeight) {
+			return receiverSerialNumber + antennaNumber + reducedHeight;
+		}
+
+		public static string GetAntennaRecordName(this AntennaRecord record) {
+			return GetAntennaRecordName(record.ReceiverSerialNumber, record.AntennaNumber, record.ReducedHeight);
+		}
+
+		public static string GetReferenceStationRecordName(ReferenceStation referenceStation) {
+			return referenceStation.ID + referenceStation.Name;
+		}
+
+		public static string GetStationRecordName(this string stationName, double backsightAzimuth) {
+			return stationName + backsightAzimuth;
+		}
+
+		public static string GetStationRecordName(this StationRecord record) {
+			return GetStationRecordName(record.StationName, record.Azimuth);
+		}
+
+		public static string GetTargetRecordName(this string totalStationSerialNumber, double prismConstant, double targetHeight) {
+			return totalStationSerialNumber + prismConstant + targetHeight;
+		}
+
+		public static string GetTargetRecordName(this TargetRecord record) {
+			return GetTargetRecordName(record.TotalStationSerialNumber, record.PrismConstant, record.TargetHeight);
+		}
+
+		/// <summary>
+		/// Solutions corrected by a reference station: float, differential and fixed RTK.
+		/// </summary>
+		public static bool hasReferenceStation(SolutionType solutionType) {
+			return solutionType == SolutionType.FloatType
+				|| solutionType == SolutionType.Differential
+				|| solutionType == SolutionType.RtkFixed;
+		}
+
+		/// <summary>
+		/// Distances closer than a tenth of a millimetre count as equal.
+		/// </summary>
+		public static bool IsDistanceLessThanOrEqual(double distance, double limit) {
+			return distance <= limit + DistanceTolerance;
+		}
+
+		private const double DistanceTolerance = 0.0001;
 
 		public static bool PointTypeContains(FeatureFlag flagTarget, FeatureFlag flagExpected) {
 			// The flag value -1 means match anything. Otherwise two flag sets match when they
@@ -548,7 +651,7 @@ namespace Services.Pcl.Utils {
 			return SolutionType.None;
 		}
 
-		public static GeometryPointPoco PointToGeometryPointPoco(IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
+		public static GeometryPointPoco PointToGeometryPointPoco(this IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
 			try {
 				Point point = geometryFeature.Geometry as Point;
 				if(point == null) {
@@ -568,7 +671,7 @@ namespace Services.Pcl.Utils {
 			}
 		}
 
-		public static GeometryLinePoco LineToGeometryLinePoco(IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
+		public static GeometryLinePoco LineToGeometryLinePoco(this IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
 			LineString lineString = geometryFeature.Geometry as LineString;
 			if(lineString == null) {
 				return null;
@@ -586,7 +689,7 @@ namespace Services.Pcl.Utils {
 			return geometryLinePoco;
 		}
 
-		public static GeometryPolygonPoco PolygonToGeometryPolygonPoco(IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
+		public static GeometryPolygonPoco PolygonToGeometryPolygonPoco(this IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
 			Polygon polygon = geometryFeature.Geometry as Polygon;
 			if(polygon == null) {
 				return null;
@@ -605,7 +708,7 @@ namespace Services.Pcl.Utils {
 			return geometryPolygonPoco;
 		}
 
-		public static GeometryCirclePoco CircleToGeometryCirclePoco(IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
+		public static GeometryCirclePoco CircleToGeometryCirclePoco(this IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
 			try {
 				Circle circle = geometryFeature.Geometry as Circle;
 				if(circle == null) {
@@ -625,7 +728,7 @@ namespace Services.Pcl.Utils {
 			}
 		}
 
-		public static GeometryArcPoco ArcToGeometryArcPoco(IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
+		public static GeometryArcPoco ArcToGeometryArcPoco(this IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
 			try {
 				Arc arc = geometryFeature.Geometry as Arc;
 				if(arc == null) {

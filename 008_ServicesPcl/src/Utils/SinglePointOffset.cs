@@ -35,8 +35,8 @@ namespace Services.Pcl.Utils
 
         public static FeatureSourceType Remove(this FeatureSourceType flags, FeatureSourceType flag)
         {
-            // Clears the bits through Int16, so the flag values must fit in 16 bits.
-            return (FeatureSourceType)((Int16)flags & ~(Int16)flag);
+            // Clears the bits through Int64, the underlying type of the flags.
+            return (FeatureSourceType)((Int64)flags & ~(Int64)flag);
         }
     }
 
@@ -54,7 +54,7 @@ namespace Services.Pcl.Utils
 
         public static SolutionType Remove(this SolutionType flags, SolutionType flag)
         {
-            return (SolutionType)((Int16)flags & ~(Int16)flag);
+            return (SolutionType)((Int32)flags & ~(Int32)flag);
         }
     }
 }

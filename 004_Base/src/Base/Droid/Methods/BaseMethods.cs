@@ -6,7 +6,7 @@ using Android.Widget;
 
 namespace Base.Droid.Methods
 {
-    public class BaseMethods
+    public static class BaseMethods
     {
         public static void SetTitle(ActionBar actionBar, string activityName, string activedJobName = null)
         {

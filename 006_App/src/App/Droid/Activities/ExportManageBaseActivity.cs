@@ -73,7 +73,7 @@ namespace App.Droid.Activities
 
             if (textId == Resource.String.survey_mobile_point)
             {
-                intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new ExportSurveyDataParam {exportPointType = ExportSurveyData.Point}));
+                intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new ExportSurveyDataParam {exportPointType = ExportSurveyData.txt_csv}));
             }
             else if (textId == AppBase.Droid.Resource.String.south_cass_point_dat)
             {
@@ -86,11 +86,11 @@ namespace App.Droid.Activities
                     return false;
                 }
 
-                intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new ExportSurveyDataParam {exportPointType = ExportSurveyData.CassCsv}));
+                intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new ExportSurveyDataParam {exportPointType = ExportSurveyData.dat}));
             }
             else if (textId == AppBase.Droid.Resource.String.auto_cad_dxf)
             {
-                intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new ExportSurveyDataParam {exportPointType = ExportSurveyData.AutoCadDxf}));
+                intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new ExportSurveyDataParam {exportPointType = ExportSurveyData.auto_cad_dxf}));
             }
 
             return true;

@@ -16,7 +16,7 @@ namespace App.Droid.Activities
         /// </summary>
         protected bool IsHideFileTypeAndTemplate(ExportSurveyData exportPointType)
         {
-            return exportPointType == ExportSurveyData.CassCsv || exportPointType == ExportSurveyData.AutoCadDxf;
+            return exportPointType == ExportSurveyData.dat || exportPointType == ExportSurveyData.auto_cad_dxf;
         }
     }
 }

@@ -1,7 +1,4 @@
-using AppBase.Droid.Activities;
 using AppSPSeries.Droid;
-using AppSPSeries.Droid.Activities;
-using App.Droid.Services;
 using App.Droid.Utils;
 using Base.Droid.Methods;
 using Base.Droid.Utils;
@@ -99,7 +96,8 @@ namespace App.Droid.Activities
                     switchTo = view.FindViewById<TextView>(Resource.Id.switch_selection_switch_to);
                     switchTo.Click += (o, e) =>
                     {
-                        SwitchHandler();
+                        // The switch goes to the other kind: a total station to a rover, anything else to a total station.
+                        SwitchHandler(PlateauService.utilService.GetInstrumentType() == PositionInstrumentType.ConventionalTotalStation ? PositionInstrumentType.Rover : PositionInstrumentType.ConventionalTotalStation);
                     };
                 }
 
@@ -145,7 +143,7 @@ namespace App.Droid.Activities
             return null;
         }
 
-        protected virtual void SwitchHandler()
+        protected virtual void SwitchHandler(PositionInstrumentType instrumentType)
         {
         }
 

@@ -38,7 +38,7 @@ namespace App.Droid.CustomViews
         private bool isCharging;
         private bool isExist;
         private float batteryHeight = 48;
-        private BatteryLevel powerLevel = BatteryLevel.Level_Full;
+        private BatteryLevel powerLevel = BatteryLevel.Full;
 
         protected BatteryView(IntPtr javaRef, JniHandleOwnership transfer) : base(javaRef, transfer)
         {

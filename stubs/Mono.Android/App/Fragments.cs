@@ -1,0 +1,768 @@
+// Stand-in of the Android host: fragments (platform Android.App and support v4 share one engine here),
+// fragment managers and transactions. A committed transaction runs on the UI thread's queue, as on Android;
+// a fragment follows its activity's lifecycle and its view is placed in the container view of its id.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.Content.Res;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.App
+{
+    /// <summary>What the platform and support fragments have in common on the stand-in device.</summary>
+    public abstract class FragmentCore : Java.Lang.Object
+    {
+        internal Activity Host;
+        internal FragmentManagerCore Manager;
+        internal int ContainerId;
+        internal string TagName;
+        internal View ViewRoot;
+        internal ActivityState State = ActivityState.Initial;
+        internal bool Hidden;
+        private FragmentManagerCore childCore;
+
+        protected FragmentCore()
+        {
+        }
+
+        protected FragmentCore(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
+        {
+        }
+
+        internal FragmentManagerCore ChildCore { get { return childCore ?? (childCore = new FragmentManagerCore(Host, this)); } }
+
+        public Bundle Arguments { get; set; }
+
+        public Context Context { get { return Host; } }
+
+        public Resources Resources { get { return Resources.App; } }
+
+        public bool IsAdded { get { return Host != null && Manager != null && State != ActivityState.Destroyed; } }
+
+        public bool IsVisible { get { return IsAdded && !Hidden && ViewRoot != null; } }
+
+        public bool IsResumed { get { return State == ActivityState.Resumed; } }
+
+        public bool IsHidden { get { return Hidden; } }
+
+        public bool IsDetached { get { return Host == null; } }
+
+        public bool IsRemoving { get; internal set; }
+
+        public View View { get { return ViewRoot; } }
+
+        public string Tag { get { return TagName; } }
+
+        public int Id { get { return ContainerId; } }
+
+        public bool RetainInstance { get; set; }
+
+        public bool HasOptionsMenu { get; private set; }
+
+        public virtual bool UserVisibleHint { get; set; } = true;
+
+        public LayoutInflater LayoutInflater { get { return LayoutInflater.From(Host); } }
+
+        public void SetHasOptionsMenu(bool hasMenu)
+        {
+            HasOptionsMenu = hasMenu;
+        }
+
+        public string GetString(int resId)
+        {
+            return Resources.GetString(resId);
+        }
+
+        public string GetString(int resId, params Java.Lang.Object[] formatArgs)
+        {
+            return Resources.GetString(resId, formatArgs);
+        }
+
+        public void StartActivity(Intent intent)
+        {
+            Device.StartActivity(intent, Host, null, -1);
+        }
+
+        public void StartActivityForResult(Intent intent, int requestCode)
+        {
+            Device.StartActivity(intent, Host, this, requestCode);
+        }
+
+        public virtual void OnAttach(Activity activity)
+        {
+        }
+
+        public virtual void OnAttach(Context context)
+        {
+        }
+
+        public virtual void OnCreate(Bundle savedInstanceState)
+        {
+        }
+
+        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            return null;
+        }
+
+        public virtual void OnViewCreated(View view, Bundle savedInstanceState)
+        {
+        }
+
+        public virtual void OnActivityCreated(Bundle savedInstanceState)
+        {
+        }
+
+        public virtual void OnStart()
+        {
+        }
+
+        public virtual void OnResume()
+        {
+        }
+
+        public virtual void OnPause()
+        {
+        }
+
+        public virtual void OnStop()
+        {
+        }
+
+        public virtual void OnDestroyView()
+        {
+        }
+
+        public virtual void OnDestroy()
+        {
+        }
+
+        public virtual void OnDetach()
+        {
+        }
+
+        public virtual void OnHiddenChanged(bool hidden)
+        {
+        }
+
+        public virtual void OnSaveInstanceState(Bundle outState)
+        {
+        }
+
+        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
+        {
+        }
+
+        public virtual bool OnOptionsItemSelected(IMenuItem item)
+        {
+            return false;
+        }
+
+        public virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
+        {
+        }
+
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
+        {
+        }
+
+        /// <summary>Makes the fragment's view (a dialog fragment shows it in its dialog instead of a container).</summary>
+        internal virtual void CreateView(ViewGroup container)
+        {
+            ViewRoot = OnCreateView(LayoutInflater.From(Host), container, null);
+            if (ViewRoot != null)
+            {
+                if (container != null)
+                {
+                    container.AddView(ViewRoot);
+                }
+                OnViewCreated(ViewRoot, null);
+            }
+        }
+
+        internal virtual void RemoveView()
+        {
+            if (ViewRoot != null)
+            {
+                (ViewRoot.Parent as ViewGroup)?.RemoveView(ViewRoot);
+            }
+        }
+
+        internal virtual void StartShown()
+        {
+        }
+
+        internal virtual void StopShown()
+        {
+        }
+
+        /// <summary>Brings the fragment up or down to the state, calling the lifecycle methods on the way.</summary>
+        internal void MoveTo(ActivityState target)
+        {
+            if (target == ActivityState.Destroyed)
+            {
+                if (State == ActivityState.Resumed)
+                {
+                    OnPause();
+                    State = ActivityState.Paused;
+                }
+                if (State == ActivityState.Paused || State == ActivityState.Started)
+                {
+                    StopShown();
+                    OnStop();
+                    State = ActivityState.Stopped;
+                }
+                if (State != ActivityState.Initial && State != ActivityState.Destroyed)
+                {
+                    childCore?.MoveTo(ActivityState.Destroyed);
+                    if (ViewRoot != null)
+                    {
+                        OnDestroyView();
+                        RemoveView();
+                        ViewRoot = null;
+                    }
+                    OnDestroy();
+                    State = ActivityState.Destroyed;
+                    OnDetach();
+                }
+                return;
+            }
+            if (State == ActivityState.Initial || State == ActivityState.Destroyed)
+            {
+                State = ActivityState.Initial;
+                OnAttach(Host);
+                OnAttach((Context)Host);
+                OnCreate(null);
+                ViewGroup container = ContainerId == 0 ? null : Manager.FindContainer(ContainerId);
+                CreateView(container);
+                OnActivityCreated(null);
+                State = ActivityState.Created;
+            }
+            if (target == ActivityState.Created)
+            {
+                return;
+            }
+            if (State == ActivityState.Created || State == ActivityState.Stopped)
+            {
+                if (target == ActivityState.Started || target == ActivityState.Resumed || target == ActivityState.Paused)
+                {
+                    OnStart();
+                    StartShown();
+                    State = ActivityState.Started;
+                    childCore?.MoveTo(ActivityState.Started);
+                }
+            }
+            if (target == ActivityState.Resumed && (State == ActivityState.Started || State == ActivityState.Paused))
+            {
+                OnResume();
+                State = ActivityState.Resumed;
+                childCore?.MoveTo(ActivityState.Resumed);
+            }
+            if ((target == ActivityState.Paused || target == ActivityState.Stopped) && State == ActivityState.Resumed)
+            {
+                childCore?.MoveTo(ActivityState.Paused);
+                OnPause();
+                State = ActivityState.Paused;
+            }
+            if (target == ActivityState.Stopped && (State == ActivityState.Paused || State == ActivityState.Started))
+            {
+                childCore?.MoveTo(ActivityState.Stopped);
+                StopShown();
+                OnStop();
+                State = ActivityState.Stopped;
+            }
+        }
+
+        internal virtual void DeliverActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            OnActivityResult(requestCode, resultCode, data);
+        }
+    }
+
+    /// <summary>The fragments of one activity (or of one parent fragment) and their transactions.</summary>
+    internal sealed class FragmentManagerCore
+    {
+        private readonly Activity host;
+        private readonly FragmentCore parent;
+        private readonly List<FragmentCore> added = new List<FragmentCore>();
+        private readonly List<List<Op>> backStack = new List<List<Op>>();
+
+        public FragmentManagerCore(Activity host, FragmentCore parent = null)
+        {
+            this.host = host;
+            this.parent = parent;
+        }
+
+        public IReadOnlyList<FragmentCore> Fragments { get { return added; } }
+
+        internal enum OpKind
+        {
+            Add,
+            Replace,
+            Remove,
+            Show,
+            Hide,
+            Attach,
+            Detach,
+        }
+
+        internal sealed class Op
+        {
+            public OpKind Kind;
+            public int ContainerId;
+            public FragmentCore Fragment;
+            public string Tag;
+            public List<FragmentCore> Removed = new List<FragmentCore>();
+        }
+
+        /// <summary>The state fragments should be in: the host's (or the parent fragment's).</summary>
+        private ActivityState HostState
+        {
+            get
+            {
+                ActivityState state = parent != null ? parent.State : host.State;
+                return state == ActivityState.Initial ? ActivityState.Created : state;
+            }
+        }
+
+        public ViewGroup FindContainer(int id)
+        {
+            if (id == Android.Resource.Id.Content)
+            {
+                return host.Decor;
+            }
+            View found = parent != null ? parent.View?.FindViewById(id) : null;
+            if (found == null)
+            {
+                found = host.FindViewById(id);
+            }
+            if (found == null)
+            {
+                foreach (Dialog dialog in Device.Dialogs)
+                {
+                    found = dialog.FindViewById(id);
+                    if (found != null)
+                    {
+                        break;
+                    }
+                }
+            }
+            return found as ViewGroup;
+        }
+
+        public FragmentCore FindById(int id)
+        {
+            return added.LastOrDefault(f => f.ContainerId == id);
+        }
+
+        public FragmentCore FindByTag(string tag)
+        {
+            return added.LastOrDefault(f => f.TagName == tag);
+        }
+
+        /// <summary>Commits a transaction: it runs on the UI thread's queue, as Android runs it.</summary>
+        public void Commit(List<Op> ops, bool addToBackStack)
+        {
+            Device.Post(() => Execute(ops, addToBackStack), 0);
+        }
+
+        public void Execute(List<Op> ops, bool addToBackStack)
+        {
+            foreach (Op op in ops)
+            {
+                switch (op.Kind)
+                {
+                    case OpKind.Replace:
+                        foreach (FragmentCore old in added.Where(f => f.ContainerId == op.ContainerId && f != op.Fragment).ToList())
+                        {
+                            op.Removed.Add(old);
+                            Remove(old, addToBackStack);
+                        }
+                        Add(op);
+                        break;
+                    case OpKind.Add:
+                        Add(op);
+                        break;
+                    case OpKind.Remove:
+                    case OpKind.Detach:
+                        Remove(op.Fragment, addToBackStack);
+                        break;
+                    case OpKind.Show:
+                        SetHidden(op.Fragment, false);
+                        break;
+                    case OpKind.Hide:
+                        SetHidden(op.Fragment, true);
+                        break;
+                    case OpKind.Attach:
+                        Add(op);
+                        break;
+                }
+            }
+            if (addToBackStack)
+            {
+                backStack.Add(ops);
+            }
+        }
+
+        private void Add(Op op)
+        {
+            FragmentCore fragment = op.Fragment;
+            if (added.Contains(fragment))
+            {
+                return;
+            }
+            fragment.Host = host;
+            fragment.Manager = this;
+            fragment.IsRemoving = false;
+            if (op.ContainerId != 0 || fragment.ContainerId == 0)
+            {
+                fragment.ContainerId = op.ContainerId;
+            }
+            if (op.Tag != null)
+            {
+                fragment.TagName = op.Tag;
+            }
+            added.Add(fragment);
+            fragment.MoveTo(HostState);
+        }
+
+        private void Remove(FragmentCore fragment, bool keepInstance)
+        {
+            if (!added.Remove(fragment))
+            {
+                return;
+            }
+            fragment.IsRemoving = true;
+            fragment.MoveTo(ActivityState.Destroyed);
+            fragment.Manager = null;
+            if (!keepInstance)
+            {
+                fragment.Host = null;
+            }
+        }
+
+        private static void SetHidden(FragmentCore fragment, bool hidden)
+        {
+            if (fragment.Hidden == hidden)
+            {
+                return;
+            }
+            fragment.Hidden = hidden;
+            if (fragment.ViewRoot != null)
+            {
+                fragment.ViewRoot.Visibility = hidden ? ViewStates.Gone : ViewStates.Visible;
+            }
+            fragment.OnHiddenChanged(hidden);
+        }
+
+        /// <summary>Undoes the last transaction added to the back stack; false when the back stack is empty.</summary>
+        public bool PopBackStack()
+        {
+            if (backStack.Count == 0)
+            {
+                return false;
+            }
+            List<Op> ops = backStack[backStack.Count - 1];
+            backStack.RemoveAt(backStack.Count - 1);
+            foreach (Op op in Enumerable.Reverse(ops))
+            {
+                switch (op.Kind)
+                {
+                    case OpKind.Add:
+                    case OpKind.Attach:
+                        Remove(op.Fragment, false);
+                        break;
+                    case OpKind.Replace:
+                        Remove(op.Fragment, false);
+                        foreach (FragmentCore old in op.Removed)
+                        {
+                            Add(new Op { Kind = OpKind.Add, ContainerId = old.ContainerId, Fragment = old });
+                        }
+                        break;
+                    case OpKind.Remove:
+                    case OpKind.Detach:
+                        Add(new Op { Kind = OpKind.Add, ContainerId = op.Fragment.ContainerId, Fragment = op.Fragment });
+                        break;
+                    case OpKind.Show:
+                        SetHidden(op.Fragment, true);
+                        break;
+                    case OpKind.Hide:
+                        SetHidden(op.Fragment, false);
+                        break;
+                }
+            }
+            return true;
+        }
+
+        public int BackStackEntryCount { get { return backStack.Count; } }
+
+        /// <summary>Runs the transactions committed so far (they are queued on the UI thread).</summary>
+        public bool ExecutePendingTransactions()
+        {
+            return Device.RunPending() > 0;
+        }
+
+        /// <summary>Brings every added fragment to the state its host has reached.</summary>
+        public void MoveTo(ActivityState state)
+        {
+            foreach (FragmentCore fragment in added.ToList())
+            {
+                fragment.MoveTo(state);
+            }
+        }
+
+        /// <summary>Every fragment of this manager and of their child managers, in order.</summary>
+        public IEnumerable<FragmentCore> AllFragments()
+        {
+            foreach (FragmentCore fragment in added.ToList())
+            {
+                yield return fragment;
+            }
+        }
+    }
+
+    public class Fragment : FragmentCore
+    {
+        private FragmentManager childManager;
+
+        public Fragment()
+        {
+        }
+
+        protected Fragment(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
+        {
+        }
+
+        public Activity Activity { get { return Host; } }
+
+        public FragmentManager FragmentManager { get { return Manager == null ? null : new FragmentManager(Manager); } }
+
+        public FragmentManager ChildFragmentManager { get { return childManager ?? (childManager = new FragmentManager(ChildCore)); } }
+    }
+
+    public class FragmentManager : Java.Lang.Object
+    {
+        internal readonly FragmentManagerCore Core;
+
+        internal FragmentManager(FragmentManagerCore core)
+        {
+            Core = core;
+        }
+
+        public FragmentTransaction BeginTransaction()
+        {
+            return new FragmentTransaction(Core);
+        }
+
+        public Fragment FindFragmentById(int id)
+        {
+            return Core.FindById(id) as Fragment;
+        }
+
+        public Fragment FindFragmentByTag(string tag)
+        {
+            return Core.FindByTag(tag) as Fragment;
+        }
+
+        public bool ExecutePendingTransactions()
+        {
+            return Core.ExecutePendingTransactions();
+        }
+
+        public void PopBackStack()
+        {
+            Device.Post(() => Core.PopBackStack(), 0);
+        }
+
+        public bool PopBackStackImmediate()
+        {
+            return Core.PopBackStack();
+        }
+
+        public int BackStackEntryCount { get { return Core.BackStackEntryCount; } }
+
+        public IList<Fragment> Fragments { get { return Core.Fragments.OfType<Fragment>().ToList(); } }
+    }
+
+    public class FragmentTransaction : Java.Lang.Object
+    {
+        private readonly FragmentManagerCore core;
+        private readonly List<FragmentManagerCore.Op> ops = new List<FragmentManagerCore.Op>();
+        private bool addToBackStack;
+
+        internal FragmentTransaction(FragmentManagerCore core)
+        {
+            this.core = core;
+        }
+
+        private FragmentTransaction Op(FragmentManagerCore.OpKind kind, int containerId, FragmentCore fragment, string tag)
+        {
+            ops.Add(new FragmentManagerCore.Op { Kind = kind, ContainerId = containerId, Fragment = fragment, Tag = tag });
+            return this;
+        }
+
+        public FragmentTransaction Add(int containerViewId, Fragment fragment)
+        {
+            return Op(FragmentManagerCore.OpKind.Add, containerViewId, fragment, null);
+        }
+
+        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag)
+        {
+            return Op(FragmentManagerCore.OpKind.Add, containerViewId, fragment, tag);
+        }
+
+        public FragmentTransaction Add(Fragment fragment, string tag)
+        {
+            return Op(FragmentManagerCore.OpKind.Add, 0, fragment, tag);
+        }
+
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment)
+        {
+            return Op(FragmentManagerCore.OpKind.Replace, containerViewId, fragment, null);
+        }
+
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)
+        {
+            return Op(FragmentManagerCore.OpKind.Replace, containerViewId, fragment, tag);
+        }
+
+        public FragmentTransaction Remove(Fragment fragment)
+        {
+            return Op(FragmentManagerCore.OpKind.Remove, 0, fragment, null);
+        }
+
+        public FragmentTransaction Show(Fragment fragment)
+        {
+            return Op(FragmentManagerCore.OpKind.Show, 0, fragment, null);
+        }
+
+        public FragmentTransaction Hide(Fragment fragment)
+        {
+            return Op(FragmentManagerCore.OpKind.Hide, 0, fragment, null);
+        }
+
+        public FragmentTransaction AddToBackStack(string name)
+        {
+            addToBackStack = true;
+            return this;
+        }
+
+        public FragmentTransaction SetTransition(int transit)
+        {
+            return this;
+        }
+
+        public FragmentTransaction SetCustomAnimations(int enter, int exit)
+        {
+            return this;
+        }
+
+        public int Commit()
+        {
+            core.Commit(ops, addToBackStack);
+            return 0;
+        }
+
+        public int CommitAllowingStateLoss()
+        {
+            return Commit();
+        }
+    }
+
+    public class DialogFragment : Fragment
+    {
+        public DialogFragment()
+        {
+        }
+
+        protected DialogFragment(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
+        {
+        }
+
+        public Dialog Dialog { get; private set; }
+
+        public bool Cancelable { get; set; } = true;
+
+        public bool ShowsDialog { get; set; } = true;
+
+        public virtual Dialog OnCreateDialog(Bundle savedInstanceState)
+        {
+            return new Dialog(Activity);
+        }
+
+        public virtual void Show(FragmentManager manager, string tag)
+        {
+            manager.BeginTransaction().Add(this, tag).Commit();
+        }
+
+        public virtual void Dismiss()
+        {
+            if (Dialog != null && Dialog.IsShowing)
+            {
+                Dialog.Dismiss();
+            }
+            else
+            {
+                FragmentManager?.BeginTransaction().Remove(this).Commit();
+            }
+        }
+
+        public virtual void DismissAllowingStateLoss()
+        {
+            Dismiss();
+        }
+
+        public void SetCancelable(bool cancelable)
+        {
+            Cancelable = cancelable;
+        }
+
+        public void SetStyle(int style, int theme)
+        {
+        }
+
+        public virtual void OnCancel(IDialogInterface dialog)
+        {
+        }
+
+        public virtual void OnDismiss(IDialogInterface dialog)
+        {
+        }
+
+        internal override void CreateView(ViewGroup container)
+        {
+            Dialog = OnCreateDialog(null);
+            Dialog.SetCancelable(Cancelable);
+            Dialog.CancelEvent += (sender, e) => OnCancel(Dialog);
+            Dialog.DismissEvent += (sender, e) =>
+            {
+                OnDismiss(Dialog);
+                if (IsAdded && !IsRemoving)
+                {
+                    FragmentManager?.BeginTransaction().Remove(this).Commit();
+                }
+            };
+            base.CreateView(null);
+            if (View != null)
+            {
+                Dialog.SetContentView(View);
+            }
+        }
+
+        internal override void StartShown()
+        {
+            Dialog?.Show();
+        }
+
+        internal override void RemoveView()
+        {
+            if (Dialog != null && Dialog.IsShowing)
+            {
+                Dialog.Dismiss();
+            }
+        }
+    }
+}

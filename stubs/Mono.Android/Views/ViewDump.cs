@@ -1,0 +1,309 @@
+// Stand-in of the Android host: the screen as text for the stand-in device, and the user's actions on
+// a view (tap, long tap, type, check, pick a row). Every visible view with an id is written: id name,
+// type, text or state; lists, grids and spinners with their rows from the adapter's GetView. Open
+// popup windows over the screen follow it.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Android.App;
+using Android.Support.V4.View;
+using Android.Text.Method;
+using Android.Widget;
+
+namespace Android.Views
+{
+    public static class ViewDump
+    {
+        public static void Write(View root, StringBuilder sb)
+        {
+            if (root == null)
+            {
+                return;
+            }
+            WriteView(root, sb, 1);
+            foreach (PopupWindow popup in OpenPopups(root))
+            {
+                sb.AppendLine("  popup:");
+                WriteView(popup.ContentView, sb, 2);
+            }
+        }
+
+        /// <summary>The view with that id name on the screen of root (open popups first), preferring a shown one; null if none.</summary>
+        public static View Find(View root, string idName)
+        {
+            int id = Device.IdOf("id", idName);
+            List<View> found = new List<View>();
+            foreach (PopupWindow popup in OpenPopups(root))
+            {
+                Collect(popup.ContentView, v => v.Id == id, found);
+            }
+            Collect(root, v => v.Id == id, found);
+            return found.Find(v => v.IsShown) ?? (found.Count > 0 ? found[0] : null);
+        }
+
+        /// <summary>The shown view whose text is that text on the screen of root (open popups first), else a text in a shown list, grid or spinner row; null if none.</summary>
+        public static View FindByText(View root, string text)
+        {
+            List<View> found = new List<View>();
+            foreach (PopupWindow popup in OpenPopups(root))
+            {
+                Collect(popup.ContentView, v => v is TextView t && t.Text == text, found);
+            }
+            Collect(root, v => v is TextView t && t.Text == text, found);
+            View view = found.Find(v => v.IsShown);
+            if (view != null)
+            {
+                return view;
+            }
+            List<View> adapterViews = new List<View>();
+            Collect(root, v => v is AdapterView && v.IsShown, adapterViews);
+            foreach (AdapterView adapterView in adapterViews)
+            {
+                foreach (View row in adapterView.Rows())
+                {
+                    found.Clear();
+                    Collect(row, v => v is TextView t && t.Text == text && t.IsShown, found);
+                    if (found.Count > 0)
+                    {
+                        return found[0];
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Taps the view: a click on it, or on the nearest parent that has a click; a disabled view takes the tap and does nothing. A tap in a list, grid or spinner row that no view of the row takes picks the row.</summary>
+        public static bool Tap(View view)
+        {
+            for (View target = view; target != null; target = target.Parent)
+            {
+                if (!target.Enabled)
+                {
+                    return false;
+                }
+                if (target.PerformClick())
+                {
+                    return true;
+                }
+                if (target is Button)
+                {
+                    return false;
+                }
+            }
+            Tuple<AdapterView, int> place = AdapterView.RowPlace(view.RootView);
+            if (place != null)
+            {
+                Pick(place.Item1, place.Item2);
+                return true;
+            }
+            return false;
+        }
+
+        public static bool LongTap(View view)
+        {
+            Tuple<AdapterView, int> place = AdapterView.RowPlace(view.RootView);
+            if (place != null)
+            {
+                LongPick(place.Item1, place.Item2);
+                return true;
+            }
+            return view.PerformLongClick();
+        }
+
+        /// <summary>Types text into the view: it takes the focus, its text is replaced by the typed characters its key listener accepts, and the cursor goes to the end.</summary>
+        public static void Type(View view, string text)
+        {
+            TextView textView = (TextView)view;
+            if (textView.KeyListener is DigitsKeyListener digits)
+            {
+                text = new string(Array.FindAll(text.ToCharArray(), c => digits.Accepted.IndexOf(c) >= 0));
+            }
+            textView.RequestFocus();
+            textView.Text = text;
+            if (textView is EditText editText)
+            {
+                editText.SetSelection(editText.Text.Length);
+            }
+        }
+
+        /// <summary>Picks row INDEX: the spinner's selection, or an item click on a list or grid row.</summary>
+        public static void Pick(View view, int index)
+        {
+            if (view is Spinner spinner)
+            {
+                spinner.SetSelection(index);
+            }
+            else if (view is AutoCompleteTextView autoComplete)
+            {
+                autoComplete.PerformCompletion(index);
+            }
+            else
+            {
+                AdapterView adapterView = (AdapterView)view;
+                List<View> rows = adapterView.Rows();
+                adapterView.PerformItemClick(rows[index], index, adapterView.RawAdapter.GetItemId(index));
+            }
+        }
+
+        /// <summary>Long-taps row INDEX of a list or grid.</summary>
+        public static void LongPick(View view, int index)
+        {
+            AdapterView adapterView = (AdapterView)view;
+            List<View> rows = adapterView.Rows();
+            adapterView.PerformItemLongClick(rows[index], index, adapterView.RawAdapter.GetItemId(index));
+        }
+
+        private static IEnumerable<PopupWindow> OpenPopups(View root)
+        {
+            List<PopupWindow> popups = new List<PopupWindow>();
+            foreach (PopupWindow popup in PopupWindow.Open)
+            {
+                if (popup.Anchor != null && popup.Anchor.RootView == root.RootView)
+                {
+                    popups.Insert(0, popup);
+                }
+            }
+            return popups;
+        }
+
+        private static void Collect(View view, Predicate<View> match, List<View> found)
+        {
+            if (match(view))
+            {
+                found.Add(view);
+            }
+            if (view is ViewGroup group)
+            {
+                foreach (View child in group.Children)
+                {
+                    Collect(child, match, found);
+                }
+            }
+        }
+
+        private static void WriteView(View view, StringBuilder sb, int depth)
+        {
+            if (view.Visibility != ViewStates.Visible)
+            {
+                return;
+            }
+            if (view.Id != -1 && view.Id != 0)
+            {
+                string name;
+                try
+                {
+                    name = Device.NameOf(view.Id);
+                }
+                catch (Exception)
+                {
+                    name = "#" + view.Id;
+                }
+                sb.Append(' ', depth * 2).Append(name).Append("  ").Append(view.GetType().Name);
+                string state = State(view);
+                if (state.Length > 0)
+                {
+                    sb.Append("  ").Append(state);
+                }
+                if (!view.Enabled)
+                {
+                    sb.Append("  (disabled)");
+                }
+                sb.AppendLine();
+                if (view is AdapterView adapterView)
+                {
+                    WriteRows(adapterView, sb, depth + 2);
+                }
+            }
+            if (view is ViewPager pager)
+            {
+                View page = pager.CurrentPageView;
+                if (page != null)
+                {
+                    WriteView(page, sb, depth);
+                }
+                return;
+            }
+            if (view is ViewGroup group && !(view is AdapterView))
+            {
+                foreach (View child in group.Children)
+                {
+                    WriteView(child, sb, depth);
+                }
+            }
+        }
+
+        private static string State(View view)
+        {
+            StringBuilder state = new StringBuilder();
+            if (view is CompoundButton button)
+            {
+                state.Append(button.Checked ? "[x]" : "[ ]");
+            }
+            if (view is TextView textView)
+            {
+                if (state.Length > 0)
+                {
+                    state.Append(' ');
+                }
+                state.Append('"').Append(textView.Text.Replace("\n", "\\n")).Append('"');
+                if (textView.Text.Length == 0 && !string.IsNullOrEmpty(textView.Hint))
+                {
+                    state.Append(" hint=\"").Append(textView.Hint).Append('"');
+                }
+            }
+            if (view is Spinner spinner && spinner.SelectedItemPosition >= 0)
+            {
+                state.Append("selected ").Append(spinner.SelectedItemPosition);
+            }
+            if (view is ViewPager pager)
+            {
+                state.Append("page ").Append(pager.CurrentItem);
+            }
+            return state.ToString();
+        }
+
+        private static void WriteRows(AdapterView adapterView, StringBuilder sb, int depth)
+        {
+            List<View> rows = adapterView.Rows();
+            int selected = adapterView is Spinner spinner ? spinner.SelectedItemPosition : -1;
+            for (int i = 0; i < rows.Count; i++)
+            {
+                sb.Append(' ', depth * 2).Append('[').Append(i).Append(i == selected ? "]* " : "] ").AppendLine(RowText(rows[i]));
+            }
+        }
+
+        /// <summary>The texts and check states of the shown views of a row, separated by " | ".</summary>
+        private static string RowText(View row)
+        {
+            List<string> parts = new List<string>();
+            AddRowParts(row, parts);
+            return string.Join(" | ", parts);
+        }
+
+        private static void AddRowParts(View view, List<string> parts)
+        {
+            if (view.Visibility != ViewStates.Visible)
+            {
+                return;
+            }
+            if (view is CompoundButton button)
+            {
+                parts.Add((button.Checked ? "[x] " : "[ ] ") + button.Text);
+            }
+            else if (view is TextView textView)
+            {
+                if (textView.Text.Length > 0)
+                {
+                    parts.Add(textView.Text.Replace("\n", "\\n"));
+                }
+            }
+            if (view is ViewGroup group)
+            {
+                foreach (View child in group.Children)
+                {
+                    AddRowParts(child, parts);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,152 @@
+// Stand-in of the vendor SDK: definition enums of Trimble.Ems.Definition (data, geometry, coordinates).
+using System;
+
+namespace Trimble.Ems.Definition
+{
+    /// <summary>Flags a feature carries. All (-1) matches every flag.</summary>
+    [Flags]
+    public enum FeatureFlag
+    {
+        None = 0,
+        ControlPoint = 1,
+        Controlled = ControlPoint,
+        CtrlPt = ControlPoint,
+        CONTROL = ControlPoint,
+        StakeCenter = 2,
+        LocationProvided = 4,
+        Occupied = 8,
+        CircShot = 16,
+        NoPosition = 32,
+        Data = 64,
+        Default = 128,
+        FIXED = 256,
+        ATOM_ADVANCEDONLY = 512,
+        Id = 1 << 16,
+        Name = 1 << 17,
+        Code = 1 << 18,
+        Description = 1 << 19,
+        NoteAttributes = 1 << 20,
+        PhotoAttributes = 1 << 21,
+        AscendingMask = int.MaxValue,
+        All = -1
+    }
+
+    public static class FeatureFlagExts
+    {
+        public static FeatureFlag Add(this FeatureFlag flags, FeatureFlag flag)
+        {
+            return flags | flag;
+        }
+
+        public static FeatureFlag Remove(this FeatureFlag flags, FeatureFlag flag)
+        {
+            return flags & ~flag;
+        }
+
+        /// <summary>True when every bit of <paramref name="flag"/> is set in <paramref name="flags"/>.</summary>
+        public static bool Contains(this FeatureFlag flags, FeatureFlag flag)
+        {
+            return (flags & flag) == flag;
+        }
+    }
+
+    public enum DataSetType
+    {
+        Normal = 0,
+        Map,
+        Vector,
+        Features,
+        Free,
+        GeodeticEngineering
+    }
+
+    public enum GeometryType
+    {
+        Point = 0,
+        LineString,
+        Polygon,
+        Circle,
+        Arc,
+        Transition,
+        Line = LineString,
+        GeoPoint = Point,
+        GeoPolyline = LineString,
+        GeometryPoint = Point,
+        GeometryLine = LineString,
+        GeometryPolygon = Polygon,
+        GeometryCircle = Circle,
+        GeometryArc = Arc
+    }
+
+    public enum CoordinateSystemType
+    {
+        Coordsystem = 0,
+        Grid,
+        NoDatumNoProjection,
+        BroadcastRtcm,
+        Get
+    }
+
+    /// <summary>Kind of values a coordinate holds: geographic (lat/lon/height) or grid/cartesian (north/east/elevation).</summary>
+    public enum CoordinateType
+    {
+        Undefined = 0,
+        Geographic,
+        Grid,
+        Cartesian,
+        Local,
+        LocalGround,
+        Ecef,
+        Adjusted,
+        Blh = Geographic,
+        LLH = Geographic,
+        LatLon = Geographic,
+        Geodetic = Geographic,
+        GeoDectic = Geographic,
+        GeodeticDegree = Geographic,
+        Geodetictype = Geographic,
+        Typeellipsoidal = Geographic,
+        Global = Geographic,
+        WGS84 = Geographic,
+        Earth = Geographic,
+        Datum = Geographic,
+        Geocentric = Ecef,
+        Xyz = Cartesian,
+        NEE = Grid,
+        Neh = Grid,
+        NorthEast = Grid,
+        Projected = Grid,
+        Projection = Grid,
+        USGRID = Grid,
+        Coordinate = Grid,
+        CoordinateEasting = Grid
+    }
+
+    public enum LineDirection
+    {
+        None = 0,
+        Forward,
+        Backward,
+        Left,
+        Right,
+        Straight,
+        Clockwise,
+        CounterClockwise,
+        Anticlockwise = CounterClockwise,
+        LeftCurve,
+        RightCurve
+    }
+
+    public enum TransitionType
+    {
+        Clothoid = 0,
+        CubicParabola,
+        Middle,
+        Tail
+    }
+
+    public static class Constants
+    {
+        public const double infinity = double.PositiveInfinity;
+    }
+}

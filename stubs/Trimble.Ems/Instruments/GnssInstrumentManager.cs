@@ -1,0 +1,849 @@
+// Stand-in of a GNSS receiver (the simulated receiver SIMGNSS-0001) behind the vendor SDK's GNSS manager.
+// Once connected it gives one position a second of the device clock (Simulator.Clock), from the antenna
+// location of the device settings.
+// Radio and Bluetooth RTK give a fixed solution from a simulated base; network RTK, NTRIP casters and RTX
+// need servers that can't be had here, so they answer NoServer. Static and stop-and-go logging write text
+// files into the receiver's memory, a folder under the device folder.
+using System;
+using System.Collections.Generic;
+using System.Composition;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Trimble.Ems.Bsi.Device;
+using Trimble.Ems.Bsi.Sensors;
+using Trimble.Ems.Bsi.Simulation;
+using Trimble.Ems.Definition;
+
+namespace Trimble.Ems.Lsi
+{
+    [Export(typeof(IGnssInstrumentManager))]
+    [Shared]
+    public class GnssInstrumentManager : IGnssInstrumentManager, IDisposable
+    {
+        private static readonly string[] SatelliteSystems = { "GPS", "GLONASS", "BEIDOU", "GALILEO", "QZSS", "SBAS" };
+        private static readonly int[] SatelliteCounts = { 9, 7, 8, 6, 2, 2 };
+        private static readonly string[] DataFormats = { "CMR", "CMR+", "RTCM3" };
+        private static readonly string[] RadioModes = { "Transparent", "TrimTalk450S", "TrimMark3", "Satel" };
+
+        private readonly object sync = new object();
+        private Timer timer;
+        private readonly object tickLock = new object();
+        private DateTime? lastEpoch;
+        private InstrumentStatus status = InstrumentStatus.Disconnected;
+        private int lastBatteryPercent = -1;
+        private RtkMode rtkMode = RtkMode.None;
+        private ReferenceStation referenceStation;
+        private GNSSRadio radio;
+        private RadioChannel radioChannel;
+        private double minElevation = 10;
+        private readonly Dictionary<string, bool> trackedSystems = SatelliteSystems.ToDictionary(x => x, x => true);
+        private readonly HashSet<string> disabledSatellites = new HashSet<string>();
+        private GnssSurveyState surveyState = GnssSurveyState.None;
+        private LogSession logSession;
+        private bool cancelDownload;
+
+        private enum RtkMode { None, Rover, Base }
+
+        private class LogSession
+        {
+            public string FilePath;
+            public string SurveyType;
+            public double Interval;
+            public int Duration;
+            public DateTime Started;
+            public DateTime LastEpoch;
+            public DateTime? OccupationStarted;
+        }
+
+        public GnssInstrumentManager()
+        {
+            radioChannel = SupportedRadioChannels()[0];
+            radio = GetInternalRadioSupportedItems(RadioModes[0]);
+        }
+
+        /// <summary>Raised at each epoch with the position of the antenna; the position manager reports it.</summary>
+        public event Action<IGnssPositionReading> OnReading;
+
+        #region IInstrumentManager
+        public event Action<InstrumentStatus> OnInstrumentStatusChanged;
+        public event Action<PowerStatus> OnPowerStatusChanged;
+
+        public InstrumentStatus InstrumentStatus
+        {
+            get { return status; }
+        }
+
+        public bool IsReady
+        {
+            get { return status == InstrumentStatus.Ready; }
+        }
+
+        public PowerStatus PowerStatus
+        {
+            get
+            {
+                int percent = Simulator.Settings.BatteryPercent;
+                return new PowerStatus(PowerSourceType.Internal, percent, false, (percent < 15 ? BatteryState.LowBattery : BatteryState.Normal).ToString());
+            }
+        }
+
+        public InstrumentCapability InstrumentCapabilities
+        {
+            get
+            {
+                return new InstrumentCapability { SupportedDisconnectModes = new List<string> { DisconnectMode.Normal.ToString(), DisconnectMode.ShutDown.ToString(), DisconnectMode.Restart.ToString() } };
+            }
+        }
+
+        public InstrumentProperty InstrumentProperties
+        {
+            get
+            {
+                if (!IsReady)
+                {
+                    return null;
+                }
+                return new InstrumentProperty
+                {
+                    Name = Simulator.ReceiverName,
+                    Model = "SIMGNSS",
+                    SerialNumber = Simulator.ReceiverSerialNumber,
+                    FirmwareVersion = "1.00",
+                    InstalledMemory = 512L * 1024 * 1024,
+                    NumberOfChannels = 336,
+                    ReceiverId = 1,
+                    InternalAntennaId = 0,
+                    AntennaSerialNumber = string.Empty,
+                };
+            }
+        }
+
+        public IEnumerable<Subscription> GetSubscriptions()
+        {
+            return new List<Subscription>();
+        }
+
+        public Task<ReturnCode> StartDriver(DriverCategory category)
+        {
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public void StopDriver()
+        {
+        }
+
+        public Task<ReturnCode> Connect(InstrumentConnectionType connectionType, string address)
+        {
+            if (!Simulator.BluetoothOn || !string.Equals(address, Simulator.ReceiverAddress, StringComparison.OrdinalIgnoreCase))
+            {
+                return Task.FromResult(ReturnCode.NotFound);
+            }
+            SetStatus(InstrumentStatus.Connected);
+            SetStatus(InstrumentStatus.Ready);
+            lock (sync)
+            {
+                timer?.Dispose();
+                lastEpoch = null;
+                timer = new Timer(x => OnTimer(), null, 100, 100);
+            }
+            OnTimer();
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> Disconnect(string mode)
+        {
+            lock (sync)
+            {
+                timer?.Dispose();
+                timer = null;
+                rtkMode = RtkMode.None;
+                referenceStation = null;
+                logSession = null;
+                surveyState = GnssSurveyState.None;
+                lastBatteryPercent = -1;
+            }
+            SetStatus(InstrumentStatus.Disconnected);
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> CancelConnect()
+        {
+            return Task.FromResult(ReturnCode.Success);
+        }
+        #endregion
+
+        #region IGnssInstrumentManager
+        public event Action<IReadOnlyList<SatelliteDetails>> OnSatellitesUpdate;
+        public event Action<ReferenceStation> OnReferenceStationUpdate;
+        public event Action<StaticLogInfo> OnLogInfoUpdate;
+        public event Action<RtxInitializationState> OnRtxInitializationStateChanged;
+        public event Action<GnssSurveyState> SurveyStateChanged;
+        public event Action<int> OnDownloadFileProgress;
+
+        public GnssInstrumentCapability GnssInstrumentCapabilities
+        {
+            get
+            {
+                return new GnssInstrumentCapability
+                {
+                    SupportSurveyLogSessionType = new List<string> { "Static", "FastStatic" },
+                    SupportedCorrectionDataSource = new List<string>
+                    {
+                        CorrectionDataSourceType.RtkRadio.ToString(), CorrectionDataSourceType.RtkNetwork.ToString(),
+                        CorrectionDataSourceType.RtkDirectIP.ToString(), CorrectionDataSourceType.RtkBluetooth.ToString(),
+                        CorrectionDataSourceType.RtxTrimSvee.ToString(), CorrectionDataSourceType.RtxCMR.ToString(),
+                    },
+                    SupportedLinkTypes = new List<string>
+                    {
+                        LinkParameterType.Radio.ToString(), LinkParameterType.External.ToString(), LinkParameterType.GSM.ToString(),
+                        LinkParameterType.Network.ToString(), LinkParameterType.BLUETOOTH.ToString(),
+                    },
+                    SupportedSatelliteTypes = SatelliteSystems.ToList(),
+                    SupportedRadioRoverDataFormats = DataFormats.ToList(),
+                    SupportedRadioBaseDataFormats = DataFormats.ToList(),
+                    SupportedBluetoothRoverDataFormats = DataFormats.ToList(),
+                    SupportedBluetoothBaseDataFormats = DataFormats.ToList(),
+                    SupportedDirectIPRoverDataFormats = DataFormats.ToList(),
+                    SupportedDirectIPBaseDataFormats = DataFormats.ToList(),
+                    SupportedNtripRoverDataFormats = DataFormats.ToList(),
+                    SupportedRadioChannels = SupportedRadioChannels(),
+                };
+            }
+        }
+
+        public GnssSurveyState Surveystate
+        {
+            get { return surveyState; }
+        }
+
+        public double MinElevation
+        {
+            get { return minElevation; }
+        }
+
+        public List<SatelliteTrack> SatelliteTrackList
+        {
+            get { return trackedSystems.Select(x => new SatelliteTrack { Type = x.Key, IsTrack = x.Value }).ToList(); }
+        }
+
+        public List<string> MeasurementMethod
+        {
+            get { return new List<string> { "Bottom of antenna mount", "Slant measure mark" }; }
+        }
+
+        public string DownloadDirectory
+        {
+            get { return Simulator.DownloadFolder; }
+        }
+
+        /// <summary>The receiver's own Bluetooth scan finds the simulated base receiver.</summary>
+        public Task<IEnumerable<IBluetoothDeviceDesc>> ScanReceiverByBluetooth()
+        {
+            IEnumerable<IBluetoothDeviceDesc> found = new List<IBluetoothDeviceDesc> { new BluetoothDeviceDesc(Simulator.BaseReceiverName, Simulator.BaseReceiverAddress) };
+            return Task.FromResult(found);
+        }
+
+        public Task<ReturnCode> StartRtk(string linkType, string correctionDataSourceType, string apn, string pin, string userNameGprs, string passwordGprs,
+            int radioChannelId, int port, BaudRate rate, CharSize bits, Parity parity, StopBits stopBits,
+            string ip, int tcpPort, string tcpUser, string tcpPassword, string broadcastFormat, string mountPoint, string deviceAddress,
+            int baseIndex, double latitude, double longitude, double height, string name, string antennaType, double antennaHeight)
+        {
+            if (!IsReady)
+            {
+                return Task.FromResult(ReturnCode.RECEIVER_BUSY);
+            }
+            LinkParameterType link;
+            Enum.TryParse(linkType, out link);
+            // Corrections over a phone or internet link need a caster or server; none can be reached here.
+            if (link == LinkParameterType.GSM || link == LinkParameterType.Network || link == LinkParameterType.ConnectedOverCell
+                || link == LinkParameterType.ConnectedOverInternet || !string.IsNullOrEmpty(ip))
+            {
+                return Task.FromResult(ReturnCode.NoServer);
+            }
+            var isBase = link == LinkParameterType.UseInternalRadio || link == LinkParameterType.UseExternalRadio
+                || correctionDataSourceType == CorrectionDataSourceType.InternalReceiverBluetooth.ToString()
+                || baseIndex >= 0 || !string.IsNullOrEmpty(name);
+            lock (sync)
+            {
+                if (link == LinkParameterType.Radio && radioChannelId > 0)
+                {
+                    radioChannel = SupportedRadioChannels().FirstOrDefault(x => x.RadioChannelId == radioChannelId) ?? radioChannel;
+                }
+                rtkMode = isBase ? RtkMode.Base : RtkMode.Rover;
+                surveyState = GnssSurveyState.InSurvey;
+                if (!isBase)
+                {
+                    var settings = Simulator.Settings;
+                    referenceStation = new ReferenceStation
+                    {
+                        ID = "0003",
+                        Name = Simulator.BaseReceiverName,
+                        Latitude = settings.AntennaLatitude + 0.0045,
+                        Longtitude = settings.AntennaLongitude,
+                        Height = settings.AntennaHeight,
+                        AntennaHeight = 1.8,
+                        AntennaID = 0,
+                    };
+                }
+            }
+            SurveyStateChanged?.Invoke(GnssSurveyState.InSurvey);
+            if (isBase)
+            {
+                SetStatus(InstrumentStatus.Streaming);
+                SetStatus(InstrumentStatus.Ready);
+            }
+            else
+            {
+                OnReferenceStationUpdate?.Invoke(referenceStation);
+            }
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        /// <summary>RTX corrections come from a satellite or internet service that can't be had here.</summary>
+        public Task<ReturnCode> StartRtx(string linkType, string correctionDataSourceType, string referenceFrame, string referenceFrameEpoch,
+            string tectonicPlate, string stream, string apn, string pin, string user, string password)
+        {
+            return Task.FromResult(IsReady ? ReturnCode.NoServer : ReturnCode.RECEIVER_BUSY);
+        }
+
+        public Task<ReturnCode> StopRTK()
+        {
+            lock (sync)
+            {
+                rtkMode = RtkMode.None;
+                referenceStation = null;
+                surveyState = GnssSurveyState.None;
+            }
+            SurveyStateChanged?.Invoke(GnssSurveyState.None);
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        /// <summary>No NTRIP caster can be reached: the list is always empty.</summary>
+        public Task<IReadOnlyList<string>> GetMountPoints(string linkType, string ip, int port, string apn, string pin, string userNameGprs, string passwordGprs)
+        {
+            return Task.FromResult<IReadOnlyList<string>>(new List<string>());
+        }
+
+        public List<string> GetSupportedCorrectionDataSourceType(string linkType)
+        {
+            LinkParameterType link;
+            if (Enum.TryParse(linkType, out link) && (link == LinkParameterType.GSM || link == LinkParameterType.Network))
+            {
+                return new List<string>
+                {
+                    Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.IpBase.ToString(),
+                    Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.OwnNetwork.ToString(),
+                    Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.RtxData.ToString(),
+                };
+            }
+            return new List<string>();
+        }
+
+        public IEnumerable<string> ListSupportedRTXDataStreams()
+        {
+            return new List<string> { Trimble.Ssi.Interfaces.Gnss.Rtk.RTXDataStream.RtxCe.ToString() };
+        }
+
+        public IEnumerable<string> ListSupportedRadioModes()
+        {
+            return RadioModes.ToList();
+        }
+
+        public IEnumerable<string> ListSupportedReferenceFrames(string correctionDataSourceType)
+        {
+            return new List<string> { ReferenceFrameRtx.ITRF2020.ToString() };
+        }
+
+        public IEnumerable<string> ListSupportedReferenceFrameEpochs(string correctionDataSourceType)
+        {
+            return new List<string> { Trimble.Ssi.Interfaces.Gnss.Rtk.ReferenceFrameEpoch.Unknown.ToString() };
+        }
+
+        public IEnumerable<TectonicPlateInfo> GetTectonicPlates(double latitude, double longitude, double height)
+        {
+            return new List<TectonicPlateInfo>();
+        }
+
+        public Task<IEnumerable<TectonicPlateInfo>> GetTectonicPlatesAsync(double latitude, double longitude, double height)
+        {
+            return Task.FromResult(GetTectonicPlates(latitude, longitude, height));
+        }
+
+        public bool IsSupportRtxQuickStart()
+        {
+            return false;
+        }
+
+        public Task<ReturnCode> RtxQuickStartInitialize(double latitude, double longitude, double height)
+        {
+            return Task.FromResult(ReturnCode.NoServer);
+        }
+
+        public Task<ReturnCode> RtxQuickStartCancel()
+        {
+            return Task.FromResult(ReturnCode.NoServer);
+        }
+
+        public Task<ReturnCode> RtxQuickStartComplete()
+        {
+            return Task.FromResult(ReturnCode.NoServer);
+        }
+
+        public RadioChannel GetCurrentRadioChannel()
+        {
+            return radioChannel;
+        }
+
+        public Task<GNSSRadio> GetRadioParamters()
+        {
+            return Task.FromResult(IsReady ? radio : null);
+        }
+
+        public GNSSRadio GetInternalRadioSupportedItems(string protocol)
+        {
+            var transparent = protocol == "Transparent";
+            return new GNSSRadio
+            {
+                Protocol = protocol,
+                Speed = 9600,
+                Sensitivity = "High",
+                Power = 2.0,
+                HasSpeed = true,
+                HasSensitivity = true,
+                HasScrambler = !transparent,
+                HasFec = !transparent,
+                HasPower = true,
+            };
+        }
+
+        public Task<ReturnCode> SetInternalRadioParameters(string protocol, int speed, string sensitivity, bool scrambler, bool errorCorrection, double power)
+        {
+            if (!IsReady)
+            {
+                return Task.FromResult(ReturnCode.RECEIVER_BUSY);
+            }
+            var settings = GetInternalRadioSupportedItems(protocol);
+            settings.Speed = speed;
+            settings.Sensitivity = sensitivity;
+            settings.Scrambler = scrambler;
+            settings.Fec = errorCorrection;
+            settings.Power = power;
+            radio = settings;
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> SetSatellite(List<Satellite> satellites, bool enable)
+        {
+            lock (sync)
+            {
+                foreach (var satellite in satellites ?? new List<Satellite>())
+                {
+                    var key = SatelliteKey(satellite.Type, satellite.Number);
+                    if (enable)
+                    {
+                        disabledSatellites.Remove(key);
+                    }
+                    else
+                    {
+                        disabledSatellites.Add(key);
+                    }
+                }
+            }
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> SetSatelliteMinElevation(double minimumElevation)
+        {
+            minElevation = minimumElevation;
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> SetSatelliteTrack(List<SatelliteTrack> satelliteTracks)
+        {
+            lock (sync)
+            {
+                foreach (var track in satelliteTracks ?? new List<SatelliteTrack>())
+                {
+                    var system = SatelliteSystems.FirstOrDefault(x => string.Equals(x, track.Type, StringComparison.OrdinalIgnoreCase));
+                    if (system != null)
+                    {
+                        trackedSystems[system] = track.IsTrack;
+                    }
+                }
+            }
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> StartStaticSurvey(SurveyType surveyType, string name, string code, double interval, int duration, double antennaHeight, string measureMethod)
+        {
+            if (!IsReady || logSession != null)
+            {
+                return Task.FromResult(ReturnCode.RECEIVER_BUSY);
+            }
+            var now = Simulator.Clock();
+            var isStatic = surveyType != SurveyType.ConventionalStopAndGo;
+            var fileName = (string.IsNullOrWhiteSpace(name) ? "SIM" : name.Trim()) + now.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture) + ".dat";
+            var session = new LogSession
+            {
+                FilePath = Path.Combine(Simulator.ReceiverMemoryFolder, fileName),
+                SurveyType = isStatic ? "Static" : "FastStatic",
+                Interval = interval > 0 ? interval : 1,
+                Duration = duration,
+                Started = now,
+                LastEpoch = DateTime.MinValue,
+            };
+            File.WriteAllText(session.FilePath, string.Format(CultureInfo.InvariantCulture,
+                "# {0} log of {1} {2}, started {3:o}\n# point {4} code {5}, antenna height {6} m ({7}), interval {8} s\n",
+                session.SurveyType, Simulator.ReceiverName, Simulator.ReceiverSerialNumber, now, name, code, antennaHeight, measureMethod, session.Interval));
+            lock (sync)
+            {
+                logSession = session;
+            }
+            SetStatus(InstrumentStatus.Running);
+            SetStatus(InstrumentStatus.Ready);
+            OnLogInfoUpdate?.Invoke(LogInfo(session));
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> StopStaticSurvey()
+        {
+            LogSession session;
+            lock (sync)
+            {
+                session = logSession;
+                logSession = null;
+            }
+            if (session == null)
+            {
+                return Task.FromResult(ReturnCode.Success);
+            }
+            File.AppendAllText(session.FilePath, string.Format(CultureInfo.InvariantCulture, "# stopped {0:o}\n", Simulator.Clock()));
+            OnLogInfoUpdate?.Invoke(new StaticLogInfo { FileName = Path.GetFileName(session.FilePath), SurveyType = session.SurveyType, Logstate = "Inactive", Bytes = MemoryAvailable() });
+            SetStatus(InstrumentStatus.Stopped);
+            SetStatus(InstrumentStatus.Ready);
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> BeginPointOccupation(string name, string code, double antennaHeight, string measureMethod)
+        {
+            var session = logSession;
+            if (session == null)
+            {
+                return Task.FromResult(ReturnCode.RECEIVER_BUSY);
+            }
+            session.OccupationStarted = Simulator.Clock();
+            File.AppendAllText(session.FilePath, string.Format(CultureInfo.InvariantCulture, "# begin point {0} code {1}, antenna height {2} m ({3}) at {4:o}\n", name, code, antennaHeight, measureMethod, session.OccupationStarted));
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> EndPointOccupation(string name, string code, double antennaHeight, string measureMethod)
+        {
+            var session = logSession;
+            if (session == null)
+            {
+                return Task.FromResult(ReturnCode.RECEIVER_BUSY);
+            }
+            session.OccupationStarted = null;
+            File.AppendAllText(session.FilePath, string.Format(CultureInfo.InvariantCulture, "# end point {0} code {1} at {2:o}\n", name, code, Simulator.Clock()));
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> StartStaticCheck()
+        {
+            return Task.FromResult(IsReady ? ReturnCode.Success : ReturnCode.RECEIVER_BUSY);
+        }
+
+        public Task<IReadOnlyList<ReceiverFileInfo>> GetReceiverFileInfos()
+        {
+            IReadOnlyList<ReceiverFileInfo> files = new DirectoryInfo(Simulator.ReceiverMemoryFolder).GetFiles()
+                .OrderBy(x => x.CreationTimeUtc)
+                .Select(x => new ReceiverFileInfo { FileName = x.Name, Size = x.Length, Created = x.CreationTimeUtc })
+                .ToList();
+            return Task.FromResult(files);
+        }
+
+        /// <summary>Copies a file of the receiver's memory to the handheld, reporting progress in percent.</summary>
+        public async Task<ReturnCode> DownloadReceiverFile(string fileName, string destinationPath)
+        {
+            var source = Path.Combine(Simulator.ReceiverMemoryFolder, Path.GetFileName(fileName ?? string.Empty));
+            if (!File.Exists(source))
+            {
+                return ReturnCode.NotFound;
+            }
+            cancelDownload = false;
+            Directory.CreateDirectory(destinationPath);
+            var bytes = File.ReadAllBytes(source);
+            var target = Path.Combine(destinationPath, Path.GetFileName(source));
+            using (var stream = File.Create(target))
+            {
+                const int parts = 4;
+                for (int part = 0; part < parts; part++)
+                {
+                    if (cancelDownload)
+                    {
+                        break;
+                    }
+                    int start = bytes.Length * part / parts;
+                    int end = bytes.Length * (part + 1) / parts;
+                    await stream.WriteAsync(bytes, start, end - start);
+                    OnDownloadFileProgress?.Invoke((part + 1) * 100 / parts);
+                }
+            }
+            if (cancelDownload)
+            {
+                File.Delete(target);
+                return ReturnCode.ExceptionOccured;
+            }
+            return ReturnCode.Success;
+        }
+
+        public Task<ReturnCode> CancelDownloadReceiverFile()
+        {
+            cancelDownload = true;
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> DeleteFile(string fileName)
+        {
+            var file = Path.Combine(Simulator.ReceiverMemoryFolder, Path.GetFileName(fileName ?? string.Empty));
+            if (!File.Exists(file))
+            {
+                return Task.FromResult(ReturnCode.NotFound);
+            }
+            var session = logSession;
+            if (session != null && session.FilePath == file)
+            {
+                return Task.FromResult(ReturnCode.RECEIVER_BUSY);
+            }
+            File.Delete(file);
+            return Task.FromResult(ReturnCode.Success);
+        }
+
+        public Task<ReturnCode> DeleteAllFiles()
+        {
+            var session = logSession;
+            foreach (var file in Directory.GetFiles(Simulator.ReceiverMemoryFolder))
+            {
+                if (session == null || session.FilePath != file)
+                {
+                    File.Delete(file);
+                }
+            }
+            return Task.FromResult(ReturnCode.Success);
+        }
+        #endregion
+
+        /// <summary>One epoch of the receiver now: satellites, power, logging and the position.</summary>
+        public void Tick()
+        {
+            Tick(Simulator.Clock());
+        }
+
+        private void Tick(DateTime now)
+        {
+            if (!IsReady)
+            {
+                return;
+            }
+            var settings = Simulator.Settings;
+            var satellites = Satellites();
+            var used = satellites.Where(x => x.Used).ToList();
+            var fixedSolution = rtkMode == RtkMode.Rover;
+            var reading = new GnssPositionReading
+            {
+                TimeStamp = new DateTimeOffset(now),
+                Latitude = settings.AntennaLatitude,
+                Longitude = settings.AntennaLongitude,
+                Height = settings.AntennaHeight,
+                North = double.NaN,
+                East = double.NaN,
+                Elevation = double.NaN,
+                HPrecision = fixedSolution ? 0.008 : 1.5,
+                VPrecision = fixedSolution ? 0.015 : 3.0,
+                PDOP = used.Count >= 4 ? Math.Round(1.0 + 12.0 / used.Count, 1) : double.NaN,
+                SolutionType = fixedSolution ? "RTK Fixed" : "Autonomous",
+                AgeOfCorrection = fixedSolution ? 1000 : double.NaN,
+                RtxPositionType = string.Empty,
+                ReferenceSystemReferenceFrame = string.Empty,
+                ReferenceSystemEpoch = double.NaN,
+                SatellitesTracked = satellites.GroupBy(x => x.Type).ToDictionary(x => x.Key, x => x.Count()),
+                SatellitesUsed = used.GroupBy(x => x.Type).ToDictionary(x => x.Key, x => x.Count()),
+            };
+
+            OnSatellitesUpdate?.Invoke(satellites);
+            if (settings.BatteryPercent != lastBatteryPercent)
+            {
+                lastBatteryPercent = settings.BatteryPercent;
+                OnPowerStatusChanged?.Invoke(PowerStatus);
+            }
+            LogEpoch(reading, now);
+            OnReading?.Invoke(reading);
+        }
+
+        /// <summary>
+        /// Gives one epoch for each whole second the device clock has moved on since the last one (at most ten at
+        /// a time). A fault in a listener is logged; it does not stop the receiver.
+        /// </summary>
+        private void OnTimer()
+        {
+            if (!Monitor.TryEnter(tickLock))
+            {
+                return;
+            }
+            try
+            {
+                var now = Simulator.Clock();
+                if (lastEpoch == null || now < lastEpoch.Value)
+                {
+                    lastEpoch = now;
+                    Tick(now);
+                    return;
+                }
+                int epochs = 0;
+                while ((now - lastEpoch.Value).TotalSeconds >= 1 && epochs < 10)
+                {
+                    lastEpoch = lastEpoch.Value.AddSeconds(1);
+                    Tick(lastEpoch.Value);
+                    epochs++;
+                }
+                if (epochs == 10)
+                {
+                    lastEpoch = now;
+                }
+            }
+            catch (Exception ex)
+            {
+                Trimble.Ems.Cross.Log.Logger<GnssInstrumentManager>(this).Error(ex.ToString());
+            }
+            finally
+            {
+                Monitor.Exit(tickLock);
+            }
+        }
+
+        private void LogEpoch(IGnssPositionReading reading, DateTime now)
+        {
+            var session = logSession;
+            if (session == null)
+            {
+                return;
+            }
+            if (session.Duration > 0 && (now - session.Started).TotalSeconds >= session.Duration)
+            {
+                StopStaticSurvey();
+                return;
+            }
+            if ((now - session.LastEpoch).TotalSeconds + 0.001 >= session.Interval)
+            {
+                session.LastEpoch = now;
+                File.AppendAllText(session.FilePath, string.Format(CultureInfo.InvariantCulture, "{0:o} {1:F9} {2:F9} {3:F4}\n", now, reading.Latitude, reading.Longitude, reading.Height));
+            }
+            OnLogInfoUpdate?.Invoke(LogInfo(session));
+        }
+
+        private StaticLogInfo LogInfo(LogSession session)
+        {
+            return new StaticLogInfo
+            {
+                FileName = Path.GetFileName(session.FilePath),
+                SurveyType = session.SurveyType,
+                Logstate = "Active",
+                Bytes = MemoryAvailable(),
+                LoggingTime = session.OccupationStarted.HasValue ? (int)(Simulator.Clock() - session.OccupationStarted.Value).TotalSeconds : 0,
+            };
+        }
+
+        private static long MemoryAvailable()
+        {
+            long used = new DirectoryInfo(Simulator.ReceiverMemoryFolder).GetFiles().Sum(x => x.Length);
+            return 512L * 1024 * 1024 - used;
+        }
+
+        /// <summary>A fixed sky: each satellite's azimuth and elevation follow from its number.</summary>
+        private List<SatelliteDetails> Satellites()
+        {
+            var list = new List<SatelliteDetails>();
+            lock (sync)
+            {
+                for (int system = 0; system < SatelliteSystems.Length; system++)
+                {
+                    var type = SatelliteSystems[system];
+                    if (!trackedSystems[type])
+                    {
+                        continue;
+                    }
+                    for (int number = 1; number <= SatelliteCounts[system]; number++)
+                    {
+                        double elevation = 5 + ((number * 37 + system * 11) % 80);
+                        double snr = 30 + elevation / 4;
+                        bool enabled = !disabledSatellites.Contains(SatelliteKey(type, number));
+                        list.Add(new SatelliteDetails
+                        {
+                            Type = type,
+                            Number = number,
+                            Azimuth = (number * 47 + system * 29) % 360,
+                            Elevation = elevation,
+                            Enable = enabled,
+                            Used = enabled && elevation >= minElevation && type != "SBAS",
+                            SNR1 = snr,
+                            SNR2 = snr - 3,
+                            SNR2C = snr - 2,
+                            SNR5 = snr - 1,
+                        });
+                    }
+                }
+            }
+            return list;
+        }
+
+        private static string SatelliteKey(string type, int number)
+        {
+            return (type ?? string.Empty).ToUpperInvariant() + number.ToString(CultureInfo.InvariantCulture);
+        }
+
+        private static List<RadioChannel> SupportedRadioChannels()
+        {
+            return Enumerable.Range(1, 15).Select(x => new RadioChannel { RadioChannelId = x, Frequency = 410.0 + 0.5 * x }).ToList();
+        }
+
+        private void SetStatus(InstrumentStatus newStatus)
+        {
+            status = newStatus;
+            OnInstrumentStatusChanged?.Invoke(newStatus);
+        }
+
+        public void Dispose()
+        {
+            lock (sync)
+            {
+                timer?.Dispose();
+                timer = null;
+            }
+        }
+    }
+
+    /// <summary>One position of the simulated receiver.</summary>
+    public class GnssPositionReading : IGnssPositionReading
+    {
+        public DateTimeOffset TimeStamp { get; set; }
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+        public double Height { get; set; }
+        public double North { get; set; }
+        public double East { get; set; }
+        public double Elevation { get; set; }
+        public double HPrecision { get; set; }
+        public double VPrecision { get; set; }
+        public double PDOP { get; set; }
+        public string SolutionType { get; set; }
+        public double AgeOfCorrection { get; set; }
+        public string RtxPositionType { get; set; }
+        public string ReferenceSystemReferenceFrame { get; set; }
+        public double ReferenceSystemEpoch { get; set; }
+        public IReadOnlyDictionary<string, int> SatellitesTracked { get; set; }
+        public IReadOnlyDictionary<string, int> SatellitesUsed { get; set; }
+    }
+}

@@ -1,0 +1,269 @@
+// Stand-in of the vendor SDK: the map view and its layers (Trimble.Ems.Maps.*). The view keeps the map state
+// (layers, centre, zoom, tools) and the extents of the data it shows; drawing is plain, as on the stand-in device.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.Util;
+using Android.Views;
+using Trimble.Ems.Base;
+using Trimble.Ems.Geometries;
+using Trimble.Ems.Lsi;
+using Trimble.Ems.Maps.DataSource;
+using Trimble.Ems.Maps.Layers;
+using Trimble.Ems.Maps.Renderer.Styles;
+using Trimble.Ems.Maps.Tools;
+
+namespace Trimble.Ems.Maps
+{
+    public enum BasicDecorationsLayout
+    {
+        BottomRight = 0
+    }
+
+    /// <summary>Display projection of a map: latitude and longitude drawn as plane coordinates.</summary>
+    public class MapProjection
+    {
+    }
+
+    /// <summary>Geographic extent (degrees).</summary>
+    public class EnvelopeLL
+    {
+        public EnvelopeLL(double south, double west, double north, double east)
+        {
+            South = south;
+            West = west;
+            North = north;
+            East = east;
+        }
+
+        internal double South { get; private set; }
+        internal double West { get; private set; }
+        internal double North { get; private set; }
+        internal double East { get; private set; }
+
+        public bool IsEmpty
+        {
+            get { return double.IsNaN(South) || double.IsNaN(West) || South > North || West > East; }
+        }
+
+        /// <summary>Centre as a coordinate holding latitude in X and longitude in Y.</summary>
+        public Coordinate Center
+        {
+            get { return new Coordinate((South + North) / 2, (West + East) / 2, Definition.CoordinateType.Geographic, (South + North) / 2, (West + East) / 2); }
+        }
+    }
+
+    public class Map
+    {
+        private readonly List<VectorLayer> layers = new List<VectorLayer>();
+
+        public Map()
+        {
+            Projection = new MapProjection();
+        }
+
+        public int BackColor { get; set; }
+        public MapProjection Projection { get; private set; }
+
+        internal IReadOnlyList<VectorLayer> Layers
+        {
+            get { return layers; }
+        }
+
+        public void AddLayer(VectorLayer layer)
+        {
+            layers.Add(layer);
+        }
+
+        public void RemoveLayer(VectorLayer layer)
+        {
+            layers.Remove(layer);
+        }
+    }
+
+    public class MapControl : View
+    {
+        public MapControl(Context context)
+            : base(context)
+        {
+            CurrentTool = new PanSelectTool();
+        }
+
+        public MapControl(Context context, IAttributeSet attrs)
+            : base(context, attrs)
+        {
+            CurrentTool = new PanSelectTool();
+        }
+
+        public Map Map { get; set; }
+        /// <summary>Centre of the view: latitude in X, longitude in Y.</summary>
+        public Coordinate Center { get; set; }
+        public float ZoomLevel { get; set; } = 15;
+        public bool AutoScroll { get; set; }
+        public BasicDecorationsLayout BasicDecLayout { get; set; }
+        public StyleSheet DecorationStyleSheet { get; set; }
+        public object CurrentTool { get; set; }
+        /// <summary>Last position shown on the map (latitude in X, longitude in Y); null until one is set.</summary>
+        public Coordinate Position { get; set; }
+        /// <summary>Turns a receiver position into the latitude, longitude and height to draw.</summary>
+        public Func<IGnssPositionReading, CoordinateZ> rtxTrans { get; set; }
+        public bool IsDisposed { get; private set; }
+
+        public void ClearDecorations()
+        {
+            DecorationStyleSheet = null;
+        }
+
+        /// <summary>Centres the view on the extent of every layer's data.</summary>
+        public void StartExtents()
+        {
+            var envelope = MapViewCalc.GetMaxEnvelope(this);
+            if (!envelope.IsEmpty)
+            {
+                Center = envelope.Center;
+            }
+        }
+
+        public void QueueInvalidate()
+        {
+            Invalidate();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            IsDisposed = true;
+            base.Dispose(disposing);
+        }
+    }
+
+    public static class MapViewCalc
+    {
+        /// <summary>Geographic extent of the features of every layer on the view's map.</summary>
+        public static EnvelopeLL GetMaxEnvelope(MapControl view)
+        {
+            double south = double.MaxValue, west = double.MaxValue, north = double.MinValue, east = double.MinValue;
+            foreach (var layer in view.Map?.Layers ?? new List<VectorLayer>())
+            {
+                foreach (var coordinate in layer.Source.GetFeatures().SelectMany(f => Coordinates(f.Geometry)))
+                {
+                    double latitude = coordinate.CoordinateType == Definition.CoordinateType.Geographic ? coordinate.X : coordinate.Latitude;
+                    double longitude = coordinate.CoordinateType == Definition.CoordinateType.Geographic ? coordinate.Y : coordinate.Longitude;
+                    if (double.IsNaN(latitude) || double.IsNaN(longitude))
+                    {
+                        continue;
+                    }
+                    south = Math.Min(south, latitude);
+                    north = Math.Max(north, latitude);
+                    west = Math.Min(west, longitude);
+                    east = Math.Max(east, longitude);
+                }
+            }
+            return south > north ? new EnvelopeLL(double.NaN, double.NaN, double.NaN, double.NaN) : new EnvelopeLL(south, west, north, east);
+        }
+
+        private static IEnumerable<Coordinate> Coordinates(Base.Interfaces.IGeometry geometry)
+        {
+            var point = geometry as Point;
+            if (point != null) return new[] { point.Coordinate };
+            var line = geometry as LineString;
+            if (line != null) return line.Coordinates;
+            var polygon = geometry as Polygon;
+            if (polygon != null) return polygon.Shell.Coordinates;
+            var circle = geometry as Circle;
+            if (circle != null) return new Coordinate[] { circle.Center };
+            var arc = geometry as Arc;
+            if (arc != null) return new Coordinate[] { arc.Center };
+            return new Coordinate[0];
+        }
+    }
+}
+
+namespace Trimble.Ems.Maps.DataSource
+{
+    /// <summary>The features of one data set, read through the data manager.</summary>
+    public class DatasetSourceReadOnly
+    {
+        public DatasetSourceReadOnly(int dataSetId)
+        {
+            DataSetId = dataSetId;
+        }
+
+        internal int DataSetId { get; private set; }
+
+        internal IEnumerable<IGeoFeature> GetFeatures()
+        {
+            return PlatBase.GetManager<IDataManager>().GetFeatures((id, type, flags) => id == DataSetId);
+        }
+    }
+}
+
+namespace Trimble.Ems.Maps.Layers
+{
+    public class VectorLayer
+    {
+        public VectorLayer(MapProjection projection, DatasetSourceReadOnly source, StyleSheet style, Func<IGeoFeature, string> labeler, string name)
+        {
+            Projection = projection;
+            Source = source;
+            Style = style;
+            Labeler = labeler;
+            Name = name;
+        }
+
+        internal MapProjection Projection { get; private set; }
+        internal DatasetSourceReadOnly Source { get; private set; }
+        internal StyleSheet Style { get; private set; }
+        internal Func<IGeoFeature, string> Labeler { get; private set; }
+        internal string Name { get; private set; }
+        internal bool IsClosed { get; private set; }
+
+        public void Close()
+        {
+            IsClosed = true;
+        }
+    }
+}
+
+namespace Trimble.Ems.Maps.Renderer.Styles
+{
+    public enum PointType
+    {
+        Dot = 0,
+        Cross
+    }
+
+    public class StyleSheet
+    {
+        public StyleSheet(int lineColor, int fillColor, int selectedColor)
+        {
+            LineColor = lineColor;
+            FillColor = fillColor;
+            SelectedColor = selectedColor;
+        }
+
+        internal int LineColor { get; private set; }
+        internal int FillColor { get; private set; }
+        internal int SelectedColor { get; private set; }
+        public PointType PointType { get; set; }
+    }
+}
+
+namespace Trimble.Ems.Maps.Tools
+{
+    public delegate void SelectedHandler(Coordinate coordinate, List<int> ids);
+
+    /// <summary>Pan and select: a tap selects the features within SelectMargin pixels.</summary>
+    public class PanSelectTool
+    {
+        public event SelectedHandler OnSelected;
+
+        public int SelectMargin { get; set; }
+        public bool SelectMultiple { get; set; }
+
+        internal void Select(Coordinate coordinate, List<int> ids)
+        {
+            OnSelected?.Invoke(coordinate, ids);
+        }
+    }
+}

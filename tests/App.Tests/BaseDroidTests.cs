@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using Base.Droid.Methods;
+using Base.Droid.Utils;
+using Xunit;
+
+namespace App.Tests
+{
+    /// <summary>
+    /// Rules of part 007 that the value fields rest on: angle and unit text, decimal cutting,
+    /// naming in a series and the input checks.
+    /// </summary>
+    public class BaseDroidTests
+    {
+        [Fact]
+        public void DegreesFormatAsDmsAndParseBack()
+        {
+            Assert.Equal("010°30'36.000000\"", BaseUnitMethods.DegreeToDms(10.51));
+            Assert.Equal("-000°30'00.000000\"", BaseUnitMethods.DegreeToDms(-0.5));
+            Assert.Equal(10.51m, BaseUnitMethods.DmsToDegree("10°30'36\""));
+            Assert.Equal(-0.5m, BaseUnitMethods.DmsToDegree("-0°30'0\""));
+            Assert.Equal(0m, BaseUnitMethods.DmsToDegree("not an angle"));
+        }
+
+        [Fact]
+        public void UnitTextParsesAndFormats()
+        {
+            Assert.Equal(12.5, "m".UnitValueWithUnitToUnitValue("12.5m"));
+            Assert.Equal(0.5, "%".UnitValueWithUnitToUnitValue("50%", true));
+            Assert.True(double.IsNaN("m".UnitValueWithUnitToUnitValue("12.5ft")));
+            Assert.Equal("50%", "%".UnitValueToUnitValueWithUnit(0.5, true));
+            Assert.Equal("1.25m", "m".UnitValueToUnitValueWithUnit("1.25"));
+
+            bool zeroEndChanged;
+            Assert.Equal(1.23, "m".UnitValueWithUnitToUnitValue("1.230m", 2, out zeroEndChanged));
+            Assert.True(zeroEndChanged);
+            Assert.Equal(1.23, "m".UnitValueWithUnitToUnitValue("1.23m", 2, out zeroEndChanged));
+            Assert.False(zeroEndChanged);
+        }
+
+        [Fact]
+        public void UnitFormatAcceptsNumbersBeforeTheUnitOnly()
+        {
+            bool minusOnly;
+            Assert.True(BaseUnitMethods.IsUnitFormat("m", "12.5m", out minusOnly));
+            Assert.False(minusOnly);
+            Assert.True(BaseUnitMethods.IsUnitFormat("m", "-m", out minusOnly));
+            Assert.True(minusOnly);
+            Assert.True(BaseUnitMethods.IsUnitFormat("m", "m"));
+            Assert.False(BaseUnitMethods.IsUnitFormat("m", "1-m", out minusOnly));
+            Assert.False(BaseUnitMethods.IsUnitFormat("m", "1.2.3m"));
+        }
+
+        [Fact]
+        public void DecimalsAreCutOrRounded()
+        {
+            Assert.Equal("1.23", BaseUnitMethods.FormatStringCut(1.239, 2));
+            Assert.Equal("-1.23", BaseUnitMethods.FormatStringCut(-1.239, 2));
+            Assert.Equal("1.24", BaseUnitMethods.FormatString(1.239, 2));
+            Assert.Equal("1.50E-07", BaseUnitMethods.FormatString(1.5E-07, 2));
+        }
+
+        [Fact]
+        public void AnglesWrapIntoTheRange()
+        {
+            Assert.Equal(90.0, (-90.0).TransAngle(360, 180), 9);
+            Assert.Equal(10.0, 370.0.TransAngle(360), 9);
+        }
+
+        [Fact]
+        public void NamesInASeriesCount()
+        {
+            Assert.Equal("Pt1", "Pt".NextNameWithNumber());
+            Assert.Equal("Pt10", "Pt9".NextNameWithNumber());
+            Assert.Equal("A10", BaseTextMethods.NextName("A9"));
+            Assert.Equal("ba", BaseTextMethods.NextName("az"));
+            Assert.Equal("1aa", BaseTextMethods.NextName("zz"));
+            Assert.Equal("Pt-1", BaseTextMethods.NextName("Pt-"));
+            Assert.Equal("R8\n00:11:22", "R8".CombineNameMac("00:11:22"));
+            Assert.Equal("00:11:22", "R8\n00:11:22".GetMacByFullName());
+            Assert.Equal("R8", "R8\n00:11:22".GetNameByFullName());
+        }
+
+        [Fact]
+        public void InputChecks()
+        {
+            Assert.True("NaN".IsNullWhiteSpaceOrNaN());
+            Assert.True(" ".IsNullWhiteSpaceOrNaN());
+            Assert.False("0".IsNullWhiteSpaceOrNaN());
+
+            Assert.True(BaseValidateMethods.IsBetween(-0.5, 1, -1));
+            Assert.False(BaseValidateMethods.IsBetween(-0.5, 1, 0));
+            Assert.True(BaseValidateMethods.IsBetween(1, 1, -1));
+            Assert.False(BaseValidateMethods.IsBetween(1, 1, -1, null, null, false));
+
+            Assert.True(BaseValidateMethods.IsStringExist(new List<string> { "a", "b" }, "b"));
+            Assert.Equal(1, new List<string> { "a", "b" }.GetConstIndex("b"));
+            Assert.Equal(int.MaxValue, new List<string> { "a", "b" }.GetConstIndex("c"));
+        }
+
+        [Fact]
+        public void SizesScaleWithTheDisplayLevel()
+        {
+            Assert.Equal(3, DisplayLevel.Low.GetFontSizeByDisplayLevel(7));
+            Assert.Equal(10, DisplayLevel.Large.GetLineStrokeByDisplayLevel(7));
+            Assert.Equal(14f, DisplayLevel.XLarge.GetLineLengthByDisplayLevel(7f));
+            Assert.Equal(7f, DisplayLevel.Mdpi.GetLineLengthByDisplayLevel(7f));
+        }
+    }
+}
