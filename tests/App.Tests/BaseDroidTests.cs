@@ -1,6 +1,14 @@
 using System.Collections.Generic;
+using System.Globalization;
+using Android.App;
+using Android.Content;
+using Android.Widget;
+using Base.Droid.CustomViews;
+using Base.Droid.FormEntity;
 using Base.Droid.Methods;
 using Base.Droid.Utils;
+using Trimble.Ems.Units;
+using Utils.Pcl;
 using Xunit;
 
 namespace App.Tests
@@ -104,6 +112,78 @@ namespace App.Tests
             Assert.Equal(10, DisplayLevel.Large.GetLineStrokeByDisplayLevel(7));
             Assert.Equal(14f, DisplayLevel.XLarge.GetLineLengthByDisplayLevel(7f));
             Assert.Equal(7f, DisplayLevel.Mdpi.GetLineLengthByDisplayLevel(7f));
+        }
+    }
+
+    /// <summary>
+    /// The value fields on the stand-in device: they show values in the current unit and keep
+    /// meters and degrees behind.
+    /// </summary>
+    [Collection("Device")]
+    public class BaseDroidViewTests
+    {
+        [Fact]
+        public void FieldsFormatAndParseInTheCurrentUnits()
+        {
+            Unit unit = UnitDecimal.Unit;
+            DecimalCount decimalCount = UnitDecimal.DecimalCount;
+            try
+            {
+                UnitDecimal.Unit = new Unit { Length = DistanceType.Foot, Angle = AngleType.Dms, Area = AreaType.Hectare };
+                UnitDecimal.DecimalCount = new DecimalCount { Distance = 3, Angle = 4, Area = 3 };
+                Context context = new Application();
+
+                var distance = new DistanceEditText(context);
+                distance.DistanceText = "1";
+                Assert.Equal("3.281ft", distance.Text);
+                distance.Text = "10ft";
+                Assert.Equal(3.048, double.Parse(distance.DistanceText, CultureInfo.InvariantCulture), 9);
+                distance.Text = "1x0ft";
+                Assert.Equal("10ft", distance.Text);
+
+                var angle = new AngleEditText(context);
+                angle.AngleText = "10.51";
+                Assert.Equal("010°30'36.000000\"", angle.Text);
+
+                var area = new AreaTextView(context);
+                area.AreaText = "12345";
+                Assert.Equal("1.234ha", area.Text);
+
+                Assert.False(BaseValidateMethods.IsInRange(context, "11", 0.0, 10.0));
+                Assert.True(BaseValidateMethods.IsInRange(context, "10", 0.0, 10.0));
+            }
+            finally
+            {
+                UnitDecimal.Unit = unit;
+                UnitDecimal.DecimalCount = decimalCount;
+            }
+        }
+
+        [Fact]
+        public void DataListSelectsOneRadioRow()
+        {
+            Context context = new Application();
+            var list = new DataListView(context);
+            list.Initialize(context.Resources);
+            var rows = new List<IDataListRow>();
+            foreach (string name in new[] { "Chinese", "English" })
+            {
+                DataListRowEntity row = BaseListMethods.InitRow();
+                row.Control = new RadioButton(context) { Text = name };
+                rows.Add(row);
+            }
+            list.SetRows(rows);
+            int changes = 0;
+            list.ItemSelectValueChanged += (sender, e) => changes++;
+
+            list.PerformItemClick(null, 0, 0);
+            list.PerformItemClick(null, 1, 1);
+
+            Assert.Equal(2, changes);
+            Assert.Equal(1, list.SelectedDataCount);
+            Assert.Same(rows[1], list.SelectedDataList[0]);
+            Assert.True(((RadioButton)rows[1].Control).Checked);
+            Assert.False(((RadioButton)rows[0].Control).Checked);
         }
     }
 }

@@ -88,7 +88,7 @@ namespace Services.Pcl.Services
             double va1 = OpticalManager.CalcVaCorrectionByCurvatureAndRefraction(va0, sd1, stationCorrections.UseCurvature, stationCorrections.UseRefraction, stationCorrections.Refraction);
             // Pressure is held in pascals and converted to millibar here, the unit the ppm
             // correction takes.
-            return OpticalManager.CalcSlopDistanceCorrectionByPpm(sd1, stationCorrections.Pressure.PascalToMillibar(), stationCorrections.Temperature, stationCorrections.CarrierWaveLength, stationCorrections.ReflectiveIndex);
+            return OpticalManager.CalcSlopDistanceCorrectionByPpm(sd1, UtilsUnitMethods.PascalToMillibar(stationCorrections.Pressure), stationCorrections.Temperature, stationCorrections.CarrierWaveLength, stationCorrections.ReflectiveIndex);
         }
 
         /// <summary>

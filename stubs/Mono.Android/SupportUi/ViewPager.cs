@@ -41,7 +41,7 @@ namespace Android.Support.V4.View
         {
         }
 
-        public virtual void NotifyDataSetChanged()
+        public void NotifyDataSetChanged()
         {
             DataSetChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -1,7 +1,6 @@
 // Stand-in of the Android host: input types, text-changed event arguments, input filters and
-// spannable strings (the spans are kept, not drawn).
+// spannable strings (their spans are not drawn).
 using System;
-using System.Collections.Generic;
 using Java.Lang;
 
 namespace Android.Text
@@ -59,7 +58,6 @@ namespace Android.Text
     public class SpannableString : Java.Lang.Object, ICharSequence
     {
         private readonly string text;
-        private readonly List<object> spans = new List<object>();
 
         public SpannableString(string source)
         {
@@ -82,7 +80,6 @@ namespace Android.Text
 
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags)
         {
-            spans.Add(what);
         }
 
         public override string ToString()

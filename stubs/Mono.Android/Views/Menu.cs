@@ -1,6 +1,5 @@
 // Stand-in of the Android host: options menus, their items and the menu inflater that reads the
 // app's menu/*.xml (item id, title, visible, enabled, checkable, checked, action layout).
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;

@@ -1,7 +1,6 @@
 // Stand-in of the Android host: the base view with ids, visibility, enabled state, tags, focus and
 // the click, long-click, touch, focus-change and drag events. Drawing and measuring do nothing.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -9,7 +8,6 @@ using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;
-using Android.Views.Animations;
 
 namespace Android.Views
 {
@@ -30,12 +28,8 @@ namespace Android.Views
     public class View : Java.Lang.Object
     {
         private Context context;
-        private ViewStates visibility = ViewStates.Visible;
-        private bool enabled = true;
+        private bool? clickable;
         private WindowToken windowToken;
-
-        /// <summary>The attributes the inflater read for this view, or null for a view made in code.</summary>
-        internal IAttributeSet Attributes;
 
         public View(Context context)
         {
@@ -49,7 +43,6 @@ namespace Android.Views
         public View(Context context, IAttributeSet attrs, int defStyleAttr)
         {
             this.context = context;
-            Attributes = attrs;
             if (attrs is XmlAttributeSet xml)
             {
                 xml.ApplyView(this);
@@ -65,26 +58,24 @@ namespace Android.Views
 
         public Resources Resources { get { return context?.Resources; } }
 
-        public virtual int Id { get; set; } = -1;
+        public int Id { get; set; } = -1;
 
-        public virtual ViewStates Visibility
+        public ViewStates Visibility { get; set; } = ViewStates.Visible;
+
+        public bool Enabled { get; set; } = true;
+
+        /// <summary>Whether a tap stops at this view: set by the app, else true for a button or a view with a click handler.</summary>
+        public bool Clickable
         {
-            get { return visibility; }
-            set { visibility = value; }
+            get { return clickable ?? (this is Android.Widget.Button || Click != null); }
+            set { clickable = value; }
         }
 
-        public virtual bool Enabled
-        {
-            get { return enabled; }
-            set { enabled = value; }
-        }
-
-        public bool Clickable { get; set; } = true;
         public bool Focusable { get; set; } = true;
         public bool SaveEnabled { get; set; } = true;
         public int NextFocusForwardId { get; set; }
 
-        public virtual Java.Lang.Object Tag { get; set; }
+        public Java.Lang.Object Tag { get; set; }
 
         /// <summary>The view group holding this view; the app's code uses it as a view.</summary>
         public ViewGroup Parent { get; internal set; }
@@ -353,7 +344,7 @@ namespace Android.Views
             return false;
         }
 
-        public virtual bool PerformLongClick()
+        public bool PerformLongClick()
         {
             if (!Enabled)
             {

@@ -31,7 +31,11 @@ namespace Android.Views
         /// <summary>The view with that id name on the screen of root (open popups first), preferring a shown one; null if none.</summary>
         public static View Find(View root, string idName)
         {
-            int id = Device.IdOf("id", idName);
+            int id = Device.FindId("id", idName);
+            if (id == 0)
+            {
+                return null;
+            }
             List<View> found = new List<View>();
             foreach (PopupWindow popup in OpenPopups(root))
             {
@@ -72,22 +76,19 @@ namespace Android.Views
             return null;
         }
 
-        /// <summary>Taps the view: a click on it, or on the nearest parent that has a click; a disabled view takes the tap and does nothing. A tap in a list, grid or spinner row that no view of the row takes picks the row.</summary>
+        /// <summary>Taps the view: the tap goes to the view or to the nearest parent that is clickable, which clicks
+        /// unless it is disabled. A tap in a list, grid or spinner row that no view of the row takes picks the row.</summary>
         public static bool Tap(View view)
         {
+            if (DismissPopupsOver(view))
+            {
+                return false;
+            }
             for (View target = view; target != null; target = target.Parent)
             {
-                if (!target.Enabled)
+                if (target.Clickable)
                 {
-                    return false;
-                }
-                if (target.PerformClick())
-                {
-                    return true;
-                }
-                if (target is Button)
-                {
-                    return false;
+                    return target.Enabled && target.PerformClick();
                 }
             }
             Tuple<AdapterView, int> place = AdapterView.RowPlace(view.RootView);
@@ -99,15 +100,23 @@ namespace Android.Views
             return false;
         }
 
+        /// <summary>Long-taps the view: the nearest of it and its parents that has a long-click handler takes it, else the list or grid row it is in.</summary>
         public static bool LongTap(View view)
         {
+            for (View target = view; target != null; target = target.Parent)
+            {
+                if (target.PerformLongClick())
+                {
+                    return true;
+                }
+            }
             Tuple<AdapterView, int> place = AdapterView.RowPlace(view.RootView);
             if (place != null)
             {
                 LongPick(place.Item1, place.Item2);
                 return true;
             }
-            return view.PerformLongClick();
+            return false;
         }
 
         /// <summary>Types text into the view: it takes the focus, its text is replaced by the typed characters its key listener accepts, and the cursor goes to the end.</summary>
@@ -151,6 +160,18 @@ namespace Android.Views
             AdapterView adapterView = (AdapterView)view;
             List<View> rows = adapterView.Rows();
             adapterView.PerformItemLongClick(rows[index], index, adapterView.RawAdapter.GetItemId(index));
+        }
+
+        /// <summary>A tap outside an open focusable popup dismisses the popup, and the tap goes no further, as on Android.</summary>
+        private static bool DismissPopupsOver(View view)
+        {
+            View root = view.RootView;
+            List<PopupWindow> covering = PopupWindow.Open.FindAll(p => p.Focusable && p.Anchor != null && p.Anchor.RootView == root);
+            foreach (PopupWindow popup in covering)
+            {
+                popup.Dismiss();
+            }
+            return covering.Count > 0;
         }
 
         private static IEnumerable<PopupWindow> OpenPopups(View root)

@@ -36,13 +36,13 @@ namespace Android.Views
             return index >= 0 && index < children.Count ? children[index] : null;
         }
 
-        public virtual void AddView(View child)
+        public void AddView(View child)
         {
             AddView(child, -1);
         }
 
         /// <summary>Adds the child; as on Android, a child that has a parent already is refused.</summary>
-        public virtual void AddView(View child, int index)
+        public void AddView(View child, int index)
         {
             if (child.Parent != null)
             {
@@ -63,13 +63,13 @@ namespace Android.Views
             }
         }
 
-        public virtual void AddView(View child, LayoutParams @params)
+        public void AddView(View child, LayoutParams @params)
         {
             child.LayoutParameters = @params;
             AddView(child, -1);
         }
 
-        public virtual void RemoveView(View view)
+        public void RemoveView(View view)
         {
             if (children.Remove(view))
             {
@@ -78,12 +78,12 @@ namespace Android.Views
             }
         }
 
-        public virtual void RemoveViewAt(int index)
+        public void RemoveViewAt(int index)
         {
             RemoveView(children[index]);
         }
 
-        public virtual void RemoveViews(int start, int count)
+        public void RemoveViews(int start, int count)
         {
             for (int i = start + count - 1; i >= start; i--)
             {
@@ -91,7 +91,7 @@ namespace Android.Views
             }
         }
 
-        public virtual void RemoveAllViews()
+        public void RemoveAllViews()
         {
             while (children.Count > 0)
             {

@@ -115,7 +115,7 @@ namespace Android.Widget
 
         internal void RaiseItemSelected(int position)
         {
-            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, position));
+            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, adapter.GetView(position, null, this), position, adapter.GetItemId(position)));
         }
 
         public class ItemClickEventArgs : EventArgs

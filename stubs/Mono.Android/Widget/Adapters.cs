@@ -42,7 +42,7 @@ namespace Android.Widget
 
         public abstract View GetView(int position, View convertView, ViewGroup parent);
 
-        public virtual void NotifyDataSetChanged()
+        public void NotifyDataSetChanged()
         {
             DataSetChanged?.Invoke(this, EventArgs.Empty);
         }

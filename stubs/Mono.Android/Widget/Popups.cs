@@ -1,6 +1,5 @@
 // Stand-in of the Android host: toasts (each shown toast is recorded for the device to print) and
 // popup windows (an open popup's views are part of the screen until it is dismissed).
-using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics.Drawables;

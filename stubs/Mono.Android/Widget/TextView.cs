@@ -260,7 +260,7 @@ namespace Android.Widget
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
-        public virtual bool Checked
+        public bool Checked
         {
             get { return isChecked; }
             set

@@ -14,23 +14,29 @@ namespace Trimble.Ems.Cross
 
         public static ILogger Logger(this object owner)
         {
-            return new Logger(owner is string name ? name : owner?.GetType().Name ?? "Log");
+            return new LogWriter(owner is string name ? name : owner?.GetType().Name ?? "Log");
         }
 
         public static ILogger Logger<T>(this object owner)
         {
-            return new Logger(typeof(T).Name);
+            return new LogWriter(typeof(T).Name);
         }
 
         public static ILogger Logger<T>()
         {
-            return new Logger(typeof(T).Name);
+            return new LogWriter(typeof(T).Name);
         }
 
         /// <summary>The logger of an owner, also when called by its simple name (through using static): a string owner names the logger itself.</summary>
         public static ILogger Logger<T>(T owner)
         {
-            return new Logger(owner is string name ? name : typeof(T).Name);
+            return new LogWriter(owner is string name ? name : typeof(T).Name);
+        }
+
+        /// <summary>Writes an error line on behalf of an owner.</summary>
+        public static void Error(this string message, object owner)
+        {
+            Logger(owner).Error(message);
         }
 
         public static string LogFilePath
@@ -92,11 +98,11 @@ namespace Trimble.Ems.Cross
         void ErrorException(string message, Exception exception);
     }
 
-    internal class Logger : ILogger
+    internal class LogWriter : ILogger
     {
         private readonly string source;
 
-        public Logger(string source)
+        public LogWriter(string source)
         {
             this.source = source;
         }

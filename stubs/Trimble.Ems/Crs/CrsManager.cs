@@ -46,6 +46,7 @@ namespace Trimble.Ems.Lsi
         private const int FirstCustomizedId = 1000000;
         private readonly object storeLock = new object();
         private List<CrsRecord> customized;
+        private string loadedPath;
 
         internal class ProjectionRecord
         {
@@ -101,8 +102,9 @@ namespace Trimble.Ems.Lsi
         {
             get
             {
-                if (customized == null)
+                if (customized == null || loadedPath != StorePath)
                 {
+                    loadedPath = StorePath;
                     customized = File.Exists(StorePath)
                         ? JsonConvert.DeserializeObject<List<CrsRecord>>(File.ReadAllText(StorePath), JsonSettings) ?? new List<CrsRecord>()
                         : new List<CrsRecord>();

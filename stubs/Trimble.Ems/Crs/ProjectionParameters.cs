@@ -129,10 +129,12 @@ namespace Trimble.Ems.Lsi
             double scale = projection.GetDouble(ProjectionParameters.ScaleFactor, 1.0);
             switch (projection.Type)
             {
+                case ProjectionTypes.Local:
                 case ProjectionTypes.TransverseMercator:
                 case ProjectionTypes.TransverseInverseMercator:
                 case ProjectionTypes.TransverseCylindrical:
                 case ProjectionTypes.TransverseOrthomorphic:
+                    // A local grid is a transverse Mercator about its origin.
                     name = "transverse_mercator";
                     parameters.Add(new ProjectionParameter("scale_factor", scale));
                     break;
@@ -174,7 +176,6 @@ namespace Trimble.Ems.Lsi
                 case ProjectionTypes.cassini_soldner:
                     name = "cassini_soldner";
                     break;
-                case ProjectionTypes.Local:
                 case ProjectionTypes.GNomonic:
                 case ProjectionTypes.EquidistantAzimuthal:
                 case ProjectionTypes.ObliqueEquidistantAzimuthal:
@@ -233,7 +234,7 @@ namespace Trimble.Ems.Lsi
             return ellipsoid.SemiMajorA * Math.Sqrt(1 - e2) / (1 - e2 * s * s);
         }
 
-        /// <summary>Local (tangent plane), gnomonic, equidistant and orthographic azimuthal projections on the Gaussian sphere of the origin.</summary>
+        /// <summary>Gnomonic, equidistant and orthographic azimuthal projections on the Gaussian sphere of the origin.</summary>
         private void AzimuthalForward(double latitude, double longitude, out double north, out double east)
         {
             double phi0 = Value(ProjectionParameters.LatitudeOfOrigin, 0) * Math.PI / 180.0;

@@ -115,6 +115,7 @@ namespace Trimble.Ems.Lsi
 
         private readonly object storeLock = new object();
         private Catalog catalog;
+        private string loadedPath;
         private readonly Dictionary<int, List<GeoFeature>> features = new Dictionary<int, List<GeoFeature>>();
 
         private static string Folder
@@ -136,8 +137,10 @@ namespace Trimble.Ems.Lsi
         {
             get
             {
-                if (catalog == null)
+                if (catalog == null || loadedPath != CatalogPath)
                 {
+                    loadedPath = CatalogPath;
+                    features.Clear();
                     catalog = File.Exists(CatalogPath) ? JsonConvert.DeserializeObject<Catalog>(File.ReadAllText(CatalogPath)) ?? new Catalog() : new Catalog();
                     foreach (var dataSet in catalog.DataSets)
                     {
@@ -342,6 +345,7 @@ namespace Trimble.Ems.Lsi
                 {
                     return ReturnCode.ParamError;
                 }
+                var _ = Store;
                 var touched = new HashSet<int>();
                 foreach (var feature in list)
                 {

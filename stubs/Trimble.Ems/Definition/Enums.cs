@@ -50,6 +50,13 @@ namespace Trimble.Ems.Definition
         }
     }
 
+    /// <summary>Point flags tested against a feature's flags.</summary>
+    public static class PointFlagsEnum
+    {
+        public const FeatureFlag ControlFlag = FeatureFlag.ControlPoint;
+        public const FeatureFlag AngleOnly = (FeatureFlag)(1 << 10);
+    }
+
     public enum DataSetType
     {
         Normal = 0,

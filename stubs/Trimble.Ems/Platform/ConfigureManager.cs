@@ -37,6 +37,7 @@ namespace Trimble.Ems.Lsi
 
         private readonly object storeLock = new object();
         private Dictionary<string, Entry> entries;
+        private string loadedPath;
 
         private static string StorePath
         {
@@ -47,8 +48,9 @@ namespace Trimble.Ems.Lsi
         {
             get
             {
-                if (entries == null)
+                if (entries == null || loadedPath != StorePath)
                 {
+                    loadedPath = StorePath;
                     entries = File.Exists(StorePath)
                         ? JsonConvert.DeserializeObject<Dictionary<string, Entry>>(File.ReadAllText(StorePath)) ?? new Dictionary<string, Entry>()
                         : new Dictionary<string, Entry>();

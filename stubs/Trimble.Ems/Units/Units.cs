@@ -94,6 +94,11 @@ namespace Trimble.Ems.Units
             return Math.Cos(ToRadian(Value));
         }
 
+        public static explicit operator double(Degree degree)
+        {
+            return degree.Value;
+        }
+
         public static explicit operator Radian(Degree degree)
         {
             return new Radian(ToRadian(degree.Value));

@@ -1,7 +1,6 @@
 // Stand-in of the Android host: the soft keyboard service. There is no keyboard on the stand-in
 // device; showing and hiding it do nothing.
 using Android.OS;
-using Android.Views;
 
 namespace Android.Views.InputMethods
 {
