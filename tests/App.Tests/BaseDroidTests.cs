@@ -11,12 +11,17 @@ using Trimble.Ems.Units;
 using Utils.Pcl;
 using Xunit;
 
+// The stand-in device is one per process (one UI thread, one resource table), so tests that use it
+// run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace App.Tests
 {
     /// <summary>
     /// Rules of part 007 that the value fields rest on: angle and unit text, decimal cutting,
     /// naming in a series and the input checks.
     /// </summary>
+    [Collection("Device")]
     public class BaseDroidTests
     {
         [Fact]

@@ -320,7 +320,7 @@ namespace App.Droid.Fragments
                 crs.Transform(MiscMethods.GetCoordinateTypeByReferenceFrame(reading.ReferenceSystemReferenceFrame), ref epoch,
                     reading.Latitude, reading.Longitude, Defaults.IsDefaultValue(reading.Height) ? 0 : reading.Height,
                     Trimble.Ems.Lsi.CoordinateTypes.LLH, ref epochOut,
-                    out coords[0], out coords[1], out coords[2]);
+                    ref coords[0], ref coords[1], ref coords[2]);
                 return new CoordinateZ(coords[0], coords[1], coords[2]);
             }
             else

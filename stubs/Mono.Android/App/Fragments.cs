@@ -288,7 +288,7 @@ namespace Android.App
         private readonly Activity host;
         private readonly FragmentCore parent;
         private readonly List<FragmentCore> added = new List<FragmentCore>();
-        private readonly List<List<Op>> backStack = new List<List<Op>>();
+        private readonly List<List<Operation>> backStack = new List<List<Operation>>();
 
         public FragmentManagerCore(Activity host, FragmentCore parent = null)
         {
@@ -298,7 +298,7 @@ namespace Android.App
 
         public IReadOnlyList<FragmentCore> Fragments { get { return added; } }
 
-        internal enum OpKind
+        internal enum OperationKind
         {
             Add,
             Replace,
@@ -309,9 +309,9 @@ namespace Android.App
             Detach,
         }
 
-        internal sealed class Op
+        internal sealed class Operation
         {
-            public OpKind Kind;
+            public OperationKind Kind;
             public int ContainerId;
             public FragmentCore Fragment;
             public string Tag;
@@ -364,52 +364,52 @@ namespace Android.App
         }
 
         /// <summary>Commits a transaction: it runs on the UI thread's queue, as Android runs it.</summary>
-        public void Commit(List<Op> ops, bool addToBackStack)
+        public void Commit(List<Operation> operations, bool addToBackStack)
         {
-            Device.Post(() => Execute(ops, addToBackStack), 0);
+            Device.Post(() => Execute(operations, addToBackStack), 0);
         }
 
-        public void Execute(List<Op> ops, bool addToBackStack)
+        public void Execute(List<Operation> operations, bool addToBackStack)
         {
-            foreach (Op op in ops)
+            foreach (Operation operation in operations)
             {
-                switch (op.Kind)
+                switch (operation.Kind)
                 {
-                    case OpKind.Replace:
-                        foreach (FragmentCore old in added.Where(f => f.ContainerId == op.ContainerId && f != op.Fragment).ToList())
+                    case OperationKind.Replace:
+                        foreach (FragmentCore old in added.Where(f => f.ContainerId == operation.ContainerId && f != operation.Fragment).ToList())
                         {
-                            op.Removed.Add(old);
+                            operation.Removed.Add(old);
                             Remove(old, addToBackStack);
                         }
-                        Add(op);
+                        Add(operation);
                         break;
-                    case OpKind.Add:
-                        Add(op);
+                    case OperationKind.Add:
+                        Add(operation);
                         break;
-                    case OpKind.Remove:
-                    case OpKind.Detach:
-                        Remove(op.Fragment, addToBackStack);
+                    case OperationKind.Remove:
+                    case OperationKind.Detach:
+                        Remove(operation.Fragment, addToBackStack);
                         break;
-                    case OpKind.Show:
-                        SetHidden(op.Fragment, false);
+                    case OperationKind.Show:
+                        SetHidden(operation.Fragment, false);
                         break;
-                    case OpKind.Hide:
-                        SetHidden(op.Fragment, true);
+                    case OperationKind.Hide:
+                        SetHidden(operation.Fragment, true);
                         break;
-                    case OpKind.Attach:
-                        Add(op);
+                    case OperationKind.Attach:
+                        Add(operation);
                         break;
                 }
             }
             if (addToBackStack)
             {
-                backStack.Add(ops);
+                backStack.Add(operations);
             }
         }
 
-        private void Add(Op op)
+        private void Add(Operation operation)
         {
-            FragmentCore fragment = op.Fragment;
+            FragmentCore fragment = operation.Fragment;
             if (added.Contains(fragment))
             {
                 return;
@@ -417,13 +417,13 @@ namespace Android.App
             fragment.Host = host;
             fragment.Manager = this;
             fragment.IsRemoving = false;
-            if (op.ContainerId != 0 || fragment.ContainerId == 0)
+            if (operation.ContainerId != 0 || fragment.ContainerId == 0)
             {
-                fragment.ContainerId = op.ContainerId;
+                fragment.ContainerId = operation.ContainerId;
             }
-            if (op.Tag != null)
+            if (operation.Tag != null)
             {
-                fragment.TagName = op.Tag;
+                fragment.TagName = operation.Tag;
             }
             added.Add(fragment);
             fragment.MoveTo(HostState);
@@ -465,32 +465,32 @@ namespace Android.App
             {
                 return false;
             }
-            List<Op> ops = backStack[backStack.Count - 1];
+            List<Operation> operations = backStack[backStack.Count - 1];
             backStack.RemoveAt(backStack.Count - 1);
-            foreach (Op op in Enumerable.Reverse(ops))
+            foreach (Operation operation in Enumerable.Reverse(operations))
             {
-                switch (op.Kind)
+                switch (operation.Kind)
                 {
-                    case OpKind.Add:
-                    case OpKind.Attach:
-                        Remove(op.Fragment, false);
+                    case OperationKind.Add:
+                    case OperationKind.Attach:
+                        Remove(operation.Fragment, false);
                         break;
-                    case OpKind.Replace:
-                        Remove(op.Fragment, false);
-                        foreach (FragmentCore old in op.Removed)
+                    case OperationKind.Replace:
+                        Remove(operation.Fragment, false);
+                        foreach (FragmentCore old in operation.Removed)
                         {
-                            Add(new Op { Kind = OpKind.Add, ContainerId = old.ContainerId, Fragment = old });
+                            Add(new Operation { Kind = OperationKind.Add, ContainerId = old.ContainerId, Fragment = old });
                         }
                         break;
-                    case OpKind.Remove:
-                    case OpKind.Detach:
-                        Add(new Op { Kind = OpKind.Add, ContainerId = op.Fragment.ContainerId, Fragment = op.Fragment });
+                    case OperationKind.Remove:
+                    case OperationKind.Detach:
+                        Add(new Operation { Kind = OperationKind.Add, ContainerId = operation.Fragment.ContainerId, Fragment = operation.Fragment });
                         break;
-                    case OpKind.Show:
-                        SetHidden(op.Fragment, true);
+                    case OperationKind.Show:
+                        SetHidden(operation.Fragment, true);
                         break;
-                    case OpKind.Hide:
-                        SetHidden(op.Fragment, false);
+                    case OperationKind.Hide:
+                        SetHidden(operation.Fragment, false);
                         break;
                 }
             }
@@ -590,7 +590,7 @@ namespace Android.App
     public class FragmentTransaction : Java.Lang.Object
     {
         private readonly FragmentManagerCore core;
-        private readonly List<FragmentManagerCore.Op> ops = new List<FragmentManagerCore.Op>();
+        private readonly List<FragmentManagerCore.Operation> operations = new List<FragmentManagerCore.Operation>();
         private bool addToBackStack;
 
         internal FragmentTransaction(FragmentManagerCore core)
@@ -598,50 +598,50 @@ namespace Android.App
             this.core = core;
         }
 
-        private FragmentTransaction Op(FragmentManagerCore.OpKind kind, int containerId, FragmentCore fragment, string tag)
+        private FragmentTransaction AddOperation(FragmentManagerCore.OperationKind kind, int containerId, FragmentCore fragment, string tag)
         {
-            ops.Add(new FragmentManagerCore.Op { Kind = kind, ContainerId = containerId, Fragment = fragment, Tag = tag });
+            operations.Add(new FragmentManagerCore.Operation { Kind = kind, ContainerId = containerId, Fragment = fragment, Tag = tag });
             return this;
         }
 
         public FragmentTransaction Add(int containerViewId, Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Add, containerViewId, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Add, containerViewId, fragment, null);
         }
 
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag)
         {
-            return Op(FragmentManagerCore.OpKind.Add, containerViewId, fragment, tag);
+            return AddOperation(FragmentManagerCore.OperationKind.Add, containerViewId, fragment, tag);
         }
 
         public FragmentTransaction Add(Fragment fragment, string tag)
         {
-            return Op(FragmentManagerCore.OpKind.Add, 0, fragment, tag);
+            return AddOperation(FragmentManagerCore.OperationKind.Add, 0, fragment, tag);
         }
 
         public FragmentTransaction Replace(int containerViewId, Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Replace, containerViewId, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Replace, containerViewId, fragment, null);
         }
 
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)
         {
-            return Op(FragmentManagerCore.OpKind.Replace, containerViewId, fragment, tag);
+            return AddOperation(FragmentManagerCore.OperationKind.Replace, containerViewId, fragment, tag);
         }
 
         public FragmentTransaction Remove(Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Remove, 0, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Remove, 0, fragment, null);
         }
 
         public FragmentTransaction Show(Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Show, 0, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Show, 0, fragment, null);
         }
 
         public FragmentTransaction Hide(Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Hide, 0, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Hide, 0, fragment, null);
         }
 
         public FragmentTransaction AddToBackStack(string name)
@@ -662,7 +662,7 @@ namespace Android.App
 
         public int Commit()
         {
-            core.Commit(ops, addToBackStack);
+            core.Commit(operations, addToBackStack);
             return 0;
         }
 

@@ -12,7 +12,7 @@ namespace Android.Support.V4.App
     public abstract class FragmentPagerAdapter : Android.Support.V4.View.PagerAdapter
     {
         private readonly FragmentManager manager;
-        private readonly List<FragmentManagerCore.Op> pending = new List<FragmentManagerCore.Op>();
+        private readonly List<FragmentManagerCore.Operation> pending = new List<FragmentManagerCore.Operation>();
 
         protected FragmentPagerAdapter(FragmentManager fm)
         {
@@ -43,7 +43,7 @@ namespace Android.Support.V4.App
             {
                 fragment = GetItem(position);
             }
-            pending.Add(new FragmentManagerCore.Op { Kind = FragmentManagerCore.OpKind.Add, ContainerId = container.Id, Fragment = fragment, Tag = tag });
+            pending.Add(new FragmentManagerCore.Operation { Kind = FragmentManagerCore.OperationKind.Add, ContainerId = container.Id, Fragment = fragment, Tag = tag });
             return fragment;
         }
 
@@ -54,7 +54,7 @@ namespace Android.Support.V4.App
 
         public virtual void DestroyItem(Android.Views.View container, int position, Java.Lang.Object @object)
         {
-            pending.Add(new FragmentManagerCore.Op { Kind = FragmentManagerCore.OpKind.Detach, Fragment = (Fragment)@object });
+            pending.Add(new FragmentManagerCore.Operation { Kind = FragmentManagerCore.OperationKind.Detach, Fragment = (Fragment)@object });
         }
 
         public override bool IsViewFromObject(Android.Views.View view, Java.Lang.Object @object)
@@ -68,9 +68,9 @@ namespace Android.Support.V4.App
             {
                 return;
             }
-            List<FragmentManagerCore.Op> ops = new List<FragmentManagerCore.Op>(pending);
+            List<FragmentManagerCore.Operation> operations = new List<FragmentManagerCore.Operation>(pending);
             pending.Clear();
-            manager.Core.Execute(ops, false);
+            manager.Core.Execute(operations, false);
         }
     }
 }

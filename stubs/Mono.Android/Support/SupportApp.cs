@@ -119,7 +119,7 @@ namespace Android.Support.V4.App
     public class FragmentTransaction : Java.Lang.Object
     {
         private readonly FragmentManagerCore core;
-        private readonly List<FragmentManagerCore.Op> ops = new List<FragmentManagerCore.Op>();
+        private readonly List<FragmentManagerCore.Operation> operations = new List<FragmentManagerCore.Operation>();
         private bool addToBackStack;
 
         internal FragmentTransaction(FragmentManagerCore core)
@@ -127,60 +127,60 @@ namespace Android.Support.V4.App
             this.core = core;
         }
 
-        private FragmentTransaction Op(FragmentManagerCore.OpKind kind, int containerId, FragmentCore fragment, string tag)
+        private FragmentTransaction AddOperation(FragmentManagerCore.OperationKind kind, int containerId, FragmentCore fragment, string tag)
         {
-            ops.Add(new FragmentManagerCore.Op { Kind = kind, ContainerId = containerId, Fragment = fragment, Tag = tag });
+            operations.Add(new FragmentManagerCore.Operation { Kind = kind, ContainerId = containerId, Fragment = fragment, Tag = tag });
             return this;
         }
 
         public FragmentTransaction Add(int containerViewId, Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Add, containerViewId, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Add, containerViewId, fragment, null);
         }
 
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag)
         {
-            return Op(FragmentManagerCore.OpKind.Add, containerViewId, fragment, tag);
+            return AddOperation(FragmentManagerCore.OperationKind.Add, containerViewId, fragment, tag);
         }
 
         public FragmentTransaction Add(Fragment fragment, string tag)
         {
-            return Op(FragmentManagerCore.OpKind.Add, 0, fragment, tag);
+            return AddOperation(FragmentManagerCore.OperationKind.Add, 0, fragment, tag);
         }
 
         public FragmentTransaction Replace(int containerViewId, Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Replace, containerViewId, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Replace, containerViewId, fragment, null);
         }
 
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)
         {
-            return Op(FragmentManagerCore.OpKind.Replace, containerViewId, fragment, tag);
+            return AddOperation(FragmentManagerCore.OperationKind.Replace, containerViewId, fragment, tag);
         }
 
         public FragmentTransaction Remove(Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Remove, 0, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Remove, 0, fragment, null);
         }
 
         public FragmentTransaction Show(Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Show, 0, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Show, 0, fragment, null);
         }
 
         public FragmentTransaction Hide(Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Hide, 0, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Hide, 0, fragment, null);
         }
 
         public FragmentTransaction Attach(Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Attach, fragment.ContainerId, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Attach, fragment.ContainerId, fragment, null);
         }
 
         public FragmentTransaction Detach(Fragment fragment)
         {
-            return Op(FragmentManagerCore.OpKind.Detach, 0, fragment, null);
+            return AddOperation(FragmentManagerCore.OperationKind.Detach, 0, fragment, null);
         }
 
         public FragmentTransaction AddToBackStack(string name)
@@ -191,7 +191,7 @@ namespace Android.Support.V4.App
 
         public int Commit()
         {
-            core.Commit(ops, addToBackStack);
+            core.Commit(operations, addToBackStack);
             return 0;
         }
 
@@ -202,7 +202,7 @@ namespace Android.Support.V4.App
 
         public void CommitNow()
         {
-            core.Execute(ops, addToBackStack);
+            core.Execute(operations, addToBackStack);
         }
     }
 

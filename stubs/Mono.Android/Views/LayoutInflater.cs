@@ -17,14 +17,14 @@ namespace Android.Views
     {
         private static readonly Dictionary<string, Type> viewTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
 
+        private static readonly Dictionary<int, XElement> layouts = new Dictionary<int, XElement>();
+
         private readonly Context context;
 
-        public LayoutInflater(Context context)
+        private LayoutInflater(Context context)
         {
             this.context = context;
         }
-
-        public Context Context { get { return context; } }
 
         public static LayoutInflater From(Context context)
         {
@@ -38,7 +38,7 @@ namespace Android.Views
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            XElement element = XDocument.Load(Device.LayoutFile(resource)).Root;
+            XElement element = Layout(resource);
             if (element.Name.LocalName == "merge")
             {
                 AddChildren(element, root);
@@ -51,6 +51,21 @@ namespace Android.Views
                 return root;
             }
             return view;
+        }
+
+        /// <summary>The root element of a layout file, read once.</summary>
+        private static XElement Layout(int resource)
+        {
+            lock (layouts)
+            {
+                XElement root;
+                if (!layouts.TryGetValue(resource, out root))
+                {
+                    root = XDocument.Load(Device.LayoutFile(resource)).Root;
+                    layouts[resource] = root;
+                }
+                return root;
+            }
         }
 
         private View CreateView(XElement element, ViewGroup parent)

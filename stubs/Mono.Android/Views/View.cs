@@ -64,10 +64,11 @@ namespace Android.Views
 
         public bool Enabled { get; set; } = true;
 
-        /// <summary>Whether a tap stops at this view: set by the app, else true for a button or a view with a click handler.</summary>
+        /// <summary>Whether a tap stops at this view: set by the app, else true for a button, an image button, an
+        /// edit text, a spinner or a view with a click handler.</summary>
         public bool Clickable
         {
-            get { return clickable ?? (this is Android.Widget.Button || Click != null); }
+            get { return clickable ?? (this is Android.Widget.Button || this is Android.Widget.ImageButton || this is Android.Widget.EditText || this is Android.Widget.Spinner || Click != null); }
             set { clickable = value; }
         }
 

@@ -88,6 +88,10 @@ namespace Android.Views
             {
                 if (target.Clickable)
                 {
+                    if (target.Enabled && target is EditText)
+                    {
+                        target.RequestFocus();
+                    }
                     return target.Enabled && target.PerformClick();
                 }
             }
@@ -119,25 +123,45 @@ namespace Android.Views
             return false;
         }
 
-        /// <summary>Types text into the view: it takes the focus, its text is replaced by the typed characters its key listener accepts, and the cursor goes to the end.</summary>
+        /// <summary>Types text into the view as a user on the keyboard: the view takes the focus, the cursor goes to
+        /// the end and the text before it is deleted key by key, then each character that the key listener
+        /// accepts is typed at the cursor. The view's own checks see every key, so a unit symbol it keeps stays.</summary>
         public static void Type(View view, string text)
         {
             TextView textView = (TextView)view;
-            if (textView.KeyListener is DigitsKeyListener digits)
-            {
-                text = new string(Array.FindAll(text.ToCharArray(), c => digits.Accepted.IndexOf(c) >= 0));
-            }
             textView.RequestFocus();
-            textView.Text = text;
-            if (textView is EditText editText)
+            if (!(textView is EditText))
             {
-                editText.SetSelection(editText.Text.Length);
+                textView.Text = text;
+                return;
+            }
+            textView.SetSelectionInternal(textView.Text.Length, textView.Text.Length);
+            while (textView.SelectionStart > 0)
+            {
+                int length = textView.Text.Length;
+                textView.Edit(textView.SelectionStart - 1, textView.SelectionStart, string.Empty);
+                if (textView.Text.Length >= length)
+                {
+                    break;
+                }
+            }
+            foreach (char c in text)
+            {
+                if (textView.KeyListener is DigitsKeyListener digits && digits.Accepted.IndexOf(c) < 0)
+                {
+                    continue;
+                }
+                textView.Edit(textView.SelectionStart, textView.SelectionStart, c.ToString());
             }
         }
 
-        /// <summary>Picks row INDEX: the spinner's selection, or an item click on a list or grid row.</summary>
+        /// <summary>Picks row INDEX: the spinner's selection, or an item click on a list or grid row; a disabled view takes no pick.</summary>
         public static void Pick(View view, int index)
         {
+            if (!view.Enabled)
+            {
+                return;
+            }
             if (view is Spinner spinner)
             {
                 spinner.SetSelection(index);
@@ -157,6 +181,10 @@ namespace Android.Views
         /// <summary>Long-taps row INDEX of a list or grid.</summary>
         public static void LongPick(View view, int index)
         {
+            if (!view.Enabled)
+            {
+                return;
+            }
             AdapterView adapterView = (AdapterView)view;
             List<View> rows = adapterView.Rows();
             adapterView.PerformItemLongClick(rows[index], index, adapterView.RawAdapter.GetItemId(index));

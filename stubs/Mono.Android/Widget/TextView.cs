@@ -81,6 +81,37 @@ namespace Android.Widget
             AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new Java.Lang.String(value)));
         }
 
+        /// <summary>An edit from the keyboard: the text from start to end is replaced by insert (cut by the
+        /// length filters), the before/on/after text-changed calls and events get the edit's place, and the
+        /// cursor goes after the inserted text.</summary>
+        internal void Edit(int start, int end, string insert)
+        {
+            if (Filters != null)
+            {
+                foreach (IInputFilter filter in Filters)
+                {
+                    if (filter is InputFilterLengthFilter lengthFilter)
+                    {
+                        int room = lengthFilter.Max - (text.Length - (end - start));
+                        insert = insert.Substring(0, System.Math.Max(0, System.Math.Min(room, insert.Length)));
+                    }
+                }
+            }
+            if (insert.Length == 0 && start == end)
+            {
+                return;
+            }
+            string old = text;
+            BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(new Java.Lang.String(old)));
+            text = old.Substring(0, start) + insert + old.Substring(end);
+            selectionStart = start + insert.Length;
+            OnSelectionChanged(selectionStart, selectionStart);
+            ICharSequence sequence = new Java.Lang.String(text);
+            OnTextChanged(sequence, start, end - start, insert.Length);
+            TextChanged?.Invoke(this, new TextChangedEventArgs(sequence));
+            AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new Java.Lang.String(text)));
+        }
+
         protected virtual void OnTextChanged(ICharSequence text, int start, int lengthBefore, int lengthAfter)
         {
         }

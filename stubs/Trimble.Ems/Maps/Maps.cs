@@ -7,6 +7,7 @@ using Android.Content;
 using Android.Util;
 using Android.Views;
 using Trimble.Ems.Base;
+using Trimble.Ems.Cross.Types;
 using Trimble.Ems.Geometries;
 using Trimble.Ems.Lsi;
 using Trimble.Ems.Maps.DataSource;
@@ -84,6 +85,9 @@ namespace Trimble.Ems.Maps
 
     public class MapControl : View
     {
+        private IPositionManager positionManager;
+        private Map map;
+
         public MapControl(Context context)
             : base(context)
         {
@@ -96,7 +100,21 @@ namespace Trimble.Ems.Maps
             CurrentTool = new PanSelectTool();
         }
 
-        public Map Map { get; set; }
+        /// <summary>The map shown; setting it starts following the positions the position manager reports.</summary>
+        public Map Map
+        {
+            get { return map; }
+            set
+            {
+                map = value;
+                if (positionManager == null)
+                {
+                    positionManager = PlatBase.GetManager<IPositionManager>();
+                    positionManager.PositionChanged += PositionManager_PositionChanged;
+                }
+            }
+        }
+
         /// <summary>Centre of the view: latitude in X, longitude in Y.</summary>
         public Coordinate Center { get; set; }
         public float ZoomLevel { get; set; } = 15;
@@ -130,8 +148,25 @@ namespace Trimble.Ems.Maps
             Invalidate();
         }
 
+        private void PositionManager_PositionChanged(object sender, EventArgs<IGnssPositionReading> e)
+        {
+            var reading = e.Value;
+            var shown = rtxTrans == null ? null : rtxTrans(reading);
+            Position = new CoordinateZ(shown == null ? reading.Latitude : shown.X, shown == null ? reading.Longitude : shown.Y, shown == null ? reading.Height : shown.Z,
+                Definition.CoordinateType.Geographic, reading.Latitude, reading.Longitude, reading.Height);
+            if (AutoScroll)
+            {
+                Center = Position;
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
+            if (positionManager != null)
+            {
+                positionManager.PositionChanged -= PositionManager_PositionChanged;
+                positionManager = null;
+            }
             IsDisposed = true;
             base.Dispose(disposing);
         }
