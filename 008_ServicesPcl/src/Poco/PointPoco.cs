@@ -6,7 +6,6 @@ namespace Services.Pcl.Poco
     using global::Services.Pcl.Utils;
 
     using Trimble.Ems.Definition;
-    using Trimble.Ems.Lsi;
 
     using global::Utils.Pcl;
 

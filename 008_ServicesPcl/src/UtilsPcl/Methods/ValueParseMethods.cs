@@ -22,7 +22,7 @@ namespace Utils.Pcl.Methods
             {
                 return false;
             }
-            return double.TryParse(value.Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
+            return double.TryParse(value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out result);
         }
 
         public static int IntParse(this string value)
