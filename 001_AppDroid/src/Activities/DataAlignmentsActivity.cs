@@ -14,6 +14,7 @@ using Newtonsoft.Json;
 using Services.Pcl.Poco;
 using Services.Pcl.Roads;
 using System;
+using Trimble.Ems.Cross;
 using System.Collections.Generic;
 using System.Text;
 

@@ -12,6 +12,7 @@ using Base.Droid.Utils;
 using Newtonsoft.Json;
 using Services.Pcl.Poco;
 using System;
+using Trimble.Ems.Cross;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

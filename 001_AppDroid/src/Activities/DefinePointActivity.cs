@@ -183,7 +183,7 @@ namespace App.Droid.Activities
                     // Only the Controlled bit is read here; on save Flags is overwritten with
                     // Controlled or None, so any other bits the point carried are not kept.
                     this.ctrlPoint.Checked = ((FeatureFlag)defineParam.point.Flags).HasFlag(FeatureFlag.Controlled);
-                    if (defineParam.point.CoordinateType == Trimble.Ems.Definition.CoordinateType.Latlon)
+                    if (defineParam.point.CoordinateType == Trimble.Ems.Definition.CoordinateType.LatLon)
                     {
                         SelectedCoorTypeItem = Resources.GetString(Resource.String.atom_common_lat__lon__height);
                         // Stored values are written with the invariant culture so the decimal

@@ -25,7 +25,7 @@ namespace App.Droid.Activities
 
         protected override void SetContentView()
         {
-            SetContentView(Resource.Layout.export_manage_activity);
+            SetContentView(Resource.Layout.import_manage);
         }
 
         protected override void OnResume()
@@ -51,7 +51,7 @@ namespace App.Droid.Activities
 
         protected override void FindViews()
         {
-            list = BaseViewMethods.FindViewById<ListView>(viewList, this, Resource.Id.export_manage_list);
+            list = BaseViewMethods.FindViewById<ListView>(viewList, this, Resource.Id.import_manage_list);
         }
 
         protected override void InitFields()

@@ -35,8 +35,6 @@ namespace App.Droid.Activities
         private Button startExport;
         private ImageView exportExpand;
         private ImportExportFileListView fileList;
-        private TableRow fileTypeRow;
-        private TableRow templateRow;
         private JobPoco jobPoco;
         private ProgressDialogView progress;
         private ExportSurveyDataParam param;
@@ -50,7 +48,7 @@ namespace App.Droid.Activities
 
         protected override void SetContentView()
         {
-            SetContentView(Resource.Layout.export_point_activity);
+            SetContentView(Resource.Layout.export_jxl);
         }
 
         protected override void OnResume()
@@ -85,12 +83,10 @@ namespace App.Droid.Activities
 
         protected override void FindViews()
         {
-            fileName = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.export_point_file_name_value);
-            startExport = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.export_point_start_export);
-            exportExpand = BaseViewMethods.FindViewById<ImageView>(viewList, this, Resource.Id.export_point_export_expand);
-            fileList = BaseViewMethods.FindViewById<ImportExportFileListView>(viewList, this, Resource.Id.export_point_file_list);
-            fileTypeRow = BaseViewMethods.FindViewById<TableRow>(viewList, this, Resource.Id.export_point_file_type_row);
-            templateRow = BaseViewMethods.FindViewById<TableRow>(viewList, this, Resource.Id.export_point_template_row);
+            fileName = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.exportFileNameInput);
+            startExport = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.exportFileExportBtn);
+            exportExpand = BaseViewMethods.FindViewById<ImageView>(viewList, this, Resource.Id.exportFileExpand);
+            fileList = BaseViewMethods.FindViewById<ImportExportFileListView>(viewList, this, Resource.Id.exportFileList);
         }
 
         protected override void InitFields()
@@ -118,8 +114,6 @@ namespace App.Droid.Activities
         {
             try
             {
-                fileTypeRow.Visibility = BaseViewMethods.GetVisblility(!IsHideFileTypeAndTemplate(param.exportPointType));
-                templateRow.Visibility = BaseViewMethods.GetVisblility(!IsHideFileTypeAndTemplate(param.exportPointType));
                 fileList.ImportExportType = ImportExport.Export;
                 fileList.ListFiles(fileExt);
                 jobPoco = PlateauService.jobService.GetActiveJob();

@@ -46,7 +46,7 @@ namespace App.Droid.Activities
 
         protected override void SetContentView()
         {
-            SetContentView(Resource.Layout.import_dxf_activity);
+            SetContentView(Resource.Layout.ImportCoordinateSystemView);
         }
 
         protected override void OnResume()
@@ -81,10 +81,10 @@ namespace App.Droid.Activities
 
         protected override void FindViews()
         {
-            layerName = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.import_dxf_name_value);
-            startImport = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.import_dxf_start_import);
-            importExpand = BaseViewMethods.FindViewById<ImageView>(viewList, this, Resource.Id.import_dxf_import_expand);
-            fileList = BaseViewMethods.FindViewById<ImportExportFileListView>(viewList, this, Resource.Id.import_dxf_file_list);
+            layerName = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.label_name_edit_text);
+            startImport = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.start_import);
+            importExpand = BaseViewMethods.FindViewById<ImageView>(viewList, this, Resource.Id.import_expand);
+            fileList = BaseViewMethods.FindViewById<ImportExportFileListView>(viewList, this, Resource.Id.import_file_list_view);
         }
 
         protected override void InitFields()

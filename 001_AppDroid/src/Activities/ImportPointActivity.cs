@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content.PM;
+using Android.Views;
 using Android.Widget;
 using App.Droid.CustomViews;
 using App.Droid.Methods;
@@ -25,6 +26,7 @@ namespace App.Droid.Activities
     [Activity(Label = "ImportPointActivity", Icon = "@drawable/ic_action_atom", ScreenOrientation = ScreenOrientation.Portrait, ConfigurationChanges = ConfigChanges.Locale | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.LayoutDirection)]
     public class ImportPointActivity : AtomBaseActivity
     {
+        private EditText name;
         private Button startImport;
         private ImageView importExpand;
         private ImportExportFileListView fileList;
@@ -33,7 +35,7 @@ namespace App.Droid.Activities
 
         protected override void SetContentView()
         {
-            SetContentView(Resource.Layout.import_point_activity);
+            SetContentView(Resource.Layout.ImportCoordinateSystemView);
         }
 
         protected override void OnResume()
@@ -68,9 +70,10 @@ namespace App.Droid.Activities
 
         protected override void FindViews()
         {
-            startImport = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.import_point_start_import);
-            importExpand = BaseViewMethods.FindViewById<ImageView>(viewList, this, Resource.Id.import_point_import_expand);
-            fileList = BaseViewMethods.FindViewById<ImportExportFileListView>(viewList, this, Resource.Id.import_point_file_list);
+            name = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.label_name_edit_text);
+            startImport = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.start_import);
+            importExpand = BaseViewMethods.FindViewById<ImageView>(viewList, this, Resource.Id.import_expand);
+            fileList = BaseViewMethods.FindViewById<ImportExportFileListView>(viewList, this, Resource.Id.import_file_list_view);
         }
 
         protected override void InitFields()
@@ -83,6 +86,8 @@ namespace App.Droid.Activities
             try
             {
                 jobPoco = PlateauService.jobService.GetActiveJob();
+                // The points keep the names in the file, so no name is asked for.
+                name.Visibility = ViewStates.Gone;
                 fileList.ImportExportType = ImportExport.Import;
                 fileList.ListFiles(FileExt.csv);
             }

@@ -29,7 +29,7 @@ namespace App.Droid.Activities
 
         protected override void SetContentView()
         {
-            SetContentView(Resource.Layout.import_rxl_activity);
+            SetContentView(Resource.Layout.ImportCoordinateSystemView);
         }
 
         protected override void OnResume()
@@ -64,10 +64,10 @@ namespace App.Droid.Activities
 
         protected override void FindViews()
         {
-            roadName = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.import_rxl_name_value);
-            startImport = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.import_rxl_start_import);
-            importExpand = BaseViewMethods.FindViewById<ImageView>(viewList, this, Resource.Id.import_rxl_import_expand);
-            fileList = BaseViewMethods.FindViewById<ImportExportFileListView>(viewList, this, Resource.Id.import_rxl_file_list);
+            roadName = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.label_name_edit_text);
+            startImport = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.start_import);
+            importExpand = BaseViewMethods.FindViewById<ImageView>(viewList, this, Resource.Id.import_expand);
+            fileList = BaseViewMethods.FindViewById<ImportExportFileListView>(viewList, this, Resource.Id.import_file_list_view);
         }
 
         protected override void InitFields()

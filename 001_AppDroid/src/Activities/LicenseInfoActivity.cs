@@ -13,20 +13,20 @@ using Trimble.Ems.Cross;
 namespace App.Droid.Activities
 {
     /// <summary>
-    /// About > Licence when licensed: the licence key and its activation and expiration dates,
-    /// read-only. New licence opens the licence screen to enter another key.
+    /// About > Licence when licensed: the licence key, read-only, and the licence period, on the
+    /// licence screen's layout. The activation button opens the licence screen to enter another
+    /// key.
     /// </summary>
     [Activity(Label = "LicenseInfoActivity", Icon = "@drawable/ic_action_atom", ScreenOrientation = ScreenOrientation.Portrait, ConfigurationChanges = ConfigChanges.Locale | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.LayoutDirection)]
     public class LicenseInfoActivity : AtomBaseActivity
     {
-        private TextView license;
-        private TextView activationDate;
-        private TextView expirationDate;
+        private EditText licenseKey;
         private Button newLicense;
+        private TextView licensePeriod;
 
         protected override void SetContentView()
         {
-            SetContentView(Resource.Layout.license_information);
+            SetContentView(Resource.Layout.License);
         }
 
         protected override void OnResume()
@@ -52,10 +52,9 @@ namespace App.Droid.Activities
 
         protected override void FindViews()
         {
-            license = BaseViewMethods.FindViewById<TextView>(viewList, this, Resource.Id.license_information_license);
-            activationDate = BaseViewMethods.FindViewById<TextView>(viewList, this, Resource.Id.license_activation_date);
-            expirationDate = BaseViewMethods.FindViewById<TextView>(viewList, this, Resource.Id.license_expiration_date);
-            newLicense = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.license_information_new_license);
+            licenseKey = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.license_simpleLogin_licenseKey);
+            newLicense = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.license_simpleLogin_button);
+            licensePeriod = BaseViewMethods.FindViewById<TextView>(viewList, this, Resource.Id.license_help_button);
         }
 
         protected override void InitFields()
@@ -67,9 +66,10 @@ namespace App.Droid.Activities
             try
             {
                 LicenseManager licenseManager = LicenseManager.Instance();
-                license.Text = licenseManager.POPN;
-                activationDate.Text = licenseManager.ActivationDate.ToLocalTime().ToString("d", CultureInfo.CurrentCulture);
-                expirationDate.Text = licenseManager.ExpirationDate.ToLocalTime().ToString("d", CultureInfo.CurrentCulture);
+                licenseKey.Text = licenseManager.POPN;
+                licenseKey.Enabled = false;
+                licensePeriod.Text = licenseManager.ActivationDate.ToLocalTime().ToString("d", CultureInfo.CurrentCulture)
+                    + " - " + licenseManager.ExpirationDate.ToLocalTime().ToString("d", CultureInfo.CurrentCulture);
             }
             catch (Exception ex)
             {

@@ -22,6 +22,7 @@ using Trimble.Ems.Cross;
 using Services.Pcl;
 using Services.Pcl.Poco;
 using Services.Pcl.Utils;
+using Utils.Pcl.Common;
 using App.Droid.License;
 using App.Droid.Methods;
 using App.Droid.Utils;

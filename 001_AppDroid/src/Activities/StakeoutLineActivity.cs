@@ -21,6 +21,7 @@ using System.Threading;
 using Trimble.Ems.Base;
 using Trimble.Ems.Bsi.Sensors;
 using Trimble.Ems.Cross;
+using static Trimble.Ems.Cross.Log;
 using Trimble.Ems.Definition;
 using Trimble.Ems.Lsi;
 using Trimble.Ems.Units;

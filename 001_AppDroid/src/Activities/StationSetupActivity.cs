@@ -421,7 +421,7 @@ namespace App.Droid.Activities
                 pointResection.OffsetUp = result.elevationStdErr;
                 pointResection.HAPrecision = result.F1OrientationStdErr;
                 pointResection.SourceType = FeatureSourceType.ComputedFeature;
-                pointResection.Flags = FeatureFlag.NONE;
+                pointResection.Flags = FeatureFlag.None;
                 pointResection.DataSetId = PlateauService.dataService.GetDatasetIdBySourceType(pointResection.SourceType, jobPoco.DataSetList);
                 pointResection.CoordinateType = CoordinateType.Grid;
                 pointResection.UpdateTime = DateTime.UtcNow;

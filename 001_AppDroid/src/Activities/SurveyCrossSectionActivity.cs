@@ -18,6 +18,7 @@ using Services.Pcl.Poco;
 using App.Droid.Utils;
 using System.Collections.Generic;
 using Trimble.Ems.Cross;
+using Logger = Trimble.Ems.Cross.Log;
 
 namespace App.Droid.Activities
 {

@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Trimble.Ems.Bsi.Core;
 using Trimble.Ems.Cross;
+using static Trimble.Ems.Cross.Log;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -13,6 +13,7 @@ using System.Linq;
 using Trimble.Ems.Definition;
 using App.Droid.Utils;
 using Utils.Pcl;
+using Utils.Pcl.Methods;
 using Services.Pcl.Utils;
 using Newtonsoft.Json;
 using Trimble.Ems.Cross;

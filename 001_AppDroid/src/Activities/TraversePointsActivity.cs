@@ -21,6 +21,7 @@ using System.Linq;
 using Services.Pcl.Utils;
 using Android.Views.InputMethods;
 using Trimble.Ems.Cross;
+using Logger = Trimble.Ems.Cross.Log;
 
 namespace App.Droid.Activities
 {

@@ -1,7 +1,6 @@
 using System;
 using Android.Views;
 using Android.Widget;
-using Base.Droid.Methods;
 
 namespace App.Droid.Fragments
 {
@@ -46,16 +45,33 @@ namespace App.Droid.Fragments
             IsCameraStarted = false;
         }
 
+        /// <summary>
+        /// The camera view itself does nothing here, so only its three buttons are built, with the
+        /// ids of the camera screen.
+        /// </summary>
         protected override View Inflat(ViewGroup container)
         {
-            return inflater.Inflate(Resource.Layout.camera_fragment, container, false);
+            LinearLayout layout = new LinearLayout(context);
+            ok = NewButton(layout, Resource.Id.camera_view_ok, context.GetString(Resource.String.measure));
+            cancel = NewButton(layout, Resource.Id.camera_view_cancel, context.GetString(Resource.String.cancel));
+            calibrate = NewButton(layout, Resource.Id.camera_view_calibrate, "Calibrate");
+            return layout;
+        }
+
+        private Button NewButton(LinearLayout layout, int id, string text)
+        {
+            Button button = new Button(context);
+            button.Id = id;
+            button.Text = text;
+            layout.AddView(button);
+            return button;
         }
 
         protected override void FindViews()
         {
-            ok = BaseViewMethods.FindViewById<Button>(viewList, view, Resource.Id.camera_view_ok);
-            cancel = BaseViewMethods.FindViewById<Button>(viewList, view, Resource.Id.camera_view_cancel);
-            calibrate = BaseViewMethods.FindViewById<Button>(viewList, view, Resource.Id.camera_view_calibrate);
+            viewList.Add(ok);
+            viewList.Add(cancel);
+            viewList.Add(calibrate);
         }
 
         protected override void InitFields()

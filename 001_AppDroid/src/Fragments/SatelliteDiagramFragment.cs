@@ -33,16 +33,16 @@ namespace App.Droid.Fragments
         }
 
         /// <summary>
-        /// The rows are drawn by ListViewSatelliteDiagramAdapter.
+        /// The diagram shows in the list layout of the list tab; ListViewSatelliteDiagramAdapter draws the rows.
         /// </summary>
         protected override View Inflat(ViewGroup container)
         {
-            return inflater.Inflate(Resource.Layout.satellite_diagram, container, false);
+            return inflater.Inflate(Resource.Layout.SatelliteList, container, false);
         }
 
         protected override void FindViews()
         {
-            satelliteDiagram = BaseViewMethods.FindViewById<ListView>(viewList, view, Resource.Id.satellite_diagram);
+            satelliteDiagram = BaseViewMethods.FindViewById<ListView>(viewList, view, Resource.Id.satelliteList);
             satelliteDiagramAdapter = new ListViewSatelliteDiagramAdapter(context, SatelliteDatas);
             satelliteDiagram.Adapter = satelliteDiagramAdapter;
         }

@@ -29,17 +29,17 @@ namespace App.Droid.Methods
         {
             switch (type)
             {
-                case DistanceType.METERS:
+                case DistanceType.Meters:
                     {
                         return rscs.GetString(Resource.String.res_unit_length_meter);
                     }
 
-                case DistanceType.FOOT:
+                case DistanceType.Foot:
                     {
                         return rscs.GetString(Resource.String.res_unit_length_foot);
                     }
 
-                case DistanceType.US_FOOT:
+                case DistanceType.USFoot:
                     {
                         return rscs.GetString(Resource.String.res_unit_length_usfoot);
                     }
@@ -127,7 +127,7 @@ namespace App.Droid.Methods
                         return rscs.GetString(Resource.String.res_unit_temperature_c);
                     }
 
-                case TemperatureType.FAHRENHEIT:
+                case TemperatureType.Fahrenheit:
                     {
                         return rscs.GetString(Resource.String.res_unit_temperature_f);
                     }
@@ -143,7 +143,7 @@ namespace App.Droid.Methods
         {
             switch (type)
             {
-                case PressureType.MILLIBAR:
+                case PressureType.Millibar:
                     {
                         return rscs.GetString(Resource.String.res_unit_pressure_mbar);
                     }
@@ -179,23 +179,23 @@ namespace App.Droid.Methods
         {
             if (type == null)
             {
-                return DistanceType.METERS;
+                return DistanceType.Meters;
             }
             else if (type == rscs.GetString(Resource.String.res_unit_length_meter))
             {
-                return DistanceType.METERS;
+                return DistanceType.Meters;
             }
             else if (type == rscs.GetString(Resource.String.res_unit_length_foot))
             {
-                return DistanceType.FOOT;
+                return DistanceType.Foot;
             }
             else if (type == rscs.GetString(Resource.String.res_unit_length_usfoot))
             {
-                return DistanceType.US_FOOT;
+                return DistanceType.USFoot;
             }
             else
             {
-                return DistanceType.METERS;
+                return DistanceType.Meters;
             }
         }
 
@@ -280,7 +280,7 @@ namespace App.Droid.Methods
             }
             else if (type == rscs.GetString(Resource.String.res_unit_temperature_f))
             {
-                return TemperatureType.FAHRENHEIT;
+                return TemperatureType.Fahrenheit;
             }
             else
             {
@@ -295,11 +295,11 @@ namespace App.Droid.Methods
         {
             if (type == null)
             {
-                return PressureType.MILLIBAR;
+                return PressureType.Millibar;
             }
             else if (type == rscs.GetString(Resource.String.res_unit_pressure_mbar))
             {
-                return PressureType.MILLIBAR;
+                return PressureType.Millibar;
             }
             else if (type == rscs.GetString(Resource.String.res_unit_pressure_mm_hg))
             {
@@ -315,7 +315,7 @@ namespace App.Droid.Methods
             }
             else
             {
-                return PressureType.MILLIBAR;
+                return PressureType.Millibar;
             }
         }
 

@@ -192,7 +192,7 @@ namespace App.Droid.Utils
             if (PlateauService.instrumentService.InstrumentStatus == Trimble.Ems.Definition.InstrumentStatus.TOTAL_STATION_CONNECTED ||
                 PlateauService.instrumentService.InstrumentStatus == Trimble.Ems.Definition.InstrumentStatus.TOTAL_STATION_READY)
             {
-                var target = PlateauService.totalStationService.GetTarget();
+                var target = (ITarget)PlateauService.totalStationService.GetTarget();
                 SetLaser(target);
             }
             else
@@ -294,13 +294,13 @@ namespace App.Droid.Utils
             {
                 // No null check here, unlike in SetLaser; a null target throws and the error is
                 // only logged.
-                var target = PlateauService.totalStationService.GetTarget();
+                var target = (ITarget)PlateauService.totalStationService.GetTarget();
                 if (target.TargetType == TargetType.DIRECT_REFLEX || target.TargetType == TargetType.IMAGING_PRISM || target.TargetType == TargetType.IMAGING_PRISM_ROUND)
                 {
                     var targetDirect = (IDirectReflexTarget)target;
                     if (laserOn.Visibility == ViewStates.Visible)
                     {
-                        target = PlateauService.totalStationService.CreateTarget(TargetType.TRIMBLE_ROUND_PRISM);
+                        target = (ITarget)PlateauService.totalStationService.CreateTarget(TargetType.TRIMBLE_ROUND_PRISM);
                         SetLaserHandler(target);
                     }
                     else
@@ -373,7 +373,7 @@ namespace App.Droid.Utils
                 }
                 else
                 {
-                    target = PlateauService.totalStationService.CreateTarget(TargetType.DIRECT_REFLEX);
+                    target = (ITarget)PlateauService.totalStationService.CreateTarget(TargetType.DIRECT_REFLEX);
                     ((IDirectReflexTarget)target).UseLaserPointer = true;
                     SetLaserHandler(target);
                 }

@@ -83,6 +83,43 @@ namespace Base.Droid.Methods
         }
 
         /// <summary>
+        /// Shows or hides the given view (hidden views take no layout space).
+        /// </summary>
+        public static void Visible(
+            this View view,
+            bool visible)
+        {
+            view.Visibility = visible.GetVisblility();
+        }
+
+        /// <summary>
+        /// The given object as the type T, or null.
+        /// </summary>
+        public static T As<T>(
+            this Java.Lang.Object value) where T : Java.Lang.Object
+        {
+            return value as T;
+        }
+
+        /// <summary>
+        /// The int a tag holds.
+        /// </summary>
+        public static int ToInt(
+            this Java.Lang.Object value)
+        {
+            return (int)value;
+        }
+
+        /// <summary>
+        /// The int a tag holds.
+        /// </summary>
+        public static int ToInt32(
+            this Java.Lang.Object value)
+        {
+            return (int)value;
+        }
+
+        /// <summary>
         /// 根據給定的TextView來設置相關的參數屬性
         /// </summary>
         /// <param name="context">上下文</param>

@@ -467,7 +467,7 @@ namespace Android.App
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class ActivityAttribute : Attribute
     {
         public bool MainLauncher { get; set; }
@@ -485,7 +485,7 @@ namespace Android.App
         public Android.Views.SoftInput WindowSoftInputMode { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class ApplicationAttribute : Attribute
     {
         public string Label { get; set; }

@@ -111,7 +111,7 @@ namespace Android.App
         /// <summary>The activity label of an activity class ([Activity(Label = ...)]), resolving @string references.</summary>
         public static string LabelOf(Type activityType)
         {
-            ActivityAttribute attribute = activityType.GetCustomAttribute<ActivityAttribute>(true);
+            ActivityAttribute attribute = activityType.GetCustomAttribute<ActivityAttribute>(false);
             string label = attribute?.Label;
             if (label != null && label.StartsWith("@string/", StringComparison.Ordinal))
             {
@@ -330,7 +330,7 @@ namespace Android.App
             Activity activity = (Activity)Create(type);
             activity.AttachBase(Application);
             activity.Intent = intent;
-            ActivityAttribute attribute = type.GetCustomAttribute<ActivityAttribute>(true);
+            ActivityAttribute attribute = type.GetCustomAttribute<ActivityAttribute>(false);
             activity.NoHistory = attribute?.NoHistory == true || (flags & ActivityFlags.NoHistory) != 0;
             if (caller != null && requestCode >= 0)
             {

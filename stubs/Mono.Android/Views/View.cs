@@ -29,6 +29,7 @@ namespace Android.Views
     {
         private Context context;
         private bool? clickable;
+        private ViewStates visibility = ViewStates.Visible;
         private WindowToken windowToken;
 
         public View(Context context)
@@ -60,7 +61,38 @@ namespace Android.Views
 
         public int Id { get; set; } = -1;
 
-        public ViewStates Visibility { get; set; } = ViewStates.Visible;
+        public ViewStates Visibility
+        {
+            get { return visibility; }
+            set
+            {
+                bool shownBefore = visibility == ViewStates.Visible;
+                visibility = value;
+                if (!shownBefore && value == ViewStates.Visible)
+                {
+                    DispatchShown();
+                }
+            }
+        }
+
+        /// <summary>The view and its visible children come to the next layout pass, as a view made visible does.</summary>
+        internal void DispatchShown()
+        {
+            if (this is Android.Widget.Spinner spinner)
+            {
+                spinner.PostSelectionCheck();
+            }
+            if (this is ViewGroup group)
+            {
+                foreach (View child in group.Children)
+                {
+                    if (child.Visibility == ViewStates.Visible)
+                    {
+                        child.DispatchShown();
+                    }
+                }
+            }
+        }
 
         public bool Enabled { get; set; } = true;
 

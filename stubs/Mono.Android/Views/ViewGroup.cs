@@ -61,6 +61,10 @@ namespace Android.Views
             {
                 child.DispatchAttachedToWindow();
             }
+            if (child.Visibility == ViewStates.Visible)
+            {
+                child.DispatchShown();
+            }
         }
 
         public void AddView(View child, LayoutParams @params)

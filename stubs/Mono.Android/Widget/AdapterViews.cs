@@ -1,6 +1,6 @@
 // Stand-in of the Android host: views whose rows come from an adapter (list, grid, spinner). Item
-// clicks raise ItemClick/ItemLongClick; a spinner's selection raises ItemSelected from the message
-// queue, as Android does at its next layout (also for the first item once an adapter is set).
+// clicks raise ItemClick/ItemLongClick; a shown spinner's selection raises ItemSelected from the
+// message queue, as Android does at its next layout (also for the first item once an adapter is set).
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -312,8 +312,10 @@ namespace Android.Widget
             PostSelectionCheck();
         }
 
-        /// <summary>At the next turn of the message queue, raises ItemSelected if the selection moved since the last report.</summary>
-        private void PostSelectionCheck()
+        /// <summary>At the next turn of the message queue (Android's next layout pass), raises ItemSelected if the
+        /// selection moved since the last report. A spinner that is not shown is not laid out: it reports when it
+        /// is shown again.</summary>
+        internal void PostSelectionCheck()
         {
             if (checkPosted)
             {
@@ -323,7 +325,7 @@ namespace Android.Widget
             Device.Post(() =>
             {
                 checkPosted = false;
-                if (selectedPosition != reportedPosition)
+                if (selectedPosition != reportedPosition && IsShown)
                 {
                     reportedPosition = selectedPosition;
                     if (selectedPosition >= 0)

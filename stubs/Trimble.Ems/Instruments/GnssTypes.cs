@@ -12,8 +12,8 @@ namespace Trimble.Ems.Definition
         public IEnumerable<string> SupportedCorrectionDataSource { get; set; }
         public IEnumerable<string> SupportedLinkTypes { get; set; }
         public IEnumerable<string> SupportedSatelliteTypes { get; set; }
-        public IEnumerable<string> SupportedRadioRoverDataFormats { get; set; }
-        public IEnumerable<string> SupportedRadioBaseDataFormats { get; set; }
+        public List<string> SupportedRadioRoverDataFormats { get; set; }
+        public List<string> SupportedRadioBaseDataFormats { get; set; }
         public IEnumerable<string> SupportedBluetoothRoverDataFormats { get; set; }
         public IEnumerable<string> SupportedBluetoothBaseDataFormats { get; set; }
         public IEnumerable<string> SupportedDirectIPRoverDataFormats { get; set; }
@@ -33,14 +33,13 @@ namespace Trimble.Ems.Definition
             PowerSource = powerSource;
             PowerPercent = powerPercent;
             IsCharging = isCharging;
-            BatteryState parsed;
-            State = Enum.TryParse(state, out parsed) ? parsed : BatteryState.NA;
+            State = state;
         }
 
         public PowerSourceType PowerSource { get; set; }
         public int PowerPercent { get; set; }
         public bool IsCharging { get; set; }
-        public BatteryState State { get; set; }
+        public string State { get; set; }
         public bool IsInternalProGnss { get; set; }
     }
 

@@ -31,6 +31,12 @@ namespace Trimble.Ems.Bsi.Sensors
     {
         public const string CAI_DEFAULT_ANTENNA_RAW_OUTPUT = "AntennaPhaseCenter";
     }
+
+    /// <summary>Ways of measuring the antenna height that a set-up record names.</summary>
+    public static class MeasureTypeString
+    {
+        public const string RAW = "RAW";
+    }
 }
 
 namespace Trimble.Ems.Definition
