@@ -141,14 +141,14 @@ namespace App.Droid.Activities
                 BaseMiscMethods.HideKeyboard(this, CurrentFocus);
                 string enterFileName = string.IsNullOrWhiteSpace(fileName.Text) ? jobPoco.Name : fileName.Text;
                 var fileNameList = (from w in fileList.FileItems select w.Name.ToLowerInvariant()).ToList();
-                var currentFileName = enterFileName + fileExt;
+                var currentFileName = enterFileName + fileExt.Substring(1);
                 if (BaseValidateMethods.isInputExist(this, currentFileName.ToLowerInvariant(), fileNameList, true))
                 {
                     return;
                 }
 
                 string filePath = Path.Combine(fileList.GetPath(), currentFileName);
-                int srid = jobPoco.CoordSys.GetId(PlateauService.coordSysService);
+                int srid = PlateauService.dataService.GetDataSet(jobPoco.DataSetList[0]).Srid;
                 PlateauService.importExportService.ExportToAsync(filePath, jobPoco.DataSetList.ToArray(), srid,
                     PlateauService.coordSysService.DefaultCrs, GetExporter(), CancellationToken.None)
                     .ContinueWith((x) =>

@@ -128,8 +128,8 @@ namespace App.Droid.Activities
                     return;
                 }
 
-                string name = string.IsNullOrWhiteSpace(layerName.Text) ? Path.GetFileName(path) : layerName.Text.Trim() + FileExt.dxf;
-                int srid = jobPoco.CoordSys.GetId(PlateauService.coordSysService);
+                string name = string.IsNullOrWhiteSpace(layerName.Text) ? Path.GetFileName(path) : layerName.Text.Trim() + FileExt.dxf.Substring(1);
+                int srid = PlateauService.dataService.GetDataSet(jobPoco.DataSetList[0]).Srid;
                 var dataSet = PlateauService.dataService.CreateDataSet(jobPoco.Name + ConfigTags.ConfigSeparator + FeatureSourceType.DXF.ToString() + "_" + name, srid, DataSetType.Features);
                 if (dataSet == null)
                 {

@@ -118,7 +118,8 @@ namespace App.Droid.Activities
                 string delimiter = ",";
                 var template = AtomMiscMethods.GetImportExportCustomTemplate(ref delimiter, true, PlateauService.utilService.GetInstrumentType() == PositionInstrumentType.Optical_Instrument);
                 var dataSet = PlateauService.dataService.GetDataSet(jobPoco.DataSetList[0]);
-                int srid = jobPoco.CoordSys.GetId(PlateauService.coordSysService);
+                // The job's data sets carry the job's coordinate system.
+                int srid = dataSet.Srid;
                 PlateauService.importExportService.ImportFromAsync(path, dataSet, srid, false, false, new CustomTextPointImporter(template, delimiter), CancellationToken.None).ContinueWith(x =>
                 {
                     progress.Dismiss();

@@ -80,10 +80,10 @@ namespace App.Droid.Activities
             AddRow(content, new Spinner(this), Resource.Id.rtk_radio_link_type);
             LinearLayout internalRadio = new LinearLayout(this);
             internalRadio.Id = Resource.Id.internal_radio_layout;
-            var channelRow = AddRow(internalRadio, new Spinner(this), Resource.Id.internal_radio_radio_frequency);
+            View channel = AddRow(internalRadio, new Spinner(this), Resource.Id.internal_radio_radio_frequency);
             ImageButton channelRefresh = new ImageButton(this);
             channelRefresh.Id = Resource.Id.internal_radio_refresh;
-            ((ViewGroup)channelRow.Parent).AddView(channelRefresh);
+            ((ViewGroup)channel.Parent).AddView(channelRefresh);
             AddRow(internalRadio, new Spinner(this), Resource.Id.internal_radio_broadcast_format);
             content.AddView(internalRadio);
             Button config = new Button(this);

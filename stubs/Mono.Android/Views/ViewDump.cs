@@ -1,6 +1,7 @@
 // Stand-in of the Android host: the screen as text for the stand-in device, and the user's actions on
 // a view (tap, long tap, type, check, pick a row). Every visible view with an id is written: id name,
-// type, text or state; lists, grids and spinners with their rows from the adapter's GetView. Open
+// type, text or state; lists, grids and spinners with their rows from the adapter's GetView; also a
+// clickable text without an id (such as a pager's page title), which a tap by text reaches. Open
 // popup windows over the screen follow it.
 using System;
 using System.Collections.Generic;
@@ -236,17 +237,10 @@ namespace Android.Views
             {
                 return;
             }
-            if (view.Id != -1 && view.Id != 0)
+            bool tappableText = view is TextView text && text.Text.Length > 0 && view.Clickable && !(view is EditText);
+            if ((view.Id != -1 && view.Id != 0) || tappableText)
             {
-                string name;
-                try
-                {
-                    name = Device.NameOf(view.Id);
-                }
-                catch (Exception)
-                {
-                    name = "#" + view.Id;
-                }
+                string name = view.Id != -1 && view.Id != 0 ? Device.NameOf(view.Id) ?? "#" + view.Id : "(no id)";
                 sb.Append(' ', depth * 2).Append(name).Append("  ").Append(view.GetType().Name);
                 string state = State(view);
                 if (state.Length > 0)
