@@ -148,9 +148,8 @@ namespace App.Droid.Activities
             try
             {
                 // The Tag comparison lets the handler skip a position already marked on the
-                // spinner; if Tag is null the cast throws before the null test is reached and the
-                // catch logs it.
-                if ((int)(sender as Spinner).Tag != e.Position || (sender as Spinner).Tag == null)
+                // spinner; a spinner without a Tag always takes the selection.
+                if ((sender as Spinner).Tag == null || (int)(sender as Spinner).Tag != e.Position)
                 {
                     SelectedCoordinateSystemItem = CoordinateSystemItems[e.Position];
                 }

@@ -621,7 +621,7 @@ namespace App.Droid.Fragments
             });
         }
 
-        public List<string> DatumTypeItems { get; set; }
+        public List<string> DatumTypeItems { get; set; } = new List<string>();
         public string SelectedDatumTypeItem
         {
             get
@@ -697,7 +697,7 @@ namespace App.Droid.Fragments
             return null;
         }
 
-        public List<string> GlobalDatumEpsgIdItems { get; set; }
+        public List<string> GlobalDatumEpsgIdItems { get; set; } = new List<string>();
         public string SelectedGlobalDatumEpsgIdItem
         {
             get
@@ -712,7 +712,7 @@ namespace App.Droid.Fragments
             }
         }
 
-        public List<string> EllipsoidTypeItems { get; set; }
+        public List<string> EllipsoidTypeItems { get; set; } = new List<string>();
         public string SelectedEllipsoidTypeItem
         {
             get
@@ -784,7 +784,7 @@ namespace App.Droid.Fragments
         }
 
 
-        public List<string> MethodItems { get; set; }
+        public List<string> MethodItems { get; set; } = new List<string>();
         public string SelectedMethodItem
         {
             get
@@ -869,7 +869,7 @@ namespace App.Droid.Fragments
             }
         }
 
-        public List<string> ShiftGridTypeItems { get; set; }
+        public List<string> ShiftGridTypeItems { get; set; } = new List<string>();
         public string SelectedShiftGridTypeItem
         {
             get
@@ -912,7 +912,7 @@ namespace App.Droid.Fragments
             }
         }
 
-        public List<string> GeoidTypeItems { get; set; }
+        public List<string> GeoidTypeItems { get; set; } = new List<string>();
         public string SelectedGeoidTypeItem
         {
             get

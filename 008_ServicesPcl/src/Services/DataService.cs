@@ -426,7 +426,8 @@ namespace Services.Pcl.Services
 			foreach (var datasetId in datasets)
 			{
 				var dataset = GetDataSet(datasetId);
-				if ((dataset != null) && (dataset.Type == DataSetType.Vector) && (sourceType == ServiceMethod.GetFeatureSourceTypeByString(dataset.Name)))
+				// A data set whose name tells no source type (the job's feature set) takes features of every source.
+				if ((dataset != null) && (dataset.Type == DataSetType.Vector) && (sourceType == ServiceMethod.GetFeatureSourceTypeByString(dataset.Name) || ServiceMethod.GetFeatureSourceTypeByString(dataset.Name) == FeatureSourceType.None))
 				{
 					return dataset.Id;
 				}

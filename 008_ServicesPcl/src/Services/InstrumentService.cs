@@ -106,8 +106,8 @@ namespace Services.Pcl.Services
         }
 
         /// <summary>
-        /// A Connected status is raised with UsedDevice cleared. Only Aligned, Running and Stopped
-        /// are forwarded besides it; all other statuses are dropped here.
+        /// A Connected status is raised with UsedDevice cleared. Only InstrumentReady, Disconnected,
+        /// Aligned, Running and Stopped are forwarded besides it; all other statuses are dropped here.
         /// </summary>
         private void instrumentManager_OnInstrumentStatusChanged(InstrumentStatus obj)
         {
@@ -120,7 +120,7 @@ namespace Services.Pcl.Services
                 }
                 return;
             }
-            if (obj == InstrumentStatus.Aligned || obj == InstrumentStatus.Running || obj == InstrumentStatus.Stopped)
+            if (obj == InstrumentStatus.InstrumentReady || obj == InstrumentStatus.Disconnected || obj == InstrumentStatus.Aligned || obj == InstrumentStatus.Running || obj == InstrumentStatus.Stopped)
             {
                 //only can startstatic when instrument type is gs,not ts
                 if (obj == InstrumentStatus.Stopped && currentInstrumentSerie != InstrumentSeries.TotalStationNikon &&  gnssInstrumentManager.GnssInstrumentCapabilities.SupportSurveyLogSessionType.Contains("Check"))
@@ -581,15 +581,16 @@ namespace Services.Pcl.Services
 
         /// <summary>
         /// Every call that goes through this property follows the selected series. Only
-        /// TotalStationNikon picks the optical manager; every other value, None included, picks the
-        /// GNSS manager. Changing the series therefore changes which device Connect, Disconnect,
-        /// the status properties and Subscriptions talk to.
+        /// TotalStationNikon, or the optical instrument type the app sets, picks the optical manager;
+        /// every other value, None included, picks the GNSS manager. Changing the series or the type
+        /// therefore changes which device Connect, Disconnect, the status properties and
+        /// Subscriptions talk to.
         /// </summary>
         private IInstrumentManager instrumentManager
         {
             get
             {
-                if (currentInstrumentSerie == InstrumentSeries.TotalStationNikon)
+                if (currentInstrumentSerie == InstrumentSeries.TotalStationNikon || InstrumentType == PositionInstrumentType.OPTICAL)
                 {
                     return opticalInstrumentManager;
                 }

@@ -159,14 +159,15 @@ namespace Android.App
             Decor.AddView(view, @params);
         }
 
+        /// <summary>A view of the window: the content, else the action bar's shown custom view.</summary>
         public View FindViewById(int id)
         {
-            return Decor.FindViewById(id);
+            return Decor.FindViewById(id) ?? ActionBar.ShownCustomView?.FindViewById(id);
         }
 
         public T FindViewById<T>(int id) where T : View
         {
-            return Decor.FindViewById<T>(id);
+            return (T)FindViewById(id);
         }
 
         public bool RequestWindowFeature(WindowFeatures featureId)

@@ -262,10 +262,12 @@ namespace Android.App
         internal static void StartActivity(Intent intent, Activity caller, FragmentCore fragment, int requestCode)
         {
             Intent copy = new Intent(intent);
-            Post(() => Launch(copy, caller, fragment, requestCode), 0);
+            // As on the host, SingleTop looks at the top activity when the start is asked, before a Finish() called after it.
+            Activity top = CurrentActivity;
+            Post(() => Launch(copy, caller, fragment, requestCode, top), 0);
         }
 
-        private static void Launch(Intent intent, Activity caller, FragmentCore fragment, int requestCode)
+        private static void Launch(Intent intent, Activity caller, FragmentCore fragment, int requestCode, Activity top)
         {
             Type type = intent.ComponentType;
             if (type == null)
@@ -299,7 +301,7 @@ namespace Android.App
                 existing.IsFinishing = true;
                 CompleteFinish(existing, false);
             }
-            else if (existing != null && existing == previous && (flags & ActivityFlags.SingleTop) != 0)
+            else if (existing != null && existing == previous && existing == top && (flags & ActivityFlags.SingleTop) != 0)
             {
                 existing.Intent = intent;
                 existing.PerformNewIntent(intent);

@@ -15,7 +15,7 @@ namespace Android.App
     /// <summary>
     /// Commands: tap ID|"text", longtap ID, type ID text, check ID, pick ID INDEX, menu ID (menu home: the up button),
     /// home, back, dialog positive|negative|neutral|INDEX, wait MS, screen, start ACTIVITY [key=value ...], quit.
-    /// IDs are the names of the app's Resource.Id; a view under an open dialog can't be touched.
+    /// IDs are the names of the app's Resource.Id (ID#N: the Nth shown view of that id); a view under an open dialog can't be touched.
     /// </summary>
     public class DeviceDriver
     {
@@ -186,7 +186,9 @@ namespace Android.App
 
         private static bool IsIdName(string target)
         {
-            return target.All(c => char.IsLetterOrDigit(c) || c == '_') && Device.FindId("id", target) != 0;
+            // "ID#N" names the Nth shown view of that id (a screen that holds a layout twice).
+            target = target.Split('#')[0];
+            return target.All(c => char.IsLetterOrDigit(c) || c == '_') && (Device.FindId("id", target) != 0 || Device.FindId("drawable", target) != 0);
         }
 
         private string OnView(string command, string target, List<string> words)

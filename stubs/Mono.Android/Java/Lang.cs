@@ -56,7 +56,8 @@ namespace Java.Lang
 
         public static explicit operator int(Object value)
         {
-            return ((Integer)value).IntValue();
+            // As Convert.ToInt32 does on the host: no value converts to 0.
+            return value == null ? 0 : ((Integer)value).IntValue();
         }
 
         public static implicit operator Object(bool value)
@@ -105,7 +106,8 @@ namespace Java.Lang
         }
     }
 
-    public sealed class Integer : Object
+    /// <summary>As on the host, a boxed Java number converts with System.Convert (Java.Lang.Number is IConvertible).</summary>
+    public sealed class Integer : Object, IConvertible
     {
         private readonly int value;
 
@@ -118,6 +120,24 @@ namespace Java.Lang
         {
             return value;
         }
+
+        public TypeCode GetTypeCode() { return TypeCode.Int32; }
+        public bool ToBoolean(IFormatProvider provider) { return ((IConvertible)value).ToBoolean(provider); }
+        public byte ToByte(IFormatProvider provider) { return ((IConvertible)value).ToByte(provider); }
+        public char ToChar(IFormatProvider provider) { return ((IConvertible)value).ToChar(provider); }
+        public DateTime ToDateTime(IFormatProvider provider) { return ((IConvertible)value).ToDateTime(provider); }
+        public decimal ToDecimal(IFormatProvider provider) { return ((IConvertible)value).ToDecimal(provider); }
+        public double ToDouble(IFormatProvider provider) { return ((IConvertible)value).ToDouble(provider); }
+        public short ToInt16(IFormatProvider provider) { return ((IConvertible)value).ToInt16(provider); }
+        public int ToInt32(IFormatProvider provider) { return value; }
+        public long ToInt64(IFormatProvider provider) { return value; }
+        public sbyte ToSByte(IFormatProvider provider) { return ((IConvertible)value).ToSByte(provider); }
+        public float ToSingle(IFormatProvider provider) { return value; }
+        public string ToString(IFormatProvider provider) { return value.ToString(provider); }
+        public object ToType(Type conversionType, IFormatProvider provider) { return ((IConvertible)value).ToType(conversionType, provider); }
+        public ushort ToUInt16(IFormatProvider provider) { return ((IConvertible)value).ToUInt16(provider); }
+        public uint ToUInt32(IFormatProvider provider) { return ((IConvertible)value).ToUInt32(provider); }
+        public ulong ToUInt64(IFormatProvider provider) { return ((IConvertible)value).ToUInt64(provider); }
 
         public override string ToString()
         {

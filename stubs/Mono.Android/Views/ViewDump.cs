@@ -32,7 +32,18 @@ namespace Android.Views
         /// <summary>The view with that id name on the screen of root (open popups first), preferring a shown one; null if none.</summary>
         public static View Find(View root, string idName)
         {
+            int number = 1;
+            if (idName.Contains('#'))
+            {
+                number = int.Parse(idName.Substring(idName.IndexOf('#') + 1), System.Globalization.CultureInfo.InvariantCulture);
+                idName = idName.Substring(0, idName.IndexOf('#'));
+            }
             int id = Device.FindId("id", idName);
+            if (id == 0)
+            {
+                // Action bar icons take the id of their drawable (android:id="@drawable/...").
+                id = Device.FindId("drawable", idName);
+            }
             if (id == 0)
             {
                 return null;
@@ -43,6 +54,11 @@ namespace Android.Views
                 Collect(popup.ContentView, v => v.Id == id, found);
             }
             Collect(root, v => v.Id == id, found);
+            if (number > 1)
+            {
+                List<View> shown = found.FindAll(v => v.IsShown);
+                return number <= shown.Count ? shown[number - 1] : null;
+            }
             return found.Find(v => v.IsShown) ?? (found.Count > 0 ? found[0] : null);
         }
 

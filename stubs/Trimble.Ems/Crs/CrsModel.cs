@@ -102,7 +102,9 @@ namespace Trimble.Ems.Lsi
     public enum UnitType
     {
         Distance = 0,
-        Angle
+        Angle,
+        /// <summary>A plain number, such as a scale factor.</summary>
+        Unitless
     }
 
     public class CrsUnit
@@ -126,6 +128,7 @@ namespace Trimble.Ems.Lsi
         internal static readonly CrsUnit Degree = new CrsUnit("degree", UnitType.Angle, Math.PI / 180.0);
         internal static readonly CrsUnit Radian = new CrsUnit("radian", UnitType.Angle, 1.0);
         internal static readonly CrsUnit Gon = new CrsUnit("gon", UnitType.Angle, Math.PI / 200.0);
+        internal static readonly CrsUnit Unity = new CrsUnit("unity", UnitType.Unitless, 1.0);
     }
 
     public static class CrsUnitExts

@@ -33,7 +33,7 @@ namespace Trimble.Ems.Lsi
 
         private static ProjParamDesc Scale(double value)
         {
-            return new ProjParamDesc(ScaleFactor, ProjParamDesc.ValueTypes.Double, value, null, 0.0, 10.0);
+            return new ProjParamDesc(ScaleFactor, ProjParamDesc.ValueTypes.Double, value, CrsUnit.Unity, 0.0, 10.0);
         }
 
         private static ProjParamDesc Flag(string name, bool value)

@@ -62,8 +62,9 @@ namespace Trimble.Ems.Definition
         Normal = 0,
         Map,
         Vector,
-        Features,
-        Free,
+        // The app creates a job's feature data sets as Features and the services look them up as Vector: one kind.
+        Features = Vector,
+        Free = Vector + 1,
         GeodeticEngineering
     }
 
@@ -137,10 +138,11 @@ namespace Trimble.Ems.Definition
         Left,
         Right,
         Straight,
-        Clockwise,
-        CounterClockwise,
+        // The app's arc and transition direction (Forward/Backward) and the arc math (Clockwise/CounterClockwise) name one turn.
+        Clockwise = Forward,
+        CounterClockwise = Backward,
         Anticlockwise = CounterClockwise,
-        LeftCurve,
+        LeftCurve = Straight + 1,
         RightCurve
     }
 

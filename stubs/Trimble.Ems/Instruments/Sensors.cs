@@ -9,7 +9,8 @@ namespace Trimble.Ems.Bsi.Sensors
     {
         BluetoothSpp = 0,
         Bluetooth = BluetoothSpp,
-        BleSpp = 1,
+        // The app asks for a Bluetooth scan by either name.
+        BleSpp = BluetoothSpp,
         WiFi = 2,
         Wifi = WiFi,
         Usb = 3,
