@@ -11,15 +11,13 @@ using Trimble.Ems.Units;
 using Utils.Pcl;
 using Xunit;
 
-// The stand-in device is one per process (one UI thread, one resource table), so tests that use it
-// run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace App.Tests
 {
     /// <summary>
     /// Rules of part 007 that the value fields rest on: angle and unit text, decimal cutting,
-    /// naming in a series and the input checks.
+    /// naming in a series and the input checks. The stand-in device and DEVICE_DIR are one per
+    /// process (one UI thread, one resource table), so the tests that use them in this process share
+    /// one collection and run one at a time; the job tests start the app in processes of their own.
     /// </summary>
     [Collection("Device")]
     public class BaseDroidTests

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 namespace App.Tests
@@ -14,12 +15,26 @@ namespace App.Tests
             "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
         };
 
+        private static readonly string[] NewJobAndConnect =
+        {
+            "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok", "start ReceiverActivity", "tap connect", "wait 2000",
+        };
+
+        private static readonly string[] InternalAntenna = { "wait 500", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 1000" };
+
         private static string[] Then(params string[] commands)
         {
-            string[] all = new string[AddReceiver.Length + commands.Length];
-            AddReceiver.CopyTo(all, 0);
-            commands.CopyTo(all, AddReceiver.Length);
-            return all;
+            return Join(AddReceiver, commands);
+        }
+
+        private static string[] Join(params string[][] parts)
+        {
+            List<string> all = new List<string>();
+            foreach (string[] part in parts)
+            {
+                all.AddRange(part);
+            }
+            return all.ToArray();
         }
 
         [Fact]
@@ -56,6 +71,19 @@ namespace App.Tests
                 app.Run(Then("tap connect", "wait 2000", "tap \"Instrument property\""));
                 Assert.Contains("serialNumberValue  TextView  \"5000000001\"", app.Screen);
                 Assert.Contains("numberOfChannelsValue  TextView  \"336\"", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J65SurveyAPointStoresItInTheJob()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, NewJobAndConnect, new[] { "start SurveyManageActivity", "tap survey_point" }, InternalAntenna,
+                    new[] { "type SurveyPointName P1", "tap SurveyMeasure", "tap alert_dialog_custom_view_ok", "wait 1000", "tap search" }));
+                Assert.Contains("SurveyPointName  EditText  \"P2\"", app.Screens[app.Screens.Count - 2]);
+                Assert.Contains("[0] P1 | ", app.Screen);
+                Assert.Contains("| 39.9042000000° | 116.4074000000° |", app.Screen);
             }
         }
     }

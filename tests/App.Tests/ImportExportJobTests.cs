@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using Xunit;
 
 namespace App.Tests
@@ -14,10 +16,60 @@ namespace App.Tests
             "P1,C1,1000.000,2000.000,10.000,40.6,9.0,55.0,,,,,\n" +
             "P2,C2,1010.000,2020.000,11.500,40.6001,9.0002,56.5,,,,,\n";
 
+        private const string Dxf =
+            "  0\nSECTION\n  2\nENTITIES\n" +
+            "  0\nPOINT\n  8\n0\n 10\n2000.0\n 20\n1000.0\n 30\n10.0\n" +
+            "  0\nLINE\n  8\n0\n 10\n2000.0\n 20\n1000.0\n 30\n0.0\n 11\n2050.0\n 21\n1050.0\n 31\n0.0\n" +
+            "  0\nENDSEC\n  0\nEOF\n";
+
+        private const string RoadXml =
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" +
+            "<RXL>\n" +
+            "  <Road Name=\"R1\" Type=\"TemplateOffsetMethod\">\n" +
+            "    <StationInterval>10</StationInterval>\n" +
+            "    <HorizontalAlignment spiralType=\"PeriodicSpiralSpeed\">\n" +
+            "      <StartStation>0</StartStation><EndStation>100</EndStation>\n" +
+            "      <Straight ElementType=\"Straight\" KeyinMethod=\"Coordinate\">\n" +
+            "        <StartStation>0</StartStation><EndStation>100</EndStation>\n" +
+            "        <StartCoordinate North=\"1000\" East=\"2000\" /><EndCoordinate North=\"1100\" East=\"2000\" />\n" +
+            "        <StartAzimuth>0</StartAzimuth><EndAzimuth>0</EndAzimuth><Length>100</Length>\n" +
+            "      </Straight>\n" +
+            "    </HorizontalAlignment>\n" +
+            "  </Road>\n" +
+            "</RXL>\n";
+
+        /// <summary>A coordinate system file as the export writes it: a 3-parameter datum on WGS 1984, transverse Mercator,
+        /// central meridian 15°.</summary>
+        private const string CoordinateSystemFile =
+            "{\"SystemName\":\"Customized\",\"Name\":\"Site\",\"Datum\":{\"Name\":\"\",\"Ellipsoid\":{\"Name\":\"World Geodetic System 1984\"," +
+            "\"SemiMajorA\":6378137.0,\"InverseFlat\":298.257223563},\"Type\":2,\"TranslationX\":1.0,\"TranslationY\":2.0,\"TranslationZ\":3.0}," +
+            "\"Projection\":{\"Type\":1,\"ParamValues\":[0.0,15.0,0.0,500000.0,0.9996]}}";
+
+        /// <summary>A JobXML file with one keyed-in point; its coordinate system is the one above, in the definition the export writes.</summary>
+        private static readonly string JobXml =
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" +
+            "<JOBFile jobName=\"Site\" version=\"5.1\">\n" +
+            "  <Environment><CoordinateSystem><Definition>" + Convert.ToBase64String(Encoding.UTF8.GetBytes(CoordinateSystemFile)) + "</Definition></CoordinateSystem></Environment>\n" +
+            "  <Reductions>\n" +
+            "    <Point><Name>K1</Name><Code>CP</Code><Grid><North>4500000</North><East>500000</East><Elevation>10</Elevation></Grid></Point>\n" +
+            "  </Reductions>\n" +
+            "</JOBFile>\n";
+
         /// <summary>A new job on a grid-scale coordinate system (Main > Job > New job), then the given commands.</summary>
         private static string[] InNewJob(params string[] next)
         {
             List<string> commands = new List<string> { "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok" };
+            commands.AddRange(next);
+            return commands.ToArray();
+        }
+
+        /// <summary>A new job on a UTM zone (33N), as a DXF drawing needs a projection, then the given commands.</summary>
+        private static string[] InNewUtmJob(params string[] next)
+        {
+            List<string> commands = new List<string>
+            {
+                "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 6", "pick zone 32", "tap ok", "tap alert_dialog_custom_view_ok",
+            };
             commands.AddRange(next);
             return commands.ToArray();
         }
@@ -45,6 +97,152 @@ namespace App.Tests
                 Assert.Contains("File imported successfully", app.Screens[app.Screens.Count - 3]);
                 Assert.Matches("P1 \\|.*\\| C1 \\|.*\\| 1000.0000m \\| 2000.0000m \\| 10.0000m", app.Screen);
                 Assert.Matches("P2 \\|.*\\| C2 \\|.*\\| 1010.0000m \\| 2020.0000m \\| 11.5000m", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void ImportDxfAddsABackgroundMapLayer()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "plan.dxf", Dxf);
+                app.Run(InNewUtmJob("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 1", "pick lvList 0", "type label_name_edit_text Plan",
+                    "tap start_import", "wait 1000", "start ManageActivity", "tap ll_backgroundmap"));
+                Assert.Contains("File imported successfully", app.Screens[app.Screens.Count - 4]);
+                Assert.Matches("\\[0\\] Plan.dxf \\| 2 ", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void ImportJobXmlMakesANewJobWithItsPoints()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "site.jxl", JobXml);
+                app.Run("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 2", "pick lvList 0", "type import_jxl_jobname_edittext Site",
+                    "tap import_jxl_start_button", "wait 2000", "start JobManageActivity");
+                Assert.Contains("Import job fromfile", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("[0] Site |", app.Screen);
+                app.Run("start JobManageActivity", "pick main_listview_job 0", "tap open", "start DataPointsActivity NavToKey={}");
+                Assert.Matches("K1 \\|.*\\| CP \\|.*\\| 4500000.0000m \\| 500000.0000m \\| 10.0000m", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void ImportRoadDesignAddsTheRoad()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "road.rxl", RoadXml);
+                app.Run("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 3", "pick lvList 0", "tap start_import", "wait 1000",
+                    "start ApplicationActivity", "tap rlRoadManage");
+                Assert.Contains("File imported successfully", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("[0] R1 | 0+000.0000m | 0+100.0000m | 10.0000m", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void ImportCoordinateSystemFileAddsItToTheCustomizedSystems()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "site.scs", CoordinateSystemFile);
+                app.Run("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 4", "pick lvList 0", "type label_name_edit_text Imported",
+                    "tap start_import", "start ManageActivity", "tap ll_coordinatesystem");
+                Assert.Contains("File imported successfully", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("[0] Imported |", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void ExportPointsWritesTheCsvFile()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "pts.csv", PointsCsv);
+                app.Run(InNewJob("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 0", "pick lvList 0", "tap start_import", "wait 1000",
+                    "back", "back", "tap rl_tools_export", "pick import_manage_list 0", "type exportFileNameInput out", "tap exportFileExportBtn", "wait 1000"));
+                Assert.Contains("[0] out.csv", app.Screen);
+                string[] lines = ExportFile(app, "out.csv").Trim('\uFEFF', '\r', '\n').Split('\n');
+                Assert.Equal(2, lines.Length);
+                Assert.StartsWith("P1,C1,1000.0000,2000.0000,10.0000,", lines[0]);
+                Assert.StartsWith("P2,C2,1010.0000,2020.0000,11.5000,", lines[1]);
+            }
+        }
+
+        [Fact]
+        public void ExportJobXmlWritesTheJobAndItsPoints()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "pts.csv", PointsCsv);
+                app.Run(InNewJob("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 0", "pick lvList 0", "tap start_import", "wait 1000",
+                    "back", "back", "tap rl_tools_export", "pick import_manage_list 3", "tap exportFileExportBtn", "wait 2000"));
+                Assert.Contains("[0] J1.jxl", app.Screen);
+                string jobXml = ExportFile(app, "J1.jxl");
+                Assert.Contains("jobName=\"J1\"", jobXml);
+                Assert.Contains("<Name>P2</Name>", jobXml);
+                Assert.Contains("<North>1010</North>", jobXml);
+            }
+        }
+
+        [Fact]
+        public void ExportCoordinateSystemWritesTheScsFile()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "site.scs", CoordinateSystemFile);
+                app.Run("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 4", "pick lvList 0", "type label_name_edit_text Site", "tap start_import",
+                    "back", "back", "tap rl_tools_export", "pick import_manage_list 5", "type export_FileName site-out", "tap export_OK");
+                Assert.Contains("[0] site-out.scs", app.Screen);
+                string file = ExportFile(app, "site-out.scs");
+                Assert.Contains("\"Name\":\"Site\"", file);
+                Assert.Contains("500000.0", file);
+            }
+        }
+
+        [Fact]
+        public void DeleteABackgroundMapLayer()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "plan.dxf", Dxf);
+                app.Run(InNewUtmJob("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 1", "pick lvList 0", "type label_name_edit_text Plan",
+                    "tap start_import", "wait 1000", "start ManageActivity", "tap ll_backgroundmap", "longtap \"Plan.dxf\"", "dialog 2"));
+                Assert.Contains("[0] Plan.dxf", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("toast: Deleted", app.Screen);
+                Assert.DoesNotContain("Plan.dxf", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void CreateACoordinateSystemAndOpenItAgain()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run("start ManageActivity", "tap ll_coordinatesystem", "tap action_new", "type coorName Site", "pick spinner_ellipsoid 1",
+                    "type edittext_datum_trans_x 1", "type edittext_datum_trans_y 2", "type edittext_datum_trans_z 3", "tap ic_action_check",
+                    "longtap \"Site\"", "dialog 0");
+                Assert.Contains("[0] Site |", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("coorName  EditText  \"Site\"", app.Screen);
+                Assert.Contains("edittext_semi_major  DistanceEditText  \"6378137m\"", app.Screen);
+                Assert.Contains("edittext_datum_trans_x  DistanceEditText  \"1m\"", app.Screen);
+                Assert.Contains("edittext_datum_trans_z  DistanceEditText  \"3m\"", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void ManageCoordinateSystemsMakesANewOneFromAnExistingOneAndDeletesIt()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "site.scs", CoordinateSystemFile);
+                app.Run("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 4", "pick lvList 0", "type label_name_edit_text Site", "tap start_import",
+                    "start ManageActivity", "tap ll_coordinatesystem", "tap \"Site\"", "type coorName Copy", "tap ic_action_check",
+                    "longtap \"Site\"", "dialog 1");
+                Assert.Contains("[1] Copy |", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("[0] Copy |", app.Screen);
+                Assert.DoesNotContain("Site |", app.Screen);
             }
         }
     }

@@ -15,7 +15,7 @@ namespace App.Tests
     /// services store under DEVICE_DIR, which is one per process, so these tests run in the
     /// collection of the other tests that set it.
     /// </summary>
-    [Collection("Device folder")]
+    [Collection("Device")]
     public class ServicesTests
     {
         private static bool started;

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace App.Tests
@@ -29,6 +31,45 @@ namespace App.Tests
             commands.Add("tap rl_tools_cogo");
             return commands.ToArray();
         }
+
+        /// <summary>
+        /// An optical session: the instrument type is the total station (the main screen's switch sets it, and the
+        /// licence alert covers that switch here), the job holds station S1 and backsight B1 of the simulated total
+        /// station, the instrument-name filter is off, and SIMTS-0002 is added and connected.
+        /// </summary>
+        private static AppSession OpticalSession()
+        {
+            AppSession app = new AppSession();
+            string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
+            JObject settings = JObject.Parse(File.ReadAllText(configure));
+            settings["atom_instrument_type"]["Value"] = "2";
+            File.WriteAllText(configure, settings.ToString());
+            return app;
+        }
+
+        private static readonly string[] ConnectedTotalStation =
+        {
+            "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok",
+            "start ToolsActivity", "tap rl_tools_define", "pick alert_dialog_select_list 0",
+            "type atom_define_point_name S1", "type atom_define_point_coor_north 1000", "type atom_define_point_coor_east 1000",
+            "type atom_define_point_coor_elevation 100", "tap atom_define_point_add",
+            "type atom_define_point_name B1", "type atom_define_point_coor_north 1040", "type atom_define_point_coor_east 1030",
+            "type atom_define_point_coor_elevation 102.3", "tap atom_define_point_add",
+            "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
+            "start TotalStationActivity", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok",
+            "tap connect", "wait 1000",
+        };
+
+        /// <summary>Station setup at the known point S1 with backsight B1, prism target, measured and accepted.</summary>
+        private static readonly string[] StationSetUp =
+        {
+            "start SurveyManageActivity", "tap station_setup", "pick alert_dialog_select_list 0",
+            "type target_height_prism 1.5", "type prism_constant 0", "tap next",
+            "tap btn_down_list", "tap btn_select_from_list", "pick data_points_frag_point_table 0",
+            "tap btn_down_list#2", "tap btn_select_from_list", "pick data_points_frag_point_table 1",
+            "type temperature 20", "type pressure 1013", "type instrumentHeight 1.5", "type targetHeight 1.5",
+            "tap measure", "wait 1000", "tap Accept",
+        };
 
         private static string[] Then(string[] first, params string[] next)
         {
@@ -89,6 +130,35 @@ namespace App.Tests
                     "tap calculate"));
                 Assert.Contains("area2d  AreaTextView  \"5000sq m\"", app.Screen);
                 Assert.Contains("perimeter2d  DistanceTextView  \"341.4214m\"", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void StationSetupAtAKnownPointIsStored()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(ConnectedTotalStation, StationSetUp), "tap topo_point_survey"));
+                Assert.Contains("toast: Station setup saved", app.Screens[app.Screens.Count - 2]);
+                Assert.Contains("target_height_prism", app.Screen);
+                Assert.DoesNotContain("Main stake out set up instrument", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void OpticalTopoPointIsMeasuredAndStored()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(ConnectedTotalStation, StationSetUp),
+                    "tap topo_point_survey",
+                    "tap next",
+                    "type optical_survey_ptName T1",
+                    "pick optical_survey_method 0",
+                    "tap optical_survey_measure",
+                    "wait 1000",
+                    "start DataPointsActivity NavToKey={}"));
+                Assert.Matches("T1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
             }
         }
 

@@ -162,7 +162,7 @@ namespace App.Droid.Activities
                 {
                     coorName.Text = string.Empty;
                 }
-                else if (coorParam.type == OperationType.View || coorParam.type == OperationType.Duplicate || coorParam.type == OperationType.Calibrate)
+                else if (coorParam.type == OperationType.View || coorParam.type == OperationType.Edit || coorParam.type == OperationType.Duplicate || coorParam.type == OperationType.Calibrate)
                 {
                     // If the lookup returns null, the fragments keep their defaults and the name
                     // stays blank. The page still opens.

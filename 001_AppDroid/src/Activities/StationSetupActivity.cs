@@ -120,6 +120,49 @@ namespace App.Droid.Activities
             base.DestroyObjects();
         }
 
+        protected override void FindViews()
+        {
+            base.FindViews();
+            setupType = BaseViewMethods.FindViewById<Spinner>(viewList, this, Resource.Id.setupType);
+            setupTypeAdapter = new ArrayAdapter<string>(this, Resource.Layout.SpinnerTextLayout, SetupTypeItems);
+            setupTypeAdapter.SetDropDownViewResource(Resource.Layout.SpinnerDropdownTextLayout);
+            setupType.Adapter = setupTypeAdapter;
+            correctionsRow = BaseViewMethods.FindViewById<RowCollapseExpand>(viewList, this, Resource.Id.correctionsRow);
+            stationRow = BaseViewMethods.FindViewById<RowCollapseExpand>(viewList, this, Resource.Id.stationRow);
+            stationTable = BaseViewMethods.FindViewById<TableLayout>(viewList, this, Resource.Id.stationTable);
+            stationPointName = BaseViewMethods.FindViewById<TextView>(viewList, this, Resource.Id.stationPointName);
+            stationPointNameEditable = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.stationPointNameEditable);
+            stationPointCodeLayout = BaseViewMethods.FindViewById<LinearLayout>(viewList, this, Resource.Id.stationPointCodeLayout);
+            stationPointCode = BaseViewMethods.FindViewById<TextView>(viewList, this, Resource.Id.stationPointCode);
+            stationPointCodeEditable = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.stationPointCodeEditable);
+            instrumentHeight = BaseViewMethods.FindViewById<DistanceEditText>(viewList, this, Resource.Id.instrumentHeight);
+            stationNorth = BaseViewMethods.FindViewById<DistanceTextView>(viewList, this, Resource.Id.stationNorth);
+            stationEast = BaseViewMethods.FindViewById<DistanceTextView>(viewList, this, Resource.Id.stationEast);
+            stationElevation = BaseViewMethods.FindViewById<DistanceTextView>(viewList, this, Resource.Id.stationElevation);
+            stationNorthError = BaseViewMethods.FindViewById<DistanceTextView>(viewList, this, Resource.Id.stationNorthError);
+            stationEastError = BaseViewMethods.FindViewById<DistanceTextView>(viewList, this, Resource.Id.stationEastError);
+            stationElevationError = BaseViewMethods.FindViewById<DistanceTextView>(viewList, this, Resource.Id.stationElevationError);
+            stationOrientationError = BaseViewMethods.FindViewById<AngleTextView>(viewList, this, Resource.Id.stationOrientationError);
+            backsightRow = BaseViewMethods.FindViewById<RowCollapseExpand>(viewList, this, Resource.Id.backsightRow);
+            backsightTable = BaseViewMethods.FindViewById<TableLayout>(viewList, this, Resource.Id.backsightTable);
+            backsightPointName = BaseViewMethods.FindViewById<TextView>(viewList, this, Resource.Id.backsightPointName);
+            backsightPointNameEditable = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.backsightPointNameEditable);
+            backsightPointCodeLayout = BaseViewMethods.FindViewById<LinearLayout>(viewList, this, Resource.Id.backsightPointCodeLayout);
+            backsightPointCode = BaseViewMethods.FindViewById<TextView>(viewList, this, Resource.Id.backsightPointCode);
+            backsightPointCodeEditable = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.backsightPointCodeEditable);
+            targetHeight = BaseViewMethods.FindViewById<DistanceEditText>(viewList, this, Resource.Id.targetHeight);
+            backsightAzimuth = BaseViewMethods.FindViewById<AngleEditText>(viewList, this, Resource.Id.backsightAzimuth);
+            measureMethod = BaseViewMethods.FindViewById<Spinner>(viewList, this, Resource.Id.measureMethod);
+            measureMethodAdapter = new ArrayAdapter<string>(this, Resource.Layout.SpinnerTextLayout, MeasureMethodItems);
+            measureMethodAdapter.SetDropDownViewResource(Resource.Layout.SpinnerDropdownTextLayout);
+            measureMethod.Adapter = measureMethodAdapter;
+            backsights = BaseViewMethods.FindViewById<ListView>(viewList, this, Resource.Id.backsights);
+            backsightsAdapter = new ListViewBacksightPointListAdapter(this, backsightPointsMeasured);
+            backsights.Adapter = backsightsAdapter;
+            calc = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.calc);
+            measure = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.measure);
+        }
+
         protected override void InitFields ()
 		{
             // The dialog's cancel button stops the running measurement on the instrument.

@@ -185,7 +185,7 @@ namespace App.Droid.Activities
                         new AlignmentDefineParam
                         {
                             method = AlignmentHorizontalDefineMethod.LineLine,
-                            type = OperationType.New,
+                            type = OperationType.Add,
                         }));
                     StartActivity(intent);
                 });
@@ -197,7 +197,7 @@ namespace App.Droid.Activities
                         new AlignmentDefineParam
                         {
                             method = AlignmentHorizontalDefineMethod.LineArc,
-                            type = OperationType.New,
+                            type = OperationType.Add,
                         }));
                     StartActivity(intent);
                 });

@@ -621,7 +621,7 @@ namespace App.Droid.Fragments
             });
         }
 
-        public List<string> DatumTypeItems { get; set; } = new List<string>();
+        public List<string> DatumTypeItems { get; set; } = new List<string>() { string.Empty };
         public string SelectedDatumTypeItem
         {
             get
@@ -712,7 +712,7 @@ namespace App.Droid.Fragments
             }
         }
 
-        public List<string> EllipsoidTypeItems { get; set; } = new List<string>();
+        public List<string> EllipsoidTypeItems { get; set; } = new List<string>() { string.Empty };
         public string SelectedEllipsoidTypeItem
         {
             get

@@ -53,6 +53,10 @@ namespace Android.Support.V4.View
         private int currentItem;
         private int offscreenPageLimit = 1;
         private readonly Dictionary<int, Java.Lang.Object> items = new Dictionary<int, Java.Lang.Object>();
+        /// <summary>True until the first layout pass: pages are then made at the next turn of the message queue, as
+        /// Android lays the pager out after the activity's OnCreate, so the pages see what OnCreate set.</summary>
+        private bool firstLayout = true;
+        private bool layoutPosted;
 
         public ViewPager(Context context) : base(context)
         {
@@ -157,6 +161,19 @@ namespace Android.Support.V4.View
         {
             if (adapter == null)
             {
+                return;
+            }
+            if (firstLayout)
+            {
+                if (!layoutPosted)
+                {
+                    layoutPosted = true;
+                    Android.App.Device.Post(() =>
+                    {
+                        firstLayout = false;
+                        Populate();
+                    }, 0);
+                }
                 return;
             }
             int count = adapter.Count;

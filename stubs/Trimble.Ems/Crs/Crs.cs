@@ -33,7 +33,7 @@ namespace Trimble.Ems.Lsi
 
     internal static class Geodesy
     {
-        public static readonly Ellipsoid Wgs84 = new Ellipsoid("WGS 1984", 6378137.0, 298.257223563, 7030);
+        public static readonly Ellipsoid Wgs84 = new Ellipsoid("World Geodetic System 1984", 6378137.0, 298.257223563, 7030);
 
         public static void ToCartesian(Ellipsoid ellipsoid, double latitude, double longitude, double height, out double x, out double y, out double z)
         {

@@ -57,6 +57,7 @@ namespace Trimble.Ems.Lsi
                 else
                 {
                     datum = new Datum((string)x["name"], ellipsoid, direction, (double?)x["tx"] ?? 0, (double?)x["ty"] ?? 0, (double?)x["tz"] ?? 0);
+                    datum.Type = DatumTransformationTypes.MOLODENSKY;
                 }
                 datum.GlobalDatumEPSG = (int?)x["epsg"] ?? 0;
                 return datum;

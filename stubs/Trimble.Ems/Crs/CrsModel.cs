@@ -238,13 +238,13 @@ namespace Trimble.Ems.Lsi
             RegressionFileName = regressionFileName;
         }
 
-        /// <summary>Three-parameter datum (translation only).</summary>
+        /// <summary>Three-parameter datum (translation only, abridged Molodensky).</summary>
         public Datum(string name, Ellipsoid ellipsoid, DatumTransformationDirections direction, double translationX, double translationY, double translationZ)
         {
             Name = name;
             Ellipsoid = ellipsoid;
             Direction = direction;
-            Type = DatumTransformationTypes.MOLODENSKY;
+            Type = DatumTransformationTypes.MOLODENSKYABB;
             TranslationX = translationX;
             TranslationY = translationY;
             TranslationZ = translationZ;

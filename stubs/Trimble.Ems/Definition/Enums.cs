@@ -105,7 +105,8 @@ namespace Trimble.Ems.Definition
         Local,
         LocalGround,
         Ecef,
-        Adjusted,
+        // Grid coordinates the app computes itself (total-station points, adjusted DXF points): grid values.
+        Adjusted = Grid,
         Blh = Geographic,
         LLH = Geographic,
         LatLon = Geographic,
@@ -135,23 +136,25 @@ namespace Trimble.Ems.Definition
         None = 0,
         Forward,
         Backward,
-        Left,
-        Right,
-        Straight,
-        // The app's arc and transition direction (Forward/Backward) and the arc math (Clockwise/CounterClockwise) name one turn.
+        Straight = 5,
+        // One turn sense under the names the app (Forward/Backward), the arc math (Clockwise/CounterClockwise),
+        // stakeout and roads (Right/Left) and the alignment elements (RightCurve/LeftCurve) give it.
+        Right = Forward,
+        Left = Backward,
         Clockwise = Forward,
         CounterClockwise = Backward,
         Anticlockwise = CounterClockwise,
-        LeftCurve = Straight + 1,
-        RightCurve
+        RightCurve = Forward,
+        LeftCurve = Backward
     }
 
     public enum TransitionType
     {
         Clothoid = 0,
         CubicParabola,
-        Middle,
-        Tail
+        // The app's names of the two transition kinds.
+        Middle = Clothoid,
+        Tail = CubicParabola
     }
 
     public static class Constants

@@ -115,7 +115,7 @@ namespace Trimble.Ems.Lsi
                     InstalledMemory = 512L * 1024 * 1024,
                     NumberOfChannels = 336,
                     ReceiverId = 1,
-                    InternalAntennaId = 0,
+                    InternalAntennaId = 379,
                     AntennaSerialNumber = string.Empty,
                 };
             }

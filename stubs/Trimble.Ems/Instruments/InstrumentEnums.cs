@@ -149,7 +149,6 @@ namespace Trimble.Ems.Definition
         SingleMeasurement = Normal,
         PointMeasurement = Normal,
         Distance = Normal,
-        OBSERVATION = Normal,
         AngleOnly = 1,
         Angle = AngleOnly,
         OnlyOpticalLine = AngleOnly,
@@ -157,6 +156,8 @@ namespace Trimble.Ems.Definition
         F1F2 = 3,
         TBC = 4,
         TwoD = 5,
+        // A raw observation, handed on without reduction: a kind of its own.
+        OBSERVATION = 6,
     }
 
     public enum ReferenceFrameRtx

@@ -20,12 +20,13 @@ namespace Trimble.Ems.Lsi
     [Shared]
     public class OpticalInstrumentManager : IOpticalInstrumentManager
     {
-        private static readonly TargetType[] SupportedTargets = { TargetType.Prism, TargetType.DirectReflex, TargetType.GreenHighPowerLaser };
+        // A prism (corner cube), a direct-reflex target and the green laser: the kinds the app's target screen tells apart.
+        private static readonly TargetType[] SupportedTargets = { TargetType.CornerCubeRound62_5mm, TargetType.Mini360HorizontalMountedTripodMode, TargetType.GreenHighPowerLaser };
 
         private InstrumentStatus status = InstrumentStatus.Disconnected;
         private bool faceChanged;
         private double horizontalAngleOffset;
-        private ITarget target = new Target(TargetType.Prism);
+        private ITarget target = new Target(TargetType.CornerCubeRound62_5mm);
         private bool compensatorEnabled = true;
         private int reticleBrightness = 3;
 
