@@ -543,28 +543,31 @@ namespace Android.App
         public FragmentManager ChildFragmentManager { get { return childManager ?? (childManager = new FragmentManager(ChildCore)); } }
     }
 
-    public class FragmentManager : Java.Lang.Object
+    /// <summary>What the platform and the support library's fragment managers share, typed by their own fragment and transaction.</summary>
+    public abstract class FragmentManagerOf<TFragment, TTransaction> : Java.Lang.Object where TFragment : FragmentCore
     {
         internal readonly FragmentManagerCore Core;
 
-        internal FragmentManager(FragmentManagerCore core)
+        internal FragmentManagerOf(FragmentManagerCore core)
         {
             Core = core;
         }
 
-        public FragmentTransaction BeginTransaction()
+        internal abstract TTransaction NewTransaction();
+
+        public TTransaction BeginTransaction()
         {
-            return new FragmentTransaction(Core);
+            return NewTransaction();
         }
 
-        public Fragment FindFragmentById(int id)
+        public TFragment FindFragmentById(int id)
         {
-            return Core.FindById(id) as Fragment;
+            return Core.FindById(id) as TFragment;
         }
 
-        public Fragment FindFragmentByTag(string tag)
+        public TFragment FindFragmentByTag(string tag)
         {
-            return Core.FindByTag(tag) as Fragment;
+            return Core.FindByTag(tag) as TFragment;
         }
 
         public bool ExecutePendingTransactions()
@@ -584,91 +587,111 @@ namespace Android.App
 
         public int BackStackEntryCount { get { return Core.BackStackEntryCount; } }
 
-        public IList<Fragment> Fragments { get { return Core.Fragments.OfType<Fragment>().ToList(); } }
+        public IList<TFragment> Fragments { get { return Core.Fragments.OfType<TFragment>().ToList(); } }
     }
 
-    public class FragmentTransaction : Java.Lang.Object
+    /// <summary>What the platform and the support library's fragment transactions share, typed by their own fragment.</summary>
+    public abstract class FragmentTransactionOf<TFragment, TSelf> : Java.Lang.Object where TFragment : FragmentCore where TSelf : FragmentTransactionOf<TFragment, TSelf>
     {
-        private readonly FragmentManagerCore core;
-        private readonly List<FragmentManagerCore.Operation> operations = new List<FragmentManagerCore.Operation>();
-        private bool addToBackStack;
+        internal readonly FragmentManagerCore Core;
+        internal readonly List<FragmentManagerCore.Operation> Operations = new List<FragmentManagerCore.Operation>();
+        internal bool AddsToBackStack;
 
-        internal FragmentTransaction(FragmentManagerCore core)
+        internal FragmentTransactionOf(FragmentManagerCore core)
         {
-            this.core = core;
+            Core = core;
         }
 
-        private FragmentTransaction AddOperation(FragmentManagerCore.OperationKind kind, int containerId, FragmentCore fragment, string tag)
+        internal TSelf AddOperation(FragmentManagerCore.OperationKind kind, int containerId, FragmentCore fragment, string tag)
         {
-            operations.Add(new FragmentManagerCore.Operation { Kind = kind, ContainerId = containerId, Fragment = fragment, Tag = tag });
-            return this;
+            Operations.Add(new FragmentManagerCore.Operation { Kind = kind, ContainerId = containerId, Fragment = fragment, Tag = tag });
+            return (TSelf)this;
         }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment)
+        public TSelf Add(int containerViewId, TFragment fragment)
         {
             return AddOperation(FragmentManagerCore.OperationKind.Add, containerViewId, fragment, null);
         }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag)
+        public TSelf Add(int containerViewId, TFragment fragment, string tag)
         {
             return AddOperation(FragmentManagerCore.OperationKind.Add, containerViewId, fragment, tag);
         }
 
-        public FragmentTransaction Add(Fragment fragment, string tag)
+        public TSelf Add(TFragment fragment, string tag)
         {
             return AddOperation(FragmentManagerCore.OperationKind.Add, 0, fragment, tag);
         }
 
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment)
+        public TSelf Replace(int containerViewId, TFragment fragment)
         {
             return AddOperation(FragmentManagerCore.OperationKind.Replace, containerViewId, fragment, null);
         }
 
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)
+        public TSelf Replace(int containerViewId, TFragment fragment, string tag)
         {
             return AddOperation(FragmentManagerCore.OperationKind.Replace, containerViewId, fragment, tag);
         }
 
-        public FragmentTransaction Remove(Fragment fragment)
+        public TSelf Remove(TFragment fragment)
         {
             return AddOperation(FragmentManagerCore.OperationKind.Remove, 0, fragment, null);
         }
 
-        public FragmentTransaction Show(Fragment fragment)
+        public TSelf Show(TFragment fragment)
         {
             return AddOperation(FragmentManagerCore.OperationKind.Show, 0, fragment, null);
         }
 
-        public FragmentTransaction Hide(Fragment fragment)
+        public TSelf Hide(TFragment fragment)
         {
             return AddOperation(FragmentManagerCore.OperationKind.Hide, 0, fragment, null);
         }
 
-        public FragmentTransaction AddToBackStack(string name)
+        public TSelf AddToBackStack(string name)
         {
-            addToBackStack = true;
-            return this;
+            AddsToBackStack = true;
+            return (TSelf)this;
         }
 
-        public FragmentTransaction SetTransition(int transit)
+        public TSelf SetTransition(int transit)
         {
-            return this;
+            return (TSelf)this;
         }
 
-        public FragmentTransaction SetCustomAnimations(int enter, int exit)
+        public TSelf SetCustomAnimations(int enter, int exit)
         {
-            return this;
+            return (TSelf)this;
         }
 
         public int Commit()
         {
-            core.Commit(operations, addToBackStack);
+            Core.Commit(Operations, AddsToBackStack);
             return 0;
         }
 
         public int CommitAllowingStateLoss()
         {
             return Commit();
+        }
+    }
+
+    public class FragmentManager : FragmentManagerOf<Fragment, FragmentTransaction>
+    {
+        internal FragmentManager(FragmentManagerCore core) : base(core)
+        {
+        }
+
+        internal override FragmentTransaction NewTransaction()
+        {
+            return new FragmentTransaction(Core);
+        }
+    }
+
+    public class FragmentTransaction : FragmentTransactionOf<Fragment, FragmentTransaction>
+    {
+        internal FragmentTransaction(FragmentManagerCore core) : base(core)
+        {
         }
     }
 

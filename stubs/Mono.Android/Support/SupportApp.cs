@@ -72,105 +72,22 @@ namespace Android.Support.V4.App
         }
     }
 
-    public class FragmentManager : Java.Lang.Object
+    public class FragmentManager : FragmentManagerOf<Fragment, FragmentTransaction>
     {
-        internal readonly FragmentManagerCore Core;
-
-        internal FragmentManager(FragmentManagerCore core)
+        internal FragmentManager(FragmentManagerCore core) : base(core)
         {
-            Core = core;
         }
 
-        public FragmentTransaction BeginTransaction()
+        internal override FragmentTransaction NewTransaction()
         {
             return new FragmentTransaction(Core);
         }
-
-        public Fragment FindFragmentById(int id)
-        {
-            return Core.FindById(id) as Fragment;
-        }
-
-        public Fragment FindFragmentByTag(string tag)
-        {
-            return Core.FindByTag(tag) as Fragment;
-        }
-
-        public bool ExecutePendingTransactions()
-        {
-            return Core.ExecutePendingTransactions();
-        }
-
-        public void PopBackStack()
-        {
-            Device.Post(() => Core.PopBackStack(), 0);
-        }
-
-        public bool PopBackStackImmediate()
-        {
-            return Core.PopBackStack();
-        }
-
-        public int BackStackEntryCount { get { return Core.BackStackEntryCount; } }
-
-        public IList<Fragment> Fragments { get { return Core.Fragments.OfType<Fragment>().ToList(); } }
     }
 
-    public class FragmentTransaction : Java.Lang.Object
+    public class FragmentTransaction : FragmentTransactionOf<Fragment, FragmentTransaction>
     {
-        private readonly FragmentManagerCore core;
-        private readonly List<FragmentManagerCore.Operation> operations = new List<FragmentManagerCore.Operation>();
-        private bool addToBackStack;
-
-        internal FragmentTransaction(FragmentManagerCore core)
+        internal FragmentTransaction(FragmentManagerCore core) : base(core)
         {
-            this.core = core;
-        }
-
-        private FragmentTransaction AddOperation(FragmentManagerCore.OperationKind kind, int containerId, FragmentCore fragment, string tag)
-        {
-            operations.Add(new FragmentManagerCore.Operation { Kind = kind, ContainerId = containerId, Fragment = fragment, Tag = tag });
-            return this;
-        }
-
-        public FragmentTransaction Add(int containerViewId, Fragment fragment)
-        {
-            return AddOperation(FragmentManagerCore.OperationKind.Add, containerViewId, fragment, null);
-        }
-
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag)
-        {
-            return AddOperation(FragmentManagerCore.OperationKind.Add, containerViewId, fragment, tag);
-        }
-
-        public FragmentTransaction Add(Fragment fragment, string tag)
-        {
-            return AddOperation(FragmentManagerCore.OperationKind.Add, 0, fragment, tag);
-        }
-
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment)
-        {
-            return AddOperation(FragmentManagerCore.OperationKind.Replace, containerViewId, fragment, null);
-        }
-
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)
-        {
-            return AddOperation(FragmentManagerCore.OperationKind.Replace, containerViewId, fragment, tag);
-        }
-
-        public FragmentTransaction Remove(Fragment fragment)
-        {
-            return AddOperation(FragmentManagerCore.OperationKind.Remove, 0, fragment, null);
-        }
-
-        public FragmentTransaction Show(Fragment fragment)
-        {
-            return AddOperation(FragmentManagerCore.OperationKind.Show, 0, fragment, null);
-        }
-
-        public FragmentTransaction Hide(Fragment fragment)
-        {
-            return AddOperation(FragmentManagerCore.OperationKind.Hide, 0, fragment, null);
         }
 
         public FragmentTransaction Attach(Fragment fragment)
@@ -183,26 +100,9 @@ namespace Android.Support.V4.App
             return AddOperation(FragmentManagerCore.OperationKind.Detach, 0, fragment, null);
         }
 
-        public FragmentTransaction AddToBackStack(string name)
-        {
-            addToBackStack = true;
-            return this;
-        }
-
-        public int Commit()
-        {
-            core.Commit(operations, addToBackStack);
-            return 0;
-        }
-
-        public int CommitAllowingStateLoss()
-        {
-            return Commit();
-        }
-
         public void CommitNow()
         {
-            core.Execute(operations, addToBackStack);
+            Core.Execute(Operations, AddsToBackStack);
         }
     }
 
