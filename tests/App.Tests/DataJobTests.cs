@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 namespace App.Tests
@@ -35,10 +36,177 @@ namespace App.Tests
             return new[] { "tap btn_down_list#" + picker, "tap btn_select_from_list", "pick data_points_frag_point_table " + row };
         }
 
+        /// <summary>Picks the point named NAME from the job's point list in the point picker number PICKER of the screen.</summary>
+        private static IEnumerable<string> PickPoint(int picker, string name)
+        {
+            return new[] { "tap btn_down_list#" + picker, "tap btn_select_from_list", "tap \"" + name + "\"" };
+        }
+
         private static string[] OpenData(List<string> commands, int kind)
         {
             commands.AddRange(new[] { "start ManageActivity", "tap ll_data", "dialog " + kind, "wait 1000" });
             return commands.ToArray();
+        }
+
+        /// <summary>Points P1, P2, P3 at a right-angle corner with the intersection points P1 (start), P2 (simple curve R 50) and P3 (end) entered.</summary>
+        private static List<string> WithIntersectionPoints(List<string> commands)
+        {
+            commands.AddRange(PickPoint(1, "P1"));
+            commands.Add("tap AlignmentHorizontalIntersectionFragment_add");
+            commands.Add("pick AlignmentHorizontalIntersectionFragment_type 1");
+            commands.AddRange(PickPoint(1, "P2"));
+            commands.AddRange(new[]
+            {
+                "type AlignmentHorizontalIntersectionFragment_radius 50", "type AlignmentHorizontalIntersectionFragment_ls1 0",
+                "type AlignmentHorizontalIntersectionFragment_ls2 0", "tap AlignmentHorizontalIntersectionFragment_add",
+                "pick AlignmentHorizontalIntersectionFragment_type 2",
+            });
+            commands.AddRange(PickPoint(1, "P3"));
+            commands.Add("tap AlignmentHorizontalIntersectionFragment_add");
+            return commands;
+        }
+
+        /// <summary>Tools > Define > Alignment > by intersection points: A1 with interval 10, saved; then Data > Alignments.</summary>
+        private static List<string> AlignmentA1()
+        {
+            List<string> commands = JobWithPoints("P1 1000 2000 50", "P2 1100 2000 50", "P3 1100 2100 50");
+            commands.AddRange(new[] { "tap rl_tools_define", "dialog 4", "dialog 0" });
+            WithIntersectionPoints(commands).AddRange(new[] { "type et_alignment_name A1", "type et_alignment_horizontal_interval 10", "tap ic_done" });
+            return new List<string>(OpenData(commands, 4));
+        }
+
+        /// <summary>Application > Road define: horizontal by intersection points, then name R1 and interval 10, created; then Road manage.</summary>
+        private static List<string> RoadR1(List<string> commands)
+        {
+            commands.AddRange(new[] { "start ApplicationActivity", "tap rlRoadDefine", "tap main_road_horizontal_alignment", "dialog 1" });
+            WithIntersectionPoints(commands).AddRange(new[] { "back", "type main_road_name R1", "type main_road_interval 10", "tap main_road_create", "tap rlRoadManage" });
+            return commands;
+        }
+
+        /// <summary>A quarter circle of radius 50 between two 50 m tangents: 50 + 78.5398 + 50.</summary>
+        private const string AlignmentRow = "| 0+000.0000m | 0+178.5398m | 178.5398m | ";
+
+        [Fact]
+        public void J19AlignmentIsViewedEditedAndDeleted()
+        {
+            using (AppSession app = new AppSession())
+            {
+                List<string> commands = AlignmentA1();
+                commands.AddRange(new[]
+                {
+                    "pick v_alignment_data_horizontal_listView 0", "back",
+                    "longtap \"A1\"", "dialog 0", "type et_alignment_horizontal_interval 20", "tap ic_done",
+                    "longtap \"A1\"", "dialog 1", "dialog positive",
+                });
+                app.Run(commands.ToArray());
+                string view = app.Screens[app.Screens.Count - 9];
+                Assert.Contains("et_alignment_name  EditText  \"A1\"  (disabled)", view);
+                Assert.Contains("[1] 2 | Simple curve | P2 | 50.0000m", view);
+                Assert.Contains("[0] A1 | Theoretical arc rdownstream " + AlignmentRow + "20.0000m", app.Screens[app.Screens.Count - 4]);
+                Assert.Contains("Delete this alignment?", app.Screens[app.Screens.Count - 2]);
+                Assert.DoesNotContain("A1 |", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J20RoadIsViewedEditedAndDeleted()
+        {
+            using (AppSession app = new AppSession())
+            {
+                List<string> commands = RoadR1(JobWithPoints("P1 1000 2000 50", "P2 1100 2000 50", "P3 1100 2100 50"));
+                commands.AddRange(new[]
+                {
+                    "pick listViewResult 0", "back",
+                    "longtap \"R1\"", "dialog 0", "type main_road_interval 20", "tap main_road_create",
+                    "longtap \"R1\"", "dialog 1", "dialog positive",
+                });
+                app.Run(commands.ToArray());
+                Assert.Contains("main_road_interval  DistanceEditText  \"10m\"  (disabled)", app.Screens[app.Screens.Count - 9]);
+                Assert.DoesNotContain("main_road_create", app.Screens[app.Screens.Count - 9]);
+                Assert.Contains("[0] R1 | 0+000.0000m | 0+178.5398m | 20.0000m", app.Screens[app.Screens.Count - 4]);
+                Assert.Contains("Delete this road?", app.Screens[app.Screens.Count - 2]);
+                Assert.DoesNotContain("R1 |", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J21CrossSectionSurveyedOnARoadIsListedAndDeleted()
+        {
+            using (AppSession app = new AppSession())
+            {
+                List<string> commands = new List<string>
+                {
+                    "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
+                    "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
+                };
+                commands = RoadR1(new List<string>(commands.Concat(JobWithPoints("P1 1000 2000 50", "P2 1100 2000 50", "P3 1100 2100 50"))));
+                commands.AddRange(new[]
+                {
+                    "back", "start ReceiverActivity", "tap connect", "back", "tap rlCrossSectionSurvey", "pick antennaType 0", "type antennaHeight 1.8", "tap next",
+                    "tap road_select", "pick listViewResult 0", "type pointName S1", "type epoches 1", "tap measure", "tap alert_dialog_custom_view_ok",
+                    "back", "tap rlCrossSectionManage", "longtap \"R1_0\"", "dialog 0", "dialog positive",
+                });
+                app.Run(commands.ToArray());
+                Assert.Contains("[0] R1_0 | R1 | 0+000.0000m | S1 | 0 | 0", app.Screens[app.Screens.Count - 4]);
+                Assert.Contains("Delete this cross section?", app.Screens[app.Screens.Count - 2]);
+                Assert.DoesNotContain("R1_0 |", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J22TraverseIsListedViewedAndDeleted()
+        {
+            using (AppSession app = new AppSession())
+            {
+                // The main screen's switch (behind the cancelable licence alert) goes to optical; a traverse T1 from
+                // station S1 with backsight B1 is created; back in GNSS mode, Manage > Data lists the traverses.
+                List<string> commands = new List<string> { "back", "tap atom_action_switch", "tap switch_selection_switch_to", "back" };
+                commands.AddRange(JobWithPoints("S1 1000 1000 100", "B1 1040 1030 102.3"));
+                commands.AddRange(new[]
+                {
+                    "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
+                    "start TotalStationActivity", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect",
+                    "start SurveyManageActivity", "tap traverse_survey", "dialog 0", "type traverseName T1",
+                });
+                commands.AddRange(PickPoint(1, "S1"));
+                commands.AddRange(PickPoint(2, "B1"));
+                commands.AddRange(new[]
+                {
+                    "type temperature 20", "type pressure 1013", "tap ok",
+                    "start MainActivity", "back", "tap atom_action_switch", "tap switch_selection_switch_to", "back",
+                    "start ManageActivity", "tap ll_data", "dialog 5", "pick traverseTable 0", "back", "longtap \"T1\"", "dialog 0", "dialog positive",
+                });
+                app.Run(commands.ToArray());
+                Assert.Contains("toast: Traverse created", app.Screens[app.Screens.Count - 14]);
+                Assert.Contains("[0] T1 | Open | 0", app.Screens[app.Screens.Count - 6]);
+                Assert.Contains("startPointBacksightName  TextView  \"B1\"", app.Screens[app.Screens.Count - 5]);
+                Assert.Contains("Delete this traverse?", app.Screens[app.Screens.Count - 2]);
+                Assert.DoesNotContain("T1 |", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J25DefineAlignmentByIntersectionPointsSavesItWithItsLength()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(AlignmentA1().ToArray());
+                Assert.Contains("[1] 2 | Simple curve | P2 | 50.0000m | 0.0000m | 0.0000m", app.Screens[app.Screens.Count - 6]);
+                Assert.Contains("toast: Saved", app.Screens[app.Screens.Count - 5]);
+                Assert.Contains("[0] A1 | Theoretical arc rdownstream " + AlignmentRow + "10.0000m", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J26DefineRoadByIntersectionPointsCreatesIt()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(RoadR1(JobWithPoints("P1 1000 2000 50", "P2 1100 2000 50", "P3 1100 2100 50")).ToArray());
+                Assert.Contains("toast: Done", app.Screens[app.Screens.Count - 2]);
+                Assert.Contains("== DataRoadsActivity", app.Screen);
+                Assert.Contains("[0] R1 | 0+000.0000m | 0+178.5398m | 10.0000m", app.Screen);
+            }
         }
 
         [Fact]

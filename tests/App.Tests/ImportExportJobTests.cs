@@ -123,7 +123,7 @@ namespace App.Tests
                     "tap import_jxl_start_button", "wait 2000", "start JobManageActivity");
                 Assert.Contains("Import job fromfile", app.Screens[app.Screens.Count - 3]);
                 Assert.Contains("[0] Site |", app.Screen);
-                app.Run("start JobManageActivity", "pick main_listview_job 0", "tap open", "start DataPointsActivity NavToKey={}");
+                app.Run("start JobManageActivity", "pick main_listview_job 0", "tap open", "start DataPointsActivity NavToKey={}", "wait 1000");
                 Assert.Matches("K1 \\|.*\\| CP \\|.*\\| 4500000.0000m \\| 500000.0000m \\| 10.0000m", app.Screen);
             }
         }
@@ -155,18 +155,58 @@ namespace App.Tests
         }
 
         [Fact]
-        public void ExportPointsWritesTheCsvFile()
+        public void ExportPointsWritesCsvCassAndDxfFiles()
         {
             using (AppSession app = new AppSession())
             {
                 WriteImportFile(app, "pts.csv", PointsCsv);
                 app.Run(InNewJob("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 0", "pick lvList 0", "tap start_import", "wait 1000",
-                    "back", "back", "tap rl_tools_export", "pick import_manage_list 0", "type exportFileNameInput out", "tap exportFileExportBtn", "wait 1000"));
-                Assert.Contains("[0] out.csv", app.Screen);
+                    "back", "back", "tap rl_tools_export", "pick import_manage_list 0", "type exportFileNameInput out", "tap exportFileExportBtn", "wait 1000",
+                    "back", "pick import_manage_list 1", "type exportFileNameInput out", "tap exportFileExportBtn", "wait 1000",
+                    "back", "pick import_manage_list 2", "type exportFileNameInput out", "tap exportFileExportBtn", "wait 1000"));
+                Assert.Contains("[0] out.dxf", app.Screen);
                 string[] lines = ExportFile(app, "out.csv").Trim('\uFEFF', '\r', '\n').Split('\n');
                 Assert.Equal(2, lines.Length);
                 Assert.StartsWith("P1,C1,1000.0000,2000.0000,10.0000,", lines[0]);
                 Assert.StartsWith("P2,C2,1010.0000,2020.0000,11.5000,", lines[1]);
+                // CASS lists east before north.
+                Assert.Contains("P2,C2,2020.0000,1010.0000,11.5000", ExportFile(app, "out.dat"));
+                Assert.Contains("POINT\n  8\n0\n 10\n2020.0\n 20\n1010.0\n 30\n11.5\n", ExportFile(app, "out.dxf").Replace("\r", ""));
+            }
+        }
+
+        [Fact]
+        public void CustomizeTheExportTemplateChangesTheDelimiter()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "pts.csv", PointsCsv);
+                app.Run(InNewJob("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 0", "pick lvList 0", "tap start_import", "wait 1000",
+                    "back", "back", "tap rl_tools_export", "pick import_manage_list 0", "tap export_point_template_go", "pick delimiter 3", "tap ok",
+                    "type exportFileNameInput out", "tap exportFileExportBtn", "wait 1000"));
+                Assert.Contains("ImportExportCustomizationActivity: Custom export format", app.Screens[app.Screens.Count - 6]);
+                Assert.Contains("[0] out.csv", app.Screen);
+                Assert.StartsWith("P1;C1;1000.0000;2000.0000;10.0000;", ExportFile(app, "out.csv").Trim('\uFEFF'));
+            }
+        }
+
+        [Fact]
+        public void AdjustDxfOrientationByTwoPointPairs()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "pts.csv", PointsCsv);
+                WriteImportFile(app, "plan.dxf", Dxf);
+                // Pairs: job point P1 with the drawing's point, P2 with the line's end point (DXF_1).
+                app.Run(InNewUtmJob("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 0", "pick lvList 0", "tap start_import", "wait 1000",
+                    "back", "pick import_manage_list 1", "pick lvList 0", "type label_name_edit_text Plan", "tap start_import", "wait 1000",
+                    "start ManageActivity", "tap ll_backgroundmap", "longtap \"Plan.dxf\"", "dialog 0",
+                    "tap btn_select_from_list", "pick data_points_frag_point_table 0", "tap btn_select_from_list#2", "pick data_points_frag_point_table 0", "tap add",
+                    "tap btn_select_from_list", "pick data_points_frag_point_table 1", "tap btn_select_from_list#2", "pick data_points_frag_point_table 2", "tap add",
+                    "tap add", "dialog positive", "wait 1000", "pick background_map_table 0"));
+                Assert.Contains("[1] P2 | 1010.0000m | 2020.0000m | 11.5000m | DXF_1 | 1050.0000m | 2050.0000m", app.Screens[app.Screens.Count - 5]);
+                Assert.Contains("Orientation adjusted", app.Screens[app.Screens.Count - 4]);
+                Assert.Contains("[1]* Adjusted", app.Screen);
             }
         }
 

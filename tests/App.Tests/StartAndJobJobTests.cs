@@ -53,6 +53,21 @@ namespace App.Tests
         }
 
         [Fact]
+        public void J05SwitchToOpticalRestartsTheMainScreenWithTheOpticalSurveyMenu()
+        {
+            using (AppSession app = new AppSession())
+            {
+                // Back closes the licence alert (it is cancelable) without confirming it, which would end the app.
+                app.Run("back", "tap atom_action_switch", "tap switch_selection_switch_to", "back", "tap atom_action_switch", "tap atom_action_switch", "pick gridview 2");
+                Assert.Contains("switch_selection_switch_to  TextView  \"Switch to optical\"", app.Screens[2]);
+                Assert.Contains("Licence set-up failed", app.Screens[3]);
+                Assert.Contains("switch_selection_switch_to  TextView  \"Switch to GNSS\"", app.Screens[5]);
+                Assert.Contains("== SurveyManageActivity", app.Screen);
+                Assert.Contains("traverse_survey  RelativeLayout", app.Screen);
+            }
+        }
+
+        [Fact]
         public void J06AboutShowsVersionAndTrialAndTheHiddenTapTurnsOnDebug()
         {
             using (AppSession app = new AppSession())

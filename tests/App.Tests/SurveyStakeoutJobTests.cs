@@ -78,6 +78,25 @@ namespace App.Tests
             return commands.ToArray();
         }
 
+        /// <summary>A new open traverse TR1 from S1 with backsight B1, keyed corrections; measured on face 1 only.</summary>
+        private static readonly string[] TraverseCreated =
+        {
+            "start SurveyManageActivity", "tap traverse_survey", "pick alert_dialog_select_list 0",
+            "type traverseName TR1", "type temperature 20", "type pressure 1013",
+            "tap btn_down_list", "tap btn_select_from_list", "pick data_points_frag_point_table 0",
+            "tap btn_down_list#2", "tap btn_select_from_list", "pick data_points_frag_point_table 1",
+            "tap ok",
+        };
+
+        /// <summary>At station S1 of TR1: backsight B1, foresight T1 (the simulated prism), averaged and accepted.</summary>
+        private static readonly string[] TraverseStationMeasured =
+        {
+            "tap ic_action_setting", "pick FaceOrder 0", "tap ok",
+            "type edtiSurveyInstrumentHeight 1.5", "type edtiSurveyTargetHeight 1.5",
+            "tap btnSurveyMeasure", "wait 1000", "type edtiSurveyPointName T1", "tap btnSurveyMeasure", "wait 1000",
+            "tap btMeasureRoundsResultOk", "dialog positive",
+        };
+
         [Fact]
         public void CogoComputesAndStoresAPointByDistanceAndAzimuth()
         {
@@ -159,6 +178,121 @@ namespace App.Tests
                     "wait 1000",
                     "start DataPointsActivity NavToKey={}"));
                 Assert.Matches("T1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void OpticalLocationOffsetPointIsStored()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(ConnectedTotalStation, StationSetUp),
+                    "tap survey_offset_optical",
+                    "tap next",
+                    "pick optical_offset_type 3",
+                    "type optical_survey_ptName O1",
+                    "type optical_lr_offset 1",
+                    "type optical_bf_offset 2",
+                    "type optical_du_offset 0.5",
+                    "tap optical_survey_measure",
+                    "wait 1000",
+                    "start DataPointsActivity NavToKey={}"));
+                Assert.Matches("O1 \\|.*\\| 1041.0003m \\| 1032.0002m \\| 101.3000m", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void MeasureRoundsAreAveragedAndStored()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(ConnectedTotalStation, StationSetUp),
+                    "tap measure_rounds",
+                    "tap next",
+                    "tap Setting",
+                    "pick FaceOrder 0",
+                    "type NumberOfRounds 2",
+                    "tap OK",
+                    "type optical_survey_ptName R1",
+                    "pick optical_survey_method 0",
+                    "tap optical_survey_measure",
+                    "wait 1000",
+                    "tap optical_survey_end_face",
+                    "tap optical_survey_measure",
+                    "wait 1000",
+                    "tap btMeasureRoundsResultOk",
+                    "dialog positive",
+                    "start DataPointsActivity NavToKey={}"));
+                Assert.Contains("R1 | Target point | 1040.0003m | 1030.0002m | 100.8000m | 36.8698976458°", app.Screens[app.Screens.Count - 4]);
+                Assert.Matches("R1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void TraverseIsCreated()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(ConnectedTotalStation, TraverseCreated),
+                    "start SurveyManageActivity", "tap traverse_survey", "pick alert_dialog_select_list 1"));
+                Assert.Contains("tvTraverseName  TextView  \"TR1\"", app.Screens[app.Screens.Count - 4]);
+                Assert.Contains("TR1 | Open | 0", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void TraverseStationIsMeasured()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(ConnectedTotalStation, TraverseCreated), TraverseStationMeasured));
+                Assert.Contains("B1 | Backsight", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("S1 | B1 | T1 | 0.0000000000°", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void TraverseResultIsComputedAndStored()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(Then(ConnectedTotalStation, TraverseCreated), TraverseStationMeasured),
+                    "tap btn_finish_traverse_points",
+                    "tap ok",
+                    "dialog positive",
+                    "start DataPointsActivity NavToKey={}"));
+                Assert.Contains("T1 | 1040.0003m | 1030.0002m | 100.8000m", app.Screens[app.Screens.Count - 4]);
+                Assert.Matches("T1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void OpticalPointIsStakedOutAndStored()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(ConnectedTotalStation, StationSetUp),
+                    "start ToolsActivity", "tap rl_tools_define", "pick alert_dialog_select_list 0",
+                    "type atom_define_point_name P1", "type atom_define_point_coor_north 1050", "type atom_define_point_coor_east 1030",
+                    "type atom_define_point_coor_elevation 101", "tap atom_define_point_add",
+                    "start SurveyManageActivity",
+                    "tap survey_stakeout_point_optical",
+                    "tap next",
+                    "tap btn_down_list",
+                    "tap btn_select_from_list",
+                    "pick data_points_frag_point_table 2",
+                    "type tolerance 0.05",
+                    "tap start",
+                    "wait 1000",
+                    "tap endAndSave",
+                    "dialog positive",
+                    "tap alert_dialog_custom_view_ok",
+                    "start DataPointsActivity NavToKey={}"));
+                string staked = app.Screens[app.Screens.Count - 5];
+                Assert.Contains("haExpected  AngleTextView  \"30.9637565321°\"", staked);
+                Assert.Contains("leftRight  DistanceTextView  \"6.0000m\"", staked);
+                Assert.Contains("forwardBackward  DistanceTextView  \"7.9996m\"", staked);
+                Assert.Matches("P1_stakeout \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
             }
         }
 

@@ -7,9 +7,17 @@ using App.Droid.Utils;
 using Base.Droid.Adapters;
 using Base.Droid.Methods;
 using Base.Droid.Utils;
+using Newtonsoft.Json;
+using Services.Pcl.ImportExport;
+using Services.Pcl.Poco;
+using Services.Pcl.Utils;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using Trimble.Ems.Cross;
+using Trimble.Ems.Definition;
 
 namespace App.Droid.Activities
 {
@@ -78,8 +86,9 @@ namespace App.Droid.Activities
         }
 
         /// <summary>
-        /// Everything but the coordinate system file exports data of the active job, so those
-        /// items alert when no job is active.
+        /// Everything but the coordinate system file, the roads and the static report exports data
+        /// of the active job, so those items alert when no job is active. A road is chosen in the
+        /// road list and comes back in OnActivityResult.
         /// </summary>
         private void list_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
@@ -89,6 +98,18 @@ namespace App.Droid.Activities
                 Intent intent = new Intent(this, typeof(ExportCoordinateSystemActivity));
                 intent.SetFlags(ActivityFlags.ReorderToFront | ActivityFlags.NewTask);
                 StartActivity(intent);
+                return;
+            }
+            if (textId == Resource.String.trimble_road_design_rxl)
+            {
+                AtomNavMethods.StartDataRoadsActivity(this, new ViewRoadsParam() { viewRoadsType = ViewRoadsType.ViewAndSelect, typeActivity = GetType() }, AtomRequestCode.main_export);
+                return;
+            }
+            if (IsStaticReportItem(textId))
+            {
+                // The report of the last static session, named after its log file.
+                StaticParamPoco report = PlateauService.receiverService.GetStaticSurveyReport(true);
+                ShowExported(report != null && PlateauService.importExportService.ExportStaticSurveyReport(Path.GetFileNameWithoutExtension(report.logFile), FileExt.txt.Substring(1), report.SerialContent()).IsSuccess());
                 return;
             }
 
@@ -113,6 +134,38 @@ namespace App.Droid.Activities
                 Intent intent = new Intent(this, typeof(ExportJxlActivity));
                 intent.SetFlags(ActivityFlags.ReorderToFront | ActivityFlags.NewTask);
                 StartActivity(intent);
+            }
+            else if (textId == Resource.String.cross_section)
+            {
+                // The points of the job's cross sections, with their offsets from the station point.
+                int srid = PlateauService.dataService.GetDataSet(job.DataSetList[0]).Srid;
+                var exporter = new CrossSectionExporter(PlateauService.roadService.ListCrossSection(false), ItemParserFactory.Instance.GnssExportParserCrossSectionOffsetElevation);
+                PlateauService.importExportService.ExportCrossSectionAsync(job.Name + "_CrossSection" + FileExt.csv.Substring(1), job.DataSetList.ToArray(), srid,
+                    PlateauService.coordSysService.DefaultCrs, exporter, CancellationToken.None)
+                    .ContinueWith(x => ShowExported(x.Status == TaskStatus.RanToCompletion && x.Result != null), TaskScheduler.FromCurrentSynchronizationContext());
+            }
+        }
+
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            if (requestCode == AtomRequestCode.main_export && resultCode == Result.Ok)
+            {
+                RoadPoco road = PlateauService.roadService.OpenRoad(JsonConvert.DeserializeObject<NamePoco>(data.GetStringExtra(ConstValue.NavBackKey)));
+                PlateauService.roadService.ExportRxlRoadAsync(road.Name + FileExt.rxl.Substring(1), road)
+                    .ContinueWith(x => ShowExported(x.Status == TaskStatus.RanToCompletion && x.Result.IsSuccess()), TaskScheduler.FromCurrentSynchronizationContext());
+            }
+        }
+
+        private void ShowExported(bool success)
+        {
+            if (success)
+            {
+                BasePopupMethods.ToastShow(this, Resource.String.common_messageSave, ToastLength.Short);
+            }
+            else
+            {
+                BasePopupMethods.AlertOK(this, Resource.String.common_operation_fail);
             }
         }
     }

@@ -5,7 +5,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
+using Android.Views;
 using Android.Widget;
 using App.Droid.CustomViews;
 using App.Droid.Methods;
@@ -34,6 +36,7 @@ namespace App.Droid.Activities
         private EditText fileName;
         private Button startExport;
         private ImageView exportExpand;
+        private Button customize;
         private ImportExportFileListView fileList;
         private JobPoco jobPoco;
         private ProgressDialogView progress;
@@ -71,6 +74,10 @@ namespace App.Droid.Activities
             {
                 exportExpand.Click -= ExportExpand_Click;
             }
+            if (customize != null)
+            {
+                customize.Click -= Customize_Click;
+            }
         }
 
         protected override void DestroyObjects()
@@ -86,6 +93,7 @@ namespace App.Droid.Activities
             fileName = BaseViewMethods.FindViewById<EditText>(viewList, this, Resource.Id.exportFileNameInput);
             startExport = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.exportFileExportBtn);
             exportExpand = BaseViewMethods.FindViewById<ImageView>(viewList, this, Resource.Id.exportFileExpand);
+            customize = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.export_point_template_go);
             fileList = BaseViewMethods.FindViewById<ImportExportFileListView>(viewList, this, Resource.Id.exportFileList);
         }
 
@@ -117,6 +125,7 @@ namespace App.Droid.Activities
                 fileList.ImportExportType = ImportExport.Export;
                 fileList.ListFiles(fileExt);
                 jobPoco = PlateauService.jobService.GetActiveJob();
+                customize.Visibility = IsHideFileTypeAndTemplate(param.exportPointType) ? ViewStates.Gone : ViewStates.Visible;
             }
             catch (Exception e)
             {
@@ -128,6 +137,14 @@ namespace App.Droid.Activities
         {
             startExport.Click += startExport_Click;
             exportExpand.Click += ExportExpand_Click;
+            customize.Click += Customize_Click;
+        }
+
+        private void Customize_Click(object sender, EventArgs e)
+        {
+            Intent intent = new Intent(this, typeof(ImportExportCustomizationActivity));
+            intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new ImportExportCustomizationParam { importExport = ImportExport.Export }));
+            StartActivityForResult(intent, AtomRequestCode.export_customization);
         }
 
         /// <summary>

@@ -244,6 +244,7 @@ namespace App.Droid.Activities
                 roadPoco = new RoadPoco();
                 roadPoco.UpdateTime = DateTime.Now;
                 roadPoco.alignmentHorizontal = new AlignmentHorizontal();
+                roadPoco.alignmentHorizontal.horizontalDefineMethod = AlignmentHorizontalDefineMethod.XYFS;
                 roadPoco.alignmentHorizontal.alignmentHorizontalElements = new List<AlignmentHorizontalElement>();
                 roadPoco.alignmentHorizontal.alignmentIntersectionPoints = new List<AlignmentIntersectionPoint>();
                 roadPoco.alignmentVerticals = new List<AlignmentVertical>();

@@ -303,7 +303,15 @@ namespace App.Droid.Activities
             {
                 bool isInternal = linkType.SelectedItemPosition == 0;
                 poco.CorrectionDataSourceType = CorrectionDataSourceType.RtkRadio;
-                poco.LinkParameterType = isInternal ? LinkParameterType.UseInternalRadio : LinkParameterType.UseExternalRadio;
+                // A base sends over its radio (UseXxx links); a rover receives (Internal/External_Radio).
+                if (param.baseRover == BaseRover.Base)
+                {
+                    poco.LinkParameterType = isInternal ? LinkParameterType.UseInternalRadio : LinkParameterType.UseExternalRadio;
+                }
+                else
+                {
+                    poco.LinkParameterType = isInternal ? LinkParameterType.Internal_Radio : LinkParameterType.External_Radio;
+                }
                 poco.RtkRadio.IsDefault = isInternal;
                 if (isInternal)
                 {

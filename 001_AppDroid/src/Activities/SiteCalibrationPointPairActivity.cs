@@ -218,7 +218,9 @@ namespace App.Droid.Activities
                 param.ResidualRms.Reziduals = result.Residuals.Select(x => x.Residual).ToList();
                 param.ResidualRms.RMS = result.RMS;
 
-                param.calcType = this.calcPointPairParam.calcType;
+                // The result screen reads the method the calculator used: plane translation with a
+                // constant height shift for fewer than three pairs, with an inclined plane otherwise.
+                param.calcType = this.Resources.GetString(jobPoco.PointPairList.Count < 3 ? Resource.String.plane_translation_and_constant_method : Resource.String.plane_translation_and_incline_plane_method);
 
                 param.typeActivity = this.GetType();
 

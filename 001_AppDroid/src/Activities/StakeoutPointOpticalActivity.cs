@@ -591,7 +591,7 @@ namespace App.Droid.Activities
                 position.OffsetUp = position.Elevation - targetPoint.Elevation;
                 position.SourceType = FeatureSourceType.Calculated;
                 position.DataSetId = PlateauService.dataService.GetDatasetIdBySourceType(position.SourceType, jobPoco.DataSetList);
-                position.CoordinateType = CoordinateType.Local;
+                position.CoordinateType = CoordinateType.Adjusted;
                 position.InstrumentHeight = stationSetup.InstrumentHeight;
                 position.TargetHeight = PlateauService.targetService.GetTarget().TargetHight;
                 position.CombineScaleFactor = stationSetup.CombineScaleFactor;

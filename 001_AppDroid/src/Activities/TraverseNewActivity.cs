@@ -247,7 +247,7 @@ namespace App.Droid.Activities
         }
 
         /// <summary>
-        /// This picker fills endPoint, which Ok_Click requires only for a closed traverse.
+        /// This picker fills endPoint, which Ok_Click requires only for a connecting traverse.
         /// </summary>
         private void InitGetElementFragmentEndPoint()
         {
@@ -267,7 +267,7 @@ namespace App.Droid.Activities
         }
 
         /// <summary>
-        /// This picker fills endPointForesight, which Ok_Click requires only for a closed traverse.
+        /// This picker fills endPointForesight, which Ok_Click requires only for a connecting traverse.
         /// </summary>
         private void InitGetElementFragmentEndPointForesight()
         {
@@ -316,7 +316,7 @@ namespace App.Droid.Activities
         /// <summary>
         /// The checks run in a fixed order, and the first one that fails shows its own message and
         /// stops. The order is: trial traverse limit, empty name, duplicate name, correction
-        /// fields, end points (closed traverse only), then start points.
+        /// fields, end points (connecting traverse only), then start points.
         /// </summary>
         private void Ok_Click(object sender, EventArgs e)
         {
@@ -329,9 +329,9 @@ namespace App.Droid.Activities
                 // loaded in InitConfig plus any created on this screen.
                 if (BaseValidateMethods.isInputExist(this, traverseName.Text, traverseList.Select(t => t.Name).ToList(), true)) return;
                 if (!IsCorrectionParameterCompleted()) return;
-                // End point and foresight are required only for a closed traverse. For open and
-                // connecting traverses they are saved as whatever is set, possibly null.
-                if (SelectedTraverseTypeItem == Resources.GetString(Resource.String.traverse_closed_traverse))
+                // End point and foresight are required only for a connecting traverse. For open and
+                // closed traverses they are saved as whatever is set, possibly null.
+                if (SelectedTraverseTypeItem == Resources.GetString(Resource.String.traverse_connecting_traverse))
                 {
                     if (endPoint == null || endPointForesight == null)
                     {
@@ -410,7 +410,7 @@ namespace App.Droid.Activities
         /// <summary>
         /// The setter accepts a value only if the spinner can select it. Otherwise the stored
         /// selection and row visibility are left unchanged. The end point and foresight rows are
-        /// shown only for a closed traverse; their parent rows are hidden, not only the labels.
+        /// shown only for a connecting traverse; their parent rows are hidden, not only the labels.
         /// </summary>
         public string SelectedTraverseTypeItem
         {
@@ -420,7 +420,7 @@ namespace App.Droid.Activities
                 if (BaseViewMethods.SetSpinnerSelection(traverseType, BaseCollectionMethods.GetConstIndex(TraverseTypeItems, value)))
                 {
                     selectedTraverseTypeItem = value;
-                    if (selectedTraverseTypeItem == Resources.GetString(Resource.String.traverse_closed_traverse))
+                    if (selectedTraverseTypeItem == Resources.GetString(Resource.String.traverse_connecting_traverse))
                     {
                         ((View)endPointName.Parent).Visibility = ViewStates.Visible;
                         ((View)endPointForesightName.Parent).Visibility = ViewStates.Visible;

@@ -692,8 +692,8 @@ namespace App.Droid.Fragments
             {
                 BaseCollectionMethods.CollectionViewAddRange(AntennaTypeItems, antennaTypeAdapter, new List<string>
                 {
-                    this.Resources.GetString(Resource.String.Atom_Rtk_Config_Internal),
-                    this.Resources.GetString(Resource.String.Atom_Rtk_Config_External)
+                    this.Resources.GetString(Resource.String.Antenna_Type_Internal),
+                    this.Resources.GetString(Resource.String.Antenna_Type_External)
                 });
 
                 PlateauService.antennaService.FindAntennaInfoById(antennaId).ContinueWith(x =>
@@ -733,11 +733,11 @@ namespace App.Droid.Fragments
             {
                 if (instrumentType == PositionInstrumentType.Rtk2500)
                 {
-                    SelectedAntennaTypeItem = antenna.IsInternal ? this.Resources.GetString(Resource.String.Atom_Rtk_Config_Internal) : this.Resources.GetString(Resource.String.Atom_Rtk_Config_External);
+                    SelectedAntennaTypeItem = antenna.IsInternal ? this.Resources.GetString(Resource.String.Antenna_Type_Internal) : this.Resources.GetString(Resource.String.Antenna_Type_External);
                 }
                 else
                 {
-                    SelectedAntennaTypeItem = this.Resources.GetString(Resource.String.Atom_Rtk_Config_Internal);
+                    SelectedAntennaTypeItem = this.Resources.GetString(Resource.String.Antenna_Type_Internal);
                 }
 
                 if (antenna != null)
@@ -1034,7 +1034,7 @@ namespace App.Droid.Fragments
                     return false;
                 }
             }
-            else if (!AtomValidateMethods.IsAntennaHeightInRange(context, context.Resources, SelectedAntennaTypeItem == context.Resources.GetString(Resource.String.Atom_Rtk_Config_Internal) ? antennaInfoInternal : antennaInfoExternal, SelectedMeasureToItem, antennaHeight))
+            else if (!AtomValidateMethods.IsAntennaHeightInRange(context, context.Resources, SelectedAntennaTypeItem == context.Resources.GetString(Resource.String.Antenna_Type_Internal) ? antennaInfoInternal : antennaInfoExternal, SelectedMeasureToItem, antennaHeight))
             {
                 return false;
             }

@@ -728,7 +728,7 @@ namespace App.Droid.Fragments
             }
 
             var trackType = AtomMiscMethods.GetSatelliteMaskParameterType(satelliteType);
-            if (trackList.Any(x => x.Type == trackType && x.IsTrack))
+            if (trackList.Any(x => string.Equals(x.Type, trackType, StringComparison.OrdinalIgnoreCase) && x.IsTrack))
             {
                 return true;
             }

@@ -800,9 +800,13 @@ namespace App.Droid.Methods
             {
                 return CoordinateType.Local;
             }
-            else if (rscs.GetString(Resource.String.common_coordinate_geodetic_point) == type)
+            else if (rscs.GetString(Resource.String.common_coordinate_geodetic_point) == type || rscs.GetString(Resource.String.blh) == type)
             {
                 return CoordinateType.Geodetic;
+            }
+            else if (rscs.GetString(Resource.String.xyz) == type)
+            {
+                return CoordinateType.Xyz;
             }
             else
             {
@@ -1124,9 +1128,9 @@ namespace App.Droid.Methods
 
         public static FeatureSourceType GetAllSourceTypeExcept(FeatureSourceType type)
         {
-            // As above, only these five source types make up "all". Point labels in GetPointType
-            // check the same five.
-            var ret = FeatureSourceType.Survey
+            // "All" (which holds the job's own feature data set, of source None) plus these five.
+            // Point labels in GetPointType check the same five.
+            var ret = FeatureSourceType.All.Add(FeatureSourceType.Survey)
                 .Add(FeatureSourceType.Intersection)
                 .Add(FeatureSourceType.ImportFile)
                 .Add(FeatureSourceType.Xls)
@@ -1512,9 +1516,9 @@ namespace App.Droid.Methods
             {
                 return Services.Pcl.Utils.TurnAngleType.RightAngle;
             }
-            else if (type == rscs.GetString(Resource.String.opticalflooddirectionangle))
+            else if (type == rscs.GetString(Resource.String.menu_settings_traverse_left))
             {
-                return Services.Pcl.Utils.TurnAngleType.Direction;
+                return Services.Pcl.Utils.TurnAngleType.LeftAngle;
             }
             else
             {
@@ -1531,9 +1535,9 @@ namespace App.Droid.Methods
                         return rscs.GetString(Resource.String.opticalfloodrightangle);
                     }
 
-                case Services.Pcl.Utils.TurnAngleType.Direction:
+                case Services.Pcl.Utils.TurnAngleType.LeftAngle:
                     {
-                        return rscs.GetString(Resource.String.opticalflooddirectionangle);
+                        return rscs.GetString(Resource.String.menu_settings_traverse_left);
                     }
 
                 default:
@@ -1544,7 +1548,7 @@ namespace App.Droid.Methods
         }
 
         /// <summary>
-        /// Null or unrecognised text gives Open.
+        /// Reads the new-traverse screen's type texts. Null or unrecognised text gives Open.
         /// </summary>
         public static Services.Pcl.Utils.TraverseType GetTraverseType(Resources rscs, string type)
         {
@@ -1552,15 +1556,15 @@ namespace App.Droid.Methods
             {
                 return Services.Pcl.Utils.TraverseType.OpenTraverse;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodopen))
+            else if (type == rscs.GetString(Resource.String.traverse_open_traverse))
             {
                 return Services.Pcl.Utils.TraverseType.OpenTraverse;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodclosed))
+            else if (type == rscs.GetString(Resource.String.traverse_closed_traverse))
             {
                 return Services.Pcl.Utils.TraverseType.ClosedTraverse;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodcorrecting))
+            else if (type == rscs.GetString(Resource.String.traverse_connecting_traverse))
             {
                 return Services.Pcl.Utils.TraverseType.Correcting;
             }
@@ -1934,30 +1938,22 @@ namespace App.Droid.Methods
         }
 
         /// <summary>
-        /// The intersection point types reuse the vertical grade resource strings. The three texts
-        /// must stay distinct from each other for the reverse lookup to work.
+        /// The intersection point types use the texts of the intersection fragment's type spinner.
+        /// The three texts must stay distinct from each other for the reverse lookup to work.
         /// </summary>
         public static Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType GetAlignmentHorizontalIntersectionPointType(Resources rscs, string type)
         {
-            if (type == null)
+            if (type == rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_simpleCurve))
             {
-                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.ZPC;
+                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Simple;
             }
-            else if (type == rscs.GetString(Resource.String.theoretical_grade_grade))
+            else if (type == rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_finish))
             {
-                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.ZPC;
-            }
-            else if (type == rscs.GetString(Resource.String.theoretical_grade_break))
-            {
-                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.PVI;
-            }
-            else if (type == rscs.GetString(Resource.String.theoretical_grade_transition))
-            {
-                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Point;
+                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Finish;
             }
             else
             {
-                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.ZPC;
+                return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Start;
             }
         }
 
@@ -1969,24 +1965,19 @@ namespace App.Droid.Methods
         {
             switch (type)
             {
-                case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.ZPC:
+                case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Simple:
                     {
-                        return rscs.GetString(Resource.String.theoretical_grade_grade);
+                        return rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_simpleCurve);
                     }
 
-                case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.PVI:
+                case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Finish:
                     {
-                        return rscs.GetString(Resource.String.theoretical_grade_break);
-                    }
-
-                case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Point:
-                    {
-                        return rscs.GetString(Resource.String.theoretical_grade_transition);
+                        return rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_finish);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.theoretical_grade_grade);
+                        return rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_start);
                     }
             }
         }

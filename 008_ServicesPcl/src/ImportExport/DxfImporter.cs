@@ -128,7 +128,7 @@ namespace Services.Pcl.ImportExport
             this.isWgs84 = isWgs84;
             this.isFromLlh = isFromLlh;
 
-            // The CRS is needed for the ECEF to LLH step in GetTransformedXYZ.
+            // The CRS is needed for the grid to LLH step in GetTransformedXYZ.
             if (!this.isWgs84)
             {
                 ICrsManager crsManager = PlatBase.GetManager<ICrsManager>();
@@ -213,7 +213,7 @@ namespace Services.Pcl.ImportExport
             height = 0;
 
             // crs is only set in ReadBegin when the file is not WGS84.
-            crs.Transform(CoordinateTypes.Ecef, X, Y, Z, CoordinateTypes.LLH, out latitude, out longitude, out height);
+            crs.Transform(CoordinateTypes.Projected, X, Y, Z, CoordinateTypes.LLH, out latitude, out longitude, out height);
 
             return true;
         }
@@ -304,7 +304,7 @@ namespace Services.Pcl.ImportExport
 
             // The trailing true passed to the factory is paired with the first point of a new
             // geometry, as in the other builders.
-            this.geoFactory.SetGeometry(this.topoKey, X, Y, Z, CoordinateType.Cartesian, latitude, longitude, height, true);
+            this.geoFactory.SetGeometry(this.topoKey, X, Y, Z, CoordinateType.Projected, latitude, longitude, height, true);
             var points = this.geoFactory.GetGeometry<Point>(this.topoKey);
 
 			genericPointBase.Add(points);
@@ -344,13 +344,13 @@ namespace Services.Pcl.ImportExport
             }
 
             // The first end point opens the line and the second is appended to it with false.
-            this.geoFactory.SetGeometry(this.topoKey, X, Y, Z, CoordinateType.Cartesian, latitude, longitude, height);
+            this.geoFactory.SetGeometry(this.topoKey, X, Y, Z, CoordinateType.Projected, latitude, longitude, height);
 
             if (!GetTransformedXYZ(line.P2.X, line.P2.Y, line.P2.Z, out X, out Y, out Z, out latitude, out longitude, out height, delta))
             {
                 return null;
             }
-            this.geoFactory.SetGeometry(this.topoKey, X, Y, Z, CoordinateType.Cartesian, latitude, longitude, height, false);
+            this.geoFactory.SetGeometry(this.topoKey, X, Y, Z, CoordinateType.Projected, latitude, longitude, height, false);
 
 			var points = this.geoFactory.GetGeometry<LineString>(this.topoKey);
 			geo.Add(points);
@@ -434,14 +434,14 @@ namespace Services.Pcl.ImportExport
                         // Each run gets its own key (topoKey plus run index), so runs do not
                         // append to each other. The first point passes true and the following
                         // points pass false.
-                        this.geoFactory.SetGeometry(this.topoKey+v, X, Y, Z, CoordinateType.Cartesian, latitude, longitude, height, true);
+                        this.geoFactory.SetGeometry(this.topoKey+v, X, Y, Z, CoordinateType.Projected, latitude, longitude, height, true);
                     }
 
                     if (!GetTransformedXYZ(lineList[v][i].Item2.Location.X, lineList[v][i].Item2.Location.Y, 0, out X, out Y, out Z, out latitude, out longitude, out height, delta))
                     {
                         return null;
                     }
-                    this.geoFactory.SetGeometry(this.topoKey+v, X, Y, Z, CoordinateType.Cartesian, latitude, longitude, height, false);
+                    this.geoFactory.SetGeometry(this.topoKey+v, X, Y, Z, CoordinateType.Projected, latitude, longitude, height, false);
                 }
 
 
@@ -521,14 +521,14 @@ namespace Services.Pcl.ImportExport
                             return null;
                         }
 
-                        this.geoFactory.SetGeometry(this.topoKey+v, X, Y, Z, CoordinateType.Cartesian, latitude, longitude, height, true);
+                        this.geoFactory.SetGeometry(this.topoKey+v, X, Y, Z, CoordinateType.Projected, latitude, longitude, height, true);
                     }
 
                     if (!GetTransformedXYZ(lineList[v][i].Item2.X, lineList[v][i].Item2.Y, 0, out X, out Y, out Z, out latitude, out longitude, out height, delta))
                     {
                         return null;
                     }
-                    this.geoFactory.SetGeometry(this.topoKey+v, X, Y, Z, CoordinateType.Cartesian, latitude, longitude, height, false);
+                    this.geoFactory.SetGeometry(this.topoKey+v, X, Y, Z, CoordinateType.Projected, latitude, longitude, height, false);
                 }
                 
 
@@ -553,7 +553,7 @@ namespace Services.Pcl.ImportExport
 
             // Only the X scale factor of the insert scales the radius. A scale of 0 here gives
             // radius 0, unlike point scaling, where 0 means unscaled.
-            var points = new Circle(X, Y, Z, this.DistanceUnitConvert(delta == null ? circle.Radius : circle.Radius * delta.DxfInsert.XScaleFactor), CoordinateType.Cartesian, latitude, longitude, height);
+            var points = new Circle(X, Y, Z, this.DistanceUnitConvert(delta == null ? circle.Radius : circle.Radius * delta.DxfInsert.XScaleFactor), CoordinateType.Projected, latitude, longitude, height);
             geo.Add(points);
 
 			return geo;
@@ -573,7 +573,7 @@ namespace Services.Pcl.ImportExport
             
             // Start and end angles are in degrees and are offset by the insert rotation. The
             // radius uses the X scale only.
-            var points = new Arc(X, Y, Z, CoordinateType.Cartesian, this.DistanceUnitConvert(delta == null ? arc.Radius : arc.Radius * delta.DxfInsert.XScaleFactor), delta == null ? arc.StartAngle : arc.StartAngle + delta.DxfInsert.Rotation, delta == null ? arc.EndAngle : arc.EndAngle + delta.DxfInsert.Rotation, latitude, longitude, height);
+            var points = new Arc(X, Y, Z, CoordinateType.Projected, this.DistanceUnitConvert(delta == null ? arc.Radius : arc.Radius * delta.DxfInsert.XScaleFactor), delta == null ? arc.StartAngle : arc.StartAngle + delta.DxfInsert.Rotation, delta == null ? arc.EndAngle : arc.EndAngle + delta.DxfInsert.Rotation, latitude, longitude, height);
             geo.Add(points);
 
 			return geo;
@@ -590,7 +590,7 @@ namespace Services.Pcl.ImportExport
             }
 
             // Arc-aligned text is imported only as the arc it follows, not as text.
-            var points = new Arc(X, Y, Z, CoordinateType.Cartesian, this.DistanceUnitConvert(delta == null ? arc.ArcRadius : arc.ArcRadius * delta.DxfInsert.XScaleFactor), delta == null ? arc.StartAngle : arc.StartAngle + delta.DxfInsert.Rotation, delta == null ? arc.EndAngle : arc.EndAngle + delta.DxfInsert.Rotation, latitude, longitude, height);
+            var points = new Arc(X, Y, Z, CoordinateType.Projected, this.DistanceUnitConvert(delta == null ? arc.ArcRadius : arc.ArcRadius * delta.DxfInsert.XScaleFactor), delta == null ? arc.StartAngle : arc.StartAngle + delta.DxfInsert.Rotation, delta == null ? arc.EndAngle : arc.EndAngle + delta.DxfInsert.Rotation, latitude, longitude, height);
             geo.Add(points);
 
             return geo;

@@ -9,13 +9,12 @@ namespace Services.Pcl.Roads
         StartPoint,
         IntersectionPoint,
         EndPoint,
-        Curve,
-        Finish,
-        PVI,
-        Point,
-        Simple,
-        Start,
-        Station,
-        ZPC,
+        // The names the screens use: the start point (the only one with a station), a simple curve
+        // (an intersection point with radius and spirals) and the end point.
+        Start = StartPoint,
+        Station = StartPoint,
+        Simple = IntersectionPoint,
+        Curve = IntersectionPoint,
+        Finish = EndPoint,
     }
 }

@@ -47,11 +47,12 @@ namespace Services.Pcl.Roads
             double StartE = element.startPoint.East;
             int direction = (int)element.direction; 
             // Curvature changes linearly along the element. Loss is half the rate of change, so
-            // the angle at distance x is s + dir·x·(1/ls + x·Loss).
+            // the angle at distance x is s + dir·x·(1/ls + x·Loss). It is written with 1/ls and
+            // 1/le so that an infinite radius (a straight) gives 0, not infinity minus infinity.
             double C1 = 1 / ls,
                 ZH_Factor = 1,
                 s = E_Factor / 57.29577951308232,
-                Loss = (ls - le) / (2 * L * ls * le),
+                Loss = (1 / le - 1 / ls) / (2 * L),
                 WW4 = 1 - WW3,
                 WW5 = 1 - WW2,
                 resultN = StartN + roadLength * (WW0 * Math.Cos(s + direction * ZH_Factor* WW2 * roadLength * (C1 + WW2 * roadLength * Loss)) +

@@ -55,6 +55,8 @@ namespace Services.Pcl.Services
                     var defaultAntennaPoco = new AntennaPoco();
                     defaultAntennaPoco.antenna = new Antenna();
                     defaultAntennaPoco.antenna.AntennaModel = new AntennaModel(defaultAntenna);
+                    defaultAntennaPoco.antenna.IsInternal = true;
+                    defaultAntennaPoco.antenna.HasModel = true;
                     // The first measure method is taken, so the antenna type must list at least
                     // one.
                     defaultAntennaPoco.antenna.MeasureTo = defaultAntenna.MeasureMethod[0];

@@ -210,7 +210,7 @@ namespace Services.Pcl.Services
 
         public string GeodataDirPath
         {
-            get { return Path.Combine(DeviceFolder.Path, "geodata"); }
+            get { return Directory.CreateDirectory(Path.Combine(DeviceFolder.Path, "geodata")).FullName; }
         }
 
         /// <summary>

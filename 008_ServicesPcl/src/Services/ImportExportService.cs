@@ -369,7 +369,7 @@ namespace Services.Pcl.Services
             ImportJxlResult result = new ImportJxlResult();
             // The dataset is created and added before the file is checked, so a missing or
             // unreadable file still leaves an empty dataset behind while isSuccess stays false.
-            IDataSetMetadata dataSet = dataManager.CreateDataSet(dataSetName, 0, DataSetType.Normal);
+            IDataSetMetadata dataSet = dataManager.CreateDataSet(dataSetName, 0, DataSetType.Vector);
             if (dataManager.AddDataSet(dataSet).IsSuccess())
                 result.dataSet = dataSet;
             else

@@ -57,6 +57,7 @@ namespace Services.Pcl.Services
                 {
                     instrumentManager.OnSatellitesUpdate -= instrumentManager_OnSatellitesUpdate;
                     instrumentManager.OnReferenceStationUpdate -= instrumentManager_OnReferenceStationUpdate;
+                    instrumentManager.OnDatumRtcmUpdate -= instrumentManager_OnDatumRtcmUpdate;
                     instrumentManager.OnLogInfoUpdate -= instrumentManager_OnLogInfoUpdate;
                     instrumentManager.OnRtxInitializationStateChanged -= InstrumentManager_OnRtxInitializationStateChanged;
                     instrumentManager.SurveyStateChanged -= InstrumentManager_SurveyStateChanged;
@@ -75,6 +76,7 @@ namespace Services.Pcl.Services
         {
             instrumentManager.OnSatellitesUpdate += instrumentManager_OnSatellitesUpdate;
             instrumentManager.OnReferenceStationUpdate += instrumentManager_OnReferenceStationUpdate;
+            instrumentManager.OnDatumRtcmUpdate += instrumentManager_OnDatumRtcmUpdate;
             instrumentManager.OnLogInfoUpdate += instrumentManager_OnLogInfoUpdate;
             instrumentManager.OnRtxInitializationStateChanged += InstrumentManager_OnRtxInitializationStateChanged;
             instrumentManager.SurveyStateChanged += InstrumentManager_SurveyStateChanged;
@@ -118,6 +120,12 @@ namespace Services.Pcl.Services
             // subscribers run.
             referenceStation = obj;
             OnReferenceStationStatusChanged?.Invoke(obj);
+        }
+
+        private void instrumentManager_OnDatumRtcmUpdate(int recreate, string rtdFileName, bool firstRcv, Action<bool> actionUpdateRtdFile)
+        {
+            OnDatumRtcmRecieved?.Invoke();
+            OnDatumRtcmUpdate?.Invoke(recreate, rtdFileName, firstRcv, actionUpdateRtdFile);
         }
 
         private void instrumentManager_OnSatellitesUpdate(IReadOnlyList<SatelliteDetails> obj)
@@ -410,7 +418,7 @@ namespace Services.Pcl.Services
                     // are passed through as they are when the link type does not match.
                     int radioChannelId = -1;
                     string broadcastFormatForInternarRadio = "";
-                    if (poco.LinkParameterType == LinkParameterType.Radio)
+                    if (poco.LinkParameterType == LinkParameterType.Radio || poco.LinkParameterType == LinkParameterType.UseInternalRadio)
                     {
                         radioChannelId = poco.RtkRadio.InternalRadio.RadioChannel.RadioChannelId;
                         broadcastFormatForInternarRadio = poco.RtkRadio.InternalRadio.BroadcastFormat;
@@ -477,11 +485,12 @@ namespace Services.Pcl.Services
                     int basIndex = -1; double latitude = -1; double longitude = -1; double height = -1;
                     string name = "", antennaType = "";
                     double antennaHeigth = -1;
-                    // Base site values are filled in only for TCP, Cmr_GPS and RtkInternalMsg. For
-                    // every other source they stay at -1 or an empty string.
+                    // Base site values are filled in for TCP, Cmr_GPS and RtkInternalMsg, and for any
+                    // setup that carries a base site (the Base tab's). Otherwise they stay at -1 or "".
                     if (poco.CorrectionDataSourceType == CorrectionDataSourceType.TCP ||
                      poco.CorrectionDataSourceType == CorrectionDataSourceType.Cmr_GPS ||
-                     poco.CorrectionDataSourceType == CorrectionDataSourceType.RtkInternalMsg)
+                     poco.CorrectionDataSourceType == CorrectionDataSourceType.RtkInternalMsg ||
+                     poco.baseConfig != null)
                     {
                         if (instrumentSerie == InstrumentSeries.SP)
                         {
@@ -521,12 +530,13 @@ namespace Services.Pcl.Services
                     // never written back over itself.
                     if (!isDefault)
                     {//保持到最后一次使用...
-                        // The same three source types that carry base site values are saved as the
+                        // The same setups that carry base site values are saved as the
                         // base default. Every other successful start is saved as the rover
                         // default. Keep this list in step with the one above.
                         if (poco.CorrectionDataSourceType == CorrectionDataSourceType.TCP ||
                             poco.CorrectionDataSourceType == CorrectionDataSourceType.Cmr_GPS ||
-                            poco.CorrectionDataSourceType == CorrectionDataSourceType.RtkInternalMsg)
+                            poco.CorrectionDataSourceType == CorrectionDataSourceType.RtkInternalMsg ||
+                            poco.baseConfig != null)
                         {
                             SetBaseConfigDefault(poco);
                         }

@@ -2,7 +2,8 @@ namespace Services.Pcl.Utils
 {
     public enum FaceOrderSurvey { F1Only, F1F2, FIRST_F1_THEN_F2, FaceNormal, First, OppositeEachRound, Second }
 
-    public enum FaceOrderMeasureRounds { F1Only, F1AllF2All, F1F2All, AlwaysStartAndEndFace2, AlwaysStartOnF1, FaceLeftAndRight, FaceRightFirst, Fog, Group, LeftFaceFirst, OppositeEachFace, Single }
+    // The settings screens, the measure-rounds screen and the traverse screen name the same three orders differently.
+    public enum FaceOrderMeasureRounds { F1Only, F1AllF2All, F1F2All, AlwaysStartOnF1 = F1Only, LeftFaceFirst = F1Only, Fog = F1Only, OppositeEachFace = F1AllF2All, FaceRightFirst = F1AllF2All, Group = F1AllF2All, AlwaysStartAndEndFace2 = F1F2All, FaceLeftAndRight = F1F2All, Single = F1F2All }
 
     public enum RtkNetworkProtocolType { Ntrip, DirectIP, IP }
 
@@ -10,20 +11,24 @@ namespace Services.Pcl.Utils
 
     public enum ImportExportData { Point_Txt, Point_Csv, Map, Shp, Setting, Dxf }
 
-    public enum ObervationOrder { First123Then123, First123Then321, BacksightThenForesights, DescreasingOrder, Fis, ForesightsThenBacksight, IncreasingOrder, Sif }
+    public enum ObervationOrder { First123Then123, First123Then321, BacksightThenForesights = First123Then123, DescreasingOrder = First123Then123, Sif = First123Then123, ForesightsThenBacksight = First123Then321, IncreasingOrder = First123Then321, Fis = First123Then321 }
 
     public enum InstrumentSeries { None, SP, SPS585, SPS985, SPS985L, R2, TotalStationNikon, AllEGSDevices, C_Series, Camera, GPS_SPSeries, I75_GX, InternalUnifiedPositioning, MMGIS, Mobile, MobileStation, P7, R10, R8, R8GNSS, Ranger3, SMART, SPS930, SPS986, Spectra, SpectraPrecisionGnss, SpectraPrecisionTotalStation, Spectra_I, Sps, Sps9xx, Sputnik, Trimble, TrimbleR4S, TrimbleR8S, TrimbleTotalStation, UnifiedPositioning, VG }
 
     public enum StationSetupType { KnownPoint, KnownAzimuth, Resection, AtKnown, Fixed, OnKnown }
 
-    public enum TurnAngleType { LeftAngle, RightAngle, Clockwise, Direction }
+    // A left angle is turned clockwise from the backsight to the foresight.
+    public enum TurnAngleType { LeftAngle, RightAngle, Clockwise = LeftAngle, Direction = LeftAngle }
 
-    public enum TraverseType { OpenTraverse, ConnectingTraverse, ClosedTraverse, CloseTo, CloseToTwoPoints, Connected, Correcting, InstrumentPosition }
+    // A connecting traverse closes on the known end point (and has the end rows), a closed one back on its start point.
+    public enum TraverseType { OpenTraverse, ConnectingTraverse, ClosedTraverse, CloseTo = ConnectingTraverse, Connected = ConnectingTraverse, Correcting = ConnectingTraverse, InstrumentPosition = ConnectingTraverse, CloseToTwoPoints = ClosedTraverse }
 
-    public enum ViewMeasureRoundsResultType { MeasureRounds, Traverse, Backsight, None, TraverseResult }
+    // The measure-rounds screen opens the result as None and the result screen reads it as Backsight.
+    public enum ViewMeasureRoundsResultType { MeasureRounds, Traverse, Backsight = MeasureRounds, None = MeasureRounds, TraverseResult = Traverse }
 
 
-    public enum OpticalStakeoutPerspective { FromStation, FromPrism, Backsight, Instrument, InstrumentStation, Station }
+    // The settings screen writes Instrument or Backsight (the target); the stakeout screens read Station or InstrumentStation.
+    public enum OpticalStakeoutPerspective { FromStation, FromPrism, Instrument = FromStation, InstrumentStation = FromStation, Station = FromStation, Backsight = FromPrism }
 
     public enum OpticalPointType { Station, Backsight, Foresight }
 
@@ -62,7 +67,16 @@ namespace Services.Pcl.Utils
         Success,
     }
 
-    public enum StakeoutGuideType { NorthwardEastward, ForwardLeftward, Class, Direction, Distance, Grid, Horizontal, Orient, VerticalAndHorizontal }
+    /// <summary>
+    /// Two guides under the screens' names: north/east offsets (point: Class, line and settings: Direction, alignment:
+    /// VerticalAndHorizontal) and forward/left offsets (point: Grid, line: Orient, alignment: Horizontal, settings: Distance).
+    /// </summary>
+    public enum StakeoutGuideType
+    {
+        NorthwardEastward, ForwardLeftward,
+        Class = NorthwardEastward, Direction = NorthwardEastward, VerticalAndHorizontal = NorthwardEastward,
+        Grid = ForwardLeftward, Orient = ForwardLeftward, Horizontal = ForwardLeftward, Distance = ForwardLeftward,
+    }
 
     /// <summary>
     /// Single-bit values combine as flags, e.g. Measured|KeyIn = 10; All = 255 covers the first

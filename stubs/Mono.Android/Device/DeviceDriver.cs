@@ -188,7 +188,7 @@ namespace Android.App
         {
             // "ID#N" names the Nth shown view of that id (a screen that holds a layout twice).
             target = target.Split('#')[0];
-            return target.All(c => char.IsLetterOrDigit(c) || c == '_') && (Device.FindId("id", target) != 0 || Device.FindId("drawable", target) != 0);
+            return target.All(c => char.IsLetterOrDigit(c) || c == '_') && (Device.FindId("id", target) != 0 || Device.FindId("drawable", target) != 0 || Device.FindId("mipmap", target) != 0);
         }
 
         private string OnView(string command, string target, List<string> words)

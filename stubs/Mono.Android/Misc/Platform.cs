@@ -198,12 +198,12 @@ namespace Android.Hardware
         void OnSensorChanged(SensorEvent e);
     }
 
-    /// <summary>The tablet's sensors report nothing: listeners register and never hear from them.</summary>
+    /// <summary>The tablet has no sensors: as Android does for a missing sensor, GetDefaultSensor gives null.</summary>
     public class SensorManager : Java.Lang.Object
     {
         public Sensor GetDefaultSensor(SensorType type)
         {
-            return new Sensor(type);
+            return null;
         }
 
         public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay rate)

@@ -46,6 +46,10 @@ namespace Android.Views
             }
             if (id == 0)
             {
+                id = Device.FindId("mipmap", idName);
+            }
+            if (id == 0)
+            {
                 return null;
             }
             List<View> found = new List<View>();

@@ -82,6 +82,8 @@ namespace Trimble.Ems.Lsi
     {
         private Projector projector;
         private GeoidGrid geoidGrid;
+        // The datum of an rtd file (a datum received in RTCM datum messages, kept by the receiver as JSON).
+        private Datum rtdDatum;
 
         public Crs(int id, string systemName, string name, Datum datum, GeoidModel geoid, ShiftGrid shiftGrid, Projection projection,
             HorizontalAdjustment horizAdjustment, VerticalAdjustment vertAdjustment, bool isCustomized)
@@ -114,7 +116,7 @@ namespace Trimble.Ems.Lsi
 
         private Ellipsoid DatumEllipsoid
         {
-            get { return Datum?.Ellipsoid ?? Geodesy.Wgs84; }
+            get { return (rtdDatum ?? Datum)?.Ellipsoid ?? Geodesy.Wgs84; }
         }
 
         private IEnumerable<string> Geofiles
@@ -156,7 +158,7 @@ namespace Trimble.Ems.Lsi
             get
             {
                 return projector != null
-                    && (Datum == null || (Datum.Type != DatumTransformationTypes.TRANSFORM_GRID && Datum.Type != DatumTransformationTypes.MULTIPLEREGRESSION))
+                    && (Datum == null || rtdDatum != null || (Datum.Type != DatumTransformationTypes.TRANSFORM_GRID && Datum.Type != DatumTransformationTypes.MULTIPLEREGRESSION))
                     && (Geoid == null || string.IsNullOrEmpty(Geoid.Filename) || geoidGrid != null)
                     && Geofiles.All(CrsManager.GeofileExistsOnDevice);
             }
@@ -170,6 +172,9 @@ namespace Trimble.Ems.Lsi
 
         public bool RecreateTransformer()
         {
+            string rtdPath = Datum != null && Datum.Type == DatumTransformationTypes.MULTIPLEREGRESSION && (Datum.RegressionFileName ?? string.Empty).EndsWith(".rtd", StringComparison.OrdinalIgnoreCase)
+                ? CrsManager.GeofilePath(Datum.RegressionFileName) : null;
+            rtdDatum = rtdPath != null && File.Exists(rtdPath) ? Newtonsoft.Json.JsonConvert.DeserializeObject<Datum>(File.ReadAllText(rtdPath)) : null;
             projector = Projector.Create(Projection, DatumEllipsoid);
             geoidGrid = Geoid != null && !string.IsNullOrEmpty(Geoid.Filename) ? GeoidGrid.Load(CrsManager.GeofilePath(Geoid.Filename)) : null;
             return projector != null;
@@ -199,13 +204,14 @@ namespace Trimble.Ems.Lsi
         /// <summary>WGS84 to datum earth-centred coordinates, or back when toWgs84.</summary>
         private void ShiftCartesian(bool toWgs84, double x, double y, double z, out double xOut, out double yOut, out double zOut)
         {
-            if (Datum == null || Datum.Type == DatumTransformationTypes.NONE)
+            var datum = rtdDatum ?? Datum;
+            if (datum == null || datum.Type == DatumTransformationTypes.NONE)
             {
                 xOut = x; yOut = y; zOut = z;
                 return;
             }
-            bool reverse = toWgs84 ^ (Datum.Direction == DatumTransformationDirections.REVERSE);
-            Geodesy.Helmert(Datum.TranslationX, Datum.TranslationY, Datum.TranslationZ, Datum.RotationX.Value, Datum.RotationY.Value, Datum.RotationZ.Value, Datum.Scale,
+            bool reverse = toWgs84 ^ (datum.Direction == DatumTransformationDirections.REVERSE);
+            Geodesy.Helmert(datum.TranslationX, datum.TranslationY, datum.TranslationZ, datum.RotationX.Value, datum.RotationY.Value, datum.RotationZ.Value, datum.Scale,
                 reverse, x, y, z, out xOut, out yOut, out zOut);
         }
 

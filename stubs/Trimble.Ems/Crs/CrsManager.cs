@@ -76,8 +76,24 @@ namespace Trimble.Ems.Lsi
 
         public IReadOnlyList<Ellipsoid> EllipsoidList { get { return CrsLibrary.Instance.Ellipsoids; } }
         public IReadOnlyList<Datum> DatumList { get { return CrsLibrary.Instance.Datums; } }
-        public IReadOnlyList<GeoidModel> GeoidModelList { get { return CrsLibrary.Instance.Geoids; } }
-        public IReadOnlyList<ShiftGrid> ShiftGridList { get { return CrsLibrary.Instance.ShiftGrids; } }
+        public IReadOnlyList<GeoidModel> GeoidModelList
+        {
+            get { return CrsLibrary.Instance.Geoids.Concat(UserGeofiles(".ggf", CrsLibrary.Instance.Geoids.Select(x => x.Filename)).Select(x => new GeoidModel(Path.GetFileNameWithoutExtension(x), x, false))).ToList(); }
+        }
+
+        public IReadOnlyList<ShiftGrid> ShiftGridList
+        {
+            get { return CrsLibrary.Instance.ShiftGrids.Concat(UserGeofiles(".sgf", CrsLibrary.Instance.ShiftGrids.Select(x => x.Filename)).Select(x => new ShiftGrid(Path.GetFileNameWithoutExtension(x), x, false))).ToList(); }
+        }
+
+        /// <summary>The files of one kind the user placed in the geodata folder that the library does not name.</summary>
+        private static IEnumerable<string> UserGeofiles(string extension, IEnumerable<string> predefined)
+        {
+            string folder = Path.GetDirectoryName(GeofilePath("x"));
+            return Directory.Exists(folder)
+                ? Directory.GetFiles(folder).Select(Path.GetFileName).Where(x => string.Equals(Path.GetExtension(x), extension, StringComparison.OrdinalIgnoreCase)).Except(predefined).OrderBy(x => x)
+                : Enumerable.Empty<string>();
+        }
         public IReadOnlyList<ProjectionGrid> ProjectionGridList { get { return CrsLibrary.Instance.ProjectionGrids; } }
         public IReadOnlyList<DatumGrid> DatumGridList { get { return CrsLibrary.Instance.DatumGrids; } }
         public Datum Wgs84Datum { get { return CrsLibrary.Instance.Datums.First(); } }

@@ -118,10 +118,11 @@ namespace Trimble.Ems.Definition
         Global = Geographic,
         WGS84 = Geographic,
         Earth = Geographic,
-        Datum = Geographic,
         Geocentric = Ecef,
         Xyz = Cartesian,
         NEE = Grid,
+        // The site calibration pair list shows a Datum point by its north, east and elevation.
+        Datum = Grid,
         Neh = Grid,
         NorthEast = Grid,
         Projected = Grid,

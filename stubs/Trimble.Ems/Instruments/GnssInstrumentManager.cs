@@ -178,6 +178,7 @@ namespace Trimble.Ems.Lsi
         #region IGnssInstrumentManager
         public event Action<IReadOnlyList<SatelliteDetails>> OnSatellitesUpdate;
         public event Action<ReferenceStation> OnReferenceStationUpdate;
+        public event Action<int, string, bool, Action<bool>> OnDatumRtcmUpdate;
         public event Action<StaticLogInfo> OnLogInfoUpdate;
         public event Action<RtxInitializationState> OnRtxInitializationStateChanged;
         public event Action<GnssSurveyState> SurveyStateChanged;
@@ -189,7 +190,7 @@ namespace Trimble.Ems.Lsi
             {
                 return new GnssInstrumentCapability
                 {
-                    SupportSurveyLogSessionType = new List<string> { "Static", "FastStatic" },
+                    SupportSurveyLogSessionType = new List<string> { "StaticSingle", "FastStatic" },
                     SupportedCorrectionDataSource = new List<string>
                     {
                         CorrectionDataSourceType.RtkRadio.ToString(), CorrectionDataSourceType.RtkNetwork.ToString(),
@@ -229,9 +230,10 @@ namespace Trimble.Ems.Lsi
             get { return trackedSystems.Select(x => new SatelliteTrack { Type = x.Key, IsTrack = x.Value }).ToList(); }
         }
 
+        /// <summary>The receiver's height measure methods: the uncorrected phase centre first, then one for each measure point of its antenna.</summary>
         public List<string> MeasurementMethod
         {
-            get { return new List<string> { "Bottom of antenna mount", "Slant measure mark" }; }
+            get { return new List<string> { "Antenna phase center", "Bottom of antenna mount", "Center of bumper", "Bottom of antenna" }; }
         }
 
         public string DownloadDirectory
@@ -298,8 +300,38 @@ namespace Trimble.Ems.Lsi
             else
             {
                 OnReferenceStationUpdate?.Invoke(referenceStation);
+                ReceiveDatumMessages(referenceStation.Name);
             }
             return Task.FromResult(ReturnCode.Success);
+        }
+
+        /// <summary>
+        /// The simulated base broadcasts the datum of the device settings (baseDatum) in RTCM transformation messages; the
+        /// receiver keeps it in an rtd file (the datum's parameters, JSON) in the geodata folder once the app accepts it.
+        /// </summary>
+        private void ReceiveDatumMessages(string baseName)
+        {
+            var datum = CrsLibrary.Instance.Datums.FirstOrDefault(x => x.Name == Simulator.Settings.BaseDatum);
+            if (datum == null)
+            {
+                return;
+            }
+            string fileName = baseName + ".rtd";
+            string path = CrsManager.GeofilePath(fileName);
+            string content = Newtonsoft.Json.JsonConvert.SerializeObject(datum);
+            bool first = !File.Exists(path);
+            if (!first && File.ReadAllText(path) == content)
+            {
+                return;
+            }
+            OnDatumRtcmUpdate?.Invoke(2, fileName, first, keep =>
+            {
+                if (keep)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    File.WriteAllText(path, content);
+                }
+            });
         }
 
         /// <summary>RTX corrections come from a satellite or internet service that can't be had here.</summary>
@@ -652,6 +684,8 @@ namespace Trimble.Ems.Lsi
             var satellites = Satellites();
             var used = satellites.Where(x => x.Used).ToList();
             var fixedSolution = rtkMode == RtkMode.Rover;
+            // The precision estimates change a little from one epoch to the next, as a receiver's do (below the shown decimals).
+            double jitter = (now.Ticks / TimeSpan.TicksPerSecond % 1000) * 1e-8;
             var reading = new GnssPositionReading
             {
                 TimeStamp = new DateTimeOffset(now),
@@ -661,8 +695,8 @@ namespace Trimble.Ems.Lsi
                 North = double.NaN,
                 East = double.NaN,
                 Elevation = double.NaN,
-                HPrecision = fixedSolution ? 0.008 : 1.5,
-                VPrecision = fixedSolution ? 0.015 : 3.0,
+                HPrecision = (fixedSolution ? 0.008 : 1.5) + jitter,
+                VPrecision = (fixedSolution ? 0.015 : 3.0) + jitter,
                 PDOP = used.Count >= 4 ? Math.Round(1.0 + 12.0 / used.Count, 1) : double.NaN,
                 SolutionType = fixedSolution ? "RTK Fixed" : "Autonomous",
                 AgeOfCorrection = fixedSolution ? 1000 : double.NaN,

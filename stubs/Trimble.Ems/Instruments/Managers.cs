@@ -101,6 +101,12 @@ namespace Trimble.Ems.Lsi
     {
         event Action<IReadOnlyList<SatelliteDetails>> OnSatellitesUpdate;
         event Action<ReferenceStation> OnReferenceStationUpdate;
+        /// <summary>
+        /// The base's RTCM datum messages reached the rover with a datum other than the stored one: (2: the job's system is to be
+        /// made again; the rtd file name in the geodata folder; true the first time; a callback that stores the datum in that file
+        /// (true) or drops it).
+        /// </summary>
+        event Action<int, string, bool, Action<bool>> OnDatumRtcmUpdate;
         event Action<StaticLogInfo> OnLogInfoUpdate;
         event Action<RtxInitializationState> OnRtxInitializationStateChanged;
         event Action<GnssSurveyState> SurveyStateChanged;

@@ -4,7 +4,7 @@
 // at each reading, so a test can move the antenna and the target while the app runs. Keys (any left out keep
 // their default): antennaLatitude, antennaLongitude, antennaHeight, stationEast, stationNorth, stationElevation,
 // stationInstrumentHeight, stationOrientation, stationFace, targetEast, targetNorth, targetElevation, batteryPercent,
-// bluetoothOn. Example: {"antennaLatitude": 39.9, "antennaLongitude": 116.4, "targetEast": 1010.0}
+// bluetoothOn, baseDatum. Example: {"antennaLatitude": 39.9, "antennaLongitude": 116.4, "targetEast": 1010.0}
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +40,9 @@ namespace Trimble.Ems.Bsi.Simulation
         public int BatteryPercent { get; set; } = 85;
 
         public bool BluetoothOn { get; set; } = true;
+
+        /// <summary>The name of a library datum the simulated base broadcasts in RTCM datum messages; empty: it sends none.</summary>
+        public string BaseDatum { get; set; } = string.Empty;
     }
 
     public static class Simulator

@@ -333,15 +333,15 @@ namespace Trimble.Ems.Algorithms.Optical
                 azimuth = Normalize(Deg(Math.Atan2(east1 - east0, north1 - north0)));
             }
 
-            /// <summary>Left angle at a station from the azimuth of the incoming leg and of the outgoing leg.</summary>
-            public static double CalcLeftInteriorByTwoAzimuth(double azimuthIn, double azimuthOut)
+            /// <summary>Left angle at a station, turned clockwise from the azimuth towards the backsight to the azimuth towards the foresight.</summary>
+            public static double CalcLeftInteriorByTwoAzimuth(double azimuthBacksight, double azimuthForesight)
             {
-                return Normalize(azimuthOut - azimuthIn + 180.0);
+                return Normalize(azimuthForesight - azimuthBacksight);
             }
 
-            public static double CalcRightInteriorByTwoAzimuth(double azimuthIn, double azimuthOut)
+            public static double CalcRightInteriorByTwoAzimuth(double azimuthBacksight, double azimuthForesight)
             {
-                return Normalize(azimuthIn - azimuthOut + 180.0);
+                return Normalize(azimuthBacksight - azimuthForesight);
             }
 
             /// <summary>Allowed angular misclosure: coefficient times the square root of the number of angles.</summary>

@@ -14,7 +14,7 @@ namespace Trimble.Ems.Lsi
         bool IsSlopeHeight(string method);
         /// <summary>Horizontal distance from the antenna axis to the measure point.</summary>
         double GetHOffsetWithMethod(string method);
-        /// <summary>Measured height minus the vertical height of the phase centre above the mark.</summary>
+        /// <summary>Vertical height of the phase centre above the mark: the measured height (a slant height reduced to the vertical) plus the vertical offset.</summary>
         double GetAntennaHeightOffset(string method, double measuredHeight);
     }
 
@@ -60,7 +60,7 @@ namespace Trimble.Ems.Lsi
             double vertical = point.Slope
                 ? Math.Sqrt(Math.Max(0, measuredHeight * measuredHeight - point.HorizontalOffset * point.HorizontalOffset))
                 : measuredHeight;
-            return measuredHeight - (vertical + point.VerticalOffset);
+            return vertical + point.VerticalOffset;
         }
     }
 }

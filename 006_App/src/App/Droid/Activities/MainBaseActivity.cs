@@ -113,11 +113,11 @@ namespace App.Droid.Activities
                     var instrumentType = PlateauService.utilService.GetInstrumentType();
                     if (instrumentType == PositionInstrumentType.ConventionalTotalStation)
                     {
-                        switchTo.SetText(Resource.String.switch_to_optical);
+                        switchTo.SetText(Resource.String.switch_to_gnss);
                     }
                     else if (instrumentType == PositionInstrumentType.Rover)
                     {
-                        switchTo.SetText(Resource.String.switch_to_gnss);
+                        switchTo.SetText(Resource.String.switch_to_optical);
                     }
 
                     // Anchored at the icon's bottom-right screen corner; e.g. an icon at (900, 40)
