@@ -158,13 +158,31 @@ namespace IxMilia.Dxf.Entities
     }
 
     /// <summary>
+    /// What both kinds of polyline share: their vertices and flags; flag 1 closes the polyline.
+    /// </summary>
+    public abstract class DxfPolylineBase<TVertex> : DxfEntity
+    {
+        public List<TVertex> Vertices { get; }
+        public int Flags { get; set; }
+
+        protected DxfPolylineBase(IEnumerable<TVertex> vertices)
+        {
+            Vertices = new List<TVertex>(vertices);
+        }
+
+        public bool IsClosed
+        {
+            get { return (Flags & 1) != 0; }
+            set { Flags = value ? Flags | 1 : Flags & ~1; }
+        }
+    }
+
+    /// <summary>
     /// A POLYLINE with its VERTEX entities; flag 1 closes it. Location carries the elevation.
     /// </summary>
-    public class DxfPolyline : DxfEntity
+    public class DxfPolyline : DxfPolylineBase<DxfVertex>
     {
-        public List<DxfVertex> Vertices { get; }
         public DxfPoint Location { get; set; } = new DxfPoint();
-        public int Flags { get; set; }
 
         public DxfPolyline()
             : this(new List<DxfVertex>())
@@ -172,14 +190,8 @@ namespace IxMilia.Dxf.Entities
         }
 
         public DxfPolyline(IEnumerable<DxfVertex> vertices)
+            : base(vertices)
         {
-            Vertices = new List<DxfVertex>(vertices);
-        }
-
-        public bool IsClosed
-        {
-            get { return (Flags & 1) != 0; }
-            set { Flags = value ? Flags | 1 : Flags & ~1; }
         }
 
         public override DxfEntityType EntityType { get { return DxfEntityType.Polyline; } }
@@ -218,11 +230,9 @@ namespace IxMilia.Dxf.Entities
     /// <summary>
     /// A light-weight polyline: 2D vertices in one entity, each starting at group code 10.
     /// </summary>
-    public class DxfLwPolyline : DxfEntity
+    public class DxfLwPolyline : DxfPolylineBase<DxfLwPolylineVertex>
     {
-        public List<DxfLwPolylineVertex> Vertices { get; }
         public double Elevation { get; set; }
-        public int Flags { get; set; }
 
         public DxfLwPolyline()
             : this(new List<DxfLwPolylineVertex>())
@@ -230,14 +240,8 @@ namespace IxMilia.Dxf.Entities
         }
 
         public DxfLwPolyline(IEnumerable<DxfLwPolylineVertex> vertices)
+            : base(vertices)
         {
-            Vertices = new List<DxfLwPolylineVertex>(vertices);
-        }
-
-        public bool IsClosed
-        {
-            get { return (Flags & 1) != 0; }
-            set { Flags = value ? Flags | 1 : Flags & ~1; }
         }
 
         public override DxfEntityType EntityType { get { return DxfEntityType.LwPolyline; } }
@@ -352,10 +356,12 @@ namespace IxMilia.Dxf.Entities
     /// </summary>
     public class DxfArcAlignedText : DxfEntity
     {
-        public DxfPoint CenterPoint { get; set; } = new DxfPoint();
-        public double ArcRadius { get; set; }
-        public double StartAngle { get; set; }
-        public double EndAngle { get; set; }
+        private readonly DxfArc arc = new DxfArc();
+
+        public DxfPoint CenterPoint { get { return arc.Center; } set { arc.Center = value; } }
+        public double ArcRadius { get { return arc.Radius; } set { arc.Radius = value; } }
+        public double StartAngle { get { return arc.StartAngle; } set { arc.StartAngle = value; } }
+        public double EndAngle { get { return arc.EndAngle; } set { arc.EndAngle = value; } }
 
         public override DxfEntityType EntityType { get { return DxfEntityType.ArcAlignedText; } }
 
@@ -363,21 +369,12 @@ namespace IxMilia.Dxf.Entities
 
         internal override void ReadCode(int code, string value)
         {
-            switch (code)
-            {
-                case 40: ArcRadius = DxfCodePairReader.ParseDouble(value); break;
-                case 50: StartAngle = DxfCodePairReader.ParseDouble(value); break;
-                case 51: EndAngle = DxfCodePairReader.ParseDouble(value); break;
-                default: ReadPoint(CenterPoint, code, 10, value); break;
-            }
+            arc.ReadCode(code, value);
         }
 
         internal override void WriteCodes(DxfCodePairWriter writer)
         {
-            writer.WritePoint(10, CenterPoint);
-            writer.Write(40, ArcRadius);
-            writer.Write(50, StartAngle);
-            writer.Write(51, EndAngle);
+            arc.WriteCodes(writer);
         }
     }
 }

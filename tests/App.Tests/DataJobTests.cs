@@ -75,10 +75,12 @@ namespace App.Tests
             return new List<string>(OpenData(commands, 4));
         }
 
-        /// <summary>Application > Road define: horizontal by intersection points, then name R1 and interval 10, created; then Road manage.</summary>
-        private static List<string> RoadR1(List<string> commands)
+        /// <summary>Application > Road define: (the VERTICAL commands), horizontal by intersection points, then name R1 and interval 10, created; then Road manage.</summary>
+        private static List<string> RoadR1(List<string> commands, params string[] vertical)
         {
-            commands.AddRange(new[] { "start ApplicationActivity", "tap rlRoadDefine", "tap main_road_horizontal_alignment", "dialog 1" });
+            commands.AddRange(new[] { "start ApplicationActivity", "tap rlRoadDefine" });
+            commands.AddRange(vertical);
+            commands.AddRange(new[] { "tap main_road_horizontal_alignment", "dialog 1" });
             WithIntersectionPoints(commands).AddRange(new[] { "back", "type main_road_name R1", "type main_road_interval 10", "tap main_road_create", "tap rlRoadManage" });
             return commands;
         }
@@ -143,7 +145,7 @@ namespace App.Tests
                 commands.AddRange(new[]
                 {
                     "back", "start ReceiverActivity", "tap connect", "back", "tap rlCrossSectionSurvey", "pick antennaType 0", "type antennaHeight 1.8", "tap next",
-                    "tap road_select", "pick listViewResult 0", "type pointName S1", "type epoches 1", "tap measure", "tap alert_dialog_custom_view_ok",
+                    "tap road_select", "pick listViewResult 0", "type pointName S1", "type epoches 1", "tap measure", "wait 2000", "tap alert_dialog_custom_view_ok",
                     "back", "tap rlCrossSectionManage", "longtap \"R1_0\"", "dialog 0", "dialog positive",
                 });
                 app.Run(commands.ToArray());
@@ -202,7 +204,16 @@ namespace App.Tests
         {
             using (AppSession app = new AppSession())
             {
-                app.Run(RoadR1(JobWithPoints("P1 1000 2000 50", "P2 1100 2000 50", "P3 1100 2100 50")).ToArray());
+                // Vertical: start at 0 (the screen's "Curve"), a parabola of radius 1000 at 80, the end at 170 ("Grade").
+                app.Run(RoadR1(JobWithPoints("P1 1000 2000 50", "P2 1100 2000 50", "P3 1100 2100 50"),
+                    "tap main_road_vertical_alignment", "type verticalElevationEdit 50", "tap verticalButtonOk",
+                    "pick verticalTypeSpinner 1", "tap verticalStationEdit", "type \"0\" 80", "dialog positive",
+                    "type verticalElevationEdit 52", "type verticalRadiusEdit 1000", "tap verticalButtonOk",
+                    "pick verticalTypeSpinner 2", "tap verticalStationEdit", "type \"0\" 170", "dialog positive",
+                    "type verticalElevationEdit 51", "tap verticalButtonOk", "back").ToArray());
+                string vertical = app.Screens.Find(screen => screen.Contains("[2] 3 | Grade"));
+                Assert.Contains("[1] 2 | Vertical parabola | 0+080.0000m | 52.0000m | 1000.0000m", vertical);
+                Assert.Contains("[2] 3 | Grade | 0+170.0000m | 51.0000m", vertical);
                 Assert.Contains("toast: Done", app.Screens[app.Screens.Count - 2]);
                 Assert.Contains("== DataRoadsActivity", app.Screen);
                 Assert.Contains("[0] R1 | 0+000.0000m | 0+178.5398m | 10.0000m", app.Screen);

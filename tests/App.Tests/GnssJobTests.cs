@@ -74,6 +74,155 @@ namespace App.Tests
             }
         }
 
+        private static readonly string[] ConnectRover = { "tap connect", "tap \"Rover\"" };
+
+        /// <summary>An internal-radio rover setup of the given name, saved on the Rover tab.</summary>
+        private static string[] RadioRover(string name)
+        {
+            return new[]
+            {
+                "tap fragment_receiver_rover_rtkRadio_layout", "pick internal_radio_radio_frequency 2", "tap rtk_radio_ok",
+                "type fragment_receiver_rover_configName " + name, "tap fragment_receiver_rover_save",
+            };
+        }
+
+        [Fact]
+        public void J49RoverSetupIsSavedStartedAndStopped()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, ConnectRover, RadioRover("R1"),
+                    new[]
+                    {
+                        "tap fragment_receiver_rover_start", "wait 1500", "tap \"Status\"", "tap \"Rover\"", "tap fragment_receiver_rover_stop",
+                        "tap \"Status\"", "wait 1500",
+                    }));
+                int n = app.Screens.Count;
+                Assert.Contains("toast: Rover settings saved", app.Screens[n - 8]);
+                Assert.Contains("toast: Rover started", app.Screens[n - 7]);
+                Assert.Contains("receiver_status_SolutionType  TextView  \"RTK fixed\"", app.Screens[n - 5]);
+                Assert.Contains("fragment_receiver_rover_rtkRadio_check  CheckBox  [x]", app.Screens[n - 4]);
+                Assert.Contains("receiver_status_SolutionType  TextView  \"Automatic\"", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J50BaseOnAMeasuredSiteIsSavedStartedAndStopped()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, NewJobAndConnect, new[]
+                {
+                    "tap \"Base\"", "tap receiver_base_rtk_radio_layout", "tap rtk_radio_ok", "type receiver_base_rtk_antenna_height 1.5",
+                    "type receiver_base_index 3", "tap btn_down_list", "tap btn_measure", "type receiver_base_config_name B1",
+                    "tap receiver_base_save", "tap receiver_base_start", "tap receiver_base_stop",
+                }));
+                int n = app.Screens.Count;
+                Assert.Contains("receiver_base_site_latitude  AngleTextView  \"39.9042000000°\"", app.Screens[n - 4]);
+                Assert.Contains("toast: Base settings saved", app.Screens[n - 3]);
+                Assert.Contains("toast: Base started", app.Screens[n - 2]);
+                Assert.Contains("toast: Base stopped", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J51RoverSetupsAreListedPickedAndDeleted()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, ConnectRover, RadioRover("R1"), RadioRover("R2"), new[]
+                {
+                    "tap fragment_receiver_rover_select", "longtap \"R1\"", "dialog 0", "pick listview_s_content 0",
+                }));
+                int n = app.Screens.Count;
+                Assert.Contains("[0] R1 | ", app.Screens[n - 4]);
+                Assert.Contains("[1] R2 | ", app.Screens[n - 4]);
+                Assert.DoesNotContain("R1 | ", app.Screens[n - 2]);
+                Assert.Contains("[0] R2 | ", app.Screens[n - 2]);
+                Assert.Contains("fragment_receiver_rover_configName  EditText  \"R2\"", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J52RadioChannelAndInternalRadioSettingsAreKept()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, ConnectRover, new[]
+                {
+                    "tap fragment_receiver_rover_rtkRadio_layout", "pick internal_radio_radio_frequency 2", "tap rtk_radio_internal_radio_config",
+                    "pick protocolIndex 1", "pick scrambler 1", "tap ok", "back", "tap rtk_radio_internal_radio_config", "back",
+                    "tap rtk_radio_ok", "tap fragment_receiver_rover_rtkRadio_layout",
+                }));
+                int n = app.Screens.Count;
+                Assert.Contains("toast: Success", app.Screens[n - 6]);
+                Assert.Contains("protocolIndex  Spinner  selected 1", app.Screens[n - 4]);
+                Assert.Contains("scrambler  Spinner  selected 1", app.Screens[n - 4]);
+                Assert.Contains("internal_radio_radio_frequency  Spinner  selected 2", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J53NetworkSettingsSaveThoughNoCasterAnswers()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, ConnectRover, new[]
+                {
+                    "tap fragment_receiver_rover_rtkNetwork_layout", "pick settingRtkNetworkLinkTypeSpinner 1",
+                    "type settingRtkNetworkIpEditText caster.example.org", "type settingRtkNetworkPortEditText 2101",
+                    "type settingRtkNetworkUserEditText surveyor", "tap settingRtkNetworkRefreshImageButton",
+                    "pick settingRtkNetworkProtocolTypeSpinner 1", "tap rtkNetworkOkButton",
+                    "type fragment_receiver_rover_configName N1", "tap fragment_receiver_rover_save",
+                }));
+                Assert.Contains("settingRtkNetworkMountPointSpinner  Spinner\n", app.Screens[app.Screens.Count - 5]);
+                Assert.Contains("toast: Rover settings saved", app.Screen);
+                app.Run("start ReceiverActivity", "tap connect", "tap \"Rover\"", "tap fragment_receiver_rover_select",
+                    "pick listview_s_content 0", "tap fragment_receiver_rover_rtkNetwork_layout");
+                Assert.Contains("fragment_receiver_rover_rtkNetwork_check  CheckBox  [x]", app.Screens[app.Screens.Count - 2]);
+                Assert.Contains("settingRtkNetworkIpEditText  EditText  \"caster.example.org\"", app.Screen);
+                Assert.Contains("settingRtkNetworkPortEditText  RangeEditText  \"2101\"", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J54RoverPicksTheBaseReceiverFoundOverBluetooth()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, ConnectRover, new[]
+                {
+                    "tap fragment_receiver_rover_rtkBluetooth_layout", "tap buttonRoverScan", "pick select_device_bluetooth_device 0",
+                    "tap select_device_ok", "pick listViewRover 0", "tap buttonRoverOk", "tap fragment_receiver_rover_start",
+                    "tap \"Base\"", "tap receiver_base_rtk_bluetooth_layout",
+                }));
+                int n = app.Screens.Count;
+                Assert.Contains("[0] SIMGNSS-0003\\n00:00:00:00:00:03 | [ ] Select", app.Screens[n - 8]);
+                Assert.Contains("[0] SIMGNSS-0003\\n00:00:00:00:00:03 | [x] Name", app.Screens[n - 5]);
+                Assert.Contains("fragment_receiver_rover_rtkBluetooth_check  CheckBox  [x]", app.Screens[n - 4]);
+                Assert.Contains("toast: Rover started", app.Screens[n - 3]);
+                Assert.Contains("spinnerRoverBroadcastFormat  Spinner", app.Screen);
+                Assert.DoesNotContain("buttonRoverScan", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void J55RtxSetupIsKeptAndItsStartFindsNoService()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, ConnectRover, new[]
+                {
+                    "tap fragment_receiver_rover_rtx_layout", "pick activityRTXSettingsLinkType 1", "tap activityRTXSettingsButtonOK",
+                    "tap fragment_receiver_rover_start", "dialog positive", "tap fragment_receiver_rover_rtx_layout",
+                }));
+                int n = app.Screens.Count;
+                Assert.Contains("fragment_receiver_rover_rtx_check  CheckBox  [x]", app.Screens[n - 4]);
+                Assert.Contains("alert_dialog_ok_text  TextView  \"Could not start RTX\"", app.Screens[n - 3]);
+                Assert.Contains("activityRTXSettingsLinkType  Spinner  selected 1", app.Screen);
+            }
+        }
+
         [Fact]
         public void J65SurveyAPointStoresItInTheJob()
         {

@@ -136,7 +136,7 @@ namespace App.Tests
                 WriteImportFile(app, "road.rxl", RoadXml);
                 app.Run("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 3", "pick lvList 0", "tap start_import", "wait 1000",
                     "start ApplicationActivity", "tap rlRoadManage");
-                Assert.Contains("File imported successfully", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("File imported successfully", app.Screens[app.Screens.Count - 4]);
                 Assert.Contains("[0] R1 | 0+000.0000m | 0+100.0000m | 10.0000m", app.Screen);
             }
         }
@@ -223,6 +223,67 @@ namespace App.Tests
                 Assert.Contains("jobName=\"J1\"", jobXml);
                 Assert.Contains("<Name>P2</Name>", jobXml);
                 Assert.Contains("<North>1010</North>", jobXml);
+            }
+        }
+
+        [Fact]
+        public void ExportRoadWritesTheChosenRoadAsRxl()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "road.rxl", RoadXml);
+                app.Run("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 3", "pick lvList 0", "tap start_import", "wait 1000",
+                    "back", "back", "tap rl_tools_export", "pick import_manage_list 4", "pick listViewResult 0", "wait 1000");
+                Assert.Contains("[0] R1 | 0+000.0000m | 0+100.0000m | 10.0000m", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("toast: Saved", app.Screens[app.Screens.Count - 2]);
+                string road = ExportFile(app, "R1.rxl");
+                Assert.Contains("<Road Name=\"R1\"", road);
+                Assert.Contains("<EndCoordinate North=\"1100\" East=\"2000\" />", road);
+            }
+        }
+
+        /// <summary>The simulated receiver added and switched on (the instrument-name filter off), then a new job and the given commands.</summary>
+        private static string[] WithReceiver(string job, params string[] next)
+        {
+            List<string> commands = new List<string>
+            {
+                "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
+                "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
+            };
+            commands.AddRange(job == "utm" ? InNewUtmJob() : InNewJob());
+            commands.AddRange(next);
+            return commands.ToArray();
+        }
+
+        [Fact]
+        public void ExportStaticReportWritesTheLastSessionReport()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(WithReceiver("grid", "start ReceiverActivity", "tap connect", "start StaticActivity", "pick antennaType 0", "tap next",
+                    "type point_name S2", "tap start", "start ToolsActivity", "tap rl_tools_export", "pick import_manage_list 6"));
+                Assert.Contains("toast: Saved", app.Screen);
+                string[] reports = Directory.GetFiles(Path.Combine(app.DeviceDir, "export"), "S2*.txt");
+                Assert.Single(reports);
+                Assert.Contains("\"ptName\":\"S2\"", File.ReadAllText(reports[0]));
+                Assert.Contains("\"logFile\":\"" + Path.GetFileNameWithoutExtension(reports[0]) + ".dat\"", File.ReadAllText(reports[0]));
+            }
+        }
+
+        [Fact]
+        public void ExportCrossSectionsWritesTheirPointsWithOffsets()
+        {
+            using (AppSession app = new AppSession())
+            {
+                // The receiver stands in UTM zone 33N, the job's zone.
+                File.WriteAllText(Path.Combine(app.DeviceDir, "simulator.json"), "{\"antennaLatitude\": 40.6, \"antennaLongitude\": 15.0}");
+                WriteImportFile(app, "road.rxl", RoadXml);
+                app.Run(WithReceiver("utm", "start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 3", "pick lvList 0", "tap start_import",
+                    "start ReceiverActivity", "tap connect", "start ApplicationActivity", "tap rlCrossSectionSurvey", "pick antennaType 0", "tap next",
+                    "tap road_select", "pick listViewResult 0", "type pointName S1", "type epoches 1", "tap measure", "wait 1000", "tap alert_dialog_custom_view_ok",
+                    "start ToolsActivity", "tap rl_tools_export", "pick import_manage_list 7"));
+                Assert.Contains("toast: Saved", app.Screen);
+                Assert.Matches("^R1_0,S1,Station point,0.0000,\\d+\\.\\d{4}$", ExportFile(app, "J1_CrossSection.csv").Trim('\uFEFF', '\r', '\n'));
             }
         }
 

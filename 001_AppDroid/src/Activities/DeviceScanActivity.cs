@@ -211,7 +211,9 @@ namespace App.Droid.Activities
                             bluetoothLvItems.CollectionViewClear(bluetoothLvAdapter);
                             foreach (var d in t.Result)
                             {
-                                if (PlateauService.instrumentService.IsBluetoothRtkSeries(d.Name))
+                                // As in the phone's scan, the name filter applies only while the
+                                // setting to filter instrument names is on.
+                                if (!filterInstrumentName || PlateauService.instrumentService.IsBluetoothRtkSeries(d.Name))
                                 {
                                     bluetoothLvItems.CollectionViewAdd(bluetoothLvAdapter, new ImageTextChecked()
                                     {

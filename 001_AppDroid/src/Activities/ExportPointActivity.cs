@@ -28,7 +28,8 @@ namespace App.Droid.Activities
     /// <summary>
     /// Exports the survey points of the active job as custom text or CSV, as a CASS .dat file
     /// (name, code, east, north, elevation) or as an AutoCAD DXF file. The type comes from
-    /// ExportManageActivity as an ExportSurveyDataParam under NavToKey.
+    /// ExportManageActivity as an ExportSurveyDataParam under NavToKey. The customize button,
+    /// shown for the custom text only, opens the export template.
     /// </summary>
     [Activity(Label = "ExportPointActivity", Icon = "@drawable/ic_action_atom", ScreenOrientation = ScreenOrientation.Portrait, ConfigurationChanges = ConfigChanges.Locale | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.LayoutDirection)]
     public class ExportPointActivity : ExportPointBaseActivity

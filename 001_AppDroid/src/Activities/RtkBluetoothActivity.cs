@@ -139,9 +139,9 @@ namespace App.Droid.Activities
 			scan = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.buttonRoverScan);
 			okRover = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.buttonRoverOk);
 
-			// The internal-receiver Bluetooth case shows the rover device list and actions; every
-			// other case shows only the base format table.
-			if (param.baseRover == BaseRover.Base)
+			// A rover takes corrections from a base receiver over Bluetooth: it scans for and picks
+			// that receiver. A base shows only its broadcast format table.
+			if (param.baseRover == BaseRover.Rover)
 			{
 				baseLayout.Visibility = ViewStates.Gone;
 				bluetoothDevices.Visibility = ViewStates.Visible;
@@ -173,7 +173,7 @@ namespace App.Droid.Activities
 					// Rover formats are offered for the internal receiver and base formats
 					// otherwise, with RTCM 2.1, 2.2 and 2.3 always filtered out.
 					BaseCollectionMethods.CollectionViewAddRange(BroadcastFormatItems, broadcastFormatAdapter,
-						(param.baseRover == BaseRover.Base
+						(param.baseRover == BaseRover.Rover
 						? gnssCapability.SupportedBluetoothRoverDataFormats.ToList()
 						: gnssCapability.SupportedBluetoothBaseDataFormats.ToList())
 						.Where(t => t != CorrectionDataFormatString.RTCM21 && t != CorrectionDataFormatString.RTCM22 && t != CorrectionDataFormatString.RTCM23)
@@ -193,7 +193,7 @@ namespace App.Droid.Activities
 					SelectedBroadcastFormatItem = poco.RtkBluetooth.BroadcastFormat;
 				}
 
-				if (param.baseRover == BaseRover.Base && poco != null && poco.RtkBluetooth != null)
+				if (param.baseRover == BaseRover.Rover && poco != null && poco.RtkBluetooth != null)
 				{
 					if (poco.RtkBluetooth.Devices != null)
 					{
@@ -270,7 +270,7 @@ namespace App.Droid.Activities
 			poco = new RtkRtxPoco();
 			poco.LinkParameterType = LinkParameterType.BSI;
 			// The source type is set from param.baseRover, just as in the rover handler.
-			poco.CorrectionDataSourceType = param.baseRover == BaseRover.Base ? CorrectionDataSourceType.InternalReceiverBluetooth : CorrectionDataSourceType.ExternalReceiverBluetooth;
+			poco.CorrectionDataSourceType = param.baseRover == BaseRover.Rover ? CorrectionDataSourceType.InternalReceiverBluetooth : CorrectionDataSourceType.ExternalReceiverBluetooth;
 			poco.RtkBluetooth = new RtkBluetoothPoco();
 			poco.RtkBluetooth.BroadcastFormat = SelectedBroadcastFormatItem;
 
@@ -344,7 +344,7 @@ namespace App.Droid.Activities
 				// ClearTop with SingleTop reuses an open scan screen instead of stacking a new
 				// one.
 				newDeviceIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
-				newDeviceIntent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new NewDeviceParam() { connectType = InstrumentConnectionType.SerialUsbCom, IsReceiverBluetooth = true, typeActivity = GetType() }));
+				newDeviceIntent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new NewDeviceParam() { connectType = InstrumentConnectionType.Bluetooth, IsReceiverBluetooth = true, typeActivity = GetType() }));
 				StartActivityForResult(newDeviceIntent, AtomRequestCode.receiver_bluetooth_new_device);
 			}
 			catch (Exception ex)
@@ -382,7 +382,7 @@ namespace App.Droid.Activities
 
 				poco = new RtkRtxPoco();
 				poco.LinkParameterType = LinkParameterType.BSI;
-				poco.CorrectionDataSourceType = param.baseRover == BaseRover.Base ? CorrectionDataSourceType.InternalReceiverBluetooth : CorrectionDataSourceType.ExternalReceiverBluetooth;
+				poco.CorrectionDataSourceType = param.baseRover == BaseRover.Rover ? CorrectionDataSourceType.InternalReceiverBluetooth : CorrectionDataSourceType.ExternalReceiverBluetooth;
 				poco.RtkBluetooth = new RtkBluetoothPoco();
 				// Every listed device is returned, not only the selected one. Name and MAC are
 				// split back out of the combined display text, so that text format must

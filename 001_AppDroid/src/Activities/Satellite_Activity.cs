@@ -96,9 +96,9 @@ namespace App.Droid.Activities
         /// receiver's track list. It decides which constellations are shown and what is sent back
         /// when tracking changes.
         /// </summary>
-        private Dictionary<string, bool> SatelliteTracked;
+        private Dictionary<string, bool> SatelliteTracked = new Dictionary<string, bool>();
 
-        public List<SatelliteTableData> SatelliteDatas { get; set; }
+        public List<SatelliteTableData> SatelliteDatas { get; set; } = new List<SatelliteTableData>();
 
         protected override void SetContentView()
         {

@@ -622,9 +622,10 @@ namespace App.Droid.Activities
 
             RunOnUiThread(() =>
             {
-                // The target north/east fields are cleared on every update. In Horizontal guide
-                // mode those fields are reused to show forward/backward and left/right instead of
-                // coordinates.
+                // The stakeout service knows only the target point, so a road's live station and
+                // offsets are found here from the reported position.
+                StakeoutOffsetInfo offsetInfo = param.isRoad ? RoadOffsetInfo(e.guideInfo.Point) : e.offsetInfo;
+                // The target north/east fields are cleared on every update.
                 ClearStakeoutPointInfo();
                 if (PlateauService.isDebugDirect)
                 {
@@ -632,12 +633,8 @@ namespace App.Droid.Activities
                     // the default CRS, into the distance mock service.
                     PlateauService.distanceMockService.SetValue(PlateauService.dataService.PointCoordSysToLocal(e.guideInfo.Point, crs, PlateauService.coordSysService.DefaultCrs), e.guideInfo.Course, e.guideInfo.Slope);
                 }
+                // Horizontal shows the to-north/to-east rows; VerticalAndHorizontal the forward/left rows, filled below.
                 if (guideType == StakeoutGuideType.Horizontal)
-                {
-                    north.DistanceText = e.guideInfo.ForwardBackward.ToString("F3", CultureInfo.InvariantCulture);
-                    east.DistanceText = e.guideInfo.LeftRight.ToString("F3", CultureInfo.InvariantCulture);
-                }
-                else if (guideType == StakeoutGuideType.VerticalAndHorizontal)
                 {
                     toNorth.DistanceText = e.guideInfo.North.ToString("F3", CultureInfo.InvariantCulture);
                     toEast.DistanceText = e.guideInfo.East.ToString("F3", CultureInfo.InvariantCulture);
@@ -650,9 +647,9 @@ namespace App.Droid.Activities
                 {
                     // When no offset information arrives, the station shows 0 and both offset
                     // fields are left blank.
-                    toAlignmentStation.Station = null == e.offsetInfo ? 0 : e.offsetInfo.Station;
-                    toAlignmentOffset.DistanceText = null == e.offsetInfo ? string.Empty : e.offsetInfo.AlignmentOffset.ToString("F3", CultureInfo.InvariantCulture);
-                    toTargetOffset.DistanceText = null == e.offsetInfo ? string.Empty : e.offsetInfo.TargetOffset.ToString("F3", CultureInfo.InvariantCulture);
+                    toAlignmentStation.Station = null == offsetInfo ? 0 : offsetInfo.Station;
+                    toAlignmentOffset.DistanceText = null == offsetInfo ? string.Empty : offsetInfo.AlignmentOffset.ToString("F3", CultureInfo.InvariantCulture);
+                    toTargetOffset.DistanceText = null == offsetInfo ? string.Empty : offsetInfo.TargetOffset.ToString("F3", CultureInfo.InvariantCulture);
                 }
 
                 if(BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.Elevation), Convert.ToDouble(tolerance.RangeText)/100, -1, ColorValue.Green, ColorValue.Red, false))
@@ -743,10 +740,10 @@ namespace App.Droid.Activities
                     if(param.isRoad)
                     {
                         // The center type also requires a positive target offset. The offset is
-                        // read from e.offsetInfo, which this branch does not null-check, although
+                        // read from offsetInfo, which this branch does not null-check, although
                         // the display code above does.
                         if(SelectedStakeoutTypeItem.Equals(Resources.GetString(Resource.String.stakeout_roadtype_center))
-                         &&e.offsetInfo.TargetOffset>0
+                         &&offsetInfo.TargetOffset>0
                          &&BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.North), Convert.ToDouble(tolerance.RangeText)/100, 0)
                          &&BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.North), Convert.ToDouble(tolerance.RangeText)/100, -1)
                          &&BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.East), Convert.ToDouble(tolerance.RangeText)/100, 0)
@@ -755,7 +752,7 @@ namespace App.Droid.Activities
                             reached = true;
                         }
                         else if(SelectedStakeoutTypeItem.Equals(Resources.GetString(Resource.String.stakeout_roadtype_left))
-                             &&BaseValidateMethods.IsBetween(e.offsetInfo.TargetOffset, Convert.ToDouble(crossSectionOffset.DistanceText), 0)
+                             &&BaseValidateMethods.IsBetween(offsetInfo.TargetOffset, Convert.ToDouble(crossSectionOffset.DistanceText), 0)
                              &&BaseValidateMethods.IsBetween(e.guideInfo.LeftRight, Convert.ToDouble(tolerance.RangeText)/100, 0)
                              &&BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.LeftRight), Convert.ToDouble(tolerance.RangeText)/100, -1)
                              &&BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.LeftRight), Convert.ToDouble(tolerance.RangeText)/100, -2))
@@ -763,7 +760,7 @@ namespace App.Droid.Activities
                             reached = true;
                         }
                         else if(SelectedStakeoutTypeItem.Equals(Resources.GetString(Resource.String.stakeout_roadtype_right))
-                             &&BaseValidateMethods.IsBetween(e.offsetInfo.TargetOffset, Convert.ToDouble(crossSectionOffset.DistanceText), 0)
+                             &&BaseValidateMethods.IsBetween(offsetInfo.TargetOffset, Convert.ToDouble(crossSectionOffset.DistanceText), 0)
                              &&BaseValidateMethods.IsBetween(e.guideInfo.LeftRight, Convert.ToDouble(tolerance.RangeText)/100, 0)
                              &&BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.LeftRight), Convert.ToDouble(tolerance.RangeText)/100, -1)
                              &&BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.LeftRight), Convert.ToDouble(tolerance.RangeText)/100, -2))
@@ -771,7 +768,7 @@ namespace App.Droid.Activities
                             reached = true;
                         }
                         else if(SelectedStakeoutTypeItem.Equals(Resources.GetString(Resource.String.stakeout_roadtype_crosssection))
-                             &&BaseValidateMethods.IsBetween(e.offsetInfo.TargetOffset, Convert.ToDouble(crossSectionOffset.DistanceText), 0)
+                             &&BaseValidateMethods.IsBetween(offsetInfo.TargetOffset, Convert.ToDouble(crossSectionOffset.DistanceText), 0)
                              &&BaseValidateMethods.IsBetween(e.guideInfo.LeftRight, Convert.ToDouble(tolerance.RangeText)/100, 0)
                              &&BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.LeftRight), Convert.ToDouble(tolerance.RangeText)/100, -1)
                              &&BaseValidateMethods.IsBetween(Math.Abs(e.guideInfo.LeftRight), Convert.ToDouble(tolerance.RangeText)/100, -2))
@@ -793,6 +790,21 @@ namespace App.Droid.Activities
                     reached = false;
                 }
             });
+        }
+
+        /// <summary>
+        /// The live station and offset from the road's centre line of a position, and its station
+        /// less the target station; null when the position is off the road or no road is loaded.
+        /// </summary>
+        private StakeoutOffsetInfo RoadOffsetInfo(PointPoco position)
+        {
+            double[] stationOffset;
+            if (roadPoco == null || position == null
+                || !PlateauService.roadService.GetStationAndOffsetByPoint(roadPoco, new[] { position.North, position.East }, out stationOffset))
+            {
+                return null;
+            }
+            return new StakeoutOffsetInfo { Station = stationOffset[0], AlignmentOffset = stationOffset[1], TargetOffset = stationOffset[0] - station.Station };
         }
 
         /// <summary>

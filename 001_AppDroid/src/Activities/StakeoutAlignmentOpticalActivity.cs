@@ -943,6 +943,48 @@ namespace App.Droid.Activities
 			SetStakeoutTargetVisible(false);
 			SetStakeoutOperVissible(false);
 			SetStakeoutDirectionVisible(true);
+			ShowMoveFigures();
+		}
+
+		/// <summary>
+		/// Fills the guidance rows as the point stakeout does: left/right of the sight line, forward/back along it,
+		/// down/up to the design elevation, the expected horizontal angle; and the observed point's station and
+		/// offset on the road or alignment, with its station less the target station.
+		/// </summary>
+		private void ShowMoveFigures()
+		{
+			LinePoco sightLine = new LinePoco() { StartPosition = stationSetup.station, EndPosition = observedPoint };
+			double[] beyond = PlateauService.cogoService.CalcLineCustomizedOffset(new double[] { observedPoint.East, observedPoint.North }, (Trimble.Ems.Units.Degree)PlateauService.cogoService.CalcAzimuthByTwoPoints(stationSetup.station, observedPoint), 100);
+			double leftRightDistance = PlateauService.stakeoutService.GetShortestDistanceToLine(sightLine, targetPoint);
+			double forwardBackwardDistance = PlateauService.stakeoutService.GetShortestDistanceToLine(new LinePoco() { StartPosition = observedPoint, EndPosition = new PointPoco() { East = beyond[0], North = beyond[1] } }, targetPoint);
+			double downUpDistance = observedPoint.Elevation - designElevation.DistanceText.DoubleParse();
+			leftRightText.SetText(leftRightDistance > 0 ? Resource.String.job_leftright : Resource.String.job_rightleft);
+			leftRight.DistanceText = Math.Abs(leftRightDistance).ToString(CultureInfo.InvariantCulture);
+			stakeoutNavigation.LeftRight = Math.Abs(leftRightDistance);
+			forwardBackwardText.SetText(forwardBackwardDistance > 0 ? Resource.String.job_forwardbackward : Resource.String.job_backwardforward);
+			forwardBackward.DistanceText = Math.Abs(forwardBackwardDistance).ToString(CultureInfo.InvariantCulture);
+			stakeoutNavigation.ForwardBackward = Math.Abs(forwardBackwardDistance);
+			downUpText.SetText(downUpDistance > 0 ? Resource.String.job_updown : Resource.String.job_downup);
+			downUp.DistanceText = Math.Abs(downUpDistance).ToString(CultureInfo.InvariantCulture);
+			var foresightHA = PlateauService.opticalAlgorithService.CalcForesightHAByBacksight(PlateauService.cogoService.CalcAzimuthByTwoPoints(stationSetup.station, targetPoint), stationSetup.BacksightAzimuth, stationSetup.Backsight.BacksightPointMeasured.HA);
+			haExpected.AngleText = foresightHA.ToString(CultureInfo.InvariantCulture);
+			haOffset.AngleText = (foresightHA - observedPoint.HA).ToString(CultureInfo.InvariantCulture);
+
+			double liveStation = double.NaN;
+			double liveOffset = double.NaN;
+			double[] stationOffset;
+			if (!param.isRoad)
+			{
+				PlateauService.stakeoutService.GetAlignmentRealtimeStationAndOffset(alignmentPoco, observedPoint, PlateauService.roadService.CalcAlignmentStationCentralPillar, out liveStation, out liveOffset);
+			}
+			else if (PlateauService.roadService.GetStationAndOffsetByPoint(roadPoco, new[] { observedPoint.North, observedPoint.East }, out stationOffset))
+			{
+				liveStation = stationOffset[0];
+				liveOffset = stationOffset[1];
+			}
+			toAlignmentStation.Station = liveStation;
+			toAlignmentOffset.DistanceText = liveOffset.ToString(CultureInfo.InvariantCulture);
+			toTargetOffset.DistanceText = (liveStation - station.Station).ToString(CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -1107,7 +1149,7 @@ namespace App.Droid.Activities
 				position.SourceType = FeatureSourceType.TotalStation; //测量类型为外业采集
 				position.DataSetId = PlateauService.dataService.GetDatasetIdBySourceType(position.SourceType, jobPoco.DataSetList);
 
-				position.CoordinateType = CoordinateType.Local;
+				position.CoordinateType = CoordinateType.Adjusted;
 				position.InstrumentHeight = stationSetup.InstrumentHeight;
 				position.TargetHeight = PlateauService.targetService.GetTarget().TargetHight;
 				position.CombineScaleFactor = stationSetup.CombineScaleFactor;

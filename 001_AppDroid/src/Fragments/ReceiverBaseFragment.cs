@@ -666,11 +666,12 @@ namespace App.Droid.Fragments
 
                 this.CheckRtkRadio();
             }
-            else if (configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtkNetwork)
+            // The network and Bluetooth screens write Hybrid and ExternalReceiverBluetooth for a base.
+            else if (configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtkNetwork || configPoco.CorrectionDataSourceType == CorrectionDataSourceType.Hybrid)
             {
                 this.CheckRtkNetwork();
             }
-            else if (configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtkBluetooth)
+            else if (configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtkBluetooth || configPoco.CorrectionDataSourceType == CorrectionDataSourceType.ExternalReceiverBluetooth)
             {
                 this.CheckRtkBluetooth();
             }

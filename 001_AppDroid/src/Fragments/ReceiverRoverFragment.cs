@@ -358,15 +358,19 @@ namespace App.Droid.Fragments
                     }
                     CheckRtkRadio();
                 }
-                else if (configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtkNetwork || configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtkDirectNetwork)
+                // The network, Bluetooth and RTX screens write IpBase/OwnNetwork,
+                // InternalReceiverBluetooth and RtxData/RTXDataFromKnownStream.
+                else if (configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtkNetwork || configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtkDirectNetwork
+                    || configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.IpBase || configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.OwnNetwork)
                 {
                     CheckRtkNetwork();
                 }
-                else if (configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtkBluetooth)
+                else if (configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtkBluetooth || configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.InternalReceiverBluetooth)
                 {
                     CheckRtkBluetooth();
                 }
-                else if (configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtxCMR || configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtxTrimSvee)
+                else if (configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtxCMR || configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtxTrimSvee
+                    || configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RtxData || configPocoParam.CorrectionDataSourceType == CorrectionDataSourceType.RTXDataFromKnownStream)
                 {
                     CheckRtx();
                 }
@@ -689,7 +693,8 @@ namespace App.Droid.Fragments
                 // show different message for rtx configuration
                 int successStrId = 0;
                 int failedStrId = 0;
-                if (configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtxCMR || configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtxTrimSvee)
+                if (configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtxCMR || configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtxTrimSvee
+                    || configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtxData || configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RTXDataFromKnownStream)
                 {
                     successStrId = Resource.String.atom_views_fragments_rtx_start_success;
                     failedStrId = Resource.String.atom_views_fragments_rtx_start_failed;

@@ -1325,7 +1325,7 @@ namespace App.Droid.Fragments
                 position.North = xyz[0] + offsetN;
                 position.East = xyz[1] + offsetE;
                 position.Elevation = xyz[2] + offsetH;
-                position.CoordinateType = CoordinateType.Cartesian;
+                position.CoordinateType = CoordinateType.Grid;
                 //offset survey : get latitude longitude by east north height
                 //[JIRA-1096]Support offset survey 
                 if (MiscMethods.IsRawRtx(position.ReferenceSystemReferenceFrame))

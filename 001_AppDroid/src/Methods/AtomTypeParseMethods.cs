@@ -1884,30 +1884,22 @@ namespace App.Droid.Methods
         }
 
         /// <summary>
-        /// The vertical-curve text maps to ParabolCurve, the grade-transition text to Spiral, and
-        /// anything else to Tangent.
+        /// The vertical screen's type texts: Vertical parabola maps to VerticalParabola, Grade to
+        /// LinearGradeCurve, and anything else (Curve) to VerticalCurve.
         /// </summary>
         public static Services.Pcl.Roads.AlignmentVerticalElementType GetAlignmentVerticalElementType(Resources rscs, string type)
         {
-            if (type == null)
+            if (type == rscs.GetString(Resource.String.atom_VerticalParabola))
             {
-                return Services.Pcl.Roads.AlignmentVerticalElementType.Tangent;
+                return Services.Pcl.Roads.AlignmentVerticalElementType.VerticalParabola;
             }
-            else if (type == rscs.GetString(Resource.String.theoretical_grade_grade))
+            else if (type == rscs.GetString(Resource.String.atom_Grade))
             {
-                return Services.Pcl.Roads.AlignmentVerticalElementType.Tangent;
-            }
-            else if (type == rscs.GetString(Resource.String.theoretical_vertical_curve))
-            {
-                return Services.Pcl.Roads.AlignmentVerticalElementType.ParabolCurve;
-            }
-            else if (type == rscs.GetString(Resource.String.theoretical_grade_transition))
-            {
-                return Services.Pcl.Roads.AlignmentVerticalElementType.Spiral;
+                return Services.Pcl.Roads.AlignmentVerticalElementType.LinearGradeCurve;
             }
             else
             {
-                return Services.Pcl.Roads.AlignmentVerticalElementType.Tangent;
+                return Services.Pcl.Roads.AlignmentVerticalElementType.VerticalCurve;
             }
         }
 
@@ -1915,24 +1907,19 @@ namespace App.Droid.Methods
         {
             switch (type)
             {
-                case Services.Pcl.Roads.AlignmentVerticalElementType.Tangent:
+                case Services.Pcl.Roads.AlignmentVerticalElementType.VerticalParabola:
                     {
-                        return rscs.GetString(Resource.String.theoretical_grade_grade);
+                        return rscs.GetString(Resource.String.atom_VerticalParabola);
                     }
 
-                case Services.Pcl.Roads.AlignmentVerticalElementType.ParabolCurve:
+                case Services.Pcl.Roads.AlignmentVerticalElementType.LinearGradeCurve:
                     {
-                        return rscs.GetString(Resource.String.theoretical_vertical_curve);
-                    }
-
-                case Services.Pcl.Roads.AlignmentVerticalElementType.Spiral:
-                    {
-                        return rscs.GetString(Resource.String.theoretical_grade_transition);
+                        return rscs.GetString(Resource.String.atom_Grade);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.theoretical_grade_grade);
+                        return rscs.GetString(Resource.String.atom_Curve);
                     }
             }
         }

@@ -8,13 +8,12 @@ namespace Services.Pcl.Roads
         StartPoint,
         IntersectionPoint,
         EndPoint,
-        Curve,
         Line,
-        LinearGradeCurve,
-        ParabolCurve,
-        Spiral,
-        Tangent,
-        VerticalCurve,
-        VerticalParabola,
+        // The names the screens use: the start point (the vertical screen's "Curve", first and once), an
+        // intersection point with a parabola of the given radius, and the end point (its "Grade", once).
+        VerticalCurve = StartPoint,
+        VerticalParabola = IntersectionPoint,
+        Curve = IntersectionPoint,
+        LinearGradeCurve = EndPoint,
     }
 }

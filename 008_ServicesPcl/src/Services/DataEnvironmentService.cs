@@ -205,36 +205,17 @@ namespace Services.Pcl.Services
 
         private T Get<T>(string key) where T : class
         {
-            try
+            return Logged<T>(() =>
             {
                 string str;
-                if (configManager.TryGetValue(key, out str).IsSuccess())
-                {
-                    return str.DeserialContent<T>();
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.Logger<DataEnvironmentService>(this).Error(ex.ToString());
-            }
-            return null;
+                return configManager.TryGetValue(key, out str).IsSuccess() ? str.DeserialContent<T>() : null;
+            }, null);
         }
 
         private List<T> List<T>(string kind, NamePoco job)
         {
             var list = new List<T>();
-            try
-            {
-                var configList = configManager.GetValuesNameLike(Head(kind, job) + ConfigTags.ConfigPattern);
-                if (configList != null)
-                {
-                    configList.ForEach(item => list.Add(item.Item2.DeserialContent<T>()));
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.Logger<DataEnvironmentService>(this).Error(ex.ToString());
-            }
+            ForEachRecord(kind, job, item => list.Add(item.Item2.DeserialContent<T>()));
             return list;
         }
 
@@ -243,59 +224,54 @@ namespace Services.Pcl.Services
         /// </summary>
         private bool Add<T>(string key, T record)
         {
-            try
-            {
-                return configManager.Add(key, record.SerialContent(), false).IsSuccess();
-            }
-            catch (Exception ex)
-            {
-                Log.Logger<DataEnvironmentService>(this).Error(ex.ToString());
-            }
-            return false;
+            return Logged(() => configManager.Add(key, record.SerialContent(), false).IsSuccess(), false);
         }
 
         private bool Update<T>(string key, T record)
         {
-            try
-            {
-                return configManager.Update(key, record.SerialContent()).IsSuccess();
-            }
-            catch (Exception ex)
-            {
-                Log.Logger<DataEnvironmentService>(this).Error(ex.ToString());
-            }
-            return false;
+            return Logged(() => configManager.Update(key, record.SerialContent()).IsSuccess(), false);
         }
 
         private bool Remove(string key)
         {
-            try
-            {
-                return configManager.Remove(key).IsSuccess();
-            }
-            catch (Exception ex)
-            {
-                Log.Logger<DataEnvironmentService>(this).Error(ex.ToString());
-            }
-            return false;
+            return Logged(() => configManager.Remove(key).IsSuccess(), false);
         }
 
         private bool RemoveAll(string kind, NamePoco job)
         {
-            try
+            return ForEachRecord(kind, job, item => configManager.Remove(item.Item1));
+        }
+
+        /// <summary>
+        /// Runs the action on each stored record of the kind (and job); false if the store failed.
+        /// </summary>
+        private bool ForEachRecord(string kind, NamePoco job, Action<Tuple<string, string, DateTime>> action)
+        {
+            return Logged(() =>
             {
                 var configList = configManager.GetValuesNameLike(Head(kind, job) + ConfigTags.ConfigPattern);
                 if (configList != null)
                 {
-                    configList.ForEach(item => configManager.Remove(item.Item1));
+                    configList.ForEach(action);
                 }
                 return true;
+            }, false);
+        }
+
+        /// <summary>
+        /// Runs a store call; an exception is logged and gives the failed value.
+        /// </summary>
+        private T Logged<T>(Func<T> call, T failed)
+        {
+            try
+            {
+                return call();
             }
             catch (Exception ex)
             {
                 Log.Logger<DataEnvironmentService>(this).Error(ex.ToString());
             }
-            return false;
+            return failed;
         }
 
         #endregion

@@ -374,10 +374,12 @@ namespace Services.Pcl.Services
             {
                 ReturnCode code;
                 #region 是否RTX 模式...
-                // Both Tsc3Rtx and RtxMsg take the RTX path. Every other source type goes to
-                // StartRtk.
+                // Tsc3Rtx, RtxMsg and the RTX screen's RtxData/RTXDataFromKnownStream take the RTX
+                // path. Every other source type goes to StartRtk.
                 if (poco.CorrectionDataSourceType == CorrectionDataSourceType.Tsc3Rtx
-                    || poco.CorrectionDataSourceType == CorrectionDataSourceType.RtxMsg)
+                    || poco.CorrectionDataSourceType == CorrectionDataSourceType.RtxMsg
+                    || poco.CorrectionDataSourceType == CorrectionDataSourceType.RtxData
+                    || poco.CorrectionDataSourceType == CorrectionDataSourceType.RTXDataFromKnownStream)
                 {
                     code = (await instrumentManager.StartRtx(
                                         poco.LinkParameterType.ToString(), poco.CorrectionDataSourceType.ToString(),

@@ -69,13 +69,13 @@ namespace Services.Pcl.Utils
 
     /// <summary>
     /// Two guides under the screens' names: north/east offsets (point: Class, line and settings: Direction, alignment:
-    /// VerticalAndHorizontal) and forward/left offsets (point: Grid, line: Orient, alignment: Horizontal, settings: Distance).
+    /// Horizontal) and forward/left offsets (point: Grid, line: Orient, alignment: VerticalAndHorizontal, settings: Distance).
     /// </summary>
     public enum StakeoutGuideType
     {
         NorthwardEastward, ForwardLeftward,
-        Class = NorthwardEastward, Direction = NorthwardEastward, VerticalAndHorizontal = NorthwardEastward,
-        Grid = ForwardLeftward, Orient = ForwardLeftward, Horizontal = ForwardLeftward, Distance = ForwardLeftward,
+        Class = NorthwardEastward, Direction = NorthwardEastward, Horizontal = NorthwardEastward,
+        Grid = ForwardLeftward, Orient = ForwardLeftward, VerticalAndHorizontal = ForwardLeftward, Distance = ForwardLeftward,
     }
 
     /// <summary>

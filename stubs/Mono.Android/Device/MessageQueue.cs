@@ -133,13 +133,10 @@ namespace Android.App
         {
             DateTime limit = DateTime.UtcNow.AddSeconds(SettleSeconds);
             int quiet = 0;
-            long completed = ThreadPool.CompletedWorkItemCount;
             while (quiet < 8 && DateTime.UtcNow < limit)
             {
                 int ran = RunPending();
-                long nowCompleted = ThreadPool.CompletedWorkItemCount;
-                bool busy = ran > 0 || ThreadPool.PendingWorkItemCount > 0 || nowCompleted != completed;
-                completed = nowCompleted;
+                bool busy = ran > 0 || ThreadPool.PendingWorkItemCount > 0 || BusyPoolThreads() > 0;
                 quiet = busy ? 0 : quiet + 1;
                 if (quiet < 8)
                 {
@@ -147,6 +144,17 @@ namespace Android.App
                 }
             }
             RunPending();
+        }
+
+        /// <summary>
+        /// The pool threads running work now. Background work in progress keeps the app busy; short periodic timer
+        /// callbacks (the app's one-second timers, which run whenever an instrument is connected) mostly do not.
+        /// </summary>
+        private static int BusyPoolThreads()
+        {
+            ThreadPool.GetMaxThreads(out int maxWorkers, out int maxIo);
+            ThreadPool.GetAvailableThreads(out int availableWorkers, out int availableIo);
+            return maxWorkers - availableWorkers;
         }
 
         /// <summary>How long Settle waits at most for background work, in seconds of real time.</summary>

@@ -113,14 +113,25 @@ namespace Android.Widget
             return args.Handled;
         }
 
+        /// <summary>Sets an adapter of the layout's android:entries list, if it gives one, with the given row layout.</summary>
+        internal void SetEntries(Context context, IAttributeSet attrs, int rowLayout)
+        {
+            string[] entries = (attrs as XmlAttributeSet)?.Entries();
+            if (entries != null)
+            {
+                RawAdapter = new ArrayAdapter<string>(context, rowLayout, entries);
+            }
+        }
+
         internal void RaiseItemSelected(int position)
         {
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, adapter.GetView(position, null, this), position, adapter.GetItemId(position)));
         }
 
-        public class ItemClickEventArgs : EventArgs
+        /// <summary>What the item event arguments share: the adapter view, the row view, its position and id.</summary>
+        public abstract class ItemEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
+            protected ItemEventArgs(AdapterView parent, View view, int position, long id)
             {
                 Parent = parent;
                 View = view;
@@ -134,38 +145,28 @@ namespace Android.Widget
             public long Id { get; private set; }
         }
 
-        public class ItemLongClickEventArgs : EventArgs
+        public class ItemClickEventArgs : ItemEventArgs
         {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id)
+            public ItemClickEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
+            {
+            }
+        }
+
+        public class ItemLongClickEventArgs : ItemEventArgs
+        {
+            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
             {
                 Handled = handled;
-                Parent = parent;
-                View = view;
-                Position = position;
-                Id = id;
             }
 
             public bool Handled { get; set; }
-            public AdapterView Parent { get; private set; }
-            public View View { get; private set; }
-            public int Position { get; private set; }
-            public long Id { get; private set; }
         }
 
-        public class ItemSelectedEventArgs : EventArgs
+        public class ItemSelectedEventArgs : ItemEventArgs
         {
-            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id)
+            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
             {
-                Parent = parent;
-                View = view;
-                Position = position;
-                Id = id;
             }
-
-            public AdapterView Parent { get; private set; }
-            public View View { get; private set; }
-            public int Position { get; private set; }
-            public long Id { get; private set; }
         }
     }
 
@@ -205,11 +206,7 @@ namespace Android.Widget
 
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            string[] entries = (attrs as XmlAttributeSet)?.Entries();
-            if (entries != null)
-            {
-                Adapter = new ArrayAdapter<string>(context, Android.Resource.Layout.SimpleListItem1, entries);
-            }
+            SetEntries(context, attrs, Android.Resource.Layout.SimpleListItem1);
         }
 
         protected ListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
@@ -260,11 +257,7 @@ namespace Android.Widget
 
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            string[] entries = (attrs as XmlAttributeSet)?.Entries();
-            if (entries != null)
-            {
-                Adapter = new ArrayAdapter<string>(context, Android.Resource.Layout.SimpleSpinnerItem, entries);
-            }
+            SetEntries(context, attrs, Android.Resource.Layout.SimpleSpinnerItem);
         }
 
         protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)

@@ -227,7 +227,8 @@ namespace Trimble.Ems.Lsi
 
         public List<SatelliteTrack> SatelliteTrackList
         {
-            get { return trackedSystems.Select(x => new SatelliteTrack { Type = x.Key, IsTrack = x.Value }).ToList(); }
+            // Each system by its mask parameter name (Gps, Glonass, BeiDou, ...), as the tracking settings name it.
+            get { return trackedSystems.Select(x => new SatelliteTrack { Type = MaskParameterName(x.Key), IsTrack = x.Value }).ToList(); }
         }
 
         /// <summary>The receiver's height measure methods: the uncorrected phase centre first, then one for each measure point of its antenna.</summary>
@@ -266,7 +267,6 @@ namespace Trimble.Ems.Lsi
                 return Task.FromResult(ReturnCode.NoServer);
             }
             var isBase = link == LinkParameterType.UseInternalRadio || link == LinkParameterType.UseExternalRadio
-                || correctionDataSourceType == CorrectionDataSourceType.InternalReceiverBluetooth.ToString()
                 || baseIndex >= 0 || !string.IsNullOrEmpty(name);
             lock (sync)
             {
@@ -831,6 +831,11 @@ namespace Trimble.Ems.Lsi
                 }
             }
             return list;
+        }
+
+        private static string MaskParameterName(string system)
+        {
+            return Enum.GetNames(typeof(Trimble.Ssi.Interfaces.Gnss.Satellites.SatelliteMaskParameterType)).FirstOrDefault(x => string.Equals(x, system, StringComparison.OrdinalIgnoreCase)) ?? system;
         }
 
         private static string SatelliteKey(string type, int number)

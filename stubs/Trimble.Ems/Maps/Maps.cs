@@ -1,11 +1,13 @@
 // Stand-in of the vendor SDK: the map view and its layers (Trimble.Ems.Maps.*). The view keeps the map state
-// (layers, centre, zoom, tools) and the extents of the data it shows; drawing is plain, as on the stand-in device.
+// (layers, centre, zoom, tools) and the extents of the data it shows. On the stand-in device it draws no picture: it
+// lists the features of its open layers, one row a feature, and a tap on a row is a tap on that feature.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Android.Util;
 using Android.Views;
+using Android.Widget;
 using Trimble.Ems.Base;
 using Trimble.Ems.Cross.Types;
 using Trimble.Ems.Geometries;
@@ -83,7 +85,7 @@ namespace Trimble.Ems.Maps
         }
     }
 
-    public class MapControl : View
+    public class MapControl : ListView
     {
         private IPositionManager positionManager;
         private Map map;
@@ -91,13 +93,75 @@ namespace Trimble.Ems.Maps
         public MapControl(Context context)
             : base(context)
         {
-            CurrentTool = new PanSelectTool();
+            Initialize();
         }
 
         public MapControl(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
+            Initialize();
+        }
+
+        private void Initialize()
+        {
             CurrentTool = new PanSelectTool();
+            Adapter = new FeatureRows(this);
+            ItemClick += (sender, e) => TapFeature(e.Position);
+        }
+
+        /// <summary>The features shown now: those of each open layer, layer by layer.</summary>
+        internal List<Tuple<VectorLayer, IGeoFeature>> ShownFeatures()
+        {
+            return (map?.Layers ?? new List<VectorLayer>()).Where(layer => !layer.IsClosed)
+                .SelectMany(layer => layer.Source.GetFeatures().Select(feature => Tuple.Create(layer, feature))).ToList();
+        }
+
+        /// <summary>A tap on a feature: the current tool selects it, at the middle of its coordinates.</summary>
+        private void TapFeature(int position)
+        {
+            var shown = ShownFeatures();
+            var tool = CurrentTool as PanSelectTool;
+            if (position >= shown.Count || tool == null)
+            {
+                return;
+            }
+            var feature = shown[position].Item2;
+            var coordinates = MapViewCalc.Coordinates(feature.Geometry).ToList();
+            double latitude = coordinates.Average(c => c.CoordinateType == Definition.CoordinateType.Geographic ? c.X : c.Latitude);
+            double longitude = coordinates.Average(c => c.CoordinateType == Definition.CoordinateType.Geographic ? c.Y : c.Longitude);
+            tool.Select(new Coordinate(latitude, longitude, Definition.CoordinateType.Geographic, latitude, longitude), new List<int> { feature.Id });
+        }
+
+        /// <summary>One row a shown feature: its layer, its geometry type and its label.</summary>
+        private class FeatureRows : BaseAdapter
+        {
+            private readonly MapControl view;
+
+            public FeatureRows(MapControl view)
+            {
+                this.view = view;
+            }
+
+            public override int Count
+            {
+                get { return view.ShownFeatures().Count; }
+            }
+
+            public override Java.Lang.Object GetItem(int position)
+            {
+                return null;
+            }
+
+            public override long GetItemId(int position)
+            {
+                return position;
+            }
+
+            public override View GetView(int position, View convertView, ViewGroup parent)
+            {
+                var shown = view.ShownFeatures()[position];
+                return new TextView(view.Context) { Text = shown.Item1.Name + " | " + shown.Item2.Geometry.Type + " | " + shown.Item1.Labeler?.Invoke(shown.Item2) };
+            }
         }
 
         /// <summary>The map shown; setting it starts following the positions the position manager reports.</summary>
@@ -197,7 +261,7 @@ namespace Trimble.Ems.Maps
             return south > north ? new EnvelopeLL(double.NaN, double.NaN, double.NaN, double.NaN) : new EnvelopeLL(south, west, north, east);
         }
 
-        private static IEnumerable<Coordinate> Coordinates(Base.Interfaces.IGeometry geometry)
+        internal static IEnumerable<Coordinate> Coordinates(Base.Interfaces.IGeometry geometry)
         {
             var point = geometry as Point;
             if (point != null) return new[] { point.Coordinate };
