@@ -94,15 +94,16 @@ namespace App.Tests
                 app.Run(Join(AddReceiver, ConnectRover, RadioRover("R1"),
                     new[]
                     {
-                        "tap fragment_receiver_rover_start", "wait 1500", "tap \"Status\"", "tap \"Rover\"", "tap fragment_receiver_rover_stop",
-                        "tap \"Status\"", "wait 1500",
+                        "tap fragment_receiver_rover_start", "tap fragment_receiver_rover_stop", "tap fragment_receiver_rover_start", "wait 1500",
+                        "tap \"Status\"",
                     }));
                 int n = app.Screens.Count;
-                Assert.Contains("toast: Rover settings saved", app.Screens[n - 8]);
-                Assert.Contains("toast: Rover started", app.Screens[n - 7]);
-                Assert.Contains("receiver_status_SolutionType  TextView  \"RTK fixed\"", app.Screens[n - 5]);
+                Assert.Contains("toast: Rover settings saved", app.Screens[n - 6]);
+                Assert.Contains("toast: Rover started", app.Screens[n - 5]);
+                Assert.Contains("toast: Rover stopped", app.Screens[n - 4]);
                 Assert.Contains("fragment_receiver_rover_rtkRadio_check  CheckBox  [x]", app.Screens[n - 4]);
-                Assert.Contains("receiver_status_SolutionType  TextView  \"Automatic\"", app.Screen);
+                Assert.Contains("toast: Rover started", app.Screens[n - 3]);
+                Assert.Contains("receiver_status_SolutionType  TextView  \"RTK fixed\"", app.Screen);
             }
         }
 

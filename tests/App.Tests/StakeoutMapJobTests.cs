@@ -8,7 +8,7 @@ namespace App.Tests
     /// <summary>
     /// The GNSS and optical stakeout jobs and the map jobs, done as a user does them on the stand-in device. GNSS jobs
     /// use the simulated receiver SIMGNSS-0001 on a CGCS2000 3-degree zone (CM 117E), where its default antenna
-    /// position is N 4419060.12 E 449324.79; simulator.json moves the antenna onto a stakeout target.
+    /// stands at N 4419060.1185 E 449324.7914 (ground elevation 58.1415 with a 1.8 m pole).
     /// </summary>
     public class StakeoutMapJobTests
     {
@@ -48,13 +48,6 @@ namespace App.Tests
                 all.AddRange(part);
             }
             return all.ToArray();
-        }
-
-        private static void PutAntenna(AppSession app, double latitude, double longitude)
-        {
-            File.WriteAllText(Path.Combine(app.DeviceDir, "simulator.json"),
-                "{\"antennaLatitude\": " + latitude.ToString(System.Globalization.CultureInfo.InvariantCulture)
-                + ", \"antennaLongitude\": " + longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "}");
         }
 
         /// <summary>Points A (N 4419050) and B (N 4419070) on E 449320 and the line L1 from A to B (interval 5), keyed in by Tools > Define.</summary>

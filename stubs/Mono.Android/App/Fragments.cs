@@ -21,6 +21,8 @@ namespace Android.App
         internal string TagName;
         internal View ViewRoot;
         internal ActivityState State = ActivityState.Initial;
+        /// <summary>Detached: still known to its manager, but its view is destroyed until it is attached again.</summary>
+        internal bool Detached;
         internal bool Hidden;
         private FragmentManagerCore childCore;
 
@@ -48,7 +50,7 @@ namespace Android.App
 
         public bool IsHidden { get { return Hidden; } }
 
-        public bool IsDetached { get { return Host == null; } }
+        public bool IsDetached { get { return Host == null || Detached; } }
 
         public bool IsRemoving { get; internal set; }
 
@@ -199,9 +201,36 @@ namespace Android.App
         {
         }
 
+        /// <summary>Stops the fragment and destroys its view, as a detach does; the fragment itself stays created.</summary>
+        internal void DetachView()
+        {
+            MoveTo(ActivityState.Stopped);
+            if (ViewRoot != null)
+            {
+                OnDestroyView();
+                RemoveView();
+                ViewRoot = null;
+            }
+            State = ActivityState.Created;
+            Detached = true;
+        }
+
+        /// <summary>Makes the view of a detached fragment again, then brings it to the state.</summary>
+        internal void AttachView(ActivityState target)
+        {
+            Detached = false;
+            CreateView(ContainerId == 0 ? null : Manager.FindContainer(ContainerId));
+            OnActivityCreated(null);
+            MoveTo(target);
+        }
+
         /// <summary>Brings the fragment up or down to the state, calling the lifecycle methods on the way.</summary>
         internal void MoveTo(ActivityState target)
         {
+            if (Detached && target != ActivityState.Destroyed)
+            {
+                return;
+            }
             if (target == ActivityState.Destroyed)
             {
                 if (State == ActivityState.Resumed)
@@ -387,8 +416,10 @@ namespace Android.App
                         Add(operation);
                         break;
                     case OperationKind.Remove:
-                    case OperationKind.Detach:
                         Remove(operation.Fragment, addToBackStack);
+                        break;
+                    case OperationKind.Detach:
+                        Detach(operation.Fragment);
                         break;
                     case OperationKind.Show:
                         SetHidden(operation.Fragment, false);
@@ -397,7 +428,7 @@ namespace Android.App
                         SetHidden(operation.Fragment, true);
                         break;
                     case OperationKind.Attach:
-                        Add(operation);
+                        Attach(operation);
                         break;
                 }
             }
@@ -427,6 +458,24 @@ namespace Android.App
             }
             added.Add(fragment);
             fragment.MoveTo(HostState);
+        }
+
+        private void Detach(FragmentCore fragment)
+        {
+            if (added.Contains(fragment) && !fragment.Detached)
+            {
+                fragment.DetachView();
+            }
+        }
+
+        private void Attach(Operation operation)
+        {
+            if (added.Contains(operation.Fragment) && operation.Fragment.Detached)
+            {
+                operation.Fragment.AttachView(HostState);
+                return;
+            }
+            Add(operation);
         }
 
         private void Remove(FragmentCore fragment, bool keepInstance)
@@ -472,8 +521,10 @@ namespace Android.App
                 switch (operation.Kind)
                 {
                     case OperationKind.Add:
-                    case OperationKind.Attach:
                         Remove(operation.Fragment, false);
+                        break;
+                    case OperationKind.Attach:
+                        Detach(operation.Fragment);
                         break;
                     case OperationKind.Replace:
                         Remove(operation.Fragment, false);
@@ -483,8 +534,10 @@ namespace Android.App
                         }
                         break;
                     case OperationKind.Remove:
-                    case OperationKind.Detach:
                         Add(new Operation { Kind = OperationKind.Add, ContainerId = operation.Fragment.ContainerId, Fragment = operation.Fragment });
+                        break;
+                    case OperationKind.Detach:
+                        Attach(new Operation { Kind = OperationKind.Attach, ContainerId = operation.Fragment.ContainerId, Fragment = operation.Fragment });
                         break;
                     case OperationKind.Show:
                         SetHidden(operation.Fragment, true);

@@ -1,6 +1,6 @@
 // Stand-in of the Android host (support library): the pager adapter whose pages are fragments. Each page's
 // fragment is added to the fragment manager with the pager as its container, and detached when the pager
-// lets the page go, as Android's FragmentPagerAdapter does.
+// lets the page go (its view is destroyed, the fragment kept), then attached again, as Android's FragmentPagerAdapter does.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -39,11 +39,12 @@ namespace Android.Support.V4.App
         {
             string tag = Tag(container.Id, GetItemId(position));
             Fragment fragment = manager.FindFragmentByTag(tag);
+            FragmentManagerCore.OperationKind kind = fragment == null ? FragmentManagerCore.OperationKind.Add : FragmentManagerCore.OperationKind.Attach;
             if (fragment == null)
             {
                 fragment = GetItem(position);
             }
-            pending.Add(new FragmentManagerCore.Operation { Kind = FragmentManagerCore.OperationKind.Add, ContainerId = container.Id, Fragment = fragment, Tag = tag });
+            pending.Add(new FragmentManagerCore.Operation { Kind = kind, ContainerId = container.Id, Fragment = fragment, Tag = tag });
             return fragment;
         }
 
