@@ -515,76 +515,67 @@ namespace Trimble.Ems.Lsi
         }
     }
 
-    public class GeoidModel
+    /// <summary>A geoid or grid file of a coordinate system: its name, its file and whether it is built in.</summary>
+    public abstract class GeoFile
+    {
+        protected GeoFile()
+        {
+        }
+
+        protected GeoFile(string name, string filename, bool isPredefined)
+        {
+            Name = name;
+            Filename = filename;
+            IsPredefined = isPredefined;
+        }
+
+        public string Name { get; set; }
+        public string Filename { get; set; }
+        public bool IsPredefined { get; set; }
+    }
+
+    public class GeoidModel : GeoFile
     {
         public GeoidModel()
         {
         }
 
-        public GeoidModel(string name, string filename, bool isPredefined)
+        public GeoidModel(string name, string filename, bool isPredefined) : base(name, filename, isPredefined)
         {
-            Name = name;
-            Filename = filename;
-            IsPredefined = isPredefined;
         }
-
-        public string Name { get; set; }
-        public string Filename { get; set; }
-        public bool IsPredefined { get; set; }
     }
 
-    public class ShiftGrid
+    public class ShiftGrid : GeoFile
     {
         public ShiftGrid()
         {
         }
 
-        public ShiftGrid(string name, string filename, bool isPredefined)
+        public ShiftGrid(string name, string filename, bool isPredefined) : base(name, filename, isPredefined)
         {
-            Name = name;
-            Filename = filename;
-            IsPredefined = isPredefined;
         }
-
-        public string Name { get; set; }
-        public string Filename { get; set; }
-        public bool IsPredefined { get; set; }
     }
 
-    public class DatumGrid
+    public class DatumGrid : GeoFile
     {
         public DatumGrid()
         {
         }
 
-        public DatumGrid(string name, string filename, bool isPredefined)
+        public DatumGrid(string name, string filename, bool isPredefined) : base(name, filename, isPredefined)
         {
-            Name = name;
-            Filename = filename;
-            IsPredefined = isPredefined;
         }
-
-        public string Name { get; set; }
-        public string Filename { get; set; }
-        public bool IsPredefined { get; set; }
     }
 
-    public class ProjectionGrid
+    public class ProjectionGrid : GeoFile
     {
         public ProjectionGrid()
         {
         }
 
-        public ProjectionGrid(string name, string filename, bool isPredefined)
+        public ProjectionGrid(string name, string filename, bool isPredefined) : base(name, filename, isPredefined)
         {
-            Name = name;
-            Filename = filename;
-            IsPredefined = isPredefined;
         }
-
-        public string Name { get; set; }
-        public string Filename { get; set; }
-        public bool IsPredefined { get; set; }
     }
 
     public class TectonicPlateInfo
