@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Xunit;
+using static App.Tests.Steps;
 
 namespace App.Tests
 {
@@ -9,12 +10,6 @@ namespace App.Tests
     /// </summary>
     public class GnssJobTests
     {
-        private static readonly string[] AddReceiver =
-        {
-            "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-            "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
-        };
-
         private static readonly string[] NewJobAndConnect =
         {
             "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok", "start ReceiverActivity", "tap connect", "wait 2000",
@@ -25,16 +20,6 @@ namespace App.Tests
         private static string[] Then(params string[] commands)
         {
             return Join(AddReceiver, commands);
-        }
-
-        private static string[] Join(params string[][] parts)
-        {
-            List<string> all = new List<string>();
-            foreach (string[] part in parts)
-            {
-                all.AddRange(part);
-            }
-            return all.ToArray();
         }
 
         [Fact]

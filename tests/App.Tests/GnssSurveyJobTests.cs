@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using Xunit;
+using static App.Tests.Steps;
 
 namespace App.Tests
 {
@@ -11,12 +12,6 @@ namespace App.Tests
     /// </summary>
     public class GnssSurveyJobTests
     {
-        private static readonly string[] AddReceiver =
-        {
-            "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-            "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
-        };
-
         private static readonly string[] Connect = { "start ReceiverActivity", "tap connect", "wait 2000" };
 
         /// <summary>A job on UTM (zone 50 N), as offset and road work need grid coordinates.</summary>
@@ -28,16 +23,6 @@ namespace App.Tests
         private static readonly string[] PlainJob = { "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok" };
 
         private static readonly string[] Antenna = { "type antennaHeight 1.8", "tap next" };
-
-        private static string[] Join(params string[][] parts)
-        {
-            List<string> all = new List<string>();
-            foreach (string[] part in parts)
-            {
-                all.AddRange(part);
-            }
-            return all.ToArray();
-        }
 
         /// <summary>Receiver added, a plain job, connected, then the commands.</summary>
         private static string[] Connected(params string[] commands)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static App.Tests.Steps;
 
 namespace App.Tests
 {
@@ -11,16 +12,6 @@ namespace App.Tests
     /// </summary>
     public class SiteAndTargetJobTests
     {
-        private static string[] Join(params string[][] parts)
-        {
-            List<string> all = new List<string>();
-            foreach (string[] part in parts)
-            {
-                all.AddRange(part);
-            }
-            return all.ToArray();
-        }
-
         /// <summary>A new job on UTM zone 32N (a new coordinate system of the suggested name).</summary>
         private static string[] UtmJob(string name)
         {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static App.Tests.Steps;
 
 namespace App.Tests
 {
@@ -22,33 +23,6 @@ namespace App.Tests
         };
 
         private static readonly string[] InternalAntenna = { "wait 500", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 1000" };
-
-        /// <summary>Tools > Define > Point for each "NAME NORTH EAST ELEVATION", back on the tools screen.</summary>
-        private static List<string> Points(params string[] points)
-        {
-            List<string> commands = new List<string> { "start ToolsActivity", "tap rl_tools_define", "dialog 0" };
-            foreach (string point in points)
-            {
-                string[] values = point.Split(' ');
-                commands.Add("type atom_define_point_name " + values[0]);
-                commands.Add("type atom_define_point_coor_north " + values[1]);
-                commands.Add("type atom_define_point_coor_east " + values[2]);
-                commands.Add("type atom_define_point_coor_elevation " + values[3]);
-                commands.Add("tap atom_define_point_add");
-            }
-            commands.Add("back");
-            return commands;
-        }
-
-        private static string[] Join(params IEnumerable<string>[] parts)
-        {
-            List<string> all = new List<string>();
-            foreach (IEnumerable<string> part in parts)
-            {
-                all.AddRange(part);
-            }
-            return all.ToArray();
-        }
 
         /// <summary>Points A (N 4419050) and B (N 4419070) on E 449320 and the line L1 from A to B (interval 5), keyed in by Tools > Define.</summary>
         private static readonly string[] LineL1 = Join(Points("A 4419050 449320 60", "B 4419070 449320 62"), new[]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static App.Tests.Steps;
 
 namespace App.Tests
 {
@@ -13,21 +14,8 @@ namespace App.Tests
         /// <summary>A new job on a grid-scale coordinate system, with points keyed in by Tools > Define > Point.</summary>
         private static string[] JobWithPoints(params string[] points)
         {
-            List<string> commands = new List<string>
-            {
-                "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok",
-                "start ToolsActivity", "tap rl_tools_define", "pick alert_dialog_select_list 0",
-            };
-            foreach (string point in points)
-            {
-                string[] values = point.Split(' ');
-                commands.Add("type atom_define_point_name " + values[0]);
-                commands.Add("type atom_define_point_coor_north " + values[1]);
-                commands.Add("type atom_define_point_coor_east " + values[2]);
-                commands.Add("type atom_define_point_coor_elevation " + values[3]);
-                commands.Add("tap atom_define_point_add");
-            }
-            commands.Add("back");
+            List<string> commands = new List<string> { "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok" };
+            commands.AddRange(Points(points));
             commands.Add("tap rl_tools_cogo");
             return commands.ToArray();
         }
