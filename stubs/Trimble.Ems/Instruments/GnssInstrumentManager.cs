@@ -21,7 +21,7 @@ namespace Trimble.Ems.Lsi
 {
     [Export(typeof(IGnssInstrumentManager))]
     [Shared]
-    public class GnssInstrumentManager : IGnssInstrumentManager, IDisposable
+    public class GnssInstrumentManager : SimulatedInstrumentManager, IGnssInstrumentManager, IDisposable
     {
         private static readonly string[] SatelliteSystems = { "GPS", "GLONASS", "BEIDOU", "GALILEO", "QZSS", "SBAS" };
         private static readonly int[] SatelliteCounts = { 9, 7, 8, 6, 2, 2 };
@@ -32,7 +32,6 @@ namespace Trimble.Ems.Lsi
         private Timer timer;
         private readonly object tickLock = new object();
         private DateTime? lastEpoch;
-        private InstrumentStatus status = InstrumentStatus.Disconnected;
         private int lastBatteryPercent = -1;
         private RtkMode rtkMode = RtkMode.None;
         private ReferenceStation referenceStation;
@@ -68,27 +67,6 @@ namespace Trimble.Ems.Lsi
         public event Action<IGnssPositionReading> OnReading;
 
         #region IInstrumentManager
-        public event Action<InstrumentStatus> OnInstrumentStatusChanged;
-        public event Action<PowerStatus> OnPowerStatusChanged;
-
-        public InstrumentStatus InstrumentStatus
-        {
-            get { return status; }
-        }
-
-        public bool IsReady
-        {
-            get { return status == InstrumentStatus.Ready; }
-        }
-
-        public PowerStatus PowerStatus
-        {
-            get
-            {
-                int percent = Simulator.Settings.BatteryPercent;
-                return new PowerStatus(PowerSourceType.Internal, percent, false, (percent < 15 ? BatteryState.LowBattery : BatteryState.Normal).ToString());
-            }
-        }
 
         public InstrumentCapability InstrumentCapabilities
         {
@@ -119,20 +97,6 @@ namespace Trimble.Ems.Lsi
                     AntennaSerialNumber = string.Empty,
                 };
             }
-        }
-
-        public IEnumerable<Subscription> GetSubscriptions()
-        {
-            return new List<Subscription>();
-        }
-
-        public Task<ReturnCode> StartDriver(DriverCategory category)
-        {
-            return Task.FromResult(ReturnCode.Success);
-        }
-
-        public void StopDriver()
-        {
         }
 
         public Task<ReturnCode> Connect(InstrumentConnectionType connectionType, string address)
@@ -711,7 +675,7 @@ namespace Trimble.Ems.Lsi
             if (settings.BatteryPercent != lastBatteryPercent)
             {
                 lastBatteryPercent = settings.BatteryPercent;
-                OnPowerStatusChanged?.Invoke(PowerStatus);
+                RaisePowerStatusChanged();
             }
             LogEpoch(reading, now);
             OnReading?.Invoke(reading);
@@ -846,12 +810,6 @@ namespace Trimble.Ems.Lsi
         private static List<RadioChannel> SupportedRadioChannels()
         {
             return Enumerable.Range(1, 15).Select(x => new RadioChannel { RadioChannelId = x, Frequency = 410.0 + 0.5 * x }).ToList();
-        }
-
-        private void SetStatus(InstrumentStatus newStatus)
-        {
-            status = newStatus;
-            OnInstrumentStatusChanged?.Invoke(newStatus);
         }
 
         public void Dispose()

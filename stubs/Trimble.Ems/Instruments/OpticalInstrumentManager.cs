@@ -18,12 +18,11 @@ namespace Trimble.Ems.Lsi
 {
     [Export(typeof(IOpticalInstrumentManager))]
     [Shared]
-    public class OpticalInstrumentManager : IOpticalInstrumentManager
+    public class OpticalInstrumentManager : SimulatedInstrumentManager, IOpticalInstrumentManager
     {
         // A prism (corner cube), a direct-reflex target and the green laser: the kinds the app's target screen tells apart.
         private static readonly TargetType[] SupportedTargets = { TargetType.CornerCubeRound62_5mm, TargetType.Mini360HorizontalMountedTripodMode, TargetType.GreenHighPowerLaser };
 
-        private InstrumentStatus status = InstrumentStatus.Disconnected;
         private bool faceChanged;
         private double horizontalAngleOffset;
         private ITarget target = new Target(TargetType.CornerCubeRound62_5mm);
@@ -31,27 +30,6 @@ namespace Trimble.Ems.Lsi
         private int reticleBrightness = 3;
 
         #region IInstrumentManager
-        public event Action<InstrumentStatus> OnInstrumentStatusChanged;
-        public event Action<PowerStatus> OnPowerStatusChanged;
-
-        public InstrumentStatus InstrumentStatus
-        {
-            get { return status; }
-        }
-
-        public bool IsReady
-        {
-            get { return status == InstrumentStatus.Ready; }
-        }
-
-        public PowerStatus PowerStatus
-        {
-            get
-            {
-                int percent = Simulator.Settings.BatteryPercent;
-                return new PowerStatus(PowerSourceType.Internal, percent, false, (percent < 15 ? BatteryState.LowBattery : BatteryState.Normal).ToString());
-            }
-        }
 
         public InstrumentCapability InstrumentCapabilities
         {
@@ -76,20 +54,6 @@ namespace Trimble.Ems.Lsi
             }
         }
 
-        public IEnumerable<Subscription> GetSubscriptions()
-        {
-            return new List<Subscription>();
-        }
-
-        public Task<ReturnCode> StartDriver(DriverCategory category)
-        {
-            return Task.FromResult(ReturnCode.Success);
-        }
-
-        public void StopDriver()
-        {
-        }
-
         public Task<ReturnCode> Connect(InstrumentConnectionType connectionType, string address)
         {
             if (!Simulator.BluetoothOn || !string.Equals(address, Simulator.TotalStationAddress, StringComparison.OrdinalIgnoreCase))
@@ -98,7 +62,7 @@ namespace Trimble.Ems.Lsi
             }
             SetStatus(InstrumentStatus.Connected);
             SetStatus(InstrumentStatus.Ready);
-            OnPowerStatusChanged?.Invoke(PowerStatus);
+            RaisePowerStatusChanged();
             return Task.FromResult(ReturnCode.Success);
         }
 
@@ -710,12 +674,6 @@ namespace Trimble.Ems.Lsi
         {
             angle %= 360;
             return angle < 0 ? angle + 360 : angle;
-        }
-
-        private void SetStatus(InstrumentStatus newStatus)
-        {
-            status = newStatus;
-            OnInstrumentStatusChanged?.Invoke(newStatus);
         }
     }
 
