@@ -124,7 +124,6 @@ namespace App.Droid.Activities
             try
             {
                 fileList.ImportExportType = ImportExport.Export;
-                fileList.ListFiles(fileExt);
                 jobPoco = PlateauService.jobService.GetActiveJob();
                 customize.Visibility = IsHideFileTypeAndTemplate(param.exportPointType) ? ViewStates.Gone : ViewStates.Visible;
             }

@@ -92,7 +92,6 @@ namespace App.Droid.Activities
             {
                 jobPoco = PlateauService.jobService.GetActiveJob();
                 fileList.ImportExportType = ImportExport.Import;
-                fileList.ListFiles(fileExt);
             }
             catch (Exception ex)
             {
