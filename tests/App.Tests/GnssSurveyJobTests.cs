@@ -12,7 +12,7 @@ namespace App.Tests
     /// </summary>
     public class GnssSurveyJobTests
     {
-        private static readonly string[] Connect = { "start ReceiverActivity", "tap connect", "wait 2000" };
+        private static readonly string[] Connect = { "start ReceiverActivity", "tap connect", "wait 2000", "wait 1000" };
 
         /// <summary>A job on UTM (zone 50 N), as offset and road work need grid coordinates.</summary>
         private static readonly string[] UtmJob =
