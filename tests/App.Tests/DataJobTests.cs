@@ -132,7 +132,7 @@ namespace App.Tests
                 commands = RoadR1(new List<string>(commands.Concat(JobWithPoints("P1 1000 2000 50", "P2 1100 2000 50", "P3 1100 2100 50"))));
                 commands.AddRange(new[]
                 {
-                    "back", "start ReceiverActivity", "tap connect", "wait 2000", "back", "tap rlCrossSectionSurvey", "pick antennaType 0", "type antennaHeight 1.8", "tap next",
+                    "back", "start ReceiverActivity", "tap connect", "back", "tap rlCrossSectionSurvey", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 2000",
                     "tap road_select", "pick listViewResult 0", "type pointName S1", "type epoches 1", "tap measure", "wait 2000", "tap alert_dialog_custom_view_ok",
                     "back", "tap rlCrossSectionManage", "longtap \"R1_0\"", "dialog 0", "dialog positive",
                 });

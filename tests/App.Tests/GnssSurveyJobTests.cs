@@ -12,7 +12,7 @@ namespace App.Tests
     /// </summary>
     public class GnssSurveyJobTests
     {
-        private static readonly string[] Connect = { "start ReceiverActivity", "tap connect", "wait 2000", "wait 1000" };
+        private static readonly string[] Connect = { "start ReceiverActivity", "tap connect", "wait 2000" };
 
         /// <summary>A job on UTM (zone 50 N), as offset and road work need grid coordinates.</summary>
         private static readonly string[] UtmJob =
@@ -22,7 +22,7 @@ namespace App.Tests
 
         private static readonly string[] PlainJob = { "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok" };
 
-        private static readonly string[] Antenna = { "type antennaHeight 1.8", "tap next" };
+        private static readonly string[] Antenna = { "type antennaHeight 1.8", "tap next", "wait 2000" };
 
         /// <summary>Receiver added, a plain job, connected, then the commands.</summary>
         private static string[] Connected(params string[] commands)
@@ -97,7 +97,7 @@ namespace App.Tests
             using (AppSession app = new AppSession())
             {
                 File.WriteAllText(Path.Combine(app.DeviceDir, "simulator.json"), "{\"antennaLatitude\": 40.0, \"antennaLongitude\": 116.5, \"antennaHeight\": 100.0}");
-                app.Run(Connected(Join(new[] { "start SurveyManageActivity", "tap survey_point" }, Antenna, new[] { "wait 1000" })));
+                app.Run(Connected(Join(new[] { "start SurveyManageActivity", "tap survey_point" }, Antenna)));
                 Assert.Contains("Latitude  AngleTextView  \"40.0000000000°\"", app.Screen);
                 Assert.Contains("Longitude  AngleTextView  \"116.5000000000°\"", app.Screen);
                 Assert.Contains("Height  DistanceTextView  \"98.1415m\"", app.Screen);
