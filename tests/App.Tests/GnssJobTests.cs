@@ -15,7 +15,7 @@ namespace App.Tests
             "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok", "start ReceiverActivity", "tap connect", "wait 2000",
         };
 
-        private static readonly string[] InternalAntenna = { "wait 500", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 1000" };
+        private static readonly string[] InternalAntenna = { "wait 500", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 2000" };
 
         private static string[] Then(params string[] commands)
         {
@@ -199,13 +199,17 @@ namespace App.Tests
             {
                 app.Run(Join(AddReceiver, ConnectRover, new[]
                 {
-                    "tap fragment_receiver_rover_rtx_layout", "pick activityRTXSettingsLinkType 1", "tap activityRTXSettingsButtonOK",
+                    "tap fragment_receiver_rover_rtx_layout", "pick activityRTXSettingsLinkType 1", "tap activityRTXSettingsButtonOK", "dialog positive",
+                    "type activityRTXSettingsInternalAPNText internet.sim", "tap activityRTXSettingsButtonOK",
                     "tap fragment_receiver_rover_start", "dialog positive", "tap fragment_receiver_rover_rtx_layout",
                 }));
                 int n = app.Screens.Count;
+                Assert.Contains("[1]* TCP/IP", app.Screens[n - 7]);
+                Assert.Contains("activityRTXSettingsStream  Spinner  selected 0", app.Screens[n - 7]);
+                Assert.Contains("alert_dialog_ok_text  TextView  \"Nothing is selected\"", app.Screens[n - 7]);
                 Assert.Contains("fragment_receiver_rover_rtx_check  CheckBox  [x]", app.Screens[n - 4]);
                 Assert.Contains("alert_dialog_ok_text  TextView  \"Could not start RTX\"", app.Screens[n - 3]);
-                Assert.Contains("activityRTXSettingsLinkType  Spinner  selected 1", app.Screen);
+                Assert.Contains("activityRTXSettingsInternalAPNText  EditText  \"internet.sim\"", app.Screen);
             }
         }
 

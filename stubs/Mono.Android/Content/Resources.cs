@@ -118,6 +118,11 @@ namespace Android.Content.Res
             {
                 throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
             }
+            if (value.StartsWith("@string/", StringComparison.Ordinal))
+            {
+                // A string that names another (the RTX screen's link labels are the link types' own).
+                return GetString(Device.IdOf("string", value.Substring("@string/".Length)));
+            }
             return value;
         }
 

@@ -164,7 +164,7 @@ namespace Trimble.Ems.Lsi
                     SupportedLinkTypes = new List<string>
                     {
                         LinkParameterType.Radio.ToString(), LinkParameterType.External.ToString(), LinkParameterType.GSM.ToString(),
-                        LinkParameterType.Network.ToString(), LinkParameterType.BLUETOOTH.ToString(),
+                        LinkParameterType.Network.ToString(), LinkParameterType.BLUETOOTH.ToString(), LinkParameterType.INTERNAL_GNSS.ToString(),
                     },
                     SupportedSatelliteTypes = SatelliteSystems.ToList(),
                     SupportedRadioRoverDataFormats = DataFormats.ToList(),
@@ -323,19 +323,26 @@ namespace Trimble.Ems.Lsi
             return Task.FromResult<IReadOnlyList<string>>(new List<string>());
         }
 
+        /// <summary>The cell modem and the network carry RTK corrections; RTX comes over the network, the UHF radio or the
+        /// GNSS antenna itself (satellite-delivered).</summary>
         public List<string> GetSupportedCorrectionDataSourceType(string linkType)
         {
             LinkParameterType link;
-            if (Enum.TryParse(linkType, out link) && (link == LinkParameterType.GSM || link == LinkParameterType.Network))
+            List<string> sources = new List<string>();
+            if (!Enum.TryParse(linkType, out link))
             {
-                return new List<string>
-                {
-                    Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.IpBase.ToString(),
-                    Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.OwnNetwork.ToString(),
-                    Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.RtxData.ToString(),
-                };
+                return sources;
             }
-            return new List<string>();
+            if (link == LinkParameterType.GSM || link == LinkParameterType.Network)
+            {
+                sources.Add(Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.IpBase.ToString());
+                sources.Add(Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.OwnNetwork.ToString());
+            }
+            if (link == LinkParameterType.Network || link == LinkParameterType.Radio || link == LinkParameterType.INTERNAL_GNSS)
+            {
+                sources.Add(Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.RtxData.ToString());
+            }
+            return sources;
         }
 
         public IEnumerable<string> ListSupportedRTXDataStreams()
