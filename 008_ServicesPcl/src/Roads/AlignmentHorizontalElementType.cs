@@ -8,7 +8,8 @@ namespace Services.Pcl.Roads
         Line,
         Arc,
         Transition,
-        Curve,
-        Spiral,
+        // The app's names: its curve is the arc, its spiral the transition.
+        Curve = Arc,
+        Spiral = Transition,
     }
 }
