@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 using static App.Tests.Steps;
 
@@ -149,25 +153,42 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J53NetworkSettingsSaveThoughNoCasterAnswers()
+        public void J53NetworkSettingsKeepTheMountPointTheCasterLists()
         {
+            // An NTRIP caster on this machine that answers each request with its source table.
+            TcpListener caster = new TcpListener(IPAddress.Loopback, 0);
+            caster.Start();
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    using (TcpClient client = caster.AcceptTcpClient())
+                    {
+                        client.GetStream().Read(new byte[4096], 0, 4096);
+                        byte[] table = Encoding.ASCII.GetBytes("SOURCETABLE 200 OK\r\n\r\nSTR;MP1;A;RTCM 3.2;\r\nSTR;MP2;B;CMR+;\r\nENDSOURCETABLE\r\n");
+                        client.GetStream().Write(table, 0, table.Length);
+                    }
+                }
+            });
             using (AppSession app = new AppSession())
             {
                 app.Run(Join(AddReceiver, ConnectRover, new[]
                 {
-                    "tap fragment_receiver_rover_rtkNetwork_layout", "pick settingRtkNetworkLinkTypeSpinner 1",
-                    "type settingRtkNetworkIpEditText caster.example.org", "type settingRtkNetworkPortEditText 2101",
-                    "type settingRtkNetworkUserEditText surveyor", "tap settingRtkNetworkRefreshImageButton",
-                    "pick settingRtkNetworkProtocolTypeSpinner 1", "tap rtkNetworkOkButton",
-                    "type fragment_receiver_rover_configName N1", "tap fragment_receiver_rover_save",
+                    "tap fragment_receiver_rover_rtkNetwork_layout", "pick settingRtkNetworkLinkTypeSpinner 1", "tap settingRtkNetworkRefreshImageButton", "dialog positive",
+                    "type settingRtkNetworkIpEditText 127.0.0.1", "type settingRtkNetworkPortEditText " + ((IPEndPoint)caster.LocalEndpoint).Port,
+                    "type settingRtkNetworkUserEditText surveyor", "tap settingRtkNetworkRefreshImageButton", "pick settingRtkNetworkMountPointSpinner 1",
+                    "tap rtkNetworkOkButton", "type fragment_receiver_rover_configName N1", "tap fragment_receiver_rover_save",
                 }));
-                Assert.Contains("settingRtkNetworkMountPointSpinner  Spinner\n", app.Screens[app.Screens.Count - 5]);
+                caster.Stop();
+                Assert.Contains("Enter a valid value", app.Screens[app.Screens.Count - 10]);
+                Assert.DoesNotContain("settingRtkNetworkGprsApnEditText", app.Screens[app.Screens.Count - 10]);
+                Assert.Contains("[0]* MP1\n      [1] MP2", app.Screens[app.Screens.Count - 5]);
                 Assert.Contains("toast: Rover settings saved", app.Screen);
                 app.Run("start ReceiverActivity", "tap connect", "tap \"Rover\"", "tap fragment_receiver_rover_select",
                     "pick listview_s_content 0", "tap fragment_receiver_rover_rtkNetwork_layout");
                 Assert.Contains("fragment_receiver_rover_rtkNetwork_check  CheckBox  [x]", app.Screens[app.Screens.Count - 2]);
-                Assert.Contains("settingRtkNetworkIpEditText  EditText  \"caster.example.org\"", app.Screen);
-                Assert.Contains("settingRtkNetworkPortEditText  RangeEditText  \"2101\"", app.Screen);
+                Assert.Contains("settingRtkNetworkIpEditText  EditText  \"127.0.0.1\"", app.Screen);
+                Assert.Contains("[1]* MP2", app.Screen);
             }
         }
 

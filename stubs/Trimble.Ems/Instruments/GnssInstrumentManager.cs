@@ -1,8 +1,8 @@
 // Stand-in of a GNSS receiver (the simulated receiver SIMGNSS-0001) behind the vendor SDK's GNSS manager.
 // Once connected it gives one position a second of the device clock (Simulator.Clock), from the antenna
 // location of the device settings.
-// Radio and Bluetooth RTK give a fixed solution from a simulated base; network RTK, NTRIP casters and RTX
-// need servers that can't be had here, so they answer NoServer. Static and stop-and-go logging write text
+// Radio and Bluetooth RTK give a fixed solution from a simulated base; the mount points come from the NTRIP caster
+// the user names, but network RTK and RTX corrections need servers that can't be had here, so they answer NoServer. Static and stop-and-go logging write text
 // files into the receiver's memory, a folder under the device folder.
 using System;
 using System.Collections.Generic;
@@ -317,10 +317,45 @@ namespace Trimble.Ems.Lsi
             return Task.FromResult(ReturnCode.Success);
         }
 
-        /// <summary>No NTRIP caster can be reached: the list is always empty.</summary>
+        /// <summary>
+        /// Asks the NTRIP caster at ip:port for its source table (an NTRIP 1.0 request, over this machine's network) and
+        /// gives the mount points of its STR lines; a caster that can't be reached within five seconds gives none.
+        /// </summary>
         public Task<IReadOnlyList<string>> GetMountPoints(string linkType, string ip, int port, string apn, string pin, string userNameGprs, string passwordGprs)
         {
-            return Task.FromResult<IReadOnlyList<string>>(new List<string>());
+            return Task.Run<IReadOnlyList<string>>(() =>
+            {
+                List<string> mountPoints = new List<string>();
+                try
+                {
+                    using (var client = new System.Net.Sockets.TcpClient())
+                    {
+                        if (!client.ConnectAsync(ip, port).Wait(5000))
+                        {
+                            return mountPoints;
+                        }
+                        client.ReceiveTimeout = 5000;
+                        var stream = client.GetStream();
+                        byte[] request = System.Text.Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\nUser-Agent: NTRIP " + Simulator.ReceiverName + "\r\nAccept: */*\r\n\r\n");
+                        stream.Write(request, 0, request.Length);
+                        var reader = new StreamReader(stream, System.Text.Encoding.ASCII);
+                        string line;
+                        while ((line = reader.ReadLine()) != null && line.Trim() != "ENDSOURCETABLE")
+                        {
+                            string[] fields = line.Split(';');
+                            if (fields[0] == "STR" && fields.Length > 1 && fields[1].Length > 0)
+                            {
+                                mountPoints.Add(fields[1]);
+                            }
+                        }
+                    }
+                }
+                catch (Exception ex) when (ex is AggregateException || ex is IOException || ex is System.Net.Sockets.SocketException)
+                {
+                    Trimble.Ems.Cross.Log.Logger<GnssInstrumentManager>(this).Info("No source table from " + ip + ":" + port + ": " + ex.Message);
+                }
+                return mountPoints;
+            });
         }
 
         /// <summary>The cell modem and the network carry RTK corrections; RTX comes over the network, the UHF radio or the
