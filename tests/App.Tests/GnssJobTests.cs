@@ -19,8 +19,6 @@ namespace App.Tests
             "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok", "start ReceiverActivity", "tap connect", "wait 2000",
         };
 
-        private static readonly string[] InternalAntenna = { "wait 500", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 2000" };
-
         private static string[] Then(params string[] commands)
         {
             return Join(AddReceiver, commands);

@@ -22,8 +22,6 @@ namespace App.Tests
             "tap alert_dialog_custom_view_ok", "start ReceiverActivity", "tap connect", "wait 2000",
         };
 
-        private static readonly string[] InternalAntenna = { "wait 500", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 2000" };
-
         /// <summary>Points A (N 4419050) and B (N 4419070) on E 449320 and the line L1 from A to B (interval 5), keyed in by Tools > Define.</summary>
         private static readonly string[] LineL1 = Join(Points("A 4419050 449320 60", "B 4419070 449320 62"), new[]
         {

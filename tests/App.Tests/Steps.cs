@@ -12,6 +12,9 @@ namespace App.Tests
             "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
         };
 
+        /// <summary>The antenna dialog answered (internal antenna, height 1.8 m), then time for the opened GNSS screen's first positions.</summary>
+        public static readonly string[] InternalAntenna = { "wait 500", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 2000" };
+
         /// <summary>Tools > Define > Point for each "NAME NORTH EAST ELEVATION", back on the tools screen.</summary>
         public static List<string> Points(params string[] points)
         {

@@ -1,9 +1,10 @@
 // Stand-in of a GNSS receiver (the simulated receiver SIMGNSS-0001) behind the vendor SDK's GNSS manager.
 // Once connected it gives one position a second of the device clock (Simulator.Clock), from the antenna
 // location of the device settings.
-// Radio and Bluetooth RTK give a fixed solution from a simulated base; the mount points come from the NTRIP caster
-// the user names, but network RTK and RTX corrections need servers that can't be had here, so they answer NoServer. Static and stop-and-go logging write text
-// files into the receiver's memory, a folder under the device folder.
+// Radio and Bluetooth RTK give a fixed solution from a simulated base; the mount points come from the NTRIP
+// caster the user names, but network RTK and RTX corrections need servers that can't be had here, so they
+// answer NoServer. Static and stop-and-go logging write text files into the receiver's memory, a folder under
+// the device folder.
 using System;
 using System.Collections.Generic;
 using System.Composition;
