@@ -10,6 +10,20 @@ namespace App.Droid.Activities
         private InstrumentPanelBase instrumentPanel;
 
         /// <summary>
+        /// The instrument panel is built in the action bar's menu; a menu made again replaces the
+        /// panel of the one before.
+        /// </summary>
+        public override bool OnCreateOptionsMenu(Android.Views.IMenu menu)
+        {
+            if (instrumentPanel != null)
+            {
+                instrumentPanel.Dispose();
+            }
+            instrumentPanel = App.Droid.Methods.AtomActionBarMethods.GetInstrumentPanel(PlateauService.utilService.GetInstrumentType(), MenuInflater, menu, this, Finish, ((Java.Text.DecimalFormat)Java.Text.NumberFormat.GetInstance(Resources.Configuration.Locale)).DecimalFormatSymbols.DecimalSeparator);
+            return base.OnCreateOptionsMenu(menu);
+        }
+
+        /// <summary>
         /// The instrument panel is disposed before the base class tears down the activity.
         /// </summary>
         protected override void OnDestroy()

@@ -12,7 +12,7 @@ namespace App.Droid.Activities
 {
     /// <summary>
     /// Contact page; content and views come from ContactUsBaseActivity, and this class only sets
-    /// the title and disposes the instrument panel.
+    /// the title and builds and disposes the instrument panel.
     /// </summary>
     [Activity(Label = "ImportManageActivity", Icon = "@drawable/ic_action_atom", ScreenOrientation = ScreenOrientation.Portrait, ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class ContactUsActivity : ContactUsBaseActivity
@@ -39,11 +39,17 @@ namespace App.Droid.Activities
 
         }
 
+        // The instrument panel is built in the action bar's menu, as Android makes the menu.
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            instrumentPanel = AtomActionBarMethods.GetInstrumentPanel(PlateauService.utilService.GetInstrumentType(), MenuInflater, menu, this, Finish, ((Java.Text.DecimalFormat)Java.Text.NumberFormat.GetInstance(Resources.Configuration.Locale)).DecimalFormatSymbols.DecimalSeparator);
+            return base.OnCreateOptionsMenu(menu);
+        }
+
         protected override void DestroyObjects()
         {
             if (null != instrumentPanel)
             {
-                // The panel is disposed only if set; nothing in this class assigns it.
                 instrumentPanel.Dispose();
             }
         }

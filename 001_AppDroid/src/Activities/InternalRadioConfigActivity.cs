@@ -112,6 +112,13 @@ namespace App.Droid.Activities
                 ok.Click -= ok_Click;
             }
         }
+        // The instrument panel is built in the action bar's menu, as Android makes the menu.
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            instrumentPanel = AtomActionBarMethods.GetInstrumentPanel(PlateauService.utilService.GetInstrumentType(), MenuInflater, menu, this, Finish, ((Java.Text.DecimalFormat)Java.Text.NumberFormat.GetInstance(Resources.Configuration.Locale)).DecimalFormatSymbols.DecimalSeparator);
+            return base.OnCreateOptionsMenu(menu);
+        }
+
         /// <summary>
         /// Dismisses any open dialog before the screen goes away, and disposes the instrument panel
         /// if one was created.

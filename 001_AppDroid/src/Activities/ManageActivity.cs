@@ -83,10 +83,15 @@ namespace App.Droid.Activities
                 backgroundMap.Click -= backgroundMap_Click;
         }
 
+        // The instrument panel is built in the action bar's menu, as Android makes the menu.
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            instrumentPanel = AtomActionBarMethods.GetInstrumentPanel(PlateauService.utilService.GetInstrumentType(), MenuInflater, menu, this, Finish, ((Java.Text.DecimalFormat)Java.Text.NumberFormat.GetInstance(Resources.Configuration.Locale)).DecimalFormatSymbols.DecimalSeparator);
+            return base.OnCreateOptionsMenu(menu);
+        }
+
         protected override void DestroyObjects()
         {
-            // The instrument panel is disposed here, but nothing in this class assigns it, so it
-            // is disposed only if set elsewhere.
             if (instrumentPanel != null)
                 instrumentPanel.Dispose();
         }

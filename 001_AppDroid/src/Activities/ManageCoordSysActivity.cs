@@ -145,6 +145,13 @@ namespace App.Droid.Activities
 
         }
 
+        // The instrument panel is built in the action bar's menu, as Android makes the menu.
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            instrumentPanel = AtomActionBarMethods.GetInstrumentPanel(PlateauService.utilService.GetInstrumentType(), MenuInflater, menu, this, Finish, ((Java.Text.DecimalFormat)Java.Text.NumberFormat.GetInstance(Resources.Configuration.Locale)).DecimalFormatSymbols.DecimalSeparator);
+            return base.OnCreateOptionsMenu(menu);
+        }
+
         protected override void DestroyObjects()
         {
             BaseDisposeMethods.DisposeAdapter(standardGeographicAdapter);

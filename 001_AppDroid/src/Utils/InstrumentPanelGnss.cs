@@ -244,8 +244,7 @@ namespace App.Droid.Utils
             layoutSatellite = menu.FindItem(Resource.Id.action_satellite).ActionView as LinearLayout;
             satelliteText = layoutSatellite.FindViewById<TextView>(Resource.Id.satelliteTextView);
             satellite = layoutSatellite.FindViewById<ImageView>(Resource.Id.satelliteImageView);
-            // The first count includes every satellite marked Used. Later updates go through the
-            // filtered count in instrumentService_OnSatelliteStatusChanged.
+            // The count is of every satellite marked Used, as the receiver's status tab counts them.
             satelliteText.Text = GetSatelliteText(activity, PlateauService.receiverService.LastSatelliteStatus.Where(x => x.Used).ToList().Count.ToString(CultureInfo.InvariantCulture));
 
             PlateauService.receiverService.OnSatelliteStatusChanged += instrumentService_OnSatelliteStatusChanged;
@@ -295,9 +294,7 @@ namespace App.Droid.Utils
                             if (satelliteText != null)
                             {
                                 // 有时候为disposed的Activity赋值？
-                                satelliteText.Text = GetSatelliteText(activity, obj.Where(x => x.Type.ToUpperInvariant() != SatelliteType.Glonass.ToString() &&
-                                                                                               x.Type.ToUpperInvariant() != SatelliteType.Galelio.ToString() &&
-                                                                                               x.Used).ToList().Count.ToString(CultureInfo.InvariantCulture));
+                                satelliteText.Text = GetSatelliteText(activity, obj.Where(x => x.Used).ToList().Count.ToString(CultureInfo.InvariantCulture));
                             }
                         }
                         catch (Exception ex)

@@ -1,4 +1,4 @@
-// Stand-in of the Android host: the action bar (title, subtitle, custom view) and the activity manager.
+// Stand-in of the Android host: the action bar (title, subtitle, custom view, the options menu's action items) and the activity manager.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,6 +116,12 @@ namespace Android.App
         internal View ShownCustomView
         {
             get { return IsShowing && (DisplayOptions & ActionBarDisplayOptions.ShowCustom) != 0 ? CustomView : null; }
+        }
+
+        /// <summary>The action views of the options menu's items shown as actions, when the bar shows.</summary>
+        internal List<View> ShownActionViews
+        {
+            get { return IsShowing && activity.OptionsMenu != null ? activity.OptionsMenu.ActionViews : new List<View>(); }
         }
     }
 

@@ -232,8 +232,10 @@ namespace Android.App
             return true;
         }
 
+        /// <summary>The options menu is made again, as after the activity was shown.</summary>
         public void InvalidateOptionsMenu()
         {
+            Device.Post(CreateOptionsMenu, 0);
         }
 
         public void OverridePendingTransition(int enterAnim, int exitAnim)
@@ -401,6 +403,30 @@ namespace Android.App
             State = ActivityState.Resumed;
             OnPostResume();
             FragmentsTo(ActivityState.Resumed);
+            // Once the activity is shown, Android creates its options menu (the action bar's items).
+            if (OptionsMenu == null)
+            {
+                Device.Post(() =>
+                {
+                    if (OptionsMenu == null)
+                    {
+                        CreateOptionsMenu();
+                    }
+                }, 0);
+            }
+        }
+
+        /// <summary>The options menu the activity made (OnCreateOptionsMenu and OnPrepareOptionsMenu returned true), or null.</summary>
+        internal Menu OptionsMenu;
+
+        internal void CreateOptionsMenu()
+        {
+            if (IsFinishing || IsDestroyed)
+            {
+                return;
+            }
+            Menu menu = new Menu();
+            OptionsMenu = OnCreateOptionsMenu(menu) && OnPrepareOptionsMenu(menu) ? menu : new Menu();
         }
 
         internal void PerformPause()

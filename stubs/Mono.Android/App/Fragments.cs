@@ -808,8 +808,15 @@ namespace Android.App
         {
         }
 
+        /// <summary>As on Android, a dialog fragment added to a container shows its view there; only Show() makes it a dialog.</summary>
         internal override void CreateView(ViewGroup container)
         {
+            ShowsDialog = ContainerId == 0;
+            if (!ShowsDialog)
+            {
+                base.CreateView(container);
+                return;
+            }
             Dialog = OnCreateDialog(null);
             Dialog.SetCancelable(Cancelable);
             Dialog.CancelEvent += (sender, e) => OnCancel(Dialog);
@@ -835,7 +842,11 @@ namespace Android.App
 
         internal override void RemoveView()
         {
-            if (Dialog != null && Dialog.IsShowing)
+            if (!ShowsDialog)
+            {
+                base.RemoveView();
+            }
+            else if (Dialog != null && Dialog.IsShowing)
             {
                 Dialog.Dismiss();
             }

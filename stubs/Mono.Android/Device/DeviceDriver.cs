@@ -13,7 +13,7 @@ using Android.Widget;
 namespace Android.App
 {
     /// <summary>
-    /// Commands: tap ID|"text", longtap ID, type ID text, check ID, pick ID INDEX, menu ID (menu home: the up button),
+    /// Commands: tap ID|"text" (also an action-bar item: tap action_receiver), longtap ID, type ID text, check ID, pick ID INDEX, menu ID (menu home: the up button),
     /// home, back, dialog positive|negative|neutral|INDEX, wait MS, screen, start ACTIVITY [key=value ...], quit.
     /// IDs are the names of the app's Resource.Id (ID#N: the Nth shown view of that id); a view under an open dialog can't be touched.
     /// </summary>
@@ -166,22 +166,26 @@ namespace Android.App
                 {
                     roots.Add(bar);
                 }
+                roots.AddRange(activity.ActionBar.ShownActionViews);
                 roots.Add(activity.Decor);
             }
             return roots;
         }
 
+        /// <summary>The view of that id or text in the bar or the content, the shown one first.</summary>
         private static View FindView(string target, bool byText)
         {
+            View first = null;
             foreach (View root in TouchableRoots())
             {
                 View view = byText ? ViewDump.FindByText(root, target) : ViewDump.Find(root, target);
-                if (view != null)
+                if (view != null && view.IsShown)
                 {
                     return view;
                 }
+                first = first ?? view;
             }
-            return null;
+            return first;
         }
 
         private static bool IsIdName(string target)
@@ -378,11 +382,14 @@ namespace Android.App
                 return "a dialog is open";
             }
             int id = Device.FindId("id", idName);
-            Menu menu = new Menu();
             string error = null;
             Device.Run(() =>
             {
-                activity.OnCreateOptionsMenu(menu);
+                if (activity.OptionsMenu == null)
+                {
+                    activity.CreateOptionsMenu();
+                }
+                Menu menu = activity.OptionsMenu ?? new Menu();
                 activity.OnPrepareOptionsMenu(menu);
                 IMenuItem item = menu.FindItem(id);
                 if (item == null && idName == "home")
@@ -440,10 +447,15 @@ namespace Android.App
                 }
                 sb.AppendLine(" ==");
                 View custom = bar.ShownCustomView;
-                if (custom != null)
+                List<View> actionViews = bar.ShownActionViews;
+                if (custom != null || actionViews.Count > 0)
                 {
                     sb.AppendLine("  action bar:");
                     ViewDump.Write(custom, sb);
+                    foreach (View actionView in actionViews)
+                    {
+                        ViewDump.Write(actionView, sb);
+                    }
                 }
                 ViewDump.Write(activity.Decor, sb);
             }

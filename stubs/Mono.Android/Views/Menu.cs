@@ -1,5 +1,5 @@
 // Stand-in of the Android host: options menus, their items and the menu inflater that reads the
-// app's menu/*.xml (item id, title, action layout).
+// app's menu/*.xml (item id, title, action layout, shown as action).
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
@@ -37,6 +37,12 @@ namespace Android.Views
             items.Add(item);
             return item;
         }
+
+        /// <summary>The action views of the items shown as actions, which the action bar holds.</summary>
+        internal List<View> ActionViews
+        {
+            get { return items.FindAll(item => item.ShowAsAction && item.ActionView != null).ConvertAll(item => item.ActionView); }
+        }
     }
 
     public class MenuItem : Java.Lang.Object, IMenuItem
@@ -50,6 +56,9 @@ namespace Android.Views
         public int ItemId { get; private set; }
         public string TitleFormatted { get; private set; }
         public View ActionView { get; internal set; }
+
+        /// <summary>showAsAction is always or ifRoom: the item sits in the action bar.</summary>
+        internal bool ShowAsAction { get; set; }
     }
 
     public class MenuInflater : Java.Lang.Object
@@ -89,7 +98,14 @@ namespace Android.Views
                 if (actionLayout != null)
                 {
                     item.ActionView = LayoutInflater.From(context).Inflate(LayoutInflater.ResourceId(actionLayout), null);
+                    // As Android's menu item does, an action view without an id takes the item's.
+                    if (item.ActionView.Id == -1)
+                    {
+                        item.ActionView.Id = itemId;
+                    }
                 }
+                string showAsAction = XmlAttributeSet.AndroidValue(child, "showAsAction") ?? XmlAttributeSet.AnyValue(child, "showAsAction") ?? string.Empty;
+                item.ShowAsAction = showAsAction.Contains("always") || showAsAction.Contains("ifRoom");
                 AddItems(child, menu);
             }
         }

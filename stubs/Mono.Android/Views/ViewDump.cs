@@ -38,26 +38,19 @@ namespace Android.Views
                 number = int.Parse(idName.Substring(idName.IndexOf('#') + 1), System.Globalization.CultureInfo.InvariantCulture);
                 idName = idName.Substring(0, idName.IndexOf('#'));
             }
-            int id = Device.FindId("id", idName);
-            if (id == 0)
-            {
-                // Action bar icons take the id of their drawable (android:id="@drawable/...").
-                id = Device.FindId("drawable", idName);
-            }
-            if (id == 0)
-            {
-                id = Device.FindId("mipmap", idName);
-            }
-            if (id == 0)
+            // Action bar icons take the id of their drawable (android:id="@drawable/..."), which may share its name with an id.
+            int[] ids = { Device.FindId("id", idName), Device.FindId("drawable", idName), Device.FindId("mipmap", idName) };
+            if (Array.TrueForAll(ids, id => id == 0))
             {
                 return null;
             }
+            Predicate<View> match = v => v.Id != 0 && Array.IndexOf(ids, v.Id) >= 0;
             List<View> found = new List<View>();
             foreach (PopupWindow popup in OpenPopups(root))
             {
-                Collect(popup.ContentView, v => v.Id == id, found);
+                Collect(popup.ContentView, match, found);
             }
-            Collect(root, v => v.Id == id, found);
+            Collect(root, match, found);
             if (number > 1)
             {
                 List<View> shown = found.FindAll(v => v.IsShown);
