@@ -127,12 +127,12 @@ namespace App.Tests
                 List<string> commands = new List<string>
                 {
                     "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-                    "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
+                    "back", "tap action_receiver", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
                 };
                 commands = RoadR1(new List<string>(commands.Concat(JobWithPoints("P1 1000 2000 50", "P2 1100 2000 50", "P3 1100 2100 50"))));
                 commands.AddRange(new[]
                 {
-                    "back", "start ReceiverActivity", "tap connect", "back", "tap rlCrossSectionSurvey", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 2000",
+                    "back", "tap action_receiver", "tap connect", "start ApplicationActivity", "tap rlCrossSectionSurvey", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 2000",
                     "tap road_select", "pick listViewResult 0", "type pointName S1", "type epoches 1", "tap measure", "wait 2000", "tap alert_dialog_custom_view_ok",
                     "back", "tap rlCrossSectionManage", "longtap \"R1_0\"", "dialog 0", "dialog positive",
                 });
@@ -155,7 +155,7 @@ namespace App.Tests
                 commands.AddRange(new[]
                 {
                     "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-                    "start TotalStationActivity", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect",
+                    "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect",
                     "start SurveyManageActivity", "tap traverse_survey", "dialog 0", "type traverseName T1",
                 });
                 commands.AddRange(PickPoint(1, "S1"));

@@ -16,7 +16,7 @@ namespace App.Tests
     {
         private static readonly string[] NewJobAndConnect =
         {
-            "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok", "start ReceiverActivity", "tap connect", "wait 2000",
+            "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok", "tap action_receiver", "tap connect", "wait 2000",
         };
 
         private static string[] Then(params string[] commands)
@@ -182,7 +182,7 @@ namespace App.Tests
                 Assert.DoesNotContain("settingRtkNetworkGprsApnEditText", app.Screens[app.Screens.Count - 10]);
                 Assert.Contains("[0]* MP1\n      [1] MP2", app.Screens[app.Screens.Count - 5]);
                 Assert.Contains("toast: Rover settings saved", app.Screen);
-                app.Run("start ReceiverActivity", "tap connect", "tap \"Rover\"", "tap fragment_receiver_rover_select",
+                app.Run("back", "tap action_receiver", "tap connect", "tap \"Rover\"", "tap fragment_receiver_rover_select",
                     "pick listview_s_content 0", "tap fragment_receiver_rover_rtkNetwork_layout");
                 Assert.Contains("fragment_receiver_rover_rtkNetwork_check  CheckBox  [x]", app.Screens[app.Screens.Count - 2]);
                 Assert.Contains("settingRtkNetworkIpEditText  EditText  \"127.0.0.1\"", app.Screen);
@@ -242,6 +242,27 @@ namespace App.Tests
                 Assert.Contains("SurveyPointName  EditText  \"P2\"", app.Screens[app.Screens.Count - 2]);
                 Assert.Contains("[0] P1 | ", app.Screen);
                 Assert.Contains("| 39.9042000000° | 116.4074000000° |", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void TheMainGridsInstrumentBarOpensTheReceiverAndTheTotalStationScreens()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Then("tap connect", "wait 2000", "tap \"Status\"", "wait 1000", "back"));
+                Assert.Contains("receiver_status_SatelliteUsed  TextView  \"Satellites used:30\"", app.Screens[app.Screens.Count - 2]);
+                Assert.Contains("== MainActivity", app.Screen);
+                Assert.Contains("satelliteTextView  TextView  \"Satellites(30)\"", app.Screen);
+                // Optical: the switch (behind the cancelable licence alert), then the bar's total station and target items.
+                app.Run("back", "tap atom_action_switch", "tap switch_selection_switch_to", "back", "tap menu_totalStatuion", "tap newDevice",
+                    "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect", "wait 1000",
+                    "tap menu_target", "type target_height_prism 1.75", "type prism_constant 0", "tap ok", "tap menu_target");
+                Assert.Contains("== TotalStationActivity", app.Screens[5]);
+                Assert.Contains("toast: Instrument connected", app.Screens[9]);
+                Assert.Contains("toast: Target set", app.Screens[app.Screens.Count - 2]);
+                Assert.Contains("== TargetActivity", app.Screen);
+                Assert.Contains("target_height_prism  DistanceEditText  \"1.75m\"", app.Screen);
             }
         }
     }

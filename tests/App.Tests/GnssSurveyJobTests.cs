@@ -12,7 +12,7 @@ namespace App.Tests
     /// </summary>
     public class GnssSurveyJobTests
     {
-        private static readonly string[] Connect = { "start ReceiverActivity", "tap connect", "wait 2000" };
+        private static readonly string[] Connect = { "tap action_receiver", "tap connect", "wait 2000" };
 
         /// <summary>A job on UTM (zone 50 N), as offset and road work need grid coordinates.</summary>
         private static readonly string[] UtmJob =
@@ -70,7 +70,7 @@ namespace App.Tests
         {
             using (AppSession app = new AppSession())
             {
-                app.Run(Connected("start Satellite_Activity", "tap \"List\"", "type satellite_angle_edit 15", "tap satellite_angle_ok", "wait 1000"));
+                app.Run(Connected("tap action_satellite", "tap \"List\"", "type satellite_angle_edit 15", "tap satellite_angle_ok", "wait 1000"));
                 string before = app.Screens[app.Screens.Count - 3];
                 Assert.Contains("satellite_glonass_use  CheckBox  [x] \"GLONASS\"", before);
                 Assert.Contains("[10] R2 | Yes | 123° | 10° |", before);
@@ -85,7 +85,7 @@ namespace App.Tests
             using (AppSession app = new AppSession())
             {
                 File.WriteAllText(Path.Combine(app.DeviceDir, "simulator.json"), "{\"batteryPercent\": 42}");
-                app.Run(Connected("start BatteryActivity"));
+                app.Run(Connected("tap action_battery"));
                 Assert.Contains("== BatteryActivity", app.Screen);
                 Assert.Contains("textView4  TextView  \"42%\"", app.Screen);
             }

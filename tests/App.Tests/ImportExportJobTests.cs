@@ -248,7 +248,7 @@ namespace App.Tests
             List<string> commands = new List<string>
             {
                 "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-                "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
+                "back", "tap action_receiver", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
             };
             commands.AddRange(job == "utm" ? InNewUtmJob() : InNewJob());
             commands.AddRange(next);
@@ -260,7 +260,7 @@ namespace App.Tests
         {
             using (AppSession app = new AppSession())
             {
-                app.Run(WithReceiver("grid", "start ReceiverActivity", "tap connect", "start StaticActivity", "pick antennaType 0", "tap next", "wait 2000",
+                app.Run(WithReceiver("grid", "tap action_receiver", "tap connect", "start StaticActivity", "pick antennaType 0", "tap next", "wait 2000",
                     "type point_name S2", "tap start", "start ToolsActivity", "tap rl_tools_export", "pick import_manage_list 6"));
                 Assert.Contains("toast: Saved", app.Screen);
                 string[] reports = Directory.GetFiles(Path.Combine(app.DeviceDir, "export"), "S2*.txt");
@@ -279,7 +279,7 @@ namespace App.Tests
                 File.WriteAllText(Path.Combine(app.DeviceDir, "simulator.json"), "{\"antennaLatitude\": 40.6, \"antennaLongitude\": 15.0}");
                 WriteImportFile(app, "road.rxl", RoadXml);
                 app.Run(WithReceiver("utm", "start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 3", "pick lvList 0", "tap start_import",
-                    "start ReceiverActivity", "tap connect", "start ApplicationActivity", "tap rlCrossSectionSurvey", "pick antennaType 0", "tap next", "wait 2000",
+                    "tap action_receiver", "tap connect", "start ApplicationActivity", "tap rlCrossSectionSurvey", "pick antennaType 0", "tap next", "wait 2000",
                     "tap road_select", "pick listViewResult 0", "type pointName S1", "type epoches 1", "tap measure", "wait 1000", "tap alert_dialog_custom_view_ok",
                     "start ToolsActivity", "tap rl_tools_export", "pick import_manage_list 7"));
                 Assert.Contains("toast: Saved", app.Screen);

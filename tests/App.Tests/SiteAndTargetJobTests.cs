@@ -87,7 +87,7 @@ namespace App.Tests
                 app.Run(
                     "start JobManageActivity", "tap job_newJob", "type jobName R1", "check broadcastRtcm", "pick coordSys 6", "pick zone 49", "tap ok",
                     "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-                    "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
+                    "tap action_receiver", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
                     "tap connect", "tap \"Rover\"", "tap fragment_receiver_rover_rtkRadio_layout", "tap rtk_radio_ok",
                     "type fragment_receiver_rover_configName RC1", "tap fragment_receiver_rover_start");
                 Assert.Contains("toast: The job now uses the broadcast RTCM datum", app.Screen);
@@ -110,7 +110,7 @@ namespace App.Tests
                 app.Run(
                     "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok",
                     "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-                    "start TotalStationActivity", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect", "wait 1000",
+                    "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect", "wait 1000",
                     "start SurveyManageActivity", "tap station_setup", "pick alert_dialog_select_list 0",
                     "pick target_type 1", "type target_height_dr 1.25", "check target_laser", "tap next",
                     "back", "dialog positive", "tap station_setup", "pick alert_dialog_select_list 0");

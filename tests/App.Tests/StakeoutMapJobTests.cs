@@ -17,9 +17,9 @@ namespace App.Tests
         private static readonly string[] GnssJob =
         {
             "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-            "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
+            "back", "tap action_receiver", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
             "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 4", "pick zone 14", "tap ok",
-            "tap alert_dialog_custom_view_ok", "start ReceiverActivity", "tap connect", "wait 2000",
+            "tap alert_dialog_custom_view_ok", "tap action_receiver", "tap connect", "wait 2000",
         };
 
         /// <summary>Points A (N 4419050) and B (N 4419070) on E 449320 and the line L1 from A to B (interval 5), keyed in by Tools > Define.</summary>
@@ -76,7 +76,7 @@ namespace App.Tests
             }, Points("S1 1000 1000 100", "B1 1040 1030 102.3"), define, new[]
             {
                 "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-                "start TotalStationActivity", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok",
+                "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok",
                 "tap connect", "wait 1000",
                 "start SurveyManageActivity", "tap station_setup", "pick alert_dialog_select_list 0",
                 "type target_height_prism 1.5", "type prism_constant 0", "tap next",

@@ -5,11 +5,12 @@ namespace App.Tests
     /// <summary>Command sequences that several job test classes share.</summary>
     internal static class Steps
     {
-        /// <summary>The instrument-name filter turned off in Settings (it hides the simulated devices), then the simulated receiver added from a scan.</summary>
+        /// <summary>The instrument-name filter turned off in Settings (it hides the simulated devices), then, on the main grid
+        /// (its cancelable licence alert closed), the bar's receiver item and the simulated receiver added from a scan.</summary>
         public static readonly string[] AddReceiver =
         {
             "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-            "start ReceiverActivity", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
+            "back", "tap action_receiver", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
         };
 
         /// <summary>The antenna dialog answered (internal antenna, height 1.8 m), then time for the opened GNSS screen's first positions.</summary>

@@ -44,7 +44,7 @@ namespace App.Tests
             "type atom_define_point_name B1", "type atom_define_point_coor_north 1040", "type atom_define_point_coor_east 1030",
             "type atom_define_point_coor_elevation 102.3", "tap atom_define_point_add",
             "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-            "start TotalStationActivity", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok",
+            "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok",
             "tap connect", "wait 1000",
         };
 
