@@ -950,10 +950,10 @@ namespace App.Droid.Activities
             {
                 Degree tglAz;
                 // The tangent direction is derived from the azimuth from the arc centre to the
-                // point, plus 90 for left arcs or minus 90 for right arcs. Offsets are then taken
+                // point, plus 90 for right arcs or minus 90 for left arcs. Offsets are then taken
                 // perpendicular to that direction.
                 double radAz = cogoService.CalcAzimuthByTwoPoints(arcPoco.Center, cal);
-                if (arcPoco.Direction == LineDirection.Left)
+                if (arcPoco.Direction == LineDirection.Right)
                 {
                     tglAz = (Degree)(radAz + 90);
                 }

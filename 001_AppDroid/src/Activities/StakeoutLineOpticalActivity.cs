@@ -1122,8 +1122,8 @@ namespace App.Droid.Activities
                 targetStation = PlateauService.stakeoutService.GetArcRealtimeStation(this.arcPoco, this.stakeoutNavigation.CurrentPoint);
                 this.toCurrentStation.DistanceText = targetStation.ToString(CultureInfo.InvariantCulture);
                 var toLineOffset = PlateauService.stakeoutService.GetShortestDistanceToArc(this.arcPoco, this.stakeoutNavigation.CurrentPoint);
-                // For a right-hand arc a negative shortest distance reads as inside; for a
-                // left-hand arc the labels are swapped.
+                // A negative shortest distance reads as inside the circle, whichever way the arc
+                // turns.
                 if (this.arcPoco.Direction == LineDirection.Right)
                 {
                     if (toLineOffset < 0)
@@ -1141,11 +1141,11 @@ namespace App.Droid.Activities
                 {
                     if (toLineOffset < 0)
                     {
-                        this.toLineOffsetText.SetText(Resource.String.stakeout_arc_outside);
+                        this.toLineOffsetText.SetText(Resource.String.stakeout_arc_inside);
                     }
                     else
                     {
-                        this.toLineOffsetText.SetText(Resource.String.stakeout_arc_inside);
+                        this.toLineOffsetText.SetText(Resource.String.stakeout_arc_outside);
                     }
 
                     this.toLineOffset.DistanceText = Math.Abs(toLineOffset).ToString(CultureInfo.InvariantCulture);

@@ -332,6 +332,9 @@ namespace App.Droid.Activities
             {
                 if (requestCode == AtomRequestCode.traverse_points_result && resultCode == Result.Ok)
                 {
+                    // The result screen stored the stations' results; this copy takes them, so a
+                    // later save does not write them away.
+                    traversePoco.PointsResult = PlateauService.jobService.ListTraverses(jobPoco, AtomMiscMethods.IsDataOrderDesending()).First(x => x.Name == traversePoco.Name).PointsResult;
                     TraverseResultFeedback feedback = JsonConvert.DeserializeObject<TraverseResultFeedback>(data.GetStringExtra(ConstValue.NavBackKey));
                     // Only a Save result closes this list; any other result, or a cancelled result
                     // screen, leaves the user here to keep editing.

@@ -561,13 +561,10 @@ namespace App.Droid.Activities
 
         private void BackToTraversePoints(TraverseResultOprationType traverseResultOprationType)
         {
-            if (traverseResultOprationType == TraverseResultOprationType.Cancle)
-            {
-                // Only the cancel path writes the current results back into the stored traverse.
-                // After a completed save the stations already exist as points.
-                traversePoco.PointsResult = pointsResult;
-                PlateauService.jobService.UpdateTraverse(traversePoco, jobPoco);
-            }
+            // Both paths write the current results back into the stored traverse, so its detail
+            // lists the stations.
+            traversePoco.PointsResult = pointsResult;
+            PlateauService.jobService.UpdateTraverse(traversePoco, jobPoco);
 
             Android.Content.Intent intent = new Android.Content.Intent(this, param.typeActivity);
             intent.PutExtra(ConstValue.NavBackKey, JsonConvert.SerializeObject(new TraverseResultFeedback { TraverseResultOprationType = traverseResultOprationType }));

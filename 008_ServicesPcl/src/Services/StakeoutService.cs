@@ -281,10 +281,10 @@ namespace Services.Pcl.Services
             var start = CogoManager.TransformCartesianAngleAndGeographicAngle(arc.StartAngle);
             var end = CogoManager.TransformCartesianAngleAndGeographicAngle(arc.EndAngle);
             var n = Double.NaN;
-            // Arc length is measured from the geographic start of travel. A left arc sweeps from
-            // the end angle's azimuth and a right arc from the start angle's, wrapped into [0,
-            // 360).
-            if (arc.Direction == LineDirection.Left)
+            // Arc length is measured from the geographic start of travel. The angles sweep
+            // counter-clockwise from start to end, so a right (clockwise) arc starts at the end
+            // angle's azimuth and a left arc at the start angle's, wrapped into [0, 360).
+            if (arc.Direction == LineDirection.Right)
             {
                 n = MathTool.ModPositive(azimuth.Value - end, 360);
             }

@@ -1,6 +1,7 @@
 namespace Services.Pcl.Utils
 {
-    public enum FaceOrderSurvey { F1Only, F1F2, FIRST_F1_THEN_F2, FaceNormal, First, OppositeEachRound, Second }
+    // The settings screen's First measures face 1 only and its Second both faces, face 1 then face 2.
+    public enum FaceOrderSurvey { F1Only, F1F2, FIRST_F1_THEN_F2 = F1F2, FaceNormal = F1Only, First = F1Only, OppositeEachRound = F1Only, Second = F1F2 }
 
     // The settings screens, the measure-rounds screen and the traverse screen name the same three orders differently.
     public enum FaceOrderMeasureRounds { F1Only, F1AllF2All, F1F2All, AlwaysStartOnF1 = F1Only, LeftFaceFirst = F1Only, Fog = F1Only, OppositeEachFace = F1AllF2All, FaceRightFirst = F1AllF2All, Group = F1AllF2All, AlwaysStartAndEndFace2 = F1F2All, FaceLeftAndRight = F1F2All, Single = F1F2All }

@@ -136,10 +136,11 @@ namespace Trimble.Ems.Definition
     {
         None = 0,
         Forward,
-        Backward,
+        Backward = -1,
         Straight = 5,
         // One turn sense under the names the app (Forward/Backward), the arc math (Clockwise/CounterClockwise),
         // stakeout and roads (Right/Left) and the alignment elements (RightCurve/LeftCurve) give it.
+        // The value is the sign of the curvature the road computations take: right +1, left -1.
         Right = Forward,
         Left = Backward,
         Clockwise = Forward,

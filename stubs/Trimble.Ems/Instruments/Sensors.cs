@@ -62,8 +62,9 @@ namespace Trimble.Ems.Bsi.Sensors
         None = 0,
         Handheld = 1,
         Instrument = 2,
-        GPS = 3,
-        Base = 4,
+        // The connected receiver is the GNSS source the app means by GPS and Base.
+        GPS = Instrument,
+        Base = Instrument,
     }
 
     public enum DriverCategory

@@ -183,10 +183,10 @@ namespace Trimble.Ems.Algorithms.Optical
             elev = elevation + vd;
         }
 
-        /// <summary>2C: face 2 reading minus face 1 reading minus 180 degrees.</summary>
+        /// <summary>2C: face 2 reading, already brought to face 1 by the caller, minus face 1 reading.</summary>
         public static double Calc2C(double haF2, double haF1)
         {
-            return Normalize180(haF2 - haF1 - 180.0);
+            return Normalize180(haF2 - haF1);
         }
 
         public static double Calc2CDiscrepancy(List<double> twoCs)
