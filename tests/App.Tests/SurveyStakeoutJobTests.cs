@@ -295,7 +295,7 @@ namespace App.Tests
                     "pick StakeoutPerspective 1",
                     "tap OK",
                     "start OpticalSurveySettingsActivity NavToKey={isStakeout:true}");
-                Assert.Contains("[1]* Face 2 first", app.Screen);
+                Assert.Contains("[1]* Face 1 then face 2", app.Screen);
                 Assert.Contains("[1]* From the instrument", app.Screen);
             }
         }

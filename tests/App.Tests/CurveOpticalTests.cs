@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using Services.Pcl.Interface;
+using Services.Pcl.Poco;
+using Services.Pcl.Roads;
+using Services.Pcl.Utils;
+using Trimble.Ems.Definition;
+using Xunit;
+
+namespace App.Tests
+{
+    /// <summary>
+    /// Curves turn the way they are defined, an arc's station counts from its start, and 2C is the face 2 reading
+    /// brought to face 1 minus the face 1 reading. Figures worked out by hand; the services store under DEVICE_DIR,
+    /// one per process, so these run in the collection of the other tests that set it.
+    /// </summary>
+    [Collection("Device")]
+    public class CurveOpticalTests
+    {
+        private static bool started;
+
+        private static T Service<T>()
+        {
+            if (!started)
+            {
+                Environment.SetEnvironmentVariable("DEVICE_DIR", Path.Combine(Path.GetTempPath(), "curve-tests-" + Guid.NewGuid().ToString("N")));
+                Trimble.Ems.PlatBase.StartWithAssemblies(new[] { "Services.Pcl" });
+                started = true;
+            }
+            return Trimble.Ems.PlatBase.GetService<T>();
+        }
+
+        /// <summary>
+        /// A left curve of radius 100 leaving N 1000 E 1000 due north: 50 m along it the bearing has turned 0.5 rad
+        /// to the left about the centre N 1000 E 900, so the point is N 1000 + 100 sin 0.5, E 900 + 100 cos 0.5.
+        /// </summary>
+        [Fact]
+        public void ALeftCurveTurnsLeftWithItsOwnRadius()
+        {
+            var curve = new AlignmentHorizontalElement
+            {
+                startStation = 0, endStation = 100, length = 100, azimuth = 0, startRadius = 100, endRadius = 100,
+                startPoint = new PointPoco { North = 1000, East = 1000 }, direction = LineDirection.LeftCurve,
+            };
+            NEPoint point = RoadXYF.Calc_NE(50, curve);
+            Assert.Equal(1047.9426, point.n, 4);
+            Assert.Equal(987.7583, point.e, 4);
+        }
+
+        /// <summary>
+        /// Quarter arcs of radius 50 about N 0 E 0 between the east point and the south point: a point at bearing 95
+        /// from the centre is 5 deg (4.3633 m) into the clockwise arc from the east point, and 85 deg (74.1765 m) into
+        /// the counter-clockwise arc from the south point.
+        /// </summary>
+        [Fact]
+        public void AnArcsStationCountsFromItsStartEitherWay()
+        {
+            var east = new PointPoco { North = 0, East = 50 };
+            var south = new PointPoco { North = -50, East = 0 };
+            var point = new PointPoco { North = 50 * Math.Cos(Math.PI * 95 / 180), East = 50 * Math.Sin(Math.PI * 95 / 180) };
+            Assert.Equal(4.3633, Station(LineDirection.Clockwise, east, south, point), 4);
+            Assert.Equal(74.1765, Station(LineDirection.CounterClockwise, south, east, point), 4);
+        }
+
+        private static double Station(LineDirection direction, PointPoco start, PointPoco end, PointPoco point)
+        {
+            var center = new PointPoco { North = 0, East = 0 };
+            GeometryArcPoco geometry = Service<IAtomCogoService>().CalcGeometryArcPoco(ArcType.CenterPoint, direction, ArcCenterLiesAtChord.Left, start, end, center, null, 50);
+            var arc = new ArcPoco { Center = center, Radius = geometry.Radius, StartAngle = geometry.StartAngle, EndAngle = geometry.EndAngle, Direction = direction };
+            return Service<IStakeoutService>().GetArcRealtimeStation(arc, point);
+        }
+
+        /// <summary>Face 2 reads 180 deg more than face 1 on the same target; 4" more than that is a 2C of 4".</summary>
+        [Fact]
+        public void TwoCIsFace2BroughtToFace1MinusFace1()
+        {
+            var optical = Service<IOpticalAlgorithmService>();
+            Assert.Equal(0, optical.Calc2C(optical.TransformHAF2ToHAF1(216.8698976458), 36.8698976458), 9);
+            Assert.Equal(4 / 3600.0, optical.Calc2C(optical.TransformHAF2ToHAF1(216.8698976458 + 4 / 3600.0), 36.8698976458), 9);
+        }
+    }
+}
