@@ -66,14 +66,14 @@ namespace App.Droid.Methods
 			// or on the other button (position did not match).
 			if (!AtomValidateMethods.IsPositionMatchFace(context, position, faceType))
 			{
-				if (faceType == FaceType.FACE_I_1)
+				if (faceType == FaceType.FACE_II_1)
 				{
 					return;
 				}
-				faceType = FaceType.FACE_I_1;
+				faceType = FaceType.FACE_II_1;
 				isF2PositionMatch = false;
 			}
-			if (faceOrder == FaceOrderSurvey.FIRST_F1_THEN_F2 && faceType == FaceType.FACE_I_1)
+			if (faceOrder == FaceOrderSurvey.FIRST_F1_THEN_F2 && faceType == FaceType.FACE_II_1)
 			{
 				int resIdTitle;
 				int resIdMsg;
@@ -107,7 +107,7 @@ namespace App.Droid.Methods
 				}, true, 2131166338, 0);
 				return;
 			}
-			if (faceOrder == FaceOrderSurvey.FIRST_F1_THEN_F2 && faceType == FaceType.FACE_II_1)
+			if (faceOrder == FaceOrderSurvey.FIRST_F1_THEN_F2 && faceType == FaceType.FACE_I_1)
 			{
 				// The averaged point takes its instrument height, target height, scale factor and
 				// times from the first-face point only.
@@ -120,9 +120,9 @@ namespace App.Droid.Methods
 				return;
 			}
 			// Every other path, such as a single-face order, hands on one reduced point tagged
-			// FACE_I_1. The first of two faces is face 1 (FACE_I_1), the second face 2 (FACE_II_1).
+			// FACE_II_1.
 			PointPoco finalPoint = AtomPositionMethods.GetFinalPoint(measurementType, isBacksight, position, prismconst, targetHeight, opticalStation);
-			finalPoint.FaceType = FaceType.FACE_I_1;
+			finalPoint.FaceType = FaceType.FACE_II_1;
 			actionAfterMeasure(finalPoint);
 		}
 		public static PointPoco GetFinalPoint(MeasurementType measurementType, bool isBacksight, PointPoco point, double prismconst, double targetHeight, OpticalStation opticalStation)

@@ -132,11 +132,12 @@ namespace Trimble.Ems.Definition
         Face1 = 1,
         FaceLeft = Face1,
         Normal = Face1,
-        FACE_I_1 = Face1,
+        FACE_II_1 = Face1,
         Face2 = 2,
         FaceRight = Face2,
         Reverse = Face2,
-        FACE_II_1 = Face2,
+        // The app's two-face measuring takes FACE_II_1 as the first face (face 1) and FACE_I_1 as the second.
+        FACE_I_1 = Face2,
         Both = 3,
         FULL_FACE = Both,
     }
