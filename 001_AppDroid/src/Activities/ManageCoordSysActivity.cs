@@ -427,7 +427,7 @@ namespace App.Droid.Activities
                         {
                             Intent intent = new Intent(this, typeof(CoordSysActivity));
                             CoordSysParam param = new CoordSysParam();
-                            param.type = OperationType.MODIFY;
+                            param.type = OperationType.NEW_FROM_EXIST;
                             // Unlike the view path, this passes the service to CoordSysPoco, and
                             // the Id it produces is used to look up the datum below.
                             param.coordSysPoco = new CoordSysPoco(SelectedCoordSysItem, AtomTypeParseMethods.GetZoneRealName(this.Resources, StandardProjectItems[e.Position][0]), PlateauService.coordSysService);

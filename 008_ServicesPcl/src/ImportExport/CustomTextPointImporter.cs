@@ -293,21 +293,21 @@ namespace Services.Pcl.ImportExport
 
                 // 座標系の変換
                 lat = l_northing;
-                // Northing and easting are passed into the lat/lon slots and, when a CRS exists,
-                // transformed from PlateCarree to Local.
+                // Northing and easting are the point's grid values and, when a CRS exists, are
+                // transformed from Local to PlateCarree (latitude, longitude in degrees).
                 lon = l_easting;
                 alt = l_elevation;
                 // These stay 0 when there is no CRS, and that zero point is stored as the
-                // projected values.
+                // point's latitude, longitude and height.
                 double northing = 0, easting = 0, height = 0;
                 if (this.crs != null)
                 {
                     this.crs.Transform(
-                        CoordinateTypes.PlateCarree,
+                        CoordinateTypes.Local,
                         lat,
                         lon,
                         double.IsNaN(alt) ? 0 : alt,
-                        CoordinateTypes.Local,
+                        CoordinateTypes.PlateCarree,
                         out northing,
                         out easting,
                         out height);

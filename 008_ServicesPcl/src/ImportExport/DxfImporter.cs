@@ -212,8 +212,11 @@ namespace Services.Pcl.ImportExport
             longitude = 0;
             height = 0;
 
-            // crs is only set in ReadBegin when the file is not WGS84.
-            crs.Transform(CoordinateTypes.Projected, X, Y, Z, CoordinateTypes.LLH, out latitude, out longitude, out height);
+            // crs is only set in ReadBegin when the file is not WGS84; a grid-scale job has none, and its points keep zero latitude and longitude.
+            if (crs != null)
+            {
+                crs.Transform(CoordinateTypes.Projected, X, Y, Z, CoordinateTypes.LLH, out latitude, out longitude, out height);
+            }
 
             return true;
         }

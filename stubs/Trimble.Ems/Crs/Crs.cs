@@ -82,6 +82,7 @@ namespace Trimble.Ems.Lsi
     {
         private Projector projector;
         private GeoidGrid geoidGrid;
+        private GeoidGrid shiftGrid;
         // The datum of an rtd file (a datum received in RTCM datum messages, kept by the receiver as JSON).
         private Datum rtdDatum;
 
@@ -160,6 +161,7 @@ namespace Trimble.Ems.Lsi
                 return projector != null
                     && (Datum == null || rtdDatum != null || (Datum.Type != DatumTransformationTypes.TRANSFORM_GRID && Datum.Type != DatumTransformationTypes.MULTIPLEREGRESSION))
                     && (Geoid == null || string.IsNullOrEmpty(Geoid.Filename) || geoidGrid != null)
+                    && (ShiftGrid == null || string.IsNullOrEmpty(ShiftGrid.Filename) || shiftGrid != null)
                     && Geofiles.All(CrsManager.GeofileExistsOnDevice);
             }
         }
@@ -176,7 +178,8 @@ namespace Trimble.Ems.Lsi
                 ? CrsManager.GeofilePath(Datum.RegressionFileName) : null;
             rtdDatum = rtdPath != null && File.Exists(rtdPath) ? Newtonsoft.Json.JsonConvert.DeserializeObject<Datum>(File.ReadAllText(rtdPath)) : null;
             projector = Projector.Create(Projection, DatumEllipsoid);
-            geoidGrid = Geoid != null && !string.IsNullOrEmpty(Geoid.Filename) ? GeoidGrid.Load(CrsManager.GeofilePath(Geoid.Filename)) : null;
+            geoidGrid = Geoid != null && !string.IsNullOrEmpty(Geoid.Filename) ? GeoidGrid.Load(CrsManager.GeofilePath(Geoid.Filename), 1) : null;
+            shiftGrid = ShiftGrid != null && !string.IsNullOrEmpty(ShiftGrid.Filename) ? GeoidGrid.Load(CrsManager.GeofilePath(ShiftGrid.Filename), 2) : null;
             return projector != null;
         }
 
@@ -232,14 +235,14 @@ namespace Trimble.Ems.Lsi
                     DatumToWgs84(v1, v2, v3, out latitude, out longitude, out height);
                     return true;
                 case CoordinateTypes.Projected:
-                    if (projector == null) return false;
-                    projector.Inverse(v1, v2, out datumLatitude, out datumLongitude);
-                    DatumToWgs84(datumLatitude, datumLongitude, v3, out latitude, out longitude, out height);
-                    return true;
                 case CoordinateTypes.Local:
                     if (projector == null) return false;
                     HorizAdjustment.Reverse(v1, v2, out north, out east);
                     projector.Inverse(north, east, out datumLatitude, out datumLongitude);
+                    for (int i = 0; shiftGrid != null && i < 3; i++)
+                    {
+                        projector.Inverse(north - shiftGrid.Separation(datumLatitude, datumLongitude, 0), east - shiftGrid.Separation(datumLatitude, datumLongitude, 1), out datumLatitude, out datumLongitude);
+                    }
                     datumHeight = v3 - VertAdjustment.Correction(north, east) + GeoidSeparation(datumLatitude, datumLongitude);
                     DatumToWgs84(datumLatitude, datumLongitude, datumHeight, out latitude, out longitude, out height);
                     return true;
@@ -264,15 +267,15 @@ namespace Trimble.Ems.Lsi
                     Wgs84ToDatum(latitude, longitude, height, out v1, out v2, out v3);
                     return true;
                 case CoordinateTypes.Projected:
-                    if (projector == null) return false;
-                    Wgs84ToDatum(latitude, longitude, height, out datumLatitude, out datumLongitude, out datumHeight);
-                    projector.Forward(datumLatitude, datumLongitude, out v1, out v2);
-                    v3 = datumHeight;
-                    return true;
                 case CoordinateTypes.Local:
                     if (projector == null) return false;
                     Wgs84ToDatum(latitude, longitude, height, out datumLatitude, out datumLongitude, out datumHeight);
                     projector.Forward(datumLatitude, datumLongitude, out north, out east);
+                    if (shiftGrid != null)
+                    {
+                        north += shiftGrid.Separation(datumLatitude, datumLongitude, 0);
+                        east += shiftGrid.Separation(datumLatitude, datumLongitude, 1);
+                    }
                     HorizAdjustment.Apply(north, east, out v1, out v2);
                     v3 = datumHeight - GeoidSeparation(datumLatitude, datumLongitude) + VertAdjustment.Correction(north, east);
                     return true;
@@ -335,16 +338,17 @@ namespace Trimble.Ems.Lsi
     }
 
     /// <summary>
-    /// Geoid separation grid. File format (text): first line "south west spacingLatitude spacingLongitude rows columns" in degrees,
-    /// then rows*columns separations in metres, row by row from the south, each row from the west.
+    /// Geoid separation grid (.ggf) or shift grid (.sgf). File format (text): first line "south west spacingLatitude spacingLongitude rows columns"
+    /// in degrees, then per node, row by row from the south, each row from the west: the separation in metres (.ggf), or the north and the east
+    /// shift in metres that the shift grid adds to the projected grid coordinates (.sgf).
     /// </summary>
     internal class GeoidGrid
     {
         private double south, west, spacingLatitude, spacingLongitude;
-        private int rows, columns;
+        private int rows, columns, perNode;
         private double[] values;
 
-        public static GeoidGrid Load(string path)
+        public static GeoidGrid Load(string path, int perNode)
         {
             if (!File.Exists(path))
             {
@@ -357,10 +361,10 @@ namespace Trimble.Ems.Lsi
                 var grid = new GeoidGrid
                 {
                     south = numbers[0], west = numbers[1], spacingLatitude = numbers[2], spacingLongitude = numbers[3],
-                    rows = (int)numbers[4], columns = (int)numbers[5]
+                    rows = (int)numbers[4], columns = (int)numbers[5], perNode = perNode
                 };
-                grid.values = numbers.Skip(6).Take(grid.rows * grid.columns).ToArray();
-                return grid.values.Length == grid.rows * grid.columns ? grid : null;
+                grid.values = numbers.Skip(6).Take(grid.rows * grid.columns * perNode).ToArray();
+                return grid.values.Length == grid.rows * grid.columns * perNode ? grid : null;
             }
             catch (FormatException)
             {
@@ -368,12 +372,13 @@ namespace Trimble.Ems.Lsi
             }
         }
 
-        public double Separation(double latitude, double longitude)
+        /// <summary>The interpolated value of the given index at a node: 0 the separation or the north shift, 1 the east shift.</summary>
+        public double Separation(double latitude, double longitude, int index = 0)
         {
             double r = (latitude - south) / spacingLatitude, c = (longitude - west) / spacingLongitude;
             int r0 = Math.Max(0, Math.Min(rows - 2, (int)Math.Floor(r))), c0 = Math.Max(0, Math.Min(columns - 2, (int)Math.Floor(c)));
             double fr = Math.Max(0, Math.Min(1, r - r0)), fc = Math.Max(0, Math.Min(1, c - c0));
-            Func<int, int, double> at = (row, column) => values[row * columns + column];
+            Func<int, int, double> at = (row, column) => values[(row * columns + column) * perNode + index];
             return (1 - fr) * ((1 - fc) * at(r0, c0) + fc * at(r0, c0 + 1)) + fr * ((1 - fc) * at(r0 + 1, c0) + fc * at(r0 + 1, c0 + 1));
         }
     }

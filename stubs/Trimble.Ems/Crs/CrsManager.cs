@@ -266,6 +266,8 @@ namespace Trimble.Ems.Lsi
             try
             {
                 var record = JsonConvert.DeserializeObject<CrsRecord>(Encoding.UTF8.GetString(bytes), JsonSettings);
+                // An imported system is a new one: the Id the file carries is the exporting device's record.
+                if (record != null) record.Id = 0;
                 return record == null || record.Projection == null ? null : FromRecord(record, record.SystemName == CustomizedSystem);
             }
             catch (JsonException)

@@ -14,9 +14,9 @@ namespace Trimble.Ems.Lsi
         Cartesian = 1,
         /// <summary>Latitude, longitude and ellipsoidal height on the system's own datum.</summary>
         Ll = 2,
-        /// <summary>North, east, height from the projection alone (no adjustment, no geoid).</summary>
+        /// <summary>The job's grid, as Local: north, east, elevation after the shift grid, the adjustments and the geoid.</summary>
         Projected = 3,
-        /// <summary>Local grid: north, east, elevation after the horizontal and vertical adjustments.</summary>
+        /// <summary>Local grid: north, east, elevation after the shift grid, the horizontal and vertical adjustments and the geoid.</summary>
         Local = 4,
         Blh = Geographic,
         LLH = Geographic,
@@ -32,7 +32,7 @@ namespace Trimble.Ems.Lsi
         XYZ_METER = Cartesian,
         ctXYZ = Cartesian,
         Cct_XYZ_M_Wgs84 = Cartesian,
-        PlateCarree = Projected,
+        PlateCarree = Geographic,
         Grid = Local,
         Local3D = Local,
         NEE_METER = Local,

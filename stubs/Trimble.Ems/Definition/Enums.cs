@@ -104,7 +104,8 @@ namespace Trimble.Ems.Definition
         Cartesian,
         Local,
         LocalGround,
-        Ecef,
+        // Earth-centred X, Y, Z: one type under every name.
+        Ecef = Cartesian,
         // Grid coordinates the app computes itself (total-station points, adjusted DXF points): grid values.
         Adjusted = Grid,
         Blh = Geographic,
@@ -117,7 +118,7 @@ namespace Trimble.Ems.Definition
         Typeellipsoidal = Geographic,
         Global = Geographic,
         WGS84 = Geographic,
-        Earth = Geographic,
+        Earth = Ecef,
         Geocentric = Ecef,
         Xyz = Cartesian,
         NEE = Grid,

@@ -248,7 +248,9 @@ namespace Trimble.Ems.Io.JobXml
         {
             try
             {
-                return ReadCrs(Load(path).Element("Environment")?.Element("CoordinateSystem"));
+                // A file without a coordinate system (a grid-scale job's export) gives a system without projection.
+                var element = Load(path).Element("Environment")?.Element("CoordinateSystem");
+                return element == null ? new Crs(0, crsManager.CustomizedSystem, string.Empty, null, null, null, null, null, null, true) : ReadCrs(element);
             }
             catch (Exception ex)
             {
