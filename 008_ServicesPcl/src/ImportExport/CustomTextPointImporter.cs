@@ -109,7 +109,7 @@ namespace Services.Pcl.ImportExport
             this.isWgs84 = isWgs84;
             this.isFromLlh = isFromLlh;
             // For WGS84 data no CRS is fetched, so crs stays null and projected rows skip the
-            // transform and keep zero local values.
+            // transform and keep zero latitude and longitude.
             if (!this.isWgs84)
             {
                 ICrsManager crsMgr = PlatBase.GetManager<ICrsManager>();
