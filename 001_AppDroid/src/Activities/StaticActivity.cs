@@ -466,7 +466,7 @@ namespace App.Droid.Activities
             {
                 BaseMiscMethods.HideKeyboard(this, this.CurrentFocus);
 
-                if (BaseValidateMethods.IsInputEmptyOrOnlySpacePopup(this, pointName.Text, Resource.String.Job_Name))
+                if (BaseValidateMethods.IsInputEmptyOrOnlySpacePopup(this, pointName.Text, Resource.String.PointName))
                 {
                     return;
                 }

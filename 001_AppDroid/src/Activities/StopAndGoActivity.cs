@@ -402,7 +402,7 @@ namespace App.Droid.Activities
 
                 SetLogState(PlateauService.receiverService.LoggingState.IsLogging, PlateauService.receiverService.LoggingState.SurveyType);
 
-                stopAndGoParamPoco = PlateauService.receiverService.GetStaticSurveyReport();
+                stopAndGoParamPoco = PlateauService.receiverService.GetStaticSurveyReport(false);
                 pointName.Text = stopAndGoParamPoco.ptName;
                 pointName.SetEditTextCursorEnd();
                 pointCode.Text = stopAndGoParamPoco.ptCode;
@@ -518,7 +518,7 @@ namespace App.Droid.Activities
                     if (logFile.Text != stopAndGoParamPoco.logFile && obj.Logstate == "Active")
                     {
                         stopAndGoParamPoco.logFile = logFile.Text;
-                        PlateauService.receiverService.SetStaticSurveyReport(stopAndGoParamPoco);
+                        PlateauService.receiverService.SetStaticSurveyReport(stopAndGoParamPoco, false);
                     }
                 }
                 catch (Exception ex)
@@ -760,7 +760,7 @@ namespace App.Droid.Activities
                                     stopAndGoParamPoco.measureMethod = antennaPoco.antenna.MeasureTo;
                                     stopAndGoParamPoco.measureMethodOriginal = antennaPoco.antenna.MeasureMethodOriginal;
                                     stopAndGoParamPoco.antennaHeight = antennaPoco.antenna.AntennaHeight;
-                                    PlateauService.receiverService.SetStaticSurveyReport(stopAndGoParamPoco);
+                                    PlateauService.receiverService.SetStaticSurveyReport(stopAndGoParamPoco, false);
                                 }
                                 // After a successful start the screen returns Ok to the caller and
                                 // closes. CloseActivity does nothing when no caller type was
@@ -1137,7 +1137,7 @@ namespace App.Droid.Activities
 
                         // Stores the next point name, code and occupation time so the screen
                         // reopens with them.
-                        PlateauService.receiverService.SetStaticSurveyReport(stopAndGoParamPoco);
+                        PlateauService.receiverService.SetStaticSurveyReport(stopAndGoParamPoco, false);
                     }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
 

@@ -540,7 +540,7 @@ namespace App.Droid.Fragments
                 // check rename
                 if (BaseValidateMethods.IsStringExist(configList.Select(t => t.Name).ToList(), name))
                 {
-                    BasePopupMethods.AlertConfirm(context, Resource.String.common_yes, Resource.String.atom_common_rename, () =>
+                    BasePopupMethods.AlertConfirm(context, Resource.String.Atom_Title_Warning, Resource.String.Atom_Rver_Config_SamenameConfirm, () =>
                     {
                         UpdateConfig(name);
                         return true;

@@ -364,9 +364,8 @@ namespace App.Droid.Fragments
                             else
                             {
                                 // The age is truncated toward zero by the int cast, so 4.9 shows
-                                // as 4. The resource appended after it is the same one used for
-                                // the NaN case.
-                                correctionAge.Text = (int)e.CorrectionAge + Resources.GetString(Resource.String.Common_L1_NA);
+                                // as 4, followed by the seconds unit as in the position panel.
+                                correctionAge.Text = (int)e.CorrectionAge + Resources.GetString(Resource.String.common_Seconds);
                             }
                         }
                         catch (Exception exc)

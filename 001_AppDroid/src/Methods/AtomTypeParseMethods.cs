@@ -337,6 +337,10 @@ namespace App.Droid.Methods
             {
                 return LinkParameterType.TCPIP;
             }
+            else if (type == rscs.GetString(Resource.String.rtk_network_link_type_gprs_cdma))
+            {
+                return LinkParameterType.GSM;
+            }
             else if (type == rscs.GetString(Resource.String.common_linktype_xnet))
             {
                 return LinkParameterType.XNET;
@@ -388,6 +392,11 @@ namespace App.Droid.Methods
                 case LinkParameterType.TCPIP:
                     {
                         return rscs.GetString(Resource.String.common_linktype_tcp_ip);
+                    }
+
+                case LinkParameterType.GSM:
+                    {
+                        return rscs.GetString(Resource.String.rtk_network_link_type_gprs_cdma);
                     }
 
                 case LinkParameterType.XNET:

@@ -106,8 +106,8 @@ namespace Services.Pcl.Services
         }
 
         /// <summary>
-        /// A Connected status is raised with UsedDevice cleared. Only InstrumentReady, Disconnected,
-        /// Aligned, Running and Stopped are forwarded besides it; all other statuses are dropped here.
+        /// A Connected status is raised with UsedDevice cleared. Only InstrumentInfoReady, InstrumentReady, InstrumentUnLink,
+        /// Disconnected, Aligned, Running and Stopped are forwarded besides it; all other statuses are dropped here.
         /// </summary>
         private void instrumentManager_OnInstrumentStatusChanged(InstrumentStatus obj)
         {
@@ -120,7 +120,8 @@ namespace Services.Pcl.Services
                 }
                 return;
             }
-            if (obj == InstrumentStatus.InstrumentReady || obj == InstrumentStatus.Disconnected || obj == InstrumentStatus.Aligned || obj == InstrumentStatus.Running || obj == InstrumentStatus.Stopped)
+            if (obj == InstrumentStatus.InstrumentInfoReady || obj == InstrumentStatus.InstrumentUnLink
+                || obj == InstrumentStatus.InstrumentReady || obj == InstrumentStatus.Disconnected || obj == InstrumentStatus.Aligned || obj == InstrumentStatus.Running || obj == InstrumentStatus.Stopped)
             {
                 //only can startstatic when instrument type is gs,not ts
                 if (obj == InstrumentStatus.Stopped && currentInstrumentSerie != InstrumentSeries.TotalStationNikon &&  gnssInstrumentManager.GnssInstrumentCapabilities.SupportSurveyLogSessionType.Contains("Check"))

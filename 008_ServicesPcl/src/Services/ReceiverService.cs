@@ -397,9 +397,9 @@ namespace Services.Pcl.Services
                     // stay empty.
                     if (poco.LinkParameterType == LinkParameterType.GSM)
                     {
-                        if (poco.CorrectionDataSourceType == CorrectionDataSourceType.Tsc3Rtk ||
-                            poco.CorrectionDataSourceType == CorrectionDataSourceType.RtcmMsg ||
-                            poco.CorrectionDataSourceType == CorrectionDataSourceType.Cmr_GPS)
+                        if (poco.CorrectionDataSourceType == CorrectionDataSourceType.IpBase ||
+                            poco.CorrectionDataSourceType == CorrectionDataSourceType.OwnNetwork ||
+                            poco.CorrectionDataSourceType == CorrectionDataSourceType.Hybrid)
                         {
                             apn = poco.RtkNetwork.Apn;
                             pin = poco.RtkNetwork.Pin;
@@ -446,7 +446,7 @@ namespace Services.Pcl.Services
                     #endregion
                     #region TCP模式
                     string ip = ""; int tcpPort = -1; string tcpUser = ""; string tcpPass = ""; string mountPoint = ""; string deviceAddress = "";
-                    if (poco.CorrectionDataSourceType == CorrectionDataSourceType.Tsc3Rtk)
+                    if (poco.CorrectionDataSourceType == CorrectionDataSourceType.IpBase)
                     {
                         ip = poco.RtkNetwork.Ip;
                         tcpPort = poco.RtkNetwork.Port;
@@ -459,8 +459,8 @@ namespace Services.Pcl.Services
                         mountPoint = poco.RtkNetwork.SelectedMountPoint;
                         ip = poco.RtkNetwork.Ip;
                     }
-                    else if (poco.CorrectionDataSourceType == CorrectionDataSourceType.RtcmMsg ||
-                             poco.CorrectionDataSourceType == CorrectionDataSourceType.Cmr_GPS)
+                    else if (poco.CorrectionDataSourceType == CorrectionDataSourceType.OwnNetwork ||
+                             poco.CorrectionDataSourceType == CorrectionDataSourceType.Hybrid)
                     {
                         ip = poco.RtkNetwork.Ip;
                         tcpPort = poco.RtkNetwork.Port;
@@ -471,13 +471,13 @@ namespace Services.Pcl.Services
                     }
                     #endregion
                     #region Bluetooth 模式
-                    if (poco.CorrectionDataSourceType == CorrectionDataSourceType.RtkExternalMsg)
+                    if (poco.CorrectionDataSourceType == CorrectionDataSourceType.InternalReceiverBluetooth)
                     {
                         deviceAddress = poco.RtkBluetooth.SelectedDevice.MacAddress;
                         // The Bluetooth blocks run after the TCP block and win if both match.
                         broadcastFormatForInternarRadio = poco.RtkBluetooth.BroadcastFormat;
                     }
-                    else if (poco.CorrectionDataSourceType == CorrectionDataSourceType.RtkInternalMsg)
+                    else if (poco.CorrectionDataSourceType == CorrectionDataSourceType.ExternalReceiverBluetooth)
                     {
                         broadcastFormatForInternarRadio = poco.RtkBluetooth.BroadcastFormat;
                     }
@@ -904,15 +904,15 @@ namespace Services.Pcl.Services
         }
 
         /// <summary>
-        /// The items the receiver supports for the protocol; each list holds the value it offers
+        /// The items the receiver supports for the protocol; each list holds the values it offers
         /// when it has that item, and is empty otherwise.
         /// </summary>
         public void GetInternalRadioRelatedParameters(string protocol, out GNSSRadio gnssRadio, out List<int> speeds, out List<double> powers, out List<string> sensitivities)
         {
             gnssRadio = instrumentManager.GetInternalRadioSupportedItems(protocol);
-            speeds = gnssRadio.HasSpeed ? new List<int> { gnssRadio.Speed } : new List<int>();
-            powers = gnssRadio.HasPower ? new List<double> { gnssRadio.Power } : new List<double>();
-            sensitivities = gnssRadio.HasSensitivity ? new List<string> { gnssRadio.Sensitivity } : new List<string>();
+            speeds = gnssRadio.HasSpeed ? gnssRadio.SupportedSpeeds.ToList() : new List<int>();
+            powers = gnssRadio.HasPower ? gnssRadio.SupportedPowers.ToList() : new List<double>();
+            sensitivities = gnssRadio.HasSensitivity ? gnssRadio.SupportedSensitivities.ToList() : new List<string>();
         }
 
         public Task<ReturnCode> SetInternalRadioParameters(GNSSRadio gnssRadio)

@@ -1,10 +1,10 @@
 // Stand-in of a GNSS receiver (the simulated receiver SIMGNSS-0001) behind the vendor SDK's GNSS manager.
 // Once connected it gives one position a second of the device clock (Simulator.Clock), from the antenna
 // location of the device settings.
-// Radio and Bluetooth RTK give a fixed solution from a simulated base; the mount points come from the NTRIP
-// caster the user names, but network RTK and RTX corrections need servers that can't be had here, so they
-// answer NoServer. Static and stop-and-go logging write text files into the receiver's memory, a folder under
-// the device folder.
+// Radio RTK gives a fixed solution from a simulated base, Bluetooth RTK from the base receiver picked from the
+// scan, network RTK once the NTRIP caster or server the user names (over this machine's network) sends data.
+// A network base and RTX need servers that can't be had here, so they answer NoServer. Static and stop-and-go
+// logging write text files into the receiver's memory, a folder under the device folder.
 using System;
 using System.Collections.Generic;
 using System.Composition;
@@ -36,6 +36,7 @@ namespace Trimble.Ems.Lsi
         private int lastBatteryPercent = -1;
         private RtkMode rtkMode = RtkMode.None;
         private ReferenceStation referenceStation;
+        private bool baseStreaming;
         private GNSSRadio radio;
         private RadioChannel radioChannel;
         private double minElevation = 10;
@@ -107,7 +108,7 @@ namespace Trimble.Ems.Lsi
                 return Task.FromResult(ReturnCode.NotFound);
             }
             SetStatus(InstrumentStatus.Connected);
-            SetStatus(InstrumentStatus.Ready);
+            SetStatus(InstrumentStatus.Ready, InstrumentStatus.InstrumentInfoReady);
             lock (sync)
             {
                 timer?.Dispose();
@@ -130,7 +131,7 @@ namespace Trimble.Ems.Lsi
                 surveyState = GnssSurveyState.None;
                 lastBatteryPercent = -1;
             }
-            SetStatus(InstrumentStatus.Disconnected);
+            SetStatus(InstrumentStatus.Disconnected, InstrumentStatus.InstrumentUnLink);
             return Task.FromResult(ReturnCode.Success);
         }
 
@@ -225,14 +226,33 @@ namespace Trimble.Ems.Lsi
             }
             LinkParameterType link;
             Enum.TryParse(linkType, out link);
-            // Corrections over a phone or internet link need a caster or server; none can be reached here.
+            var isBase = link == LinkParameterType.UseInternalRadio || link == LinkParameterType.UseExternalRadio
+                || baseIndex >= 0 || !string.IsNullOrEmpty(name);
+            // Over a phone or internet link a rover asks the caster or server named for corrections; a base's would go to
+            // a server that can't be had here.
             if (link == LinkParameterType.GSM || link == LinkParameterType.Network || link == LinkParameterType.ConnectedOverCell
                 || link == LinkParameterType.ConnectedOverInternet || !string.IsNullOrEmpty(ip))
             {
-                return Task.FromResult(ReturnCode.NoServer);
+                if (isBase)
+                {
+                    return Task.FromResult(ReturnCode.NoServer);
+                }
+                return Task.Run(() =>
+                {
+                    var answer = ReceiveCorrections(correctionDataSourceType, ip, tcpPort, tcpUser, tcpPassword, mountPoint);
+                    return answer.IsSuccess() ? Start(link, radioChannelId, false) : answer;
+                });
             }
-            var isBase = link == LinkParameterType.UseInternalRadio || link == LinkParameterType.UseExternalRadio
-                || baseIndex >= 0 || !string.IsNullOrEmpty(name);
+            // A Bluetooth rover takes corrections only from the base receiver picked from the scan.
+            if (link == LinkParameterType.BSI && !isBase && !string.Equals(deviceAddress, Simulator.BaseReceiverAddress, StringComparison.OrdinalIgnoreCase))
+            {
+                return Task.FromResult(ReturnCode.NotFound);
+            }
+            return Task.FromResult(Start(link, radioChannelId, isBase));
+        }
+
+        private ReturnCode Start(LinkParameterType link, int radioChannelId, bool isBase)
+        {
             lock (sync)
             {
                 if (link == LinkParameterType.Radio && radioChannelId > 0)
@@ -241,6 +261,8 @@ namespace Trimble.Ems.Lsi
                 }
                 rtkMode = isBase ? RtkMode.Base : RtkMode.Rover;
                 surveyState = GnssSurveyState.InSurvey;
+                // A base tells of its streaming at its first epoch, after the start has returned.
+                baseStreaming = false;
                 if (!isBase)
                 {
                     var settings = Simulator.Settings;
@@ -257,17 +279,59 @@ namespace Trimble.Ems.Lsi
                 }
             }
             SurveyStateChanged?.Invoke(GnssSurveyState.InSurvey);
-            if (isBase)
+            if (!isBase)
             {
-                SetStatus(InstrumentStatus.Streaming);
-                SetStatus(InstrumentStatus.Ready);
-            }
-            else
-            {
-                OnReferenceStationUpdate?.Invoke(referenceStation);
                 ReceiveDatumMessages(referenceStation.Name);
             }
-            return Task.FromResult(ReturnCode.Success);
+            return ReturnCode.Success;
+        }
+
+        /// <summary>
+        /// Connects to the caster or server at ip:port (over this machine's network, within five seconds) and waits for its
+        /// first correction data. An NTRIP source (IpBase) is first asked for the mount point, with the user's login; a caster
+        /// that does not answer 200 refuses it. No answer gives NoServer, a refusal NotFound.
+        /// </summary>
+        private ReturnCode ReceiveCorrections(string correctionDataSourceType, string ip, int port, string user, string password, string mountPoint)
+        {
+            try
+            {
+                using (var client = new System.Net.Sockets.TcpClient())
+                {
+                    if (!client.ConnectAsync(ip, port).Wait(5000))
+                    {
+                        return ReturnCode.NoServer;
+                    }
+                    client.ReceiveTimeout = 5000;
+                    var stream = client.GetStream();
+                    if (correctionDataSourceType == Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.IpBase.ToString())
+                    {
+                        string login = Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(user + ":" + password));
+                        byte[] request = System.Text.Encoding.ASCII.GetBytes("GET /" + mountPoint + " HTTP/1.0\r\nUser-Agent: NTRIP " + Simulator.ReceiverName
+                            + "\r\nAuthorization: Basic " + login + "\r\n\r\n");
+                        stream.Write(request, 0, request.Length);
+                        var status = new System.Text.StringBuilder();
+                        int c;
+                        while ((c = stream.ReadByte()) >= 0 && c != '\n')
+                        {
+                            status.Append((char)c);
+                        }
+                        if (!status.ToString().Contains(" 200 "))
+                        {
+                            return ReturnCode.NotFound;
+                        }
+                    }
+                    int data;
+                    while ((data = stream.ReadByte()) == '\r' || data == '\n')
+                    {
+                    }
+                    return data >= 0 ? ReturnCode.Success : ReturnCode.NoServer;
+                }
+            }
+            catch (Exception ex) when (ex is AggregateException || ex is IOException || ex is System.Net.Sockets.SocketException)
+            {
+                Trimble.Ems.Cross.Log.Logger<GnssInstrumentManager>(this).Info("No corrections from " + ip + ":" + port + ": " + ex.Message);
+                return ReturnCode.NoServer;
+            }
         }
 
         /// <summary>
@@ -359,7 +423,8 @@ namespace Trimble.Ems.Lsi
             });
         }
 
-        /// <summary>The cell modem and the network carry RTK corrections; RTX comes over the network, the UHF radio or the
+        /// <summary>The cell modem and the network carry RTK corrections (a rover's from an NTRIP caster or a server, a
+        /// base's to a server); RTX comes over the network, the UHF radio or the
         /// GNSS antenna itself (satellite-delivered).</summary>
         public List<string> GetSupportedCorrectionDataSourceType(string linkType)
         {
@@ -373,6 +438,7 @@ namespace Trimble.Ems.Lsi
             {
                 sources.Add(Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.IpBase.ToString());
                 sources.Add(Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.OwnNetwork.ToString());
+                sources.Add(Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.Hybrid.ToString());
             }
             if (link == LinkParameterType.Network || link == LinkParameterType.Radio || link == LinkParameterType.INTERNAL_GNSS)
             {
@@ -444,12 +510,16 @@ namespace Trimble.Ems.Lsi
         public GNSSRadio GetInternalRadioSupportedItems(string protocol)
         {
             var transparent = protocol == "Transparent";
+            // The air speeds differ by protocol; power and sensitivity are the radio's own.
             return new GNSSRadio
             {
                 Protocol = protocol,
                 Speed = 9600,
                 Sensitivity = "High",
                 Power = 2.0,
+                SupportedSpeeds = protocol == "TrimTalk450S" ? new List<int> { 4800, 9600 } : protocol == "TrimMark3" ? new List<int> { 9600, 19200 } : new List<int> { 4800, 9600, 19200 },
+                SupportedPowers = new List<double> { 0.5, 2.0 },
+                SupportedSensitivities = new List<string> { "Low", "Medium", "High", "Off" },
                 HasSpeed = true,
                 HasSensitivity = true,
                 HasScrambler = !transparent,
@@ -715,6 +785,18 @@ namespace Trimble.Ems.Lsi
             };
 
             OnSatellitesUpdate?.Invoke(satellites);
+            // A running rover tells of its base with each epoch; a started base tells once that it streams.
+            var station = referenceStation;
+            if (rtkMode == RtkMode.Rover && station != null)
+            {
+                OnReferenceStationUpdate?.Invoke(station);
+            }
+            if (rtkMode == RtkMode.Base && !baseStreaming)
+            {
+                baseStreaming = true;
+                SetStatus(InstrumentStatus.Streaming);
+                SetStatus(InstrumentStatus.Ready);
+            }
             if (settings.BatteryPercent != lastBatteryPercent)
             {
                 lastBatteryPercent = settings.BatteryPercent;

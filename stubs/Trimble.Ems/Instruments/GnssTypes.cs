@@ -63,6 +63,9 @@ namespace Trimble.Ems.Definition
         public bool HasScrambler { get; set; }
         public bool HasFec { get; set; }
         public bool HasPower { get; set; }
+        public List<int> SupportedSpeeds { get; set; }
+        public List<double> SupportedPowers { get; set; }
+        public List<string> SupportedSensitivities { get; set; }
     }
 
     public class Satellite

@@ -61,14 +61,14 @@ namespace Trimble.Ems.Lsi
                 return Task.FromResult(ReturnCode.NotFound);
             }
             SetStatus(InstrumentStatus.Connected);
-            SetStatus(InstrumentStatus.Ready);
+            SetStatus(InstrumentStatus.Ready, InstrumentStatus.InstrumentInfoReady);
             RaisePowerStatusChanged();
             return Task.FromResult(ReturnCode.Success);
         }
 
         public Task<ReturnCode> Disconnect(string mode)
         {
-            SetStatus(InstrumentStatus.Disconnected);
+            SetStatus(InstrumentStatus.Disconnected, InstrumentStatus.InstrumentUnLink);
             return Task.FromResult(ReturnCode.Success);
         }
 

@@ -31,7 +31,7 @@ namespace Trimble.Ems.Lsi
             get
             {
                 int percent = Simulator.Settings.BatteryPercent;
-                return new PowerStatus(PowerSourceType.Internal, percent, false, (percent < 15 ? BatteryState.LowBattery : BatteryState.Normal).ToString());
+                return new PowerStatus(PowerSourceType.Internal, percent, false, (percent <= 0 ? BatteryState.Empty : BatteryState.Normal).ToString());
             }
         }
 
@@ -52,6 +52,15 @@ namespace Trimble.Ems.Lsi
         protected void SetStatus(InstrumentStatus newStatus)
         {
             status = newStatus;
+            OnInstrumentStatusChanged?.Invoke(newStatus);
+        }
+
+        /// <summary>Takes the new status, announcing first the step that leads to it (InstrumentInfoReady before Ready on
+        /// a connect, InstrumentUnLink before Disconnected), as a device does.</summary>
+        protected void SetStatus(InstrumentStatus newStatus, InstrumentStatus announcedFirst)
+        {
+            status = newStatus;
+            OnInstrumentStatusChanged?.Invoke(announcedFirst);
             OnInstrumentStatusChanged?.Invoke(newStatus);
         }
 
