@@ -1,0 +1,100 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Xunit;
+using static App.Tests.Steps;
+
+namespace App.Tests
+{
+    /// <summary>The instrument screens with the simulated receiver SIMGNSS-0001: properties, network RTK and stop and go.</summary>
+    public class InstrumentTests
+    {
+        [Fact]
+        public void PropertyTabFillsOnConnectAndClearsOnDisconnect()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, new[]
+                {
+                    "tap \"Instrument property\"", "tap \"Instrument connect\"", "tap connect", "wait 2000", "tap \"Instrument property\"",
+                    "tap \"Instrument connect\"", "tap disconnect", "tap \"Instrument property\"",
+                }));
+                Assert.Contains("serialNumberValue  TextView  \"\"", app.Screens[AddReceiver.Length + 1]);
+                Assert.Contains("serialNumberValue  TextView  \"5000000001\"", app.Screens[app.Screens.Count - 4]);
+                Assert.Contains("serialNumberValue  TextView  \"\"", app.Screen);
+                Assert.Contains("modelValue  TextView  \"\"", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void NetworkRoverFixesOnceTheCasterSendsData()
+        {
+            // An NTRIP caster on this machine: its source table lists MP1 and MP2; MP1 streams data, MP2 is refused.
+            TcpListener caster = new TcpListener(IPAddress.Loopback, 0);
+            caster.Start();
+            Task.Run(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        using (TcpClient client = caster.AcceptTcpClient())
+                        {
+                            byte[] buffer = new byte[4096];
+                            string request = Encoding.ASCII.GetString(buffer, 0, client.GetStream().Read(buffer, 0, buffer.Length));
+                            string answer = request.StartsWith("GET / ") ? "SOURCETABLE 200 OK\r\n\r\nSTR;MP1;A;RTCM 3.2;\r\nSTR;MP2;B;CMR+;\r\nENDSOURCETABLE\r\n"
+                                : request.StartsWith("GET /MP1 ") ? "ICY 200 OK\r\n\r\n\u00d3\u0000\u0013" : "HTTP/1.0 401 Unauthorized\r\n\r\n";
+                            byte[] bytes = Encoding.Latin1.GetBytes(answer);
+                            client.GetStream().Write(bytes, 0, bytes.Length);
+                        }
+                    }
+                }
+                catch (SocketException)
+                {
+                }
+            });
+            string[] network = { "tap fragment_receiver_rover_rtkNetwork_layout", "type settingRtkNetworkGprsApnEditText internet.sim",
+                "type settingRtkNetworkIpEditText 127.0.0.1", "type settingRtkNetworkPortEditText " + ((IPEndPoint)caster.LocalEndpoint).Port,
+                "tap settingRtkNetworkRefreshImageButton" };
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, new[] { "tap connect", "tap \"Rover\"" }, network, new[]
+                {
+                    "pick settingRtkNetworkMountPointSpinner 1", "tap rtkNetworkOkButton", "tap fragment_receiver_rover_start", "dialog positive",
+                }, network, new[]
+                {
+                    "pick settingRtkNetworkMountPointSpinner 0", "tap rtkNetworkOkButton", "tap fragment_receiver_rover_start", "tap \"Status\"", "wait 1500",
+                }));
+                caster.Stop();
+                int n = app.Screens.Count;
+                Assert.Contains("[0]* Mobile data (GPRS/CDMA)", app.Screens[n - 19]);
+                Assert.Contains("alert_dialog_ok_text  TextView  \"Could not start the rover\"", app.Screens[n - 12]);
+                Assert.Contains("settingRtkNetworkGprsApnEditText  EditText  \"internet.sim\"", app.Screens[n - 10]);
+                Assert.Contains("toast: Rover started", app.Screens[n - 3]);
+                Assert.Contains("receiver_status_SolutionType  TextView  \"RTK fixed\"", app.Screen);
+                Assert.Contains("receiver_status_BaseLatitude  AngleTextView  \"39.9087000000°\"", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void StopAndGoKeepsItsOwnReport()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, new[]
+                {
+                    "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok", "start ReceiverActivity", "tap connect", "wait 2000",
+                    "start SurveyManageActivity", "tap survey_stop_and_go",
+                }, InternalAntenna, new[]
+                {
+                    "tap btn_stopandgo_start", "type et_stopandgo_pointname_value SG1", "type et_stopandgo_occupationtime_value 1",
+                    "tap btn_stopandgo_log", "wait 2000", "tap btn_stopandgo_stop", "dialog positive", "back", "tap survey_static",
+                }, InternalAntenna));
+                Assert.Contains("et_stopandgo_pointname_value  EditText  \"SG2\"", app.Screens[app.Screens.Count - 10]);
+                Assert.Contains("== StaticActivity", app.Screen);
+                Assert.Contains("point_name  EditText  \"\"", app.Screen);
+            }
+        }
+    }
+}
