@@ -424,8 +424,7 @@ namespace Trimble.Ems.Lsi
         }
 
         /// <summary>The cell modem and the network carry RTK corrections (a rover's from an NTRIP caster or a server, a
-        /// base's to a server); RTX comes over the network, the UHF radio or the
-        /// GNSS antenna itself (satellite-delivered).</summary>
+        /// base's to a server); RTX comes over the network, the UHF radio or the GNSS antenna itself (satellite-delivered).</summary>
         public List<string> GetSupportedCorrectionDataSourceType(string linkType)
         {
             LinkParameterType link;
