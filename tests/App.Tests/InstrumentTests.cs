@@ -84,7 +84,7 @@ namespace App.Tests
             {
                 app.Run(Join(AddReceiver, new[]
                 {
-                    "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok", "start ReceiverActivity", "tap connect", "wait 2000",
+                    "start JobManageActivity", "tap job_newJob", "type jobName J1", "tap ok", "tap action_receiver", "tap connect", "wait 2000",
                     "start SurveyManageActivity", "tap survey_stop_and_go",
                 }, InternalAntenna, new[]
                 {
