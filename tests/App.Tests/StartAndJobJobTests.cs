@@ -147,7 +147,7 @@ namespace App.Tests
             using (AppSession app = new AppSession())
             {
                 app.Run(Then("longtap \"J1\"", "dialog 0", "pick coordSys 1", "tap ok", "dialog positive", "longtap \"J1\"", "dialog 0"));
-                Assert.Contains("Changing the coordinate system closes the job.", app.Screens[NewJob.Length + 4]);
+                Assert.Contains("The job data will use the new coordinate system.", app.Screens[NewJob.Length + 4]);
                 Assert.Contains("== JobManageActivity", app.Screens[NewJob.Length + 5]);
                 Assert.Contains("== JobActivity", app.Screen);
                 Assert.Contains("[1]* Grid scale 1.0", app.Screen);

@@ -1679,8 +1679,8 @@ namespace App.Droid.Activities
                 {
                     if (!AtomValidateMethods.IsSameCoordSys(coordSysPoco, jobPoco.CoordSys))
                     {
-                        BasePopupMethods.AlertConfirm(this, Resource.String.msg_close_job_change_related_setting,
-                                 Resource.String.label_ok, () =>
+                        BasePopupMethods.AlertConfirm(this, Resource.String.confirm,
+                                 Resource.String.msg_close_job_change_related_setting, () =>
                                  {
                                      jobPoco.CoordSys = coordSysPoco;
                                      jobPoco.UpdateDataSetSrid();

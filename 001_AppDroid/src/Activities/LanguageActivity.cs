@@ -91,19 +91,17 @@ namespace App.Droid.Activities
             //默认选中一项，给出当前语言对应的项
             
             int languageCode = AtomTypeParseMethods.GetLanguageCode(Resources, CurrentLanguage.language);
-            int i = 0;
             foreach (DataListRowEntity drl in languageList)
             {
                 RadioButton cb = (RadioButton)drl.Control;
-                // The loop compares position with Tag rather than with languageCode, so the first
-                // row always matches and languageCode is never used.
-                if (i == Convert.ToInt32(cb.Tag))
+                // The row's LanguageChoice entry is the name SetCurrentLanguage looks up, so the
+                // row whose entry is the current language's name is ticked.
+                if (Resources.GetStringArray(Resource.Array.LanguageChoice)[Convert.ToInt32(cb.Tag)] == Resources.GetString(languageCode))
                 {
                     drl.Status = DataListItemStatus.Selected;
                     drl.Refresh();
                     break;
                 }
-                i++;
             }
             // Intent is replaced so Continue always returns to AboutActivity, whatever started
             // this screen.

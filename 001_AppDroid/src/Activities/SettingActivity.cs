@@ -281,9 +281,9 @@ namespace App.Droid.Activities
             dataOrderAdapter.SetDropDownViewResource(Resource.Layout.row_spinner_dropdown);
             dataOrder.Adapter = dataOrderAdapter;
 
-            // GNSS hides the whole tolerance section, and the other instrument types hide the
-            // temperature and pressure rows. The hidden values are still loaded and saved.
-            if (instrumentType == PositionInstrumentType.GNSS)
+            // Optical instruments hide the whole GNSS tolerance section, and the other instrument
+            // types hide the temperature and pressure rows. The hidden values are still loaded and saved.
+            if (instrumentType == PositionInstrumentType.OPTICAL)
             {
                 ((View)toleranceHP.Parent).Visibility = ViewStates.Gone;
                 ((View)toleranceVP.Parent).Visibility = ViewStates.Gone;
@@ -315,6 +315,7 @@ namespace App.Droid.Activities
             DistanceItems.CollectionViewAdd(unitDistanceAdapter, Resources.GetString(Resource.String.settings_unit_feet_U_S_));
             DistanceItems.CollectionViewAdd(unitDistanceAdapter, Resources.GetString(Resource.String.settings_unit_feet_intl_));
             AreaItems.CollectionViewClear(unitAreaAdapter);
+            AreaItems.CollectionViewAdd(unitAreaAdapter, Resources.GetString(Resource.String.settings_unit_square_meters));
             AreaItems.CollectionViewAdd(unitAreaAdapter, Resources.GetString(Resource.String.settings_unit_square_feet));
             AreaItems.CollectionViewAdd(unitAreaAdapter, Resources.GetString(Resource.String.settings_unit_us_acres));
             AreaItems.CollectionViewAdd(unitAreaAdapter, Resources.GetString(Resource.String.settings_unit_intl_acres));
@@ -330,7 +331,6 @@ namespace App.Droid.Activities
             PressureItems.CollectionViewClear(unitPressureAdapter);
             PressureItems.CollectionViewAdd(unitPressureAdapter, Resources.GetString(Resource.String.settings_unit_inch_hg));
             PressureItems.CollectionViewAdd(unitPressureAdapter, Resources.GetString(Resource.String.settings_unit_mm_hg));
-            PressureItems.CollectionViewAdd(unitPressureAdapter, Resources.GetString(Resource.String.settings_unit_hpa));
             PressureItems.CollectionViewAdd(unitPressureAdapter, Resources.GetString(Resource.String.settings_unit_mbar));
             DataOrderItems.CollectionViewClear(dataOrderAdapter);
             // Descending comes first, so position 0 is newest first.

@@ -42,7 +42,7 @@ namespace App.Droid.License
                 isTrial = true;
                 popn = "000000-00000-00000-00000000";
                 partNumber = LicenseConst.PartNumber;
-                hardwareSN = trialSNs[0];
+                hardwareSN = trialSNs.FirstOrDefault();
                 var exDate = ValueParseMethods.DateTimeParse(trialExpirationDate);
                 activation = DateTime.UtcNow.ToString("s", CultureInfo.InvariantCulture) + "Z";
                 expiration = exDate.ToUniversalTime().ToString("s", CultureInfo.InvariantCulture) + "Z";

@@ -57,22 +57,27 @@ namespace App.Droid.Methods
             {
                 case AreaType.SquareMeter:
                     {
-                        return rscs.GetString(Resource.String.res_unit_area_squaremeter);
+                        return rscs.GetString(Resource.String.settings_unit_square_meters);
                     }
 
                 case AreaType.Hectare:
                     {
-                        return rscs.GetString(Resource.String.res_unit_area_hectare);
+                        return rscs.GetString(Resource.String.settings_unit_hectares);
                     }
 
                 case AreaType.Acre:
                     {
-                        return rscs.GetString(Resource.String.res_unit_area_acre);
+                        return rscs.GetString(Resource.String.settings_unit_intl_acres);
+                    }
+
+                case AreaType.USAcre:
+                    {
+                        return rscs.GetString(Resource.String.settings_unit_us_acres);
                     }
 
                 case AreaType.SQFoot:
                     {
-                        return rscs.GetString(Resource.String.res_unit_area_squarefoot);
+                        return rscs.GetString(Resource.String.settings_unit_square_feet);
                     }
 
                 case AreaType.US_SQFoot:
@@ -82,7 +87,7 @@ namespace App.Droid.Methods
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.res_unit_area_squaremeter);
+                        return rscs.GetString(Resource.String.settings_unit_square_meters);
                     }
             }
         }
@@ -93,7 +98,12 @@ namespace App.Droid.Methods
             {
                 case AngleType.DEGREES:
                     {
-                        return rscs.GetString(Resource.String.res_unit_angle_degree);
+                        return rscs.GetString(Resource.String.settings_unit_degrees_minutes_seconds);
+                    }
+
+                case AngleType.Degree:
+                    {
+                        return rscs.GetString(Resource.String.settings_unit_decimal_degrees);
                     }
 
                 case AngleType.RADIANS:
@@ -103,17 +113,17 @@ namespace App.Droid.Methods
 
                 case AngleType.GRADS:
                     {
-                        return rscs.GetString(Resource.String.res_unit_angle_grad);
+                        return rscs.GetString(Resource.String.settings_unit_gons);
                     }
 
                 case AngleType.MILS:
                     {
-                        return rscs.GetString(Resource.String.res_unit_angle_mil);
+                        return rscs.GetString(Resource.String.settings_unit_gons_mils);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.res_unit_angle_degree);
+                        return rscs.GetString(Resource.String.settings_unit_degrees_minutes_seconds);
                     }
             }
         }
@@ -145,17 +155,17 @@ namespace App.Droid.Methods
             {
                 case PressureType.Millibar:
                     {
-                        return rscs.GetString(Resource.String.res_unit_pressure_mbar);
+                        return rscs.GetString(Resource.String.settings_unit_mbar);
                     }
 
                 case PressureType.MM_OF_HG:
                     {
-                        return rscs.GetString(Resource.String.res_unit_pressure_mm_hg);
+                        return rscs.GetString(Resource.String.settings_unit_mm_hg);
                     }
 
                 case PressureType.INCH_OF_HG:
                     {
-                        return rscs.GetString(Resource.String.res_unit_pressure_in_hg);
+                        return rscs.GetString(Resource.String.settings_unit_inch_hg);
                     }
 
                 case PressureType.PSI:
@@ -165,7 +175,7 @@ namespace App.Droid.Methods
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.res_unit_pressure_mbar);
+                        return rscs.GetString(Resource.String.settings_unit_mbar);
                     }
             }
         }
@@ -208,19 +218,23 @@ namespace App.Droid.Methods
             {
                 return AreaType.SquareMeter;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_area_squaremeter))
+            else if (type == rscs.GetString(Resource.String.settings_unit_square_meters))
             {
                 return AreaType.SquareMeter;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_area_hectare))
+            else if (type == rscs.GetString(Resource.String.settings_unit_hectares))
             {
                 return AreaType.Hectare;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_area_acre))
+            else if (type == rscs.GetString(Resource.String.settings_unit_intl_acres))
             {
                 return AreaType.Acre;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_area_squarefoot))
+            else if (type == rscs.GetString(Resource.String.settings_unit_us_acres))
+            {
+                return AreaType.USAcre;
+            }
+            else if (type == rscs.GetString(Resource.String.settings_unit_square_feet))
             {
                 return AreaType.SQFoot;
             }
@@ -235,7 +249,7 @@ namespace App.Droid.Methods
         }
 
         /// <summary>
-        /// Null or unrecognised text falls back to degrees.
+        /// Null or unrecognised text falls back to degrees, minutes and seconds.
         /// </summary>
         public static AngleType GetAngleType(this Resources rscs, string type)
         {
@@ -243,19 +257,23 @@ namespace App.Droid.Methods
             {
                 return AngleType.DEGREES;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_angle_degree))
+            else if (type == rscs.GetString(Resource.String.settings_unit_degrees_minutes_seconds))
             {
                 return AngleType.DEGREES;
+            }
+            else if (type == rscs.GetString(Resource.String.settings_unit_decimal_degrees))
+            {
+                return AngleType.Degree;
             }
             else if (type == rscs.GetString(Resource.String.res_unit_angle_radian))
             {
                 return AngleType.RADIANS;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_angle_grad))
+            else if (type == rscs.GetString(Resource.String.settings_unit_gons))
             {
                 return AngleType.GRADS;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_angle_mil))
+            else if (type == rscs.GetString(Resource.String.settings_unit_gons_mils))
             {
                 return AngleType.MILS;
             }
@@ -297,15 +315,15 @@ namespace App.Droid.Methods
             {
                 return PressureType.Millibar;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_pressure_mbar))
+            else if (type == rscs.GetString(Resource.String.settings_unit_mbar))
             {
                 return PressureType.Millibar;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_pressure_mm_hg))
+            else if (type == rscs.GetString(Resource.String.settings_unit_mm_hg))
             {
                 return PressureType.MM_OF_HG;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_pressure_in_hg))
+            else if (type == rscs.GetString(Resource.String.settings_unit_inch_hg))
             {
                 return PressureType.INCH_OF_HG;
             }

@@ -167,6 +167,11 @@ namespace Services.Pcl.Services
 
         public Task<bool> SetInstrumentSeriesDriver(InstrumentSeries series, string productName, string productId)
         {
+            // The driver of a licensed product starts only when the licence service holds that product's licence.
+            if (!Trimble.Licensing.LicensingFactory.CreateV1Licensing().HasProductLicense(productName, productId))
+            {
+                return Task.FromResult(false);
+            }
             return SetInstrumentSeriesDriver(series);
         }
 

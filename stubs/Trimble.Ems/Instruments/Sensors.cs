@@ -27,7 +27,6 @@ namespace Trimble.Ems.Bsi.Sensors
         GnssSensor = GNSS,
         Bsi = GNSS,
         BspSensor = GNSS,
-        GeodeticInstrument = GNSS,
         SPSeries = GNSS,
         Rover = GNSS,
         ROVER = GNSS,
@@ -36,6 +35,8 @@ namespace Trimble.Ems.Bsi.Sensors
         OPTICAL = 2,
         Optical = OPTICAL,
         Optical_Instrument = OPTICAL,
+        // A geodetic instrument is a total station: it has no rover/base set-up and measures traverses.
+        GeodeticInstrument = OPTICAL,
         TotalStation = OPTICAL,
         ConventionalTotalStation = OPTICAL,
         TotalStationGns = 3,

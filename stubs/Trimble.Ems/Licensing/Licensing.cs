@@ -1,6 +1,6 @@
 // Stand-in of the vendor SDK's licence service (Trimble.Licensing): the licence server can't be had here, so
-// it always refuses. The handheld has no licensing serial number, no product licence can be added, and no
-// licence can be downloaded; no setting, date or file changes that.
+// it always refuses. The handheld has no licensing serial number, no product licence can be added, none is
+// held and no licence can be downloaded; no setting, date or file changes that.
 namespace Trimble.Licensing
 {
     public static class LicensingFactory
@@ -37,6 +37,7 @@ namespace Trimble.Licensing.V1
         ProductLicense DefaultLicense { get; }
         void AddProductLicense(string userName, string password, string partNumber, string serialNumber);
         bool DownloadLicense();
+        bool HasProductLicense(string productName, string productId);
     }
 
     /// <summary>The only licensing there is: every request is refused.</summary>
@@ -58,6 +59,11 @@ namespace Trimble.Licensing.V1
         }
 
         public bool DownloadLicense()
+        {
+            return false;
+        }
+
+        public bool HasProductLicense(string productName, string productId)
         {
             return false;
         }

@@ -27,7 +27,8 @@ namespace Trimble.Ems.Units
         Radian = 3,
         Mil = 4,
         Dms = DegreeMinuteSecond,
-        DEGREES = Degree,
+        // The app's DEGREES is its degrees-minutes-seconds unit (the settings name it so); Degree is decimal degrees.
+        DEGREES = DegreeMinuteSecond,
         GRADS = Gon,
         RADIANS = Radian,
         MILS = Mil
@@ -42,6 +43,7 @@ namespace Trimble.Ems.Units
         Mu = 4,
         Acre = 5,
         USSquareFeet = 6,
+        USAcre = 7,
         SquareMeters = SquareMeter,
         SQFoot = SquareFeet,
         US_SQFoot = USSquareFeet
