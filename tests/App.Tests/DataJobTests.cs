@@ -149,7 +149,7 @@ namespace App.Tests
             using (AppSession app = new AppSession())
             {
                 // The main screen's switch (behind the cancelable licence alert) goes to optical; a traverse T1 from
-                // station S1 with backsight B1 is created; back in GNSS mode, Manage > Data lists the traverses.
+                // station S1 with backsight B1 is created; in optical mode, Manage > Data lists the traverses.
                 List<string> commands = new List<string> { "back", "tap atom_action_switch", "tap switch_selection_switch_to", "back" };
                 commands.AddRange(JobWithPoints("S1 1000 1000 100", "B1 1040 1030 102.3"));
                 commands.AddRange(new[]
@@ -163,11 +163,10 @@ namespace App.Tests
                 commands.AddRange(new[]
                 {
                     "type temperature 20", "type pressure 1013", "tap ok",
-                    "start MainActivity", "back", "tap atom_action_switch", "tap switch_selection_switch_to", "back",
                     "start ManageActivity", "tap ll_data", "dialog 5", "pick traverseTable 0", "back", "longtap \"T1\"", "dialog 0", "dialog positive",
                 });
                 app.Run(commands.ToArray());
-                Assert.Contains("toast: Traverse created", app.Screens[app.Screens.Count - 14]);
+                Assert.Contains("toast: Traverse created", app.Screens[app.Screens.Count - 9]);
                 Assert.Contains("[0] T1 | Open | 0", app.Screens[app.Screens.Count - 6]);
                 Assert.Contains("startPointBacksightName  TextView  \"B1\"", app.Screens[app.Screens.Count - 5]);
                 Assert.Contains("Delete this traverse?", app.Screens[app.Screens.Count - 2]);

@@ -106,7 +106,7 @@ namespace App.Tests
                     "tap receiver_base_save", "tap receiver_base_start", "tap receiver_base_stop",
                 }));
                 int n = app.Screens.Count;
-                Assert.Contains("receiver_base_site_latitude  AngleTextView  \"39.9042000000°\"", app.Screens[n - 4]);
+                Assert.Contains("receiver_base_site_latitude  AngleTextView  \"039°54'15.120000\"\"", app.Screens[n - 4]);
                 Assert.Contains("toast: Base settings saved", app.Screens[n - 3]);
                 Assert.Contains("toast: Base started", app.Screens[n - 2]);
                 Assert.Contains("toast: Base stopped", app.Screen);
@@ -241,7 +241,7 @@ namespace App.Tests
                     new[] { "type SurveyPointName P1", "tap SurveyMeasure", "tap alert_dialog_custom_view_ok", "wait 1000", "tap search" }));
                 Assert.Contains("SurveyPointName  EditText  \"P2\"", app.Screens[app.Screens.Count - 2]);
                 Assert.Contains("[0] P1 | ", app.Screen);
-                Assert.Contains("| 39.9042000000° | 116.4074000000° |", app.Screen);
+                Assert.Contains("| 039°54'15.120000\" | 116°24'26.640000\" |", app.Screen);
             }
         }
     }

@@ -57,7 +57,7 @@ namespace App.Tests
             using (AppSession app = new AppSession())
             {
                 app.Run(Connected("tap \"Status\"", "wait 1000"));
-                Assert.Contains("receiver_status_Latitude  AngleTextView  \"39.9042000000°\"", app.Screen);
+                Assert.Contains("receiver_status_Latitude  AngleTextView  \"039°54'15.120000\"\"", app.Screen);
                 Assert.Contains("receiver_status_HPrecision  DistanceTextView  \"1.5000m\"", app.Screen);
                 Assert.Contains("receiver_status_SatelliteTracked  TextView  \"Satellites tracked:32\"", app.Screen);
                 Assert.Contains("receiver_status_GlonassTracked  TextView  \"7\"", app.Screen);
@@ -70,7 +70,7 @@ namespace App.Tests
         {
             using (AppSession app = new AppSession())
             {
-                app.Run(Connected("start Satellite_Activity", "tap \"List\"", "type satellite_angle_edit 15", "tap satellite_angle_ok", "wait 1000"));
+                app.Run(Connected("start SettingActivity", "pick unit_angle 1", "tap action_accept", "start Satellite_Activity", "tap \"List\"", "type satellite_angle_edit 15", "tap satellite_angle_ok", "wait 1000"));
                 string before = app.Screens[app.Screens.Count - 3];
                 Assert.Contains("satellite_glonass_use  CheckBox  [x] \"GLONASS\"", before);
                 Assert.Contains("[10] R2 | Yes | 123° | 10° |", before);
@@ -98,8 +98,8 @@ namespace App.Tests
             {
                 File.WriteAllText(Path.Combine(app.DeviceDir, "simulator.json"), "{\"antennaLatitude\": 40.0, \"antennaLongitude\": 116.5, \"antennaHeight\": 100.0}");
                 app.Run(Connected(Join(new[] { "start SurveyManageActivity", "tap survey_point" }, Antenna)));
-                Assert.Contains("Latitude  AngleTextView  \"40.0000000000°\"", app.Screen);
-                Assert.Contains("Longitude  AngleTextView  \"116.5000000000°\"", app.Screen);
+                Assert.Contains("Latitude  AngleTextView  \"040°00'00.000000\"\"", app.Screen);
+                Assert.Contains("Longitude  AngleTextView  \"116°30'00.000000\"\"", app.Screen);
                 Assert.Contains("Height  DistanceTextView  \"98.1415m\"", app.Screen);
                 Assert.Contains("HPrecision  DistanceTextView  \"1.5000m\"", app.Screen);
                 Assert.Contains("PDOP  DecimalTextView  \"1.4\"", app.Screen);
@@ -166,7 +166,7 @@ namespace App.Tests
         {
             using (AppSession app = new AppSession())
             {
-                app.Run(Join(AddReceiver, UtmJob, Connect, new[] { "start SurveyManageActivity", "tap survey_offset" }, Antenna, new[]
+                app.Run(Join(AddReceiver, UtmJob, Connect, new[] { "start SettingActivity", "pick unit_angle 1", "tap action_accept", "start SurveyManageActivity", "tap survey_offset" }, Antenna, new[]
                 {
                     "type SurveyOffsetGridDistance 10", "type SurveyOffsetGridAzimuth 90", "type SurveyOffsetUp 1", "type SurveyPointName OF1",
                     "tap SurveyMeasure", "tap alert_dialog_custom_view_ok", "tap search",
@@ -193,7 +193,7 @@ namespace App.Tests
                 Assert.Contains("Stop continuous measurement?", app.Screens[app.Screens.Count - 3]);
                 Assert.Contains("SurveyMeasure  Button  \"Start\"", app.Screens[app.Screens.Count - 2]);
                 Assert.Contains("[0] C1 | ", app.Screen);
-                Assert.Contains("| 39.9042000000° | 116.4074000000° | 58.1415m", app.Screen);
+                Assert.Contains("| 039°54'15.120000\" | 116°24'26.640000\" | 58.1415m", app.Screen);
             }
         }
 

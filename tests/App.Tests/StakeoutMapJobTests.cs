@@ -188,7 +188,7 @@ namespace App.Tests
                 string guiding = app.Screens[app.Screens.Count - 7];
                 Assert.Contains("toCurrentStation  StationTextView  \"0+020.0003m\"", guiding);
                 Assert.Contains("toLineOffsetText  TextView  \"Right of line\"\n  toLineOffset  DistanceTextView  \"2.0002m\"", guiding);
-                Assert.Contains("haExpected  AngleTextView  \"34.9920201986°\"", guiding);
+                Assert.Contains("haExpected  AngleTextView  \"034°59'31.272715\"\"", guiding);
                 Assert.Contains("leftRightText  TextView  \"Right\"\n  leftRight  DistanceTextView  \"1.6000m\"", guiding);
                 Assert.Matches("LO1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
             }

@@ -211,7 +211,7 @@ namespace App.Tests
                     "tap btMeasureRoundsResultOk",
                     "dialog positive",
                     "start DataPointsActivity NavToKey={}"));
-                Assert.Contains("R1 | Target point | 1040.0003m | 1030.0002m | 100.8000m | 36.8698976458°", app.Screens[app.Screens.Count - 4]);
+                Assert.Contains("R1 | Target point | 1040.0003m | 1030.0002m | 100.8000m | 036°52'11.631525\"", app.Screens[app.Screens.Count - 4]);
                 Assert.Matches("R1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
             }
         }
@@ -235,7 +235,7 @@ namespace App.Tests
             {
                 app.Run(Then(Then(ConnectedTotalStation, TraverseCreated), TraverseStationMeasured));
                 Assert.Contains("B1 | Backsight", app.Screens[app.Screens.Count - 3]);
-                Assert.Contains("S1 | B1 | T1 | 0.0000000000°", app.Screen);
+                Assert.Contains("S1 | B1 | T1 | 000°00'00.000000\"", app.Screen);
             }
         }
 
@@ -277,7 +277,7 @@ namespace App.Tests
                     "tap alert_dialog_custom_view_ok",
                     "start DataPointsActivity NavToKey={}"));
                 string staked = app.Screens[app.Screens.Count - 5];
-                Assert.Contains("haExpected  AngleTextView  \"30.9637565321°\"", staked);
+                Assert.Contains("haExpected  AngleTextView  \"030°57'49.523516\"\"", staked);
                 Assert.Contains("leftRight  DistanceTextView  \"6.0000m\"", staked);
                 Assert.Contains("forwardBackward  DistanceTextView  \"7.9996m\"", staked);
                 Assert.Matches("P1_stakeout \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
