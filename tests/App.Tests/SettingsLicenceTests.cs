@@ -32,7 +32,7 @@ namespace App.Tests
                 app.Run("back", "tap atom_action_switch", "tap switch_selection_switch_to", "back",
                     "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok", "start ManageActivity", "tap ll_data");
                 Assert.DoesNotContain("ll_roverbaseconfig", app.Screen);
-                Assert.Contains("Traverses", app.Screen);
+                Assert.Contains("[5] Traverses", app.Screen);
             }
         }
 
