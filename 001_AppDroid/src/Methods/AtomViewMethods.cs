@@ -112,7 +112,7 @@ namespace App.Droid.Methods
                     intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
                     context.StartActivity(intent);
                     return true;
-                }, Resource.String.cancel, (sc, ec) =>
+                }, Resource.String.nav_settings, (sc, ec) =>
                 {
                     if (actionCancel != null) actionCancel();
 
