@@ -25,6 +25,7 @@ namespace Android.App
         internal bool Detached;
         internal bool Hidden;
         private FragmentManagerCore childCore;
+        private List<KeyValuePair<int, object>> savedViewState;
 
         protected FragmentCore()
         {
@@ -207,6 +208,7 @@ namespace Android.App
             MoveTo(ActivityState.Stopped);
             if (ViewRoot != null)
             {
+                SaveViewState();
                 OnDestroyView();
                 RemoveView();
                 ViewRoot = null;
@@ -221,7 +223,29 @@ namespace Android.App
             Detached = false;
             CreateView(ContainerId == 0 ? null : Manager.FindContainer(ContainerId));
             OnActivityCreated(null);
+            RestoreViewState();
             MoveTo(target);
+        }
+
+        /// <summary>As Android does when a fragment's view is destroyed while its activity goes on (a pager tab
+        /// detached, a page replaced): the state of its views with an id is kept for its next view.</summary>
+        private void SaveViewState()
+        {
+            if (Host != null && !Host.IsFinishing)
+            {
+                savedViewState = new List<KeyValuePair<int, object>>();
+                ViewRoot.SaveHierarchyState(savedViewState);
+            }
+        }
+
+        /// <summary>Gives the kept state to the views of the new view, after OnActivityCreated, as Android does.</summary>
+        private void RestoreViewState()
+        {
+            if (ViewRoot != null && savedViewState != null)
+            {
+                ViewRoot.RestoreHierarchyState(savedViewState);
+            }
+            savedViewState = null;
         }
 
         /// <summary>Brings the fragment up or down to the state, calling the lifecycle methods on the way.</summary>
@@ -249,6 +273,7 @@ namespace Android.App
                     childCore?.MoveTo(ActivityState.Destroyed);
                     if (ViewRoot != null)
                     {
+                        SaveViewState();
                         OnDestroyView();
                         RemoveView();
                         ViewRoot = null;
@@ -268,6 +293,7 @@ namespace Android.App
                 ViewGroup container = ContainerId == 0 ? null : Manager.FindContainer(ContainerId);
                 CreateView(container);
                 OnActivityCreated(null);
+                RestoreViewState();
                 State = ActivityState.Created;
             }
             if (target == ActivityState.Created)

@@ -216,6 +216,11 @@ namespace Android.App
                     Device.Run(() => ViewDump.LongTap(view));
                     break;
                 case "type":
+                    // A disabled field takes no input on Android.
+                    if (!view.Enabled)
+                    {
+                        return "view " + target + " is disabled";
+                    }
                     string text = string.Join(" ", words.Skip(2));
                     Device.Run(() => ViewDump.Type(view, text));
                     break;

@@ -1,6 +1,8 @@
 // Stand-in of the Android host: the base view with ids, visibility, enabled state, tags, focus and
 // the click, long-click, touch, focus-change and drag events. Drawing and measuring do nothing.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -159,6 +161,55 @@ namespace Android.Views
         }
 
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
+        #endregion
+
+        #region Saved state (a fragment's views with an id get theirs back when its view is made again)
+        /// <summary>The state Android saves for this kind of view (an edit text's text, a check, a spinner's
+        /// selection), or null when it saves none.</summary>
+        internal virtual object SaveState()
+        {
+            return null;
+        }
+
+        internal virtual void RestoreState(object state)
+        {
+        }
+
+        /// <summary>Adds the state of this view and of its children that have an id, in tree order.</summary>
+        internal void SaveHierarchyState(List<KeyValuePair<int, object>> states)
+        {
+            object state = Id != -1 && SaveEnabled ? SaveState() : null;
+            if (state != null)
+            {
+                states.Add(new KeyValuePair<int, object>(Id, state));
+            }
+            if (this is ViewGroup group)
+            {
+                foreach (View child in group.Children)
+                {
+                    child.SaveHierarchyState(states);
+                }
+            }
+        }
+
+        /// <summary>Gives each view with an id the first saved state left of its id.</summary>
+        internal void RestoreHierarchyState(List<KeyValuePair<int, object>> states)
+        {
+            int index = Id != -1 && SaveEnabled ? states.FindIndex(entry => entry.Key == Id) : -1;
+            if (index >= 0)
+            {
+                object state = states[index].Value;
+                states.RemoveAt(index);
+                RestoreState(state);
+            }
+            if (this is ViewGroup group)
+            {
+                foreach (View child in group.Children.ToList())
+                {
+                    child.RestoreHierarchyState(states);
+                }
+            }
+        }
         #endregion
 
         #region Size, layout and drawing (plain: nothing is laid out or drawn)

@@ -284,6 +284,19 @@ namespace Android.Widget
             PostSelectionCheck();
         }
 
+        internal override object SaveState()
+        {
+            return selectedPosition;
+        }
+
+        internal override void RestoreState(object state)
+        {
+            if (state is int saved && saved != selectedPosition)
+            {
+                SetSelection(saved);
+            }
+        }
+
         internal override void OnAdapterChanged()
         {
             selectedPosition = RawAdapter != null && RawAdapter.Count > 0 ? 0 : InvalidPosition;

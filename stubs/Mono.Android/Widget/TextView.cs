@@ -217,6 +217,19 @@ namespace Android.Widget
         {
             SetSelectionInternal(index, index);
         }
+
+        internal override object SaveState()
+        {
+            return Text;
+        }
+
+        internal override void RestoreState(object state)
+        {
+            if (state is string saved && saved != Text)
+            {
+                Text = saved;
+            }
+        }
     }
 
     public class AutoCompleteTextView : EditText
@@ -308,6 +321,19 @@ namespace Android.Widget
         internal virtual void Toggle()
         {
             Checked = !Checked;
+        }
+
+        internal override object SaveState()
+        {
+            return Checked;
+        }
+
+        internal override void RestoreState(object state)
+        {
+            if (state is bool saved)
+            {
+                Checked = saved;
+            }
         }
 
         /// <summary>A click toggles the check, then raises Click.</summary>
