@@ -116,7 +116,8 @@ namespace Trimble.Ems.Maps
                 .SelectMany(layer => layer.Source.GetFeatures().Select(feature => Tuple.Create(layer, feature))).ToList();
         }
 
-        /// <summary>A tap on a feature: the current tool selects it, at the middle of its coordinates.</summary>
+        /// <summary>A tap on a feature: the current tool selects it, at the middle of its coordinates; while several
+        /// features may be selected, it also selects each other shown feature within SelectMargin pixels of that place.</summary>
         private void TapFeature(int position)
         {
             var shown = ShownFeatures();
@@ -129,7 +130,15 @@ namespace Trimble.Ems.Maps
             var coordinates = MapViewCalc.Coordinates(feature.Geometry).ToList();
             double latitude = coordinates.Average(c => c.CoordinateType == Definition.CoordinateType.Geographic ? c.X : c.Latitude);
             double longitude = coordinates.Average(c => c.CoordinateType == Definition.CoordinateType.Geographic ? c.Y : c.Longitude);
-            tool.Select(new Coordinate(latitude, longitude, Definition.CoordinateType.Geographic, latitude, longitude), new List<int> { feature.Id });
+            var ids = new List<int> { feature.Id };
+            if (tool.SelectMultiple)
+            {
+                // Latitude and longitude are drawn as plane coordinates, 256 pixels for 360 degrees at zoom level 0.
+                double degreesPerPixel = 360.0 / (256.0 * Math.Pow(2, ZoomLevel));
+                ids.AddRange(shown.Select(s => s.Item2).Where(f => f.Id != feature.Id && MapViewCalc.Distance(f.Geometry, latitude, longitude) <= tool.SelectMargin * degreesPerPixel)
+                    .Select(f => f.Id).Distinct());
+            }
+            tool.Select(new Coordinate(latitude, longitude, Definition.CoordinateType.Geographic, latitude, longitude), ids);
         }
 
         /// <summary>One row a shown feature: its layer, its geometry type and its label.</summary>
@@ -259,6 +268,26 @@ namespace Trimble.Ems.Maps
                 }
             }
             return south > north ? new EnvelopeLL(double.NaN, double.NaN, double.NaN, double.NaN) : new EnvelopeLL(south, west, north, east);
+        }
+
+        /// <summary>Distance in degrees, on the plane of latitude and longitude, from the place to the geometry: to its
+        /// point, or to the nearest of the segments between its coordinates.</summary>
+        internal static double Distance(Base.Interfaces.IGeometry geometry, double latitude, double longitude)
+        {
+            var places = Coordinates(geometry).Select(c => c.CoordinateType == Definition.CoordinateType.Geographic ? Tuple.Create(c.X, c.Y) : Tuple.Create(c.Latitude, c.Longitude))
+                .Where(p => !double.IsNaN(p.Item1) && !double.IsNaN(p.Item2)).ToList();
+            double nearest = double.MaxValue;
+            for (int i = 0; i < places.Count; i++)
+            {
+                var a = places[i];
+                var b = i + 1 < places.Count ? places[i + 1] : a;
+                double dx = b.Item1 - a.Item1, dy = b.Item2 - a.Item2;
+                double length2 = dx * dx + dy * dy;
+                double t = length2 == 0 ? 0 : Math.Max(0, Math.Min(1, ((latitude - a.Item1) * dx + (longitude - a.Item2) * dy) / length2));
+                double ex = a.Item1 + t * dx - latitude, ey = a.Item2 + t * dy - longitude;
+                nearest = Math.Min(nearest, Math.Sqrt(ex * ex + ey * ey));
+            }
+            return nearest;
         }
 
         internal static IEnumerable<Coordinate> Coordinates(Base.Interfaces.IGeometry geometry)
