@@ -126,6 +126,9 @@ namespace App.Droid.Adapters
             }
             viewHolder.startRadius.DistanceText = (datas[position].startRadius).ToString(CultureInfo.InvariantCulture);
             viewHolder.endRadius.DistanceText = (datas[position].endRadius).ToString(CultureInfo.InvariantCulture);
+            // An infinite radius reads as a word, not as a number with the unit.
+            if (double.IsInfinity(datas[position].startRadius)) viewHolder.startRadius.Text = context.GetString(Resource.String.label_startRadiusMax);
+            if (double.IsInfinity(datas[position].endRadius)) viewHolder.endRadius.Text = context.GetString(Resource.String.label_endRadiusMax);
             viewHolder.direction.Text = AtomTypeParseMethods.GetLineDirectionString(context.Resources, datas[position].direction);
 
             // An element type other than these three leaves the radius and direction rows as the

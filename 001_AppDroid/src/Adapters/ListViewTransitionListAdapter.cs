@@ -68,6 +68,9 @@ namespace App.Droid.Adapters
             viewHolder.length.DistanceText = datas[position].Length.ToString(CultureInfo.InvariantCulture);
             viewHolder.startRadius.DistanceText = datas[position].StartRadius.ToString(CultureInfo.InvariantCulture);
             viewHolder.endRadius.DistanceText = datas[position].EndRadius.ToString(CultureInfo.InvariantCulture);
+            // An infinite radius reads as a word, not as a number with the unit.
+            if (double.IsInfinity(datas[position].StartRadius)) viewHolder.startRadius.Text = context.GetString(Resource.String.label_startRadiusMax);
+            if (double.IsInfinity(datas[position].EndRadius)) viewHolder.endRadius.Text = context.GetString(Resource.String.label_endRadiusMax);
             viewHolder.interval.DistanceText = datas[position].Interval.ToString(CultureInfo.InvariantCulture);
             viewHolder.startStation.DistanceText = datas[position].StartStation.ToString(CultureInfo.InvariantCulture);
             return convertView;
