@@ -92,7 +92,7 @@ namespace App.Tests
                 string view = app.Screens[app.Screens.Count - 9];
                 Assert.Contains("et_alignment_name  EditText  \"A1\"  (disabled)", view);
                 Assert.Contains("[1] 2 | Simple curve | P2 | 50.0000m", view);
-                Assert.Contains("[0] A1 | Theoretical arc rdownstream " + AlignmentRow + "20.0000m", app.Screens[app.Screens.Count - 4]);
+                Assert.Contains("[0] A1 | Theoretical arc, radius downstream " + AlignmentRow + "20.0000m", app.Screens[app.Screens.Count - 4]);
                 Assert.Contains("Delete this alignment?", app.Screens[app.Screens.Count - 2]);
                 Assert.DoesNotContain("A1 |", app.Screen);
             }
@@ -183,7 +183,7 @@ namespace App.Tests
                 app.Run(AlignmentA1().ToArray());
                 Assert.Contains("[1] 2 | Simple curve | P2 | 50.0000m | 0.0000m | 0.0000m", app.Screens[app.Screens.Count - 6]);
                 Assert.Contains("toast: Saved", app.Screens[app.Screens.Count - 5]);
-                Assert.Contains("[0] A1 | Theoretical arc rdownstream " + AlignmentRow + "10.0000m", app.Screen);
+                Assert.Contains("[0] A1 | Theoretical arc, radius downstream " + AlignmentRow + "10.0000m", app.Screen);
             }
         }
 
@@ -200,7 +200,7 @@ namespace App.Tests
                 commands = new List<string>(OpenData(commands, 4));
                 commands.Add("pick v_alignment_data_horizontal_listView 0");
                 app.Run(commands.ToArray());
-                Assert.Contains("[0] A1 | Theoretical arc rdownstream | P1 | 0+000.0000m | 0+100.0000m | 100.0000m | 10.0000m", app.Screens[app.Screens.Count - 2]);
+                Assert.Contains("[0] A1 | Theoretical arc, radius downstream | P1 | 0+000.0000m | 0+100.0000m | 100.0000m | 10.0000m", app.Screens[app.Screens.Count - 2]);
                 Assert.Contains("[1] 2 | Theoretical transition | 0+050.0000m | 30.0000m | 0+080.0000m | Start radius | 100.0000m | 100.0000m", app.Screen);
                 Assert.Contains("[2] 3 | Theoretical arc | 0+080.0000m | 20.0000m | 0+100.0000m | Radius | 100.0000m", app.Screen);
             }

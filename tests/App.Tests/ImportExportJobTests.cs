@@ -121,7 +121,7 @@ namespace App.Tests
                 WriteImportFile(app, "site.jxl", JobXml);
                 app.Run("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 2", "pick lvList 0", "type import_jxl_jobname_edittext Site",
                     "tap import_jxl_start_button", "wait 2000", "start JobManageActivity");
-                Assert.Contains("Import job fromfile", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("Job imported from the file", app.Screens[app.Screens.Count - 3]);
                 Assert.Contains("[0] Site |", app.Screen);
                 app.Run("start JobManageActivity", "pick main_listview_job 0", "tap open", "start DataPointsActivity NavToKey={}", "wait 1000");
                 Assert.Matches("K1 \\|.*\\| CP \\|.*\\| 4500000.0000m \\| 500000.0000m \\| 10.0000m", app.Screen);
