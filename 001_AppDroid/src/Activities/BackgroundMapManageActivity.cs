@@ -349,7 +349,7 @@ namespace App.Droid.Activities
                         notifyMap = true;
                     }
                 }
-                else if (requestCode == AtomRequestCode.dxf_background_map_modify_dxf || requestCode == AtomRequestCode.dxf_background_map_adjust_orientation)
+                else if ((requestCode == AtomRequestCode.dxf_background_map_modify_dxf || requestCode == AtomRequestCode.dxf_background_map_adjust_orientation) && resultCode == Result.Ok)
                 {
                     DxfConfiguration dxfConfiguration = JsonConvert.DeserializeObject<DxfConfiguration>(data.GetStringExtra(ConstValue.NavBackKey));
                     jobPoco.DxfConfigurations[indexSelected] = dxfConfiguration;

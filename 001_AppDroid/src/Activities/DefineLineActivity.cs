@@ -355,8 +355,8 @@ namespace App.Droid.Activities
 			BaseCollectionMethods.CollectionViewAdd(TransitionTypeItems, transitionTypeAdapter, Resources.GetString(Resource.String.transitionTypeRevsersedSpiral));
 			BaseCollectionMethods.CollectionViewAdd(DirectionItems, directionAdapter, Resources.GetString(Resource.String.textViewLineDirectionCW));
 			BaseCollectionMethods.CollectionViewAdd(DirectionItems, directionAdapter, Resources.GetString(Resource.String.textViewLineDirectionCCW));
-			BaseCollectionMethods.CollectionViewAdd(CenterAtChordItems, centerAtChordAdapter, Resources.GetString(Resource.String.textViewChordHasCenterYes));
-			BaseCollectionMethods.CollectionViewAdd(CenterAtChordItems, centerAtChordAdapter, Resources.GetString(Resource.String.textViewChordHasCenterNo));
+			BaseCollectionMethods.CollectionViewAdd(CenterAtChordItems, centerAtChordAdapter, Resources.GetString(Resource.String.opticalfloodleft));
+			BaseCollectionMethods.CollectionViewAdd(CenterAtChordItems, centerAtChordAdapter, Resources.GetString(Resource.String.opticalfloodright));
 		}
 
 		protected override void InitConfig()

@@ -140,7 +140,7 @@ namespace App.Droid.Activities
             this.add = BaseViewMethods.FindViewById<Button>(viewList, this, Resource.Id.atom_define_point_add);
             // In update mode the button confirms instead of adding, and the name is locked because
             // the point is found again by Id, not by name.
-            if (defineParam.type == OperationType.UpdateParam)
+            if (defineParam.type == OperationType.Edit)
             {
                 this.add.Text = Resources.GetString(Resource.String.atom_common__ok);
                 this.pointName.Enabled = false;
@@ -176,7 +176,7 @@ namespace App.Droid.Activities
                 // The first item is selected before any point data is loaded, so a new point
                 // starts on grid coordinates and an edited point then switches to its own type.
                 SelectedCoorTypeItem = CoorTypeItems[0];
-                if (defineParam.type == OperationType.UpdateParam && defineParam != null)
+                if (defineParam.type == OperationType.Edit && defineParam != null)
                 {
                     this.pointName.Text = defineParam.point.Name;
                     this.pointCode.Text = defineParam.point.Code;
@@ -271,7 +271,7 @@ namespace App.Droid.Activities
                 BaseMiscMethods.HideKeyboard(this, CurrentFocus);
                 // The trial point limit and the empty-name check apply only to new points, because
                 // in update mode the name field is disabled and no point is added.
-                if (defineParam.type != OperationType.UpdateParam)
+                if (defineParam.type != OperationType.Edit)
                 {
                     if (AtomTrialMethods.IsPointNumberExceed(this, activeJob)) { return; }
                     if (BaseValidateMethods.IsInputEmptyOrOnlySpacePopup(this, pointName.Text, Resource.String.title_name)) { return; }
@@ -310,7 +310,7 @@ namespace App.Droid.Activities
                     }
                 }
 
-                if (defineParam.type == OperationType.UpdateParam)
+                if (defineParam.type == OperationType.Edit)
                 {
                     defineParam.point.Code = this.pointCode.Text;
                     defineParam.point.Flags = this.ctrlPoint.Checked ? FeatureFlag.Controlled : FeatureFlag.None;

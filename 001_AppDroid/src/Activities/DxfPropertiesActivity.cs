@@ -83,9 +83,9 @@ namespace App.Droid.Activities
 
             if (ActionBar != null)
             {
-                // An accept button appears only when adding. In other modes the screen has no
-                // action that returns settings.
-                if (dxfPropertiesParam.type == OperationType.Add)
+                // An accept button appears when adding or updating. When viewing, the screen has
+                // no action that returns settings.
+                if (dxfPropertiesParam.type == OperationType.Add || dxfPropertiesParam.type == OperationType.UPDATE)
                 {
                     actions = new List<CustomViewAction>
                     {

@@ -77,7 +77,11 @@ namespace App.Droid.Activities
             PlateauService.importExportService.ImportFromAsync(path, dataSet, srid, false, false, new CustomTextPointImporter(template, delimiter), CancellationToken.None).ContinueWith(x =>
             {
                 progress.Dismiss();
-                if (x.IsCompleted && x.Status == TaskStatus.RanToCompletion && x.Result != null)
+                if (x.IsCompleted && x.Status == TaskStatus.RanToCompletion && x.Result != null && x.Result.SucceededCount == 0)
+                {
+                    BasePopupMethods.AlertOK(this, Resource.String.gcs900_import_point_null);
+                }
+                else if (x.IsCompleted && x.Status == TaskStatus.RanToCompletion && x.Result != null)
                 {
                     BasePopupMethods.ToastShow(this, Resource.String.fileImportedSuccessfully, ToastLength.Short);
                 }

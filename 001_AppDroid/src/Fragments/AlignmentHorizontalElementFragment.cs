@@ -368,16 +368,16 @@ namespace App.Droid.Fragments
                 SelectedElementType = GetString(Resource.String.elementLine);
                 length.DistanceText = elements[editIndex].length.ToString(CultureInfo.InvariantCulture);
             }
-            else if (elements[editIndex].type == AlignmentHorizontalElementType.Spiral)
+            else if (elements[editIndex].type == AlignmentHorizontalElementType.Curve)
             {
-                SelectedElementType = GetString(Resource.String.elementSpiral);
+                SelectedElementType = GetString(Resource.String.elementCurve);
                 length.DistanceText = elements[editIndex].length.ToString(CultureInfo.InvariantCulture);
                 SelectedDirectionItem = Resources.GetLineDirectionString(elements[editIndex].direction);
                 startRadius.DistanceText = elements[editIndex].startRadius.ToString(CultureInfo.InvariantCulture);
             }
-            else if (elements[editIndex].type == AlignmentHorizontalElementType.Curve)
+            else if (elements[editIndex].type == AlignmentHorizontalElementType.Spiral)
             {
-                SelectedElementType = GetString(Resource.String.elementCurve);
+                SelectedElementType = GetString(Resource.String.elementSpiral);
                 length.DistanceText = elements[editIndex].length.ToString(CultureInfo.InvariantCulture);
                 SelectedDirectionItem = Resources.GetLineDirectionString(elements[editIndex].direction);
                 // A stored radius of infinity or of 0 both count as the "max" state. Checking the
@@ -485,7 +485,7 @@ namespace App.Droid.Fragments
                 startRadiusMax.Checked = true;
                 endRadiusMax.Checked = true;
             }
-            else if (SelectedElementType.Equals(GetString(Resource.String.elementSpiral)))
+            else if (SelectedElementType.Equals(GetString(Resource.String.elementCurve)))
             {
                 lengthRow.Visibility = ViewStates.Visible;
                 directionRow.Visibility = ViewStates.Visible;
@@ -493,7 +493,7 @@ namespace App.Droid.Fragments
                 startRadiusMax.Visibility = ViewStates.Gone;
                 startRadiusMax.Checked = false;
                 endRadiusRow.Visibility = ViewStates.Gone;
-                startRadiusText.SetText(Resource.String.startRadius);
+                startRadiusText.SetText(Resource.String.radius);
             }
             else
             {
@@ -504,7 +504,7 @@ namespace App.Droid.Fragments
                 startRadiusMax.Checked = false;
                 endRadiusRow.Visibility = ViewStates.Visible;
                 endRadiusMax.Checked = false;
-                startRadiusText.SetText(Resource.String.radius);
+                startRadiusText.SetText(Resource.String.startRadius);
             }
         }
         #endregion
@@ -642,26 +642,26 @@ namespace App.Droid.Fragments
                 return false;
             }
 
-            if (SelectedElementType.Equals(GetString(Resource.String.elementSpiral)))
+            if (SelectedElementType.Equals(GetString(Resource.String.elementCurve)))
             {
-                if (BaseValidateMethods.IsNullWhiteSpaceOrNaNPopup(context, startRadius.DistanceText, Resource.String.startRadius))
+                if (BaseValidateMethods.IsNullWhiteSpaceOrNaNPopup(context, startRadius.DistanceText, Resource.String.radius))
                 { return false; }
-                // A spiral needs a real start radius, so zero is refused with its own message.
-                // Curves are not checked for zero here; for them the max checkbox supplies
+                // An arc needs a real radius, so zero is refused with its own message.
+                // Transitions are not checked for zero here; for them the max checkbox supplies
                 // infinity instead.
                 if (startRadius.DistanceText.DoubleParse() == 0)
                 {
                     BasePopupMethods.AlertOK(context, Resources.GetString(Resource.String.singleVariableCannotBe)
-                       .Replace(ConstValue.StringReplaceX, Resources.GetString(Resource.String.startRadius))
+                       .Replace(ConstValue.StringReplaceX, Resources.GetString(Resource.String.radius))
                        .Replace(ConstValue.StringReplaceY, "0"));
                     return false;
                 }
             }
-            if (SelectedElementType.Equals(GetString(Resource.String.elementCurve)))
+            if (SelectedElementType.Equals(GetString(Resource.String.elementSpiral)))
             {
-                // For a curve both radius fields must hold a number. A checked max box fills the
+                // For a transition both radius fields must hold a number. A checked max box fills the
                 // field with infinity, which passes this check.
-                if (BaseValidateMethods.IsNullWhiteSpaceOrNaNPopup(context, startRadius.DistanceText, Resource.String.radius))
+                if (BaseValidateMethods.IsNullWhiteSpaceOrNaNPopup(context, startRadius.DistanceText, Resource.String.startRadius))
                 { return false; }
 
                 if (BaseValidateMethods.IsNullWhiteSpaceOrNaNPopup(context, endRadius.DistanceText, Resource.String.wrongEndRadius))
@@ -682,10 +682,10 @@ namespace App.Droid.Fragments
                 elements[editIndex].length = tmpLength;
                 elements[editIndex].direction = tmpDirection;
                 elements[editIndex].startRadius = tmpStartRadius;
-                // A spiral is stored with its end radius equal to its start radius, because the
-                // form shows only one radius field for spirals. The end-radius field is ignored
+                // An arc is stored with its end radius equal to its start radius, because the
+                // form shows only one radius field for arcs. The end-radius field is ignored
                 // here.
-                if (elements[editIndex].type == AlignmentHorizontalElementType.Spiral)
+                if (elements[editIndex].type == AlignmentHorizontalElementType.Curve)
                 {
                     elements[editIndex].endRadius = tmpStartRadius;
                 }
@@ -706,9 +706,9 @@ namespace App.Droid.Fragments
                 element.length = tmpLength;
                 element.direction = tmpDirection;
                 element.startRadius = tmpStartRadius;
-                // Same spiral rule as in edit mode: the single radius the user entered goes into
+                // Same arc rule as in edit mode: the single radius the user entered goes into
                 // both ends.
-                if (element.type == AlignmentHorizontalElementType.Spiral)
+                if (element.type == AlignmentHorizontalElementType.Curve)
                 {
                     element.endRadius = tmpStartRadius;
                 }

@@ -1218,7 +1218,7 @@ namespace App.Droid.Fragments
             else if (mapParam.operationType == MapOperationType.PreviewDxf ||
                      mapParam.operationType == MapOperationType.ViewDxf)
             {
-                // For a vertical DXF, the adjusted dataset is shown when one exists, meaning its
+                // For an adjusted DXF, the adjusted dataset is shown when one exists, meaning its
                 // id is greater than 0. Otherwise the original dataset is shown.
                 dxfDataSetIds.Add(mapParam.dxfConfiguration.orientation == DxfOrientation.Vertical && mapParam.dxfConfiguration.dataSetIdAdjust > 0 ? mapParam.dxfConfiguration.dataSetIdAdjust : mapParam.dxfConfiguration.dataSetId);
             }

@@ -71,8 +71,10 @@ namespace App.Droid.Methods
 		}
 
 		/// <summary>
-		/// Creates the four per-job data sets, named "&lt;job&gt;&lt;separator&gt;&lt;source
-		/// type&gt;". The operation is all or nothing: if any creation fails, the sets already made
+		/// Creates the per-job data sets, named "&lt;job&gt;&lt;separator&gt;&lt;source
+		/// type&gt;": one per point source (the imported one first, as point import fills the
+		/// first), then the feature, DXF and alignment sets. The operation is all or nothing: if
+		/// any creation fails, the sets already made
 		/// are deleted and an empty list is returned. A blank job name also gives an empty list.
 		/// </summary>
 		public static List<int> GetJobDataSets(string jobName, int srid)
@@ -82,6 +84,11 @@ namespace App.Droid.Methods
 				return res;
 			}
 			var reqList = new string[]{
+				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Imported.ToString (), 
+				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Measured.ToString (), 
+				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Stakeouted.ToString (), 
+				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.KeyIn.ToString (), 
+				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Calculated.ToString (), 
 				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Feature.ToString (), 
 				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.DXF2D.ToString (), 
 				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.DXF3D.ToString (), 

@@ -7,6 +7,6 @@ namespace Services.Pcl.Utils
     {
         Original,
         Adjusted,
-        Vertical,
+        Vertical = Adjusted,
     }
 }

@@ -80,7 +80,9 @@ namespace Services.Pcl.Utils
 
     /// <summary>
     /// Single-bit values combine as flags, e.g. Measured|KeyIn = 10; All = 255 covers the first
-    /// eight bits, the names from Alignment on take the bits above them.
+    /// eight bits. The app's other names for a point source are the same members (Field, TS and
+    /// RawSurvey are Measured, Define and Manual KeyIn, Cogo Calculated, ...), BOTH is All; the
+    /// other names from Alignment on take the bits above them.
     /// </summary>
     public enum FeatureSourceType : long
     {
@@ -93,44 +95,45 @@ namespace Services.Pcl.Utils
         DXF = 64,
         All = 255,
         Alignment = 1L << 8,
-        BOTH = 1L << 9,
-        Cogo = 1L << 10,
+        BOTH = All,
+        Cogo = Calculated,
         Compute = 1L << 11,
-        ComputedFeature = 1L << 12,
+        ComputedFeature = Calculated,
         CrdDatasetFile = 1L << 13,
         DXF2D = 1L << 14,
         DXF3D = 1L << 15,
-        Define = 1L << 16,
+        Define = KeyIn,
         DefinedPoint = 1L << 17,
-        EMS_SOURCE_TYPE_COGO = 1L << 18,
+        EMS_SOURCE_TYPE_COGO = Calculated,
         Feature = 1L << 19,
-        Field = 1L << 20,
-        Gnss = 1L << 21,
-        ImportFile = 1L << 22,
-        Intersection = 1L << 23,
+        Field = Measured,
+        Gnss = Measured,
+        ImportFile = Imported,
+        Intersection = Calculated,
         Jxl = 1L << 24,
         Line = 1L << 25,
-        Manual = 1L << 26,
+        Manual = KeyIn,
         OFFICE = 1L << 27,
-        ObservedRAW = 1L << 28,
+        ObservedRAW = Measured,
         RawImport = 1L << 29,
         RawStakeout = 1L << 30,
-        RawSurvey = 1L << 31,
-        Stakeout = 1L << 32,
-        Survey = 1L << 33,
-        TS = 1L << 34,
-        TotalStation = 1L << 35,
-        Xls = 1L << 36,
-        calcpt = 1L << 37,
-        importpt = 1L << 38,
-        measpt = 1L << 39,
+        RawSurvey = Measured,
+        Stakeout = Stakeouted,
+        Survey = Measured,
+        TS = Measured,
+        TotalStation = Measured,
+        Xls = Imported,
+        calcpt = Calculated,
+        importpt = Imported,
+        measpt = Measured,
         offsetpt = 1L << 40,
         remotept = 1L << 41,
     }
 
     /// <summary>
-    /// Single-bit flags, e.g. RtkFixed|RTX = 80; All = 255 sets the first eight bits, the names
-    /// from Automatic on take the bits above them.
+    /// Single-bit flags, e.g. RtkFixed|RTX = 80; All = 255 sets the first eight bits. The filter's
+    /// names are the parser's values (Automatic and Autonomous are Auto, Dgnss Differential, Manual
+    /// None); the ones it never reports take the bits above them.
     /// </summary>
     public enum SolutionType : int
     {
@@ -143,11 +146,11 @@ namespace Services.Pcl.Utils
         RTX = 64,
         SBAS = 128,
         All = 255,
-        Automatic = 1 << 8,
-        Autonomous = 1 << 9,
-        Dgnss = 1 << 10,
+        Automatic = Auto,
+        Autonomous = Auto,
+        Dgnss = Differential,
         LockUntilReproject = 1 << 11,
-        Manual = 1 << 12,
+        Manual = None,
         Stopped = 1 << 13,
         Tilt = 1 << 14,
     }

@@ -20,7 +20,7 @@ namespace Trimble.Ems.Definition
         Data = 64,
         Default = 128,
         FIXED = 256,
-        ATOM_ADVANCEDONLY = 512,
+        ATOM_ADVANCEDONLY = All,
         Id = 1 << 16,
         Name = 1 << 17,
         Code = 1 << 18,

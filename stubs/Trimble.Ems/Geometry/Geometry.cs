@@ -281,7 +281,7 @@ namespace Trimble.Ems.Geometries
         public double EndRadius { get; set; }
     }
 
-    /// <summary>Builds geometries from vertices set under a key: a true <c>isNew</c> starts the key afresh, false appends.</summary>
+    /// <summary>Builds geometries from vertices set under a key: a true <c>isNew</c> starts the key afresh, false appends; reading a geometry finishes the key.</summary>
     public class GeometryFactory : IDisposable
     {
         private readonly Dictionary<string, List<Coordinate>> vertices = new Dictionary<string, List<Coordinate>>();
@@ -301,7 +301,7 @@ namespace Trimble.Ems.Geometries
             }
         }
 
-        /// <summary>The vertices under the key as a Point (first vertex), LineString or closed Polygon; null when none or too few.</summary>
+        /// <summary>The vertices under the key as a Point (first vertex), LineString or closed Polygon; null when none or too few. The key is cleared.</summary>
         public T GetGeometry<T>(string key) where T : class, IGeometry
         {
             List<Coordinate> list;
@@ -311,7 +311,7 @@ namespace Trimble.Ems.Geometries
                 {
                     return null;
                 }
-                list = list.ToList();
+                vertices.Remove(key);
             }
             if (typeof(T) == typeof(Point))
             {
