@@ -369,10 +369,10 @@ namespace App.Droid.Methods
         {
             var targetActivity = typeof(DefinePointActivity);
             Intent intent = new Intent(context, targetActivity);
-            // Only FromSingleRoadForElevationPoints skips the flags. That opens a new
+            // FromSingleRoadForElevationPoints and Edit skip the flags. That opens a new
             // DefinePointActivity on top of any existing one instead of clearing back to it.
             // Reading param.type throws on a null param, and the caller's catch logs it.
-            if (param.type != OperationType.FromSingleRoadForElevationPoints)
+            if (param.type != OperationType.FromSingleRoadForElevationPoints && param.type != OperationType.Edit)
             {
                 intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
             }
