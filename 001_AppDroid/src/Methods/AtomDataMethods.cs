@@ -84,11 +84,11 @@ namespace App.Droid.Methods
 				return res;
 			}
 			var reqList = new string[]{
-				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Imported.ToString (), 
-				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Measured.ToString (), 
-				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Stakeouted.ToString (), 
-				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.KeyIn.ToString (), 
-				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Calculated.ToString (), 
+				jobName + ConfigTags.ConfigSeparator + nameof (FeatureSourceType.Imported), 
+				jobName + ConfigTags.ConfigSeparator + nameof (FeatureSourceType.Measured), 
+				jobName + ConfigTags.ConfigSeparator + nameof (FeatureSourceType.Stakeouted), 
+				jobName + ConfigTags.ConfigSeparator + nameof (FeatureSourceType.KeyIn), 
+				jobName + ConfigTags.ConfigSeparator + nameof (FeatureSourceType.Calculated), 
 				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.Feature.ToString (), 
 				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.DXF2D.ToString (), 
 				jobName + ConfigTags.ConfigSeparator + FeatureSourceType.DXF3D.ToString (), 

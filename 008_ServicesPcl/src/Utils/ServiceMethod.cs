@@ -607,18 +607,19 @@ namespace Services.Pcl.Utils {
 
 		public static FeatureSourceType GetFeatureSourceTypeByString(string str) {
 			// Matching is by substring and the first hit wins, so the order of checks decides the
-			// result when a string contains more than one name.
-			if(str.Contains(FeatureSourceType.Measured.ToString())) {
+			// result when a string contains more than one name. The names are compared, not
+			// ToString of the values, as the app's other names share those values.
+			if(str.Contains(nameof(FeatureSourceType.Measured))) {
 				return FeatureSourceType.Measured;
-			} else if(str.Contains(FeatureSourceType.Stakeouted.ToString())) {
+			} else if(str.Contains(nameof(FeatureSourceType.Stakeouted))) {
 				return FeatureSourceType.Stakeouted;
-			} else if(str.Contains(FeatureSourceType.Imported.ToString())) {
+			} else if(str.Contains(nameof(FeatureSourceType.Imported))) {
 				return FeatureSourceType.Imported;
-			} else if(str.Contains(FeatureSourceType.KeyIn.ToString())) {
+			} else if(str.Contains(nameof(FeatureSourceType.KeyIn))) {
 				return FeatureSourceType.KeyIn;
-			} else if(str.Contains(FeatureSourceType.Calculated.ToString())) {
+			} else if(str.Contains(nameof(FeatureSourceType.Calculated))) {
 				return FeatureSourceType.Calculated;
-			} else if(str.Contains(FeatureSourceType.All.ToString())) {
+			} else if(str.Contains(nameof(FeatureSourceType.All))) {
 				return FeatureSourceType.All;
 			}
 			return FeatureSourceType.None;
