@@ -193,14 +193,14 @@ namespace App.Tests
             {
                 List<string> commands = JobWithPoints("P1 1000 2000 50");
                 commands.AddRange(new[] { "tap rl_tools_define", "dialog 4", "dialog 1", "tap btn_down_list", "tap btn_select_from_list", "tap \"P1\"", "tap Row#2",
-                    "type length 50", "tap add", "pick elementType 1", "type length 30", "type startRadius 100", "tap add",
-                    "pick elementType 2", "type length 20", "type startRadius 100", "type endRadius 200", "tap add",
+                    "type length 50", "tap add", "pick elementType 1", "type length 30", "check startRadiusMax", "type endRadius 100", "tap add",
+                    "pick elementType 2", "type length 20", "type startRadius 100", "tap add",
                     "type et_alignment_name A1", "type et_alignment_horizontal_interval 10", "tap ic_done" });
                 commands = new List<string>(OpenData(commands, 4));
                 commands.Add("pick v_alignment_data_horizontal_listView 0");
                 app.Run(commands.ToArray());
                 Assert.Contains("[0] A1 | Theoretical arc, radius downstream | P1 | 0+000.0000m | 0+100.0000m | 100.0000m | 10.0000m", app.Screens[app.Screens.Count - 2]);
-                Assert.Contains("[1] 2 | Theoretical transition | 0+050.0000m | 30.0000m | 0+080.0000m | Start radius | 100.0000m | 100.0000m", app.Screen);
+                Assert.Contains("[1] 2 | Theoretical transition | 0+050.0000m | 30.0000m | 0+080.0000m | Start radius | Infinite | 100.0000m", app.Screen);
                 Assert.Contains("[2] 3 | Theoretical arc | 0+080.0000m | 20.0000m | 0+100.0000m | Radius | 100.0000m", app.Screen);
             }
         }

@@ -73,7 +73,7 @@ namespace App.Tests
                 Assert.Contains("settingRtkNetworkGprsApnEditText  EditText  \"internet.sim\"", app.Screens[n - 10]);
                 Assert.Contains("toast: Rover started", app.Screens[n - 3]);
                 Assert.Contains("receiver_status_SolutionType  TextView  \"RTK fixed\"", app.Screen);
-                Assert.Contains("receiver_status_BaseLatitude  AngleTextView  \"39.9087000000°\"", app.Screen);
+                Assert.Contains("receiver_status_BaseLatitude  AngleTextView  \"039°54'31.320000\"\"", app.Screen);
             }
         }
 

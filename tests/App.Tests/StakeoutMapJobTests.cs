@@ -228,7 +228,7 @@ namespace App.Tests
                     "pick mapview 1", "tap alert_dialog_custom_view_ok", "wait 500",
                 }));
                 string map = app.Screens[app.Screens.Count - 13];
-                Assert.Contains("mapview  MapControl\n      [0] J1:Feature | Point | A\n      [1] J1:Feature | Point | B\n      [2] J1:Feature | LineString | L1", map);
+                Assert.Contains("mapview  MapControl\n      [0] J1:KeyIn | Point | A\n      [1] J1:KeyIn | Point | B\n      [2] J1:Feature | LineString | L1", map);
                 Assert.Contains("textView_name  TextView  \"A\"", app.Screens[app.Screens.Count - 12]);
                 Assert.Contains("distanceTextView_latitude  DistanceTextView  \"1020.0000m\"", app.Screens[app.Screens.Count - 12]);
                 Assert.Contains("textView_name  TextView  \"L1\"", app.Screens[app.Screens.Count - 10]);
@@ -249,7 +249,7 @@ namespace App.Tests
                 }));
                 Assert.Matches("\\[3\\] snap_to_name_\\d+ \\| Point \\| L1_mid\\d+", app.Screens[app.Screens.Count - 9]);
                 Assert.Contains("distanceTextView_latitude  DistanceTextView  \"1040.0000m\"", app.Screens[app.Screens.Count - 8]);
-                Assert.Matches("\\[3\\] J1:Feature \\| Point \\| L1_mid\\d+", app.Screens[app.Screens.Count - 7]);
+                Assert.Matches("\\[2\\] J1:Calculated \\| Point \\| L1_mid\\d+", app.Screens[app.Screens.Count - 7]);
                 Assert.DoesNotContain("snap_to_name_", app.Screens[app.Screens.Count - 3]);
                 Assert.Matches("L1_mid\\d+ \\|.*\\| 1040.0000m \\| 1028.0000m \\| 102.0000m", app.Screen);
             }
