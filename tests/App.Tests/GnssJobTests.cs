@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using Xunit;
 using static App.Tests.Steps;
 
@@ -153,21 +151,7 @@ namespace App.Tests
         [Fact]
         public void J53NetworkSettingsKeepTheMountPointTheCasterLists()
         {
-            // An NTRIP caster on this machine that answers each request with its source table.
-            TcpListener caster = new TcpListener(IPAddress.Loopback, 0);
-            caster.Start();
-            Task.Run(() =>
-            {
-                while (true)
-                {
-                    using (TcpClient client = caster.AcceptTcpClient())
-                    {
-                        client.GetStream().Read(new byte[4096], 0, 4096);
-                        byte[] table = Encoding.ASCII.GetBytes("SOURCETABLE 200 OK\r\n\r\nSTR;MP1;A;RTCM 3.2;\r\nSTR;MP2;B;CMR+;\r\nENDSOURCETABLE\r\n");
-                        client.GetStream().Write(table, 0, table.Length);
-                    }
-                }
-            });
+            TcpListener caster = Caster();
             using (AppSession app = new AppSession())
             {
                 app.Run(Join(AddReceiver, ConnectRover, new[]

@@ -1,7 +1,5 @@
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using Xunit;
 using static App.Tests.Steps;
 
@@ -30,30 +28,7 @@ namespace App.Tests
         [Fact]
         public void NetworkRoverFixesOnceTheCasterSendsData()
         {
-            // An NTRIP caster on this machine: its source table lists MP1 and MP2; MP1 streams data, MP2 is refused.
-            TcpListener caster = new TcpListener(IPAddress.Loopback, 0);
-            caster.Start();
-            Task.Run(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        using (TcpClient client = caster.AcceptTcpClient())
-                        {
-                            byte[] buffer = new byte[4096];
-                            string request = Encoding.ASCII.GetString(buffer, 0, client.GetStream().Read(buffer, 0, buffer.Length));
-                            string answer = request.StartsWith("GET / ") ? "SOURCETABLE 200 OK\r\n\r\nSTR;MP1;A;RTCM 3.2;\r\nSTR;MP2;B;CMR+;\r\nENDSOURCETABLE\r\n"
-                                : request.StartsWith("GET /MP1 ") ? "ICY 200 OK\r\n\r\n\u00d3\u0000\u0013" : "HTTP/1.0 401 Unauthorized\r\n\r\n";
-                            byte[] bytes = Encoding.Latin1.GetBytes(answer);
-                            client.GetStream().Write(bytes, 0, bytes.Length);
-                        }
-                    }
-                }
-                catch (SocketException)
-                {
-                }
-            });
+            TcpListener caster = Caster();
             string[] network = { "tap fragment_receiver_rover_rtkNetwork_layout", "type settingRtkNetworkGprsApnEditText internet.sim",
                 "type settingRtkNetworkIpEditText 127.0.0.1", "type settingRtkNetworkPortEditText " + ((IPEndPoint)caster.LocalEndpoint).Port,
                 "tap settingRtkNetworkRefreshImageButton" };

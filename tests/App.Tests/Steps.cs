@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 
 namespace App.Tests
 {
@@ -31,6 +35,35 @@ namespace App.Tests
             }
             commands.Add("back");
             return commands;
+        }
+
+        /// <summary>An NTRIP caster on this machine (stop it at the end): its source table lists MP1 and MP2; MP1 streams data, MP2 is refused.</summary>
+        public static TcpListener Caster()
+        {
+            TcpListener caster = new TcpListener(IPAddress.Loopback, 0);
+            caster.Start();
+            Task.Run(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        using (TcpClient client = caster.AcceptTcpClient())
+                        {
+                            byte[] buffer = new byte[4096];
+                            string request = Encoding.ASCII.GetString(buffer, 0, client.GetStream().Read(buffer, 0, buffer.Length));
+                            string answer = request.StartsWith("GET / ") ? "SOURCETABLE 200 OK\r\n\r\nSTR;MP1;A;RTCM 3.2;\r\nSTR;MP2;B;CMR+;\r\nENDSOURCETABLE\r\n"
+                                : request.StartsWith("GET /MP1 ") ? "ICY 200 OK\r\n\r\n\u00d3\u0000\u0013" : "HTTP/1.0 401 Unauthorized\r\n\r\n";
+                            byte[] bytes = Encoding.Latin1.GetBytes(answer);
+                            client.GetStream().Write(bytes, 0, bytes.Length);
+                        }
+                    }
+                }
+                catch (SocketException)
+                {
+                }
+            });
+            return caster;
         }
 
         public static string[] Join(params IEnumerable<string>[] parts)
