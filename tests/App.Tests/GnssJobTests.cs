@@ -57,7 +57,7 @@ namespace App.Tests
             {
                 app.Run(Then("tap connect", "wait 2000", "tap \"Instrument property\""));
                 Assert.Contains("serialNumberValue  TextView  \"5000000001\"", app.Screen);
-                Assert.Contains("numberOfChannelsValue  TextView  \"336\"", app.Screen);
+                Assert.Contains("modelValue  TextView  \"SIMGNSS\"", app.Screen);
             }
         }
 
