@@ -67,48 +67,9 @@ namespace App.Droid.Activities
             base.Initialize();
         }
 
-        /// <summary>
-        /// The screen is built here, with the ids of the RTK radio screen: the link type, the
-        /// internal radio's channel and broadcast format, the button to its own settings, the
-        /// external radio's broadcast format and port, and OK. Each list sits in its own row, so
-        /// a row can be hidden on its own.
-        /// </summary>
         protected override void SetContentView()
         {
-            LinearLayout content = new LinearLayout(this);
-            content.Id = Resource.Id.rtk_radio_layout;
-            AddRow(content, new Spinner(this), Resource.Id.rtk_radio_link_type);
-            LinearLayout internalRadio = new LinearLayout(this);
-            internalRadio.Id = Resource.Id.internal_radio_layout;
-            View channel = AddRow(internalRadio, new Spinner(this), Resource.Id.internal_radio_radio_frequency);
-            ImageButton channelRefresh = new ImageButton(this);
-            channelRefresh.Id = Resource.Id.internal_radio_refresh;
-            ((ViewGroup)channel.Parent).AddView(channelRefresh);
-            AddRow(internalRadio, new Spinner(this), Resource.Id.internal_radio_broadcast_format);
-            content.AddView(internalRadio);
-            Button config = new Button(this);
-            config.Id = Resource.Id.rtk_radio_internal_radio_config;
-            config.Text = GetString(Resource.String.Radio);
-            content.AddView(config);
-            LinearLayout externalRadio = new LinearLayout(this);
-            externalRadio.Id = Resource.Id.external_radio_layout;
-            AddRow(externalRadio, new Spinner(this), Resource.Id.external_radio_broadcast_format);
-            AddRow(externalRadio, new Spinner(this), Resource.Id.external_radio_port);
-            content.AddView(externalRadio);
-            Button okButton = new Button(this);
-            okButton.Id = Resource.Id.rtk_radio_ok;
-            okButton.Text = GetString(Resource.String.ok);
-            content.AddView(okButton);
-            SetContentView(content);
-        }
-
-        private View AddRow(ViewGroup parent, View view, int id)
-        {
-            LinearLayout row = new LinearLayout(this);
-            view.Id = id;
-            row.AddView(view);
-            parent.AddView(row);
-            return view;
+            SetContentView(Resource.Layout.rtk_radio);
         }
 
         protected override void OnResume()
