@@ -211,7 +211,7 @@ namespace App.Tests
                     "tap btMeasureRoundsResultOk",
                     "dialog positive",
                     "start DataPointsActivity NavToKey={}"));
-                Assert.Contains("R1 | Target point | 1040.0003m | 1030.0002m | 100.8000m | 36.8698976458°", app.Screens[app.Screens.Count - 4]);
+                Assert.Contains("R1 | Target point | HA | 36.8698976458° | VA | 89.0833776338° | SD | 50.0068m", app.Screens[app.Screens.Count - 4]);
                 Assert.Matches("R1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
             }
         }
