@@ -297,18 +297,15 @@ namespace Trimble.Ems.Lsi
             {
                 using (var client = new System.Net.Sockets.TcpClient())
                 {
-                    if (!client.ConnectAsync(ip, port).Wait(5000))
+                    bool ntrip = correctionDataSourceType == Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.IpBase.ToString();
+                    string login = Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(user + ":" + password));
+                    if (!OpenCaster(client, ip, port, ntrip ? mountPoint : null, "Authorization: Basic " + login + "\r\n"))
                     {
                         return ReturnCode.NoServer;
                     }
-                    client.ReceiveTimeout = 5000;
                     var stream = client.GetStream();
-                    if (correctionDataSourceType == Trimble.Ssi.Interfaces.Gnss.Rtk.CorrectionDataSourceType.IpBase.ToString())
+                    if (ntrip)
                     {
-                        string login = Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(user + ":" + password));
-                        byte[] request = System.Text.Encoding.ASCII.GetBytes("GET /" + mountPoint + " HTTP/1.0\r\nUser-Agent: NTRIP " + Simulator.ReceiverName
-                            + "\r\nAuthorization: Basic " + login + "\r\n\r\n");
-                        stream.Write(request, 0, request.Length);
                         var status = new System.Text.StringBuilder();
                         int c;
                         while ((c = stream.ReadByte()) >= 0 && c != '\n')
@@ -383,6 +380,25 @@ namespace Trimble.Ems.Lsi
         }
 
         /// <summary>
+        /// Connects the client to the caster or server at ip:port (over this machine's network, within five seconds) and, for a
+        /// path, sends it an NTRIP 1.0 request for that path with the header lines; false when it can't be reached.
+        /// </summary>
+        private static bool OpenCaster(System.Net.Sockets.TcpClient client, string ip, int port, string path, string headers)
+        {
+            if (!client.ConnectAsync(ip, port).Wait(5000))
+            {
+                return false;
+            }
+            client.ReceiveTimeout = 5000;
+            if (path != null)
+            {
+                byte[] request = System.Text.Encoding.ASCII.GetBytes("GET /" + path + " HTTP/1.0\r\nUser-Agent: NTRIP " + Simulator.ReceiverName + "\r\n" + headers + "\r\n");
+                client.GetStream().Write(request, 0, request.Length);
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Asks the NTRIP caster at ip:port for its source table (an NTRIP 1.0 request, over this machine's network) and
         /// gives the mount points of its STR lines; a caster that can't be reached within five seconds gives none.
         /// </summary>
@@ -395,15 +411,11 @@ namespace Trimble.Ems.Lsi
                 {
                     using (var client = new System.Net.Sockets.TcpClient())
                     {
-                        if (!client.ConnectAsync(ip, port).Wait(5000))
+                        if (!OpenCaster(client, ip, port, string.Empty, "Accept: */*\r\n"))
                         {
                             return mountPoints;
                         }
-                        client.ReceiveTimeout = 5000;
-                        var stream = client.GetStream();
-                        byte[] request = System.Text.Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\nUser-Agent: NTRIP " + Simulator.ReceiverName + "\r\nAccept: */*\r\n\r\n");
-                        stream.Write(request, 0, request.Length);
-                        var reader = new StreamReader(stream, System.Text.Encoding.ASCII);
+                        var reader = new StreamReader(client.GetStream(), System.Text.Encoding.ASCII);
                         string line;
                         while ((line = reader.ReadLine()) != null && line.Trim() != "ENDSOURCETABLE")
                         {
