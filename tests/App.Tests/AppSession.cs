@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 
 namespace App.Tests
 {
@@ -11,6 +13,7 @@ namespace App.Tests
     /// user does (the start program, stubs/Device, in a process of its own), waits out the splash screen, types the
     /// commands and keeps the screens printed after each. By default the first start accepts the agreement, so later
     /// starts open the main screen with the driver-licence alert open (the licence server refuses), as a user finds it.
+    /// A command "simulator JSON" moves the simulated instruments (simulator.json) once the commands before it have run.
     /// </summary>
     public sealed class AppSession : IDisposable
     {
@@ -47,15 +50,39 @@ namespace App.Tests
             start.Environment["DEVICE_DIR"] = DeviceDir;
             using (Process device = Process.Start(start))
             {
+                StringBuilder output = new StringBuilder();
+                int echoed = 0;
+                device.OutputDataReceived += (sender, e) =>
+                {
+                    lock (output)
+                    {
+                        if (e.Data != null)
+                        {
+                            output.Append(e.Data).Append('\n');
+                            echoed += e.Data.StartsWith("> ") ? 1 : 0;
+                        }
+                    }
+                };
+                device.BeginOutputReadLine();
+                int sent = 1;
                 device.StandardInput.WriteLine("wait 2000");
                 foreach (string command in commands)
                 {
+                    if (command.StartsWith("simulator "))
+                    {
+                        // The instruments are moved once the commands before have run: a "screen" is echoed after them.
+                        device.StandardInput.WriteLine("screen");
+                        sent++;
+                        SpinWait.SpinUntil(() => { lock (output) { return echoed >= sent || device.HasExited; } });
+                        File.WriteAllText(Path.Combine(DeviceDir, "simulator.json"), command.Substring("simulator ".Length));
+                        continue;
+                    }
                     device.StandardInput.WriteLine(command);
+                    sent++;
                 }
                 device.StandardInput.Close();
-                string output = device.StandardOutput.ReadToEnd();
                 device.WaitForExit();
-                Screens = new List<string>(Regex.Split(output, @"^> .*\n", RegexOptions.Multiline));
+                Screens = new List<string>(Regex.Split(output.ToString(), @"^> .*\n", RegexOptions.Multiline));
                 Screens.RemoveAt(0);
             }
             return Screen;

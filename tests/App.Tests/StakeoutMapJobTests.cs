@@ -142,6 +142,27 @@ namespace App.Tests
             }
         }
 
+        /// <summary>
+        /// A left (counter-clockwise) arc A2 of radius 8 about C (N 4419060 E 449330) from north of C to south of it,
+        /// through the west: the antenna, 5.2100 m west of C, is 2.7900 m inside the arc, 88.7 deg (12.3844 m) along it.
+        /// </summary>
+        [Fact]
+        public void GnssStakeoutOfALeftArcReadsInsideAsIn()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(GnssJob, Points("C 4419060 449330 60", "S 4419068 449330 60", "E 4419052 449330 60"), new[]
+                {
+                    "tap rl_tools_define", "dialog 2", "type editTextName A2", "pick spinnerDirection 1",
+                    "tap btn_down_list#1", "tap btn_select_from_list", "tap \"S\"", "tap btn_down_list#2", "tap btn_select_from_list", "tap \"E\"",
+                    "tap btn_down_list#3", "tap btn_select_from_list", "tap \"C\"", "type distanceEditInterval 5", "tap buttonAdd",
+                    "start SurveyManageActivity", "tap survey_stakeout_line", "dialog 1",
+                }, InternalAntenna, new[] { "tap stakeout_line_select_from_list", "wait 500", "pick ArcList 0", "tap common_start", "wait 2000" }));
+                Assert.Contains("stakeout_line_to_current_station  StationTextView  \"0+012.3844m\"", app.Screen);
+                Assert.Contains("stakeout_line_to_line_offset_label  TextView  \"In\"\n  stakeout_line_to_line_offset  DistanceTextView  \"2.7901m\"", app.Screen);
+            }
+        }
+
         [Fact]
         public void J79GnssRoadStakeoutShowsTheLiveStationAndOffsetAndStoresThePoint()
         {

@@ -216,6 +216,30 @@ namespace App.Tests
             }
         }
 
+        /// <summary>
+        /// The target moves 0.011 m west between the faces, so face 2 brought to face 1 reads 36" less: a 2C of -36",
+        /// past the 20" tolerance, opens the tolerance dialog with the 2C row.
+        /// </summary>
+        [Fact]
+        public void ANegative2CPastTheToleranceOpensTheDialog()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(ConnectedTotalStation, StationSetUp),
+                    "tap measure_rounds",
+                    "tap next",
+                    "type optical_survey_ptName R1",
+                    "tap optical_survey_measure",
+                    "wait 1000",
+                    "simulator {\"targetEast\": 1029.989, \"stationFace\": 2}",
+                    "tap optical_survey_end_face",
+                    "tap optical_survey_measure",
+                    "wait 1000"));
+                Assert.Contains("measure_TwoC  AngleTextView  \"-000°00'36.", app.Screen);
+                Assert.Contains("alert_dialog_custom_view_ok  Button  \"Continue\"", app.Screen);
+            }
+        }
+
         [Fact]
         public void TraverseIsCreated()
         {

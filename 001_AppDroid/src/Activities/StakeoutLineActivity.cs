@@ -591,18 +591,17 @@ namespace App.Droid.Activities
                             station = stakeoutService.GetArcRealtimeStation(arcPoco, stakeoutNavigation.CurrentPoint);
                             toCurrentStation.DistanceText = station.ToString(CultureInfo.InvariantCulture);
                             double arcOffset = stakeoutService.GetShortestDistanceToArc(arcPoco, stakeoutNavigation.CurrentPoint);
-                            // For an arc, the sign meaning of the offset depends on the turning
-                            // direction. The same negative value reads "radially out" on a left
-                            // arc and "radially in" on a right arc.
+                            // A negative offset reads as inside the circle, whichever way the arc
+                            // turns.
                             if (arcPoco.Direction == LineDirection.Left)
                             {
                                 if (arcOffset < 0)
                                 {
-                                    toLineOffsetText.SetText(Resource.String.main_radially_out);
+                                    toLineOffsetText.SetText(Resource.String.main_radially_in);
                                 }
                                 else
                                 {
-                                    toLineOffsetText.SetText(Resource.String.main_radially_in);
+                                    toLineOffsetText.SetText(Resource.String.main_radially_out);
                                 }
                                 toLineOffset.DistanceText = Math.Abs(arcOffset).ToString(CultureInfo.InvariantCulture);
                             }

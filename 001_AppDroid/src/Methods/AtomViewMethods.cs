@@ -280,7 +280,7 @@ namespace App.Droid.Methods
 
                 // Any one of the four limits being strictly exceeded opens the dialog. A value
                 // equal to its limit never does.
-                if ((twoc > measureRoundsSettings.Twoc || exceedcAngleOffsetBetweenRounds || sdOffsetInRound > measureRoundsSettings.SDOffsetInRounds) || exceedcSDOffsetBetweenRounds)
+                if ((Math.Abs(twoc) > measureRoundsSettings.Twoc || exceedcAngleOffsetBetweenRounds || sdOffsetInRound > measureRoundsSettings.SDOffsetInRounds) || exceedcSDOffsetBetweenRounds)
                 {
                     var tableLayout = ((LayoutInflater)context.GetSystemService(Context.LayoutInflaterService))
                         .Inflate(Resource.Layout.dlg_measureRounds_tem_F2, null);
@@ -304,7 +304,7 @@ namespace App.Droid.Methods
                     tbSD.Visibility = tbSettingSD.Visibility = tbMeasureSD.Visibility = ViewStates.Gone;
 
                     tbSDRounds.Visibility = tbSettingSDRounds.Visibility = tbMeasureSDRounds.Visibility = ViewStates.Gone;
-                    if (twoc > measureRoundsSettings.Twoc)
+                    if (Math.Abs(twoc) > measureRoundsSettings.Twoc)
                     {
                         tbTwoC.Visibility = ViewStates.Visible;
                         tbSettingTwoC.Visibility = ViewStates.Visible;
