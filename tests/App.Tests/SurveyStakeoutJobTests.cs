@@ -108,6 +108,27 @@ namespace App.Tests
         }
 
         [Fact]
+        public void CogoTakesAnAzimuthTypedInTheDefaultDmsUnit()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Then(JobWithPoints("P1 1000 2000 10"),
+                    "tap distanceAzimuth",
+                    "tap btn_down_list",
+                    "tap btn_select_from_list",
+                    "pick data_points_frag_point_table 0",
+                    "type azimuth 030°15'20.000000\"",
+                    "type horizontalDistance 100",
+                    "type verticalDistance 1",
+                    "tap calculate"));
+                // 30.2555556 degrees: N 1000 + 100 cos, E 2000 + 100 sin.
+                Assert.Contains("azimuth  AngleEditText  \"030°15'20.000000\"\"", app.Screen);
+                Assert.Contains("targetPointNorth  DistanceTextView  \"1086.3787m\"", app.Screen);
+                Assert.Contains("targetPointEast  DistanceTextView  \"2050.3858m\"", app.Screen);
+            }
+        }
+
+        [Fact]
         public void CogoInversesPointToPoint()
         {
             using (AppSession app = new AppSession())

@@ -525,7 +525,8 @@ namespace Android.App
             }
         }
 
-        /// <summary>Splits a command line into words; "double quotes" keep spaces in one word.</summary>
+        /// <summary>Splits a command line into words; "double quotes" keep spaces in one word. A quote that does not
+        /// open a word (as the seconds sign of 030°15'20.000000") is kept as a character.</summary>
         private static List<string> Split(string line)
         {
             List<string> words = new List<string>();
@@ -534,7 +535,7 @@ namespace Android.App
             bool any = false;
             foreach (char c in line.Trim())
             {
-                if (c == '"')
+                if (c == '"' && (quoted || !any))
                 {
                     quoted = !quoted;
                     any = true;

@@ -5,6 +5,7 @@
 // popup windows over the screen follow it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Android.App;
 using Android.Support.V4.View;
@@ -139,7 +140,9 @@ namespace Android.Views
 
         /// <summary>Types text into the view as a user on the keyboard: the view takes the focus, the cursor goes to
         /// the end and the text before it is deleted key by key, then each character that the key listener
-        /// accepts is typed at the cursor. The view's own checks see every key, so a unit symbol it keeps stays.</summary>
+        /// accepts is typed at the cursor. The view's own checks see every key, so a unit symbol it keeps stays.
+        /// A field that refuses to be cleared key by key (a masked one, such as a DMS angle) takes the accepted
+        /// text as one edit, as select-all and paste do on a device.</summary>
         public static void Type(View view, string text)
         {
             TextView textView = (TextView)view;
@@ -149,6 +152,7 @@ namespace Android.Views
                 textView.Text = text;
                 return;
             }
+            string accepted = textView.KeyListener is DigitsKeyListener digits ? new string(text.Where(c => digits.Accepted.IndexOf(c) >= 0).ToArray()) : text;
             textView.SetSelectionInternal(textView.Text.Length, textView.Text.Length);
             while (textView.SelectionStart > 0)
             {
@@ -156,15 +160,12 @@ namespace Android.Views
                 textView.Edit(textView.SelectionStart - 1, textView.SelectionStart, string.Empty);
                 if (textView.Text.Length >= length)
                 {
-                    break;
+                    textView.Edit(0, textView.Text.Length, accepted);
+                    return;
                 }
             }
-            foreach (char c in text)
+            foreach (char c in accepted)
             {
-                if (textView.KeyListener is DigitsKeyListener digits && digits.Accepted.IndexOf(c) < 0)
-                {
-                    continue;
-                }
                 textView.Edit(textView.SelectionStart, textView.SelectionStart, c.ToString());
             }
         }
