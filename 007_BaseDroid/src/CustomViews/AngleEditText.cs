@@ -102,6 +102,11 @@ namespace Base.Droid.CustomViews
                     Text = UnitSymbol.gFormat;
                     unitLength = UnitSymbol.gon.Length;
                 }
+                else if (unit == AngleType.Mil)
+                {
+                    Text = UnitSymbol.milFormat;
+                    unitLength = UnitSymbol.mil.Length;
+                }
 
                 // Only digits, minus, the separator and the angle symbols can be typed. Gon and
                 // radian inputs are further limited by the format checks.
@@ -243,6 +248,38 @@ namespace Base.Droid.CustomViews
                         if (angleText != textString)
                         {
                             DegreeOrGonInRangeHandler(UnitSymbol.gon, textString);
+                        }
+                        else if (assignFromMem)
+                        {
+                            assignFromMem = false;
+                        }
+                    }
+                }
+                else if (unit == AngleType.Mil)
+                {
+                    if (string.IsNullOrWhiteSpace(textString))
+                        textString = UnitSymbol.milFormat;
+
+                    bool isEmpty;
+                    if (!BaseUnitMethods.IsUnitFormat(UnitSymbol.mil, textString, out isEmpty, false))
+                    {
+                        Text = beforeText;
+                        SetSelection(start);
+                    }
+                    else if (!isEmpty)
+                    {
+                        if (!BaseValidateMethods.IsInRange(context,
+                            BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.mil, textString, false),
+                            Min.DegreeToMil(), Max.DegreeToMil(), "", isMinClosed, isMaxClosed))
+                        {
+                            Text = beforeText;
+                            SetSelection(start);
+                            return;
+                        }
+
+                        if (angleText != textString)
+                        {
+                            DegreeOrGonInRangeHandler(UnitSymbol.mil, textString);
                         }
                         else if (assignFromMem)
                         {
@@ -400,6 +437,12 @@ namespace Base.Droid.CustomViews
                         BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.gon, angleText, false).GonToDegree();
                     return result.ToString(CultureInfo.InvariantCulture);
                 }
+                if (unit == AngleType.Mil)
+                {
+                    var result =
+                        BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.mil, angleText, false).MilToDegree();
+                    return result.ToString(CultureInfo.InvariantCulture);
+                }
                 //radian
                 double parseResult;
                 if (ValueParseMethods.DoubleTryParse(angleText, out parseResult))
@@ -460,6 +503,19 @@ namespace Base.Droid.CustomViews
                         textString = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.gon,
                             ValueParseMethods.DoubleParse(textString).DegreeToGon(), false);
                     }
+                    else if (unit == AngleType.Mil)
+                    {
+                        if (value.IsNullWhiteSpaceOrNaN())
+                        {
+                            angleText = UnitSymbol.milFormat;
+                            Text = angleText;
+                            return;
+                        }
+
+                        textString = BaseUnitMethods.FormatString(value, UnitDecimal.DecimalCount.Angle);
+                        textString = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.mil,
+                            ValueParseMethods.DoubleParse(textString).DegreeToMil(), false);
+                    }
                     else // Radian
                     {
                         if (value.IsNullWhiteSpaceOrNaN())
@@ -489,6 +545,12 @@ namespace Base.Droid.CustomViews
                             UnitSymbol.gon,
                             ValueParseMethods.DoubleParse(value).DegreeToGon(), false);
                     }
+                    else if (unit == AngleType.Mil)
+                    {
+                        angleText = BaseUnitMethods.UnitValueToUnitValueWithUnit(
+                            UnitSymbol.mil,
+                            ValueParseMethods.DoubleParse(value).DegreeToMil(), false);
+                    }
                     else
                     {
                         angleText = ValueParseMethods.DoubleParse(value).DegreeToRadian().ToString(CultureInfo
@@ -512,6 +574,10 @@ namespace Base.Droid.CustomViews
                     else if (unit == AngleType.Gon)
                     {
                         angleText = UnitSymbol.gFormat;
+                    }
+                    else if (unit == AngleType.Mil)
+                    {
+                        angleText = UnitSymbol.milFormat;
                     }
                     else
                     {

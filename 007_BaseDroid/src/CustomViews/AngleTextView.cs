@@ -62,6 +62,8 @@ namespace Base.Droid.CustomViews
 					Text = UnitSymbol.dFormat;
 				else if (unit == AngleType.Gon)
 					Text = UnitSymbol.gFormat;
+				else if (unit == AngleType.Mil)
+					Text = UnitSymbol.milFormat;
 			}
 			catch (Exception ex)
 			{
@@ -99,6 +101,13 @@ namespace Base.Droid.CustomViews
                         if (!ValueParseMethods.DoubleParse(str).Equals(dvalue))
                             Text = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.gon, str, false);
                     }
+                    else if (unit == AngleType.Mil)
+                    {
+                        double dvalue = BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.mil, text.ToString(), false);
+                        var str = BaseUnitMethods.FormatString(dvalue, UnitDecimal.DecimalCount.Angle);
+                        if (!ValueParseMethods.DoubleParse(str).Equals(dvalue))
+                            Text = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.mil, str, false);
+                    }
                     else
                     {
                         double dvalue = ValueParseMethods.DoubleParse(text.ToString());
@@ -128,6 +137,8 @@ namespace Base.Droid.CustomViews
 					return BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.degree, angleText, false).ToString(CultureInfo.InvariantCulture);
 				else if (unit == AngleType.Gon)
 					return UnitMethods.GonToDegree(BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.gon, angleText, false)).ToString(CultureInfo.InvariantCulture);
+				else if (unit == AngleType.Mil)
+					return UnitMethods.MilToDegree(BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.mil, angleText, false)).ToString(CultureInfo.InvariantCulture);
 				else
 					return UnitMethods.RadianToDegree(ValueParseMethods.DoubleParse(angleText)).ToString(CultureInfo.InvariantCulture);
 			}
@@ -171,6 +182,17 @@ namespace Base.Droid.CustomViews
 
                         angleText = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.gon, BaseUnitMethods.FormatString(UnitMethods.DegreeToGon(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Angle), false);
 					}
+					else if (unit == AngleType.Mil)
+					{
+						if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
+						{
+							angleText = UnitSymbol.milFormat;
+							Text = angleText;
+							return;
+						}
+
+                        angleText = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.mil, BaseUnitMethods.FormatString(UnitMethods.DegreeToMil(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Angle), false);
+					}
 					else
 					{
 						if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
@@ -197,6 +219,8 @@ namespace Base.Droid.CustomViews
 						angleText = UnitSymbol.dFormat;
 					else if (unit == AngleType.Gon)
 						angleText = UnitSymbol.gFormat;
+					else if (unit == AngleType.Mil)
+						angleText = UnitSymbol.milFormat;
 					else
 						angleText = string.Empty;
 

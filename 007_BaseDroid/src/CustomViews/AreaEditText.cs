@@ -78,6 +78,16 @@ namespace Base.Droid.CustomViews
 				Text = context.GetString(UnitSymbol.hecFormat);
                 unitLength = context.Resources.GetString(UnitSymbol.hecFormat).Length;
 			}
+			else if (unit == AreaType.Acre)
+			{
+				Text = UnitSymbol.acreFormat;
+                unitLength = UnitSymbol.acreFormat.Length;
+			}
+			else if (unit == AreaType.USAcre)
+			{
+				Text = UnitSymbol.usAcreFormat;
+                unitLength = UnitSymbol.usAcreFormat.Length;
+			}
 
 			// Only digits and the locale separator can be typed. The suffix is managed by the
 			// view.
@@ -207,6 +217,44 @@ namespace Base.Droid.CustomViews
 						return;
 					}
 				}
+				else if (unit == AreaType.Acre)
+				{
+                    if (string.IsNullOrWhiteSpace(temptext))
+                        temptext = UnitSymbol.acreFormat;
+
+                    if (!BaseUnitMethods.IsUnitFormat(UnitSymbol.acreFormat, temptext, true))
+                    {
+                        Text = beforeText;
+                        SetSelection(start);
+                        return;
+                    }
+
+                        if (!BaseValidateMethods.IsInRange(context, BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.acreFormat, temptext, false), UnitMethods.SquareMeterToAcre(Min), UnitMethods.SquareMeterToAcre(Max), string.Empty, isMinClosed, isMaxClosed))
+					{
+						Text = beforeText;
+						SetSelection(start);
+						return;
+					}
+				}
+				else if (unit == AreaType.USAcre)
+				{
+                    if (string.IsNullOrWhiteSpace(temptext))
+                        temptext = UnitSymbol.usAcreFormat;
+
+                    if (!BaseUnitMethods.IsUnitFormat(UnitSymbol.usAcreFormat, temptext, true))
+                    {
+                        Text = beforeText;
+                        SetSelection(start);
+                        return;
+                    }
+
+                        if (!BaseValidateMethods.IsInRange(context, BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.usAcreFormat, temptext, false), UnitMethods.SquareMeterToUSAcre(Min), UnitMethods.SquareMeterToUSAcre(Max), string.Empty, isMinClosed, isMaxClosed))
+					{
+						Text = beforeText;
+						SetSelection(start);
+						return;
+					}
+				}
 
                 // Only text that differs from the stored value is processed, which avoids work on
                 // the echo of an assignment.
@@ -256,6 +304,10 @@ namespace Base.Droid.CustomViews
 			        return UnitMethods.MuToSquareMeter(BaseUnitMethods.UnitValueWithUnitToUnitValue(Resources.GetString(Resource.String.mu), areaText, false)).ToString(CultureInfo.InvariantCulture);
 		        else if (unit == AreaType.Hectare)
 			        return UnitMethods.HectareToSquareMeter(BaseUnitMethods.UnitValueWithUnitToUnitValue(Resources.GetString(Resource.String.hectare), areaText, false)).ToString(CultureInfo.InvariantCulture);
+		        else if (unit == AreaType.Acre)
+			        return UnitMethods.AcreToSquareMeter(BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.acreFormat, areaText, false)).ToString(CultureInfo.InvariantCulture);
+		        else if (unit == AreaType.USAcre)
+			        return UnitMethods.USAcreToSquareMeter(BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.usAcreFormat, areaText, false)).ToString(CultureInfo.InvariantCulture);
 		        else
 			        return areaText;
 	        }
@@ -333,6 +385,30 @@ namespace Base.Droid.CustomViews
 				        tempStr = BaseUnitMethods.FormatString(UnitMethods.SquareMeterToHectare(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Area);
 				        tempStr = BaseUnitMethods.UnitValueToUnitValueWithUnit(Resources.GetString(Resource.String.hectare), ValueParseMethods.DoubleParse(tempStr), false);
 			        }
+			        else if (unit == AreaType.Acre)
+			        {
+				        if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
+				        {
+					        areaText = UnitSymbol.acreFormat;
+					        Text = areaText;
+					        return;
+				        }
+
+				        tempStr = BaseUnitMethods.FormatString(UnitMethods.SquareMeterToAcre(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Area);
+				        tempStr = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.acreFormat, ValueParseMethods.DoubleParse(tempStr), false);
+			        }
+			        else if (unit == AreaType.USAcre)
+			        {
+				        if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
+				        {
+					        areaText = UnitSymbol.usAcreFormat;
+					        Text = areaText;
+					        return;
+				        }
+
+				        tempStr = BaseUnitMethods.FormatString(UnitMethods.SquareMeterToUSAcre(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Area);
+				        tempStr = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.usAcreFormat, ValueParseMethods.DoubleParse(tempStr), false);
+			        }
 					else
 					{
 						tempStr = value;
@@ -349,6 +425,10 @@ namespace Base.Droid.CustomViews
 						areaText = BaseUnitMethods.UnitValueToUnitValueWithUnit(Resources.GetString(Resource.String.mu), UnitMethods.SquareMeterToMu(ValueParseMethods.DoubleParse(value)), false);
 			        else if (unit == AreaType.Hectare)
 						areaText = BaseUnitMethods.UnitValueToUnitValueWithUnit(Resources.GetString(Resource.String.hectare), UnitMethods.SquareMeterToHectare(ValueParseMethods.DoubleParse(value)), false);
+			        else if (unit == AreaType.Acre)
+						areaText = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.acreFormat, UnitMethods.SquareMeterToAcre(ValueParseMethods.DoubleParse(value)), false);
+			        else if (unit == AreaType.USAcre)
+						areaText = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.usAcreFormat, UnitMethods.SquareMeterToUSAcre(ValueParseMethods.DoubleParse(value)), false);
 					else
 						areaText = value;
 
@@ -370,6 +450,10 @@ namespace Base.Droid.CustomViews
 				        areaText = context.GetString(UnitSymbol.muFormat);
 			        else if (unit == AreaType.Hectare)
 				        areaText = context.GetString(UnitSymbol.hecFormat);
+			        else if (unit == AreaType.Acre)
+				        areaText = UnitSymbol.acreFormat;
+			        else if (unit == AreaType.USAcre)
+				        areaText = UnitSymbol.usAcreFormat;
 			        else
 				        areaText = value;
 
@@ -406,6 +490,10 @@ namespace Base.Droid.CustomViews
 				value = BaseUnitMethods.UnitValueWithUnitToUnitValue(Resources.GetString(Resource.String.mu), text, UnitDecimal.DecimalCount.Area, out isLargerThanLength, false);
 			else if (unit == AreaType.Hectare)
 				value = BaseUnitMethods.UnitValueWithUnitToUnitValue(Resources.GetString(Resource.String.hectare), text, UnitDecimal.DecimalCount.Area, out isLargerThanLength, false);
+			else if (unit == AreaType.Acre)
+				value = BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.acreFormat, text, UnitDecimal.DecimalCount.Area, out isLargerThanLength, false);
+			else if (unit == AreaType.USAcre)
+				value = BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.usAcreFormat, text, UnitDecimal.DecimalCount.Area, out isLargerThanLength, false);
 
 			// An input reported as too long is rejected outright, and the caret is put back before
 			// the suffix.
@@ -433,6 +521,10 @@ namespace Base.Droid.CustomViews
 						Text = BaseUnitMethods.UnitValueToUnitValueWithUnit(Resources.GetString(Resource.String.mu), tempText.Replace('.', decimalSeparator), false);
 					else if (unit == AreaType.Hectare)
 						Text = BaseUnitMethods.UnitValueToUnitValueWithUnit(Resources.GetString(Resource.String.hectare), tempText.Replace('.', decimalSeparator), false);
+					else if (unit == AreaType.Acre)
+						Text = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.acreFormat, tempText.Replace('.', decimalSeparator), false);
+					else if (unit == AreaType.USAcre)
+						Text = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.usAcreFormat, tempText.Replace('.', decimalSeparator), false);
 
                     SetSelection(Text.Length - unitLength);
 				}
@@ -451,6 +543,10 @@ namespace Base.Droid.CustomViews
                         areaText = BaseUnitMethods.UnitValueToUnitValueWithUnit(Resources.GetString(Resource.String.mu), tempText, false);
                     else if (unit == AreaType.Hectare)
                         areaText = BaseUnitMethods.UnitValueToUnitValueWithUnit(Resources.GetString(Resource.String.hectare), tempText, false);
+                    else if (unit == AreaType.Acre)
+                        areaText = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.acreFormat, tempText, false);
+                    else if (unit == AreaType.USAcre)
+                        areaText = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.usAcreFormat, tempText, false);
                 }
 			}
 		}

@@ -56,6 +56,10 @@ namespace Base.Droid.CustomViews
                 Text = context.GetString(Utils.UnitSymbol.muFormat);
             else if (unit == AreaType.Hectare)
                 Text = context.GetString(Utils.UnitSymbol.hecFormat);
+            else if (unit == AreaType.Acre)
+                Text = Utils.UnitSymbol.acreFormat;
+            else if (unit == AreaType.USAcre)
+                Text = Utils.UnitSymbol.usAcreFormat;
         }
 
         /// <summary>
@@ -87,6 +91,12 @@ namespace Base.Droid.CustomViews
                 else if (unit == AreaType.Hectare)
                     result = Methods.BaseUnitMethods.UnitValueWithUnitToUnitValue(
                         Resources.GetString(Resource.String.hectare), text.ToString(), false);
+                else if (unit == AreaType.Acre)
+                    result = Methods.BaseUnitMethods.UnitValueWithUnitToUnitValue(
+                        Utils.UnitSymbol.acreFormat, text.ToString(), false);
+                else if (unit == AreaType.USAcre)
+                    result = Methods.BaseUnitMethods.UnitValueWithUnitToUnitValue(
+                        Utils.UnitSymbol.usAcreFormat, text.ToString(), false);
 
                 // Rounding check: if formatting to the allowed decimals changes the value, the
                 // text is replaced with the rounded one. Setting Text re-enters this method, but
@@ -110,6 +120,12 @@ namespace Base.Droid.CustomViews
                     else if (unit == AreaType.Hectare)
                         Text = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(
                             Resources.GetString(Resource.String.hectare), resultStr, false);
+                    else if (unit == AreaType.Acre)
+                        Text = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(
+                            Utils.UnitSymbol.acreFormat, resultStr, false);
+                    else if (unit == AreaType.USAcre)
+                        Text = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(
+                            Utils.UnitSymbol.usAcreFormat, resultStr, false);
                 }
             }
             catch (Exception ex)
@@ -153,7 +169,17 @@ namespace Base.Droid.CustomViews
                         UnitMethods.HectareToSquareMeter(Methods.BaseUnitMethods.UnitValueWithUnitToUnitValue
                             (Resources.GetString(Resource.String.hectare), areaText, false))
                             .ToString(System.Globalization.CultureInfo.InvariantCulture);
-                // Only reached for a unit outside the five handled cases, where the stored text
+                if (unit == AreaType.Acre)
+                    return
+                        UnitMethods.AcreToSquareMeter(Methods.BaseUnitMethods.UnitValueWithUnitToUnitValue
+                            (Utils.UnitSymbol.acreFormat, areaText, false))
+                            .ToString(System.Globalization.CultureInfo.InvariantCulture);
+                if (unit == AreaType.USAcre)
+                    return
+                        UnitMethods.USAcreToSquareMeter(Methods.BaseUnitMethods.UnitValueWithUnitToUnitValue
+                            (Utils.UnitSymbol.usAcreFormat, areaText, false))
+                            .ToString(System.Globalization.CultureInfo.InvariantCulture);
+                // Only reached for a unit outside the seven handled cases, where the stored text
                 // passes through unconverted.
                 return areaText;
             }
@@ -217,6 +243,28 @@ namespace Base.Droid.CustomViews
                         areaText = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(
                             Resources.GetString(Resource.String.hectare), UnitMethods.SquareMeterToHectare(value.DoubleParse()), false);
                     }
+                    else if (unit == AreaType.Acre)
+                    {
+                        if (Methods.BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
+                        {
+                            areaText = Utils.UnitSymbol.acreFormat;
+                            Text = areaText;
+                            return;
+                        }
+                        areaText = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(
+                            Utils.UnitSymbol.acreFormat, UnitMethods.SquareMeterToAcre(value.DoubleParse()), false);
+                    }
+                    else if (unit == AreaType.USAcre)
+                    {
+                        if (Methods.BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
+                        {
+                            areaText = Utils.UnitSymbol.usAcreFormat;
+                            Text = areaText;
+                            return;
+                        }
+                        areaText = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(
+                            Utils.UnitSymbol.usAcreFormat, UnitMethods.SquareMeterToUSAcre(value.DoubleParse()), false);
+                    }
                     else
                     {
                         // Unknown unit: the value is stored unchanged, without conversion or
@@ -241,6 +289,10 @@ namespace Base.Droid.CustomViews
                         areaText = context.GetString(Utils.UnitSymbol.muFormat);
                     else if (unit == AreaType.Hectare)
                         areaText = context.GetString(Utils.UnitSymbol.hecFormat);
+                    else if (unit == AreaType.Acre)
+                        areaText = Utils.UnitSymbol.acreFormat;
+                    else if (unit == AreaType.USAcre)
+                        areaText = Utils.UnitSymbol.usAcreFormat;
                     else
                         areaText = value;
                     // Setting Text can itself throw here, so it is guarded separately to keep the

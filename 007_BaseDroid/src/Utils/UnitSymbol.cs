@@ -13,6 +13,7 @@ namespace Base.Droid.Utils
         public static string minute = "\'";
         public static string second = "\"";
         public static string gon = "g";
+        public static string mil = "mil";
 
         /// <summary>
         /// For example, 12.5 degrees formats as 012°30'00.000000".
@@ -20,6 +21,7 @@ namespace Base.Droid.Utils
         public static string dmsFormat = "000" + degree + "00" + minute + "00.000000" + second;
         public static string dFormat = degree;
         public static string gFormat = gon;
+        public static string milFormat = mil;
 
         /// <summary>
         /// These values are string resource ids, not literal symbols, so they must be resolved
@@ -39,6 +41,8 @@ namespace Base.Droid.Utils
         /// Each of these is a literal symbol that is appended as it stands.
         /// </summary>
         public static string percentFormat = "%";
+        public static string acreFormat = "ac";
+        public static string usAcreFormat = "US ac";
         public static string celsiusFormat = "°C";
         public static string fahrenheitFormat = "°F";
         public static string pascalFormat = "Pa";

@@ -198,6 +198,8 @@ namespace Trimble.Ems.Units
         public static double RadianToDegree(double radian) { return radian * 180.0 / Math.PI; }
         public static double DegreeToGon(double degree) { return degree * 400.0 / 360.0; }
         public static double GonToDegree(double gon) { return gon * 360.0 / 400.0; }
+        public static double DegreeToMil(this double degree) { return degree * 6400.0 / 360.0; }
+        public static double MilToDegree(this double mil) { return mil * 360.0 / 6400.0; }
 
         public static double MeterToFeet(this double meter) { return meter / MetersPerFoot; }
         public static double MeterToFeetUS(this double meter) { return meter / MetersPerUSFoot; }
@@ -206,6 +208,10 @@ namespace Trimble.Ems.Units
 
         public static double SquareMeterToHectare(double value) { return value / 10000.0; }
         public static double HectareToSquareMeter(double value) { return value * 10000.0; }
+        public static double SquareMeterToAcre(double value) { return value / 4046.8564224; }
+        public static double AcreToSquareMeter(double value) { return value * 4046.8564224; }
+        public static double SquareMeterToUSAcre(double value) { return value / 4046.872609874252; }
+        public static double USAcreToSquareMeter(double value) { return value * 4046.872609874252; }
         public static double SquareMeterToMu(double value) { return value * 3.0 / 2000.0; }
         public static double MuToSquareMeter(double value) { return value * 2000.0 / 3.0; }
         public static double SquareMeterToSquareFeet(double value) { return value / (MetersPerFoot * MetersPerFoot); }
