@@ -787,7 +787,8 @@ namespace App.Droid.Fragments
                     if (x.Result.IsSuccess())
                     {
                         BasePopupMethods.ToastShow(context, successStrId);
-                        if (configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtkNetwork)
+                        if (configPoco.CorrectionDataSourceType == CorrectionDataSourceType.RtkNetwork
+                            || configPoco.CorrectionDataSourceType == CorrectionDataSourceType.IpBase || configPoco.CorrectionDataSourceType == CorrectionDataSourceType.OwnNetwork)
                         {
                             JobPoco jobPoco = PlateauService.jobService.GetActiveJob();
                             // The wait only applies to network sources whose active job coordinate

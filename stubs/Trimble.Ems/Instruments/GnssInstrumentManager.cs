@@ -37,6 +37,7 @@ namespace Trimble.Ems.Lsi
         private RtkMode rtkMode = RtkMode.None;
         private ReferenceStation referenceStation;
         private bool baseStreaming;
+        private bool datumMessagesDue;
         private GNSSRadio radio;
         private RadioChannel radioChannel;
         private double minElevation = 10;
@@ -265,6 +266,11 @@ namespace Trimble.Ems.Lsi
                 baseStreaming = false;
                 if (!isBase)
                 {
+                    // A rover's epochs begin again one timer period after the start, as at the connection; its base's
+                    // datum messages come in the correction stream with the first of them.
+                    datumMessagesDue = true;
+                    lastEpoch = null;
+                    timer?.Change(100, 100);
                     var settings = Simulator.Settings;
                     referenceStation = new ReferenceStation
                     {
@@ -279,10 +285,6 @@ namespace Trimble.Ems.Lsi
                 }
             }
             SurveyStateChanged?.Invoke(GnssSurveyState.InSurvey);
-            if (!isBase)
-            {
-                ReceiveDatumMessages(referenceStation.Name);
-            }
             return ReturnCode.Success;
         }
 
@@ -801,6 +803,11 @@ namespace Trimble.Ems.Lsi
             if (rtkMode == RtkMode.Rover && station != null)
             {
                 OnReferenceStationUpdate?.Invoke(station);
+                if (datumMessagesDue)
+                {
+                    datumMessagesDue = false;
+                    ReceiveDatumMessages(station.Name);
+                }
             }
             if (rtkMode == RtkMode.Base && !baseStreaming)
             {
