@@ -70,8 +70,8 @@ namespace App.Tests
                     "start DataPointsActivity NavToKey={}", "wait 1000", "tap filterImage", "pick filterFeatureSourceTypeList 2", "tap ok", "wait 1000",
                 }));
                 string all = app.Screens[app.Screens.Count - 5];
-                Assert.Matches("K1 \\|.*\\| Switch dimension data entry \\|", all);
-                Assert.Matches("P1 \\|.*\\| Switch dimension file imported \\|", all);
+                Assert.Matches("K1 \\|.*\\| Data entry \\|", all);
+                Assert.Matches("P1 \\|.*\\| File imported \\|", all);
                 Assert.Contains("P1 |", app.Screen);
                 Assert.DoesNotContain("K1 |", app.Screen);
             }
