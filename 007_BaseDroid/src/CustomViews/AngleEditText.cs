@@ -221,24 +221,26 @@ namespace Base.Droid.CustomViews
                         }
                     }
                 }
-                else if (unit == AngleType.Gon)
+                else if (unit == AngleType.Gon || unit == AngleType.Mil)
                 {
+                    bool isGon = unit == AngleType.Gon;
+                    string symbol = isGon ? UnitSymbol.gon : UnitSymbol.mil;
                     if (string.IsNullOrWhiteSpace(textString))
-                        textString = UnitSymbol.gFormat;
+                        textString = isGon ? UnitSymbol.gFormat : UnitSymbol.milFormat;
 
                     bool isEmpty;
-                    if (!BaseUnitMethods.IsUnitFormat(UnitSymbol.gon, textString, out isEmpty, false))
+                    if (!BaseUnitMethods.IsUnitFormat(symbol, textString, out isEmpty, false))
                     {
                         Text = beforeText;
                         SetSelection(start);
                     }
                     else if (!isEmpty)
                     {
-                        // Min and Max are held in degrees, so they are converted to gon before
+                        // Min and Max are held in degrees, so they are converted to gon (or mils) before
                         // comparing. The radian branch does the same with radians.
                         if (!BaseValidateMethods.IsInRange(context,
-                            BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.gon, textString, false),
-                            Min.DegreeToGon(), Max.DegreeToGon(), "", isMinClosed, isMaxClosed))
+                            BaseUnitMethods.UnitValueWithUnitToUnitValue(symbol, textString, false),
+                            isGon ? Min.DegreeToGon() : Min.DegreeToMil(), isGon ? Max.DegreeToGon() : Max.DegreeToMil(), "", isMinClosed, isMaxClosed))
                         {
                             Text = beforeText;
                             SetSelection(start);
@@ -247,39 +249,7 @@ namespace Base.Droid.CustomViews
 
                         if (angleText != textString)
                         {
-                            DegreeOrGonInRangeHandler(UnitSymbol.gon, textString);
-                        }
-                        else if (assignFromMem)
-                        {
-                            assignFromMem = false;
-                        }
-                    }
-                }
-                else if (unit == AngleType.Mil)
-                {
-                    if (string.IsNullOrWhiteSpace(textString))
-                        textString = UnitSymbol.milFormat;
-
-                    bool isEmpty;
-                    if (!BaseUnitMethods.IsUnitFormat(UnitSymbol.mil, textString, out isEmpty, false))
-                    {
-                        Text = beforeText;
-                        SetSelection(start);
-                    }
-                    else if (!isEmpty)
-                    {
-                        if (!BaseValidateMethods.IsInRange(context,
-                            BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.mil, textString, false),
-                            Min.DegreeToMil(), Max.DegreeToMil(), "", isMinClosed, isMaxClosed))
-                        {
-                            Text = beforeText;
-                            SetSelection(start);
-                            return;
-                        }
-
-                        if (angleText != textString)
-                        {
-                            DegreeOrGonInRangeHandler(UnitSymbol.mil, textString);
+                            DegreeOrGonInRangeHandler(symbol, textString);
                         }
                         else if (assignFromMem)
                         {

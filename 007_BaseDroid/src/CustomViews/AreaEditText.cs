@@ -217,44 +217,28 @@ namespace Base.Droid.CustomViews
 						return;
 					}
 				}
-				else if (unit == AreaType.Acre)
+				else if (unit == AreaType.Acre || unit == AreaType.USAcre)
 				{
+                    bool isAcre = unit == AreaType.Acre;
+                    string symbol = isAcre ? UnitSymbol.acreFormat : UnitSymbol.usAcreFormat;
                     if (string.IsNullOrWhiteSpace(temptext))
-                        temptext = UnitSymbol.acreFormat;
+                        temptext = symbol;
 
-                    if (!BaseUnitMethods.IsUnitFormat(UnitSymbol.acreFormat, temptext, true))
+                    if (!BaseUnitMethods.IsUnitFormat(symbol, temptext, true))
                     {
                         Text = beforeText;
                         SetSelection(start);
                         return;
                     }
 
-                        if (!BaseValidateMethods.IsInRange(context, BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.acreFormat, temptext, false), UnitMethods.SquareMeterToAcre(Min), UnitMethods.SquareMeterToAcre(Max), string.Empty, isMinClosed, isMaxClosed))
+                        if (!BaseValidateMethods.IsInRange(context, BaseUnitMethods.UnitValueWithUnitToUnitValue(symbol, temptext, false), isAcre ? UnitMethods.SquareMeterToAcre(Min) : UnitMethods.SquareMeterToUSAcre(Min), isAcre ? UnitMethods.SquareMeterToAcre(Max) : UnitMethods.SquareMeterToUSAcre(Max), string.Empty, isMinClosed, isMaxClosed))
 					{
 						Text = beforeText;
 						SetSelection(start);
 						return;
 					}
 				}
-				else if (unit == AreaType.USAcre)
-				{
-                    if (string.IsNullOrWhiteSpace(temptext))
-                        temptext = UnitSymbol.usAcreFormat;
 
-                    if (!BaseUnitMethods.IsUnitFormat(UnitSymbol.usAcreFormat, temptext, true))
-                    {
-                        Text = beforeText;
-                        SetSelection(start);
-                        return;
-                    }
-
-                        if (!BaseValidateMethods.IsInRange(context, BaseUnitMethods.UnitValueWithUnitToUnitValue(UnitSymbol.usAcreFormat, temptext, false), UnitMethods.SquareMeterToUSAcre(Min), UnitMethods.SquareMeterToUSAcre(Max), string.Empty, isMinClosed, isMaxClosed))
-					{
-						Text = beforeText;
-						SetSelection(start);
-						return;
-					}
-				}
 
                 // Only text that differs from the stored value is processed, which avoids work on
                 // the echo of an assignment.
@@ -385,30 +369,21 @@ namespace Base.Droid.CustomViews
 				        tempStr = BaseUnitMethods.FormatString(UnitMethods.SquareMeterToHectare(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Area);
 				        tempStr = BaseUnitMethods.UnitValueToUnitValueWithUnit(Resources.GetString(Resource.String.hectare), ValueParseMethods.DoubleParse(tempStr), false);
 			        }
-			        else if (unit == AreaType.Acre)
+			        else if (unit == AreaType.Acre || unit == AreaType.USAcre)
 			        {
+				        string symbol = unit == AreaType.Acre ? UnitSymbol.acreFormat : UnitSymbol.usAcreFormat;
 				        if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
 				        {
-					        areaText = UnitSymbol.acreFormat;
+					        areaText = symbol;
 					        Text = areaText;
 					        return;
 				        }
 
-				        tempStr = BaseUnitMethods.FormatString(UnitMethods.SquareMeterToAcre(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Area);
-				        tempStr = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.acreFormat, ValueParseMethods.DoubleParse(tempStr), false);
+				        double area = ValueParseMethods.DoubleParse(value);
+				        tempStr = BaseUnitMethods.FormatString(unit == AreaType.Acre ? UnitMethods.SquareMeterToAcre(area) : UnitMethods.SquareMeterToUSAcre(area), UnitDecimal.DecimalCount.Area);
+				        tempStr = BaseUnitMethods.UnitValueToUnitValueWithUnit(symbol, ValueParseMethods.DoubleParse(tempStr), false);
 			        }
-			        else if (unit == AreaType.USAcre)
-			        {
-				        if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
-				        {
-					        areaText = UnitSymbol.usAcreFormat;
-					        Text = areaText;
-					        return;
-				        }
 
-				        tempStr = BaseUnitMethods.FormatString(UnitMethods.SquareMeterToUSAcre(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Area);
-				        tempStr = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.usAcreFormat, ValueParseMethods.DoubleParse(tempStr), false);
-			        }
 					else
 					{
 						tempStr = value;

@@ -243,27 +243,17 @@ namespace Base.Droid.CustomViews
                         areaText = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(
                             Resources.GetString(Resource.String.hectare), UnitMethods.SquareMeterToHectare(value.DoubleParse()), false);
                     }
-                    else if (unit == AreaType.Acre)
+                    else if (unit == AreaType.Acre || unit == AreaType.USAcre)
                     {
+                        string symbol = unit == AreaType.Acre ? Utils.UnitSymbol.acreFormat : Utils.UnitSymbol.usAcreFormat;
                         if (Methods.BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
                         {
-                            areaText = Utils.UnitSymbol.acreFormat;
+                            areaText = symbol;
                             Text = areaText;
                             return;
                         }
-                        areaText = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(
-                            Utils.UnitSymbol.acreFormat, UnitMethods.SquareMeterToAcre(value.DoubleParse()), false);
-                    }
-                    else if (unit == AreaType.USAcre)
-                    {
-                        if (Methods.BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
-                        {
-                            areaText = Utils.UnitSymbol.usAcreFormat;
-                            Text = areaText;
-                            return;
-                        }
-                        areaText = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(
-                            Utils.UnitSymbol.usAcreFormat, UnitMethods.SquareMeterToUSAcre(value.DoubleParse()), false);
+                        areaText = Methods.BaseUnitMethods.UnitValueToUnitValueWithUnit(symbol, unit == AreaType.Acre
+                            ? UnitMethods.SquareMeterToAcre(value.DoubleParse()) : UnitMethods.SquareMeterToUSAcre(value.DoubleParse()), false);
                     }
                     else
                     {
