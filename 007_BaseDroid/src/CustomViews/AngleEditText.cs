@@ -460,31 +460,20 @@ namespace Base.Droid.CustomViews
                         textString = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.degree,
                             ValueParseMethods.DoubleParse(textString), false);
                     }
-                    else if (unit == AngleType.Gon)
+                    else if (unit == AngleType.Gon || unit == AngleType.Mil)
                     {
+                        bool isGon = unit == AngleType.Gon;
                         if (value.IsNullWhiteSpaceOrNaN())
                         {
-                            angleText = UnitSymbol.gFormat;
+                            angleText = isGon ? UnitSymbol.gFormat : UnitSymbol.milFormat;
                             Text = angleText;
                             return;
                         }
 
                         textString = BaseUnitMethods.FormatString(value, UnitDecimal.DecimalCount.Angle);
-                        textString = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.gon,
-                            ValueParseMethods.DoubleParse(textString).DegreeToGon(), false);
-                    }
-                    else if (unit == AngleType.Mil)
-                    {
-                        if (value.IsNullWhiteSpaceOrNaN())
-                        {
-                            angleText = UnitSymbol.milFormat;
-                            Text = angleText;
-                            return;
-                        }
-
-                        textString = BaseUnitMethods.FormatString(value, UnitDecimal.DecimalCount.Angle);
-                        textString = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.mil,
-                            ValueParseMethods.DoubleParse(textString).DegreeToMil(), false);
+                        double degrees = ValueParseMethods.DoubleParse(textString);
+                        textString = BaseUnitMethods.UnitValueToUnitValueWithUnit(isGon ? UnitSymbol.gon : UnitSymbol.mil,
+                            isGon ? degrees.DegreeToGon() : degrees.DegreeToMil(), false);
                     }
                     else // Radian
                     {

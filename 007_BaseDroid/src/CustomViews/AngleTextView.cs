@@ -171,27 +171,18 @@ namespace Base.Droid.CustomViews
 
 						angleText = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.degree, BaseUnitMethods.FormatString(ValueParseMethods.DoubleParse(value), UnitDecimal.DecimalCount.Angle), false);
 					}
-					else if (unit == AngleType.Gon)
+					else if (unit == AngleType.Gon || unit == AngleType.Mil)
 					{
+						bool isGon = unit == AngleType.Gon;
 						if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
 						{
-							angleText = UnitSymbol.gFormat;
+							angleText = isGon ? UnitSymbol.gFormat : UnitSymbol.milFormat;
 							Text = angleText;
 							return;
 						}
 
-                        angleText = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.gon, BaseUnitMethods.FormatString(UnitMethods.DegreeToGon(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Angle), false);
-					}
-					else if (unit == AngleType.Mil)
-					{
-						if (BaseValidateMethods.IsNullWhiteSpaceOrNaN(value))
-						{
-							angleText = UnitSymbol.milFormat;
-							Text = angleText;
-							return;
-						}
-
-                        angleText = BaseUnitMethods.UnitValueToUnitValueWithUnit(UnitSymbol.mil, BaseUnitMethods.FormatString(UnitMethods.DegreeToMil(ValueParseMethods.DoubleParse(value)), UnitDecimal.DecimalCount.Angle), false);
+                        double degrees = ValueParseMethods.DoubleParse(value);
+                        angleText = BaseUnitMethods.UnitValueToUnitValueWithUnit(isGon ? UnitSymbol.gon : UnitSymbol.mil, BaseUnitMethods.FormatString(isGon ? UnitMethods.DegreeToGon(degrees) : UnitMethods.DegreeToMil(degrees), UnitDecimal.DecimalCount.Angle), false);
 					}
 					else
 					{
