@@ -131,14 +131,17 @@ namespace App.Droid.Activities
         {
             string result = string.Empty;
             Stream agreementStreamReader = AppMethods.GetAgreementStream(this);
-            // Decoding each 256-byte chunk as UTF-16 relies on chunk boundaries falling on 2-byte
-            // units; an odd-length read would split a character.
+            // Each 256-byte chunk is decoded as UTF-16 by a stateful decoder, which carries a
+            // trailing odd byte over to the next chunk.
             int readUnit = 256;
             byte[] buffer = new byte[readUnit];
+            Decoder decoder = System.Text.Encoding.Unicode.GetDecoder();
+            char[] chars = new char[readUnit];
             int actualReadCount = agreementStreamReader.Read(buffer, 0, readUnit);
             while (actualReadCount > 0)
             {
-                result += System.Text.Encoding.Unicode.GetString(buffer, 0, actualReadCount);
+                int charCount = decoder.GetChars(buffer, 0, actualReadCount, chars, 0);
+                result += new string(chars, 0, charCount);
                 actualReadCount = agreementStreamReader.Read(buffer, 0, readUnit);
             }
             // Close is skipped if Read throws, because there is no try/finally.
