@@ -19,6 +19,7 @@ namespace App.Droid.Activities
                 // before is kept rather than replaced.
                 if (bundle != null)
                 {
+                    fragment = FragmentManager.FindFragmentById(resId);
                     return;
                 }
 
