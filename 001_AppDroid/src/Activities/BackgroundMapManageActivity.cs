@@ -95,7 +95,10 @@ namespace App.Droid.Activities
 
         protected override void DestroyObjects()
         {
-            backgroundMapTableAdapter.DisposeAdapter();
+            if (null != backgroundMapTableAdapter)
+            {
+                backgroundMapTableAdapter.DisposeAdapter();
+            }
             if (null != progress)
             {
                 progress.Dismiss();
