@@ -305,13 +305,15 @@ namespace App.Droid.Activities
 
         #region Event Handler
         /// <summary>
-        /// Tapping the label row toggles the box, which also flips B through the paired handler.
+        /// While B is shown, tapping the label row toggles the box, which also flips B through the
+        /// paired handler.
         /// </summary>
         private void TargetPointTextRow_Click(object sender, EventArgs e)
         {
             try
             {
-                targetPointCheck.Checked = !targetPointCheck.Checked;
+                if (targetPointBTable.Visibility == ViewStates.Visible)
+                    targetPointCheck.Checked = !targetPointCheck.Checked;
             }
             catch (Exception ex)
             {
