@@ -431,8 +431,8 @@ namespace App.Droid.Activities
             // The turned-angle row is shown here even though DistanceDistance mode hid it in
             // InitVisible.
             this.amountTurnedRow.Visibility = ViewStates.Visible;
-            this.turnedAngle.AngleText = PlateauService.cogoService.TurnAngleCalc(sourcePoint.GeometryPointPoco,
-                distanceAndAzimuth.GeometryPointPoco, destinationPoint.GeometryPointPoco);
+            this.turnedAngle1.AngleText = PlateauService.cogoService.TurnAngleCalc(sourcePoint.GeometryPointPoco,
+                pointPoco, destinationPoint.GeometryPointPoco);
 		}
 		
 		/// <summary>
