@@ -138,7 +138,7 @@ namespace App.Droid.Activities
             popupAction.Add(() =>
             {
                 Intent intent = new Intent(this, typeof(AlignmentHorizontalActivity));
-                intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
+                intent.SetFlags(ActivityFlags.ClearTop);
                 intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new AlignmentDefineParam
                 {
                     method = alignments[e.Position].horizontalDefineMethod,
