@@ -127,18 +127,27 @@ namespace App.Droid.Activities
                     // left and right point, each looked up to find its data set.
                     Task.Factory.StartNew(() =>
                     {
-                        PlateauService.dataService.DeleteGeometry(crossSections[e.Position].StationPoint.Id, crossSections[e.Position].StationPoint.DataSetId);
+                        // A section may have no station point, and a point may already be gone.
+                        if (crossSections[e.Position].StationPoint != null)
+                        {
+                            PlateauService.dataService.DeleteGeometry(crossSections[e.Position].StationPoint.Id, crossSections[e.Position].StationPoint.DataSetId);
+                        }
                         foreach (NamePoco np in crossSections[e.Position].LeftPoints)
                         {
-                            PlateauService.dataService.DeleteGeometry(np.Id, PlateauService.dataService.GetPoint(np.Id).DataSetId);
+                            PlateauService.dataService.DeleteGeometry(np.Id, PlateauService.dataService.GetPoint(np.Id)?.DataSetId ?? 0);
                         }
                         foreach(NamePoco np in crossSections[e.Position].RightPoints)
                         {
-                            PlateauService.dataService.DeleteGeometry(np.Id, PlateauService.dataService.GetPoint(np.Id).DataSetId);
+                            PlateauService.dataService.DeleteGeometry(np.Id, PlateauService.dataService.GetPoint(np.Id)?.DataSetId ?? 0);
                         }       
                     }).ContinueWith(task =>
                     {
                         progressDelete.Dismiss();
+                        if (task.IsFaulted)
+                        {
+                            this.Logger().Error(task.Exception.ToString());
+                            return;
+                        }
                         PlateauService.roadService.DeleteCrossSection(crossSections[e.Position]);
                         crossSections.RemoveAt(e.Position);
                         crossSectionTableAdapter.NotifyDataSetChanged();
