@@ -310,13 +310,12 @@ namespace App.Droid.Activities
         }
 
         /// <summary>
-        /// Points with a blank name are skipped entirely, so the fields keep whatever the
-        /// previously shown point set.
+        /// Points with a blank name are shown like any other point, with an empty name field.
         /// </summary>
         private void ShowPointInfo(PointPoco point)
         {
 
-            if (string.IsNullOrWhiteSpace(point.Name))
+            if (point == null)
             {
                 return;
             }
@@ -712,7 +711,7 @@ namespace App.Droid.Activities
                         PlateauService.coordSysService.DefaultCrs,
                         pointParam.flag,
                         pointParam.sourceType,
-                        currIndex,
+                        currIndex + 1,
                         200,
                         pointParam.solutionType).ContinueWith(x =>
                         {
@@ -1057,7 +1056,7 @@ namespace App.Droid.Activities
                 {
                     BaseMiscMethods.HideKeyboard(this, editText.WindowToken);
                     antennaHeight.DistanceText = editText.DistanceText;
-                    if (!string.IsNullOrWhiteSpace(antennaHeight.DistanceText))
+                    if (!string.IsNullOrWhiteSpace(antennaHeight.DistanceText) && !double.IsNaN(Points[cursor].AntennaHeight))
                     {
                         // A change in antenna height moves the ground point by the same amount in
                         // the opposite direction. For example, going from 1.5 to 2.0 gives a delta
@@ -1307,10 +1306,10 @@ namespace App.Droid.Activities
                                 CoordinateTypes.LatLong,
                                 CoordinateTypes.Grid);
                 // The result array is in the order north, east, elevation. It is formatted with
-                // the current culture, unlike the invariant culture used elsewhere.
-                north.DistanceText = conv[0].ToString();
-                east.DistanceText = conv[1].ToString();
-                elevation.DistanceText = conv[2].ToString();
+                // the invariant culture, as elsewhere.
+                north.DistanceText = conv[0].ToString(System.Globalization.CultureInfo.InvariantCulture);
+                east.DistanceText = conv[1].ToString(System.Globalization.CultureInfo.InvariantCulture);
+                elevation.DistanceText = conv[2].ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -1328,9 +1327,9 @@ namespace App.Droid.Activities
                                 CoordinateTypes.Grid,
                                 CoordinateTypes.LatLong);
                 // The result array is in the order latitude, longitude, height.
-                latitude.AngleText = conv[0].ToString();
-                longitude.AngleText = conv[1].ToString();
-                height.DistanceText = conv[2].ToString();
+                latitude.AngleText = conv[0].ToString(System.Globalization.CultureInfo.InvariantCulture);
+                longitude.AngleText = conv[1].ToString(System.Globalization.CultureInfo.InvariantCulture);
+                height.DistanceText = conv[2].ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
     }
