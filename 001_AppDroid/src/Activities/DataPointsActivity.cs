@@ -168,6 +168,10 @@ namespace App.Droid.Activities
                 pointFilterFragment.OnCancel += new Action(pointFilterFragment_OnCancel);
                 pointFilterFragment.OnOk += new Action<Services.Pcl.Utils.FeatureSourceType, Trimble.Ems.Definition.FeatureFlag, Services.Pcl.Utils.SolutionType>(pointFilterFragment_OnOk);
             }
+            if (pointFilterFragment.IsAdded)
+            {
+                return;
+            }
             // The filter screen opens pre-set to the list's current filter, so Cancel leaves the
             // list unchanged and OK starts from what is already applied.
             pointFilterFragment.flag = dataPointsFragment.FilterFlag;
