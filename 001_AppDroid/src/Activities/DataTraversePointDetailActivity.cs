@@ -192,8 +192,9 @@ namespace App.Droid.Activities
                 backsight = traverse.PointsResult[index].Backsight;
                 foresight = traverse.PointsResult[index].Foresight;
 
-                // A null station, backsight or foresight leaves its table holding the previous
-                // entry's values, because the fields are not cleared.
+                // A null station, backsight or foresight hides its table, so no values from the
+                // previous entry are left on screen.
+                layoutStation.Visibility = station != null ? ViewStates.Visible : ViewStates.Gone;
                 if (station != null)
                 {
                     pointNameStation.Text = station.Name;
@@ -207,6 +208,7 @@ namespace App.Droid.Activities
                     sdStation.DistanceText = station.SD.ToString(CultureInfo.InvariantCulture);
                 }
 
+                layoutBacksight.Visibility = backsight != null ? ViewStates.Visible : ViewStates.Gone;
                 if (backsight != null)
                 {
                     pointNameBacksight.Text = backsight.Name;
@@ -218,6 +220,7 @@ namespace App.Droid.Activities
                     sdBacksight.DistanceText = backsight.SD.ToString(CultureInfo.InvariantCulture);
                 }
 
+                layoutForesight.Visibility = foresight != null ? ViewStates.Visible : ViewStates.Gone;
                 if (foresight != null)
                 {
                     pointNameForesight.Text = foresight.Name;
