@@ -526,6 +526,7 @@ namespace App.Droid.Activities
             catch (Exception e)
             {
                 this.Logger().Error(e.ToString());
+                throw;
             }
         }
 
