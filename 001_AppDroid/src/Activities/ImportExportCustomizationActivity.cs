@@ -264,11 +264,15 @@ namespace App.Droid.Activities
                         SelectedDelimiterItems = DelimiterItems[0];
                     }
                     template = PlateauService.importExportService.GetCustomizeTemplate(param.importExport == ImportExport.Import, instrumentType == PositionInstrumentType.Optical_Instrument);
-                    // With no stored template the grid stays empty and the list adapter is never
-                    // set, so the available list shows nothing.
+                    // With no stored template a new one starts with the first delimiter and no
+                    // columns, so every column is offered in the available list.
                     if (template == null)
                     {
-                        return;
+                        template = new ImportExportCustomizePoco
+                        {
+                            Delimiter = global::Utils.Pcl.Delimiter.comma,
+                            ImportExportColNameList = new List<string>()
+                        };
                     }
                     // The template stores a delimiter key; it is shown as the localized resource
                     // text, and ok_Click maps the text back to the key.
