@@ -213,6 +213,8 @@ namespace App.Droid.Activities
 
         private async void JudgeCrsBeforeImportData(ICrs crs, string path, string dataLayerName)
         { 
+            try
+            {
             if (crs.CanTransform)
             {
                 // The saved system takes the job's name plus "_Crs", so a job "Site1" gets
@@ -231,6 +233,15 @@ namespace App.Droid.Activities
             // The dialog is dismissed here whatever ImportJxlData returns, because that method
             // only alerts and never closes it.
             progress.Dismiss(); 
+            }
+            catch (Exception ex)
+            {
+                if (progress.IsShowing)
+                {
+                    progress.Dismiss();
+                }
+                this.Logger().Error(ex.ToString());
+            }
         }
 
         private async Task<bool> ImportJxlData(string path, ICrs crs, string dataLayerName)
