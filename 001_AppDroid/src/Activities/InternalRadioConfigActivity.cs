@@ -317,9 +317,9 @@ namespace App.Droid.Activities
             try
             {
                 // The spinner tag seems to hold the position set in code, so this handler records
-                // only changes that differ from that position. The Tag cast runs before the null
-                // test.
-                if ((int)(sender as Spinner).Tag != e.Position || (sender as Spinner).Tag == null)
+                // only changes that differ from that position. The null test runs before the Tag
+                // cast.
+                if ((sender as Spinner).Tag == null || (int)(sender as Spinner).Tag != e.Position)
                 {
                     // Going through the property rebuilds all the dependent lists for the newly
                     // picked protocol.
