@@ -254,9 +254,10 @@ namespace App.Droid.Activities
                         }
                     }
 
-                    // deviceInfo is the adapter's backing list, so it is trimmed before
-                    // NotifyDataSetChanged. devicePocos is removed last because the record lookups
+                    // The adapter and deviceInfo are both trimmed before NotifyDataSetChanged.
+                    // devicePocos is removed last because the record lookups
                     // above still read devicePocos[selectedPosition].
+                    devicesAdapter.Remove(deviceInfo[selectedPosition]);
                     deviceInfo.RemoveAt(selectedPosition);
                     devicesAdapter.NotifyDataSetChanged();
                     devicePocos.RemoveAt(selectedPosition);
