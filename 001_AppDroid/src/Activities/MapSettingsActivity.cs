@@ -92,7 +92,7 @@ namespace App.Droid.Activities
 
         protected override void InitConfig()
         {
-            // With no stored settings the box keeps its layout default, and OK then saves nothing.
+            // With no stored settings the box keeps its layout default, and OK then saves new settings.
             mapSettingsPoco = PlateauService.utilService.GetMapSettings();
             if (mapSettingsPoco != null)
             {
@@ -109,11 +109,15 @@ namespace App.Droid.Activities
         {
             try
             {
-                // Settings are written only when a stored object exists and the box differs from
-                // it. Ok is returned in every case, so the map always reapplies the stored value.
-                if (mapSettingsPoco != null
-                    && autoScroll.Checked != mapSettingsPoco.AutoScroll)
+                // Settings are written when none are stored yet or the box differs from them.
+                // Ok is returned in every case, so the map always reapplies the stored value.
+                if (mapSettingsPoco == null
+                    || autoScroll.Checked != mapSettingsPoco.AutoScroll)
                 {
+                    if (mapSettingsPoco == null)
+                    {
+                        mapSettingsPoco = new MapSettingsPoco();
+                    }
                     mapSettingsPoco.AutoScroll = autoScroll.Checked;
                     PlateauService.utilService.SetMapSettings(mapSettingsPoco);
                 }
