@@ -179,6 +179,10 @@ namespace App.Droid.Activities
                     Resource.String.caption_info,
                     messageId,
                     () => {
+                    if (!param.MeasureRoundsDatas.Any(x => !x.Deleted))
+                    {
+                        return true;
+                    }
                     // The average is recomputed right before saving, so the stored points match
                     // the rounds that are still kept.
                     CalcAverage();
@@ -491,9 +495,9 @@ namespace App.Droid.Activities
             }
             else
             {
-                // This is read before the division loop below, so it takes row 0's HA as it stands
-                // at this point.
-                haBacksight = measureRoundsResultPointList[0].Point.HA;
+                // This is read before the division loop below, so row 0's summed HA is divided by
+                // the round count here.
+                haBacksight = measureRoundsResultPointList[0].Point.HA / temp.Count;
             }
             // Calculate Average
             // HAFinal = Sum(F1+F2)/2/(Round_1 + Round_2 + ...) 
