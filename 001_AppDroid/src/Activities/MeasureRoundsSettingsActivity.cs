@@ -274,6 +274,8 @@ namespace App.Droid.Activities
         /// </summary>
         protected virtual void OKHandler()
         {
+            if (measureRoundsSettings == null)
+                measureRoundsSettings = new MeasureRoundsSettings();
             measureRoundsSettings.FaceOrder = AtomTypeParseMethods.GetFaceOrderMeasureRoundsType(Resources, SelectedFaceOrderItem);
             measureRoundsSettings.ObervationOrder = AtomTypeParseMethods.GetObervationOrderType(Resources, SelectedObservationOrderItem);
             measureRoundsSettings.NumberOfRounds = ValueParseMethods.IntParse(numberOfRounds.RangeText);
