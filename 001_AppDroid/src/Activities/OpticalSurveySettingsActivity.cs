@@ -192,6 +192,10 @@ namespace App.Droid.Activities
             {
                 // The localized selections are mapped back to enum values before saving. Result
                 // and close happen only if the save did not throw.
+                if (opticalSurveySettings == null)
+                {
+                    opticalSurveySettings = new OpticalSurveySettings();
+                }
                 opticalSurveySettings.FaceOrder = AtomTypeParseMethods.GetFaceOrderSurveyType(Resources, SelectedFaceOrderItem);
                 opticalSurveySettings.StakeoutPerspective = AtomTypeParseMethods.GetStakeoutPerspectiveType(Resources, SelectedStakeoutPerspectiveItem);
                 PlateauService.surveyService.SetOpticalSurveySettings(opticalSurveySettings);
