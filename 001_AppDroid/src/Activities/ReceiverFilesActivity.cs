@@ -93,6 +93,8 @@ namespace App.Droid.Activities
             {
                 fileTable.ItemLongClick -= FileTable_ItemLongClick;
             }
+
+            PlateauService.receiverService.OnDownloadFileProgress -= InstrumentService_OnDownloadFileProgress;
         }
 
         /// <summary>
@@ -141,8 +143,8 @@ namespace App.Droid.Activities
         {
             try
             {
-                // The progress handler is subscribed before any download can start. It is not
-                // removed in DestroyEvents, so the service keeps this handler after the screen
+                // The progress handler is subscribed before any download can start. It is
+                // removed in DestroyEvents, so the service drops this handler when the screen
                 // closes.
                 PlateauService.receiverService.OnDownloadFileProgress += InstrumentService_OnDownloadFileProgress;
                 // The continuation runs on the UI context so it can touch the dialog and the list.
