@@ -288,6 +288,7 @@ namespace App.Droid.Activities
                             // This overwrites the element list in roadPoco, so any elements
                             // entered on page 1 are replaced.
                             roadPoco.alignmentHorizontal.alignmentHorizontalElements = RoadIntersection.TransferIntersectionToXYF(roadPoco.alignmentHorizontal.alignmentIntersectionPoints);
+                            alignmentHorizontalElementFragment.SetElements(roadPoco.alignmentHorizontal.alignmentHorizontalElements);
                         }
                     }
                 }
