@@ -219,6 +219,7 @@ namespace App.Droid.Activities
         {
             satellites = new List<SatelliteDetails>();
             satelliteTypeList = new List<string>();
+            update = true;
             // This one dialog is shared by every receiver request on this screen. Each request
             // shows it when it is sent and dismisses it in its continuation.
             progress = new ProgressDialogView(this, Resource.String.Message_please_wait, true, false, null, false, false, 100, 1, false);
