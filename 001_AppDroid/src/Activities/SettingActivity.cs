@@ -211,7 +211,7 @@ namespace App.Droid.Activities
             unitAngleAdapter.SetDropDownViewResource(Resource.Layout.row_spinner_dropdown);
             unitAngle.Adapter = unitAngleAdapter;
             unitTemperature = viewList.FindViewById<Spinner>(this, Resource.Id.sp_temperature);
-            unitTemperatureAdapter = new ArrayAdapter<string>(this, Resource.Layout.row_spinner, AngleItems);
+            unitTemperatureAdapter = new ArrayAdapter<string>(this, Resource.Layout.row_spinner, TemperatureItems);
             unitTemperatureAdapter.SetDropDownViewResource(Resource.Layout.row_spinner_dropdown);
             unitTemperature.Adapter = unitTemperatureAdapter;
             unitPressure = viewList.FindViewById<Spinner>(this, Resource.Id.sp_pressure);
