@@ -119,7 +119,10 @@ namespace App.Droid.Activities
             // The adapter wraps the same Datas list instance, so filling it in place and then
             // calling NotifyDataSetChanged refreshes the rows. Replacing the list through the
             // setter would leave the adapter holding the old one.
-            this.Datas.AddRange(jobPoco.PointPairList);
+            if (jobPoco != null)
+            {
+                this.Datas.AddRange(jobPoco.PointPairList);
+            }
             this.pointPairTableAdapter.NotifyDataSetChanged();
         }
 
