@@ -22,10 +22,10 @@ using Trimble.Ems.Cross;
 namespace App.Droid.Activities
 {
     /// <summary>
-    /// The launcher activity has NoHistory, so it is dropped from the back stack once the next
-    /// screen starts.
+    /// The launcher activity keeps its history so that it stays alive while the permission
+    /// dialog is shown and receives the result.
     /// </summary>
-    [Activity(Theme = "@style/Theme.Splash", MainLauncher = true, NoHistory = true,
+    [Activity(Theme = "@style/Theme.Splash", MainLauncher = true, NoHistory = false,
         ScreenOrientation = ScreenOrientation.Portrait,
         ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation |
                Android.Content.PM.ConfigChanges.KeyboardHidden |
