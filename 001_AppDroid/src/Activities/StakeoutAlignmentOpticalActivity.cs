@@ -676,9 +676,8 @@ namespace App.Droid.Activities
 					// point without an offset.
 					if (double.IsNaN(offset) || offset == 0)
 					{
-						// The field copy keeps north and east only. DoSavePoint subtracts its
-						// Elevation from the observed one, so that value comes from a new
-						// PointPoco and not from the design elevation shown on screen.
+						// The field copy keeps north and east only. DoSavePoint takes the
+						// vertical offset from the design elevation shown on screen.
 						this.targetPoint = new PointPoco()
 						{
 							North = targetPoint.North,
@@ -1141,10 +1140,10 @@ namespace App.Droid.Activities
 				}
 
 				// The offsets are the observed point minus the target, per axis, using the target
-				// stored in the field.
+				// stored in the field and the design elevation shown on screen.
 				position.OffsetNorth = position.North - targetPoint.North;
 				position.OffsetEast = position.East - targetPoint.East;
-				position.OffsetUp = position.Elevation - targetPoint.Elevation;
+				position.OffsetUp = position.Elevation - designElevation.DistanceText.DoubleParse();
 
 				position.SourceType = FeatureSourceType.TotalStation; //测量类型为外业采集
 				position.DataSetId = PlateauService.dataService.GetDatasetIdBySourceType(position.SourceType, jobPoco.DataSetList);
