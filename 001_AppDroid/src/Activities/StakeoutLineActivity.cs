@@ -1006,8 +1006,8 @@ namespace App.Droid.Activities
         private void define_Click(object sender, EventArgs e)
         {
             Intent intent = new Intent(this, typeof(DefineLineActivity));
-            // ClearTop and NewTask are set on an intent started for a result.
-            intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+            // ClearTop is set on an intent started for a result.
+            intent.SetFlags(ActivityFlags.ClearTop);
             intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(new DefineLinesParam() { typeActivity = GetType(), lineType = param.lineType }));
             int requestCode = 0;
             if (param.lineType == LineType.StraightLine)
@@ -1290,12 +1290,11 @@ namespace App.Droid.Activities
                 }
                 AntennaPoco antenna = antennaService.GetAntenna(instrumentService.CurrentInstrumentSerie);
                 position.AntennaHeight = antenna.antenna.AntennaHeight;
-                // The to-target readouts hold absolute values, and their north, south, east or
-                // west labels are not consulted here. So the stored offsets are always the negated
-                // magnitudes, whatever the actual direction.
-                position.OffsetNorth = -ValueParseMethods.DoubleParse(toNorth.DistanceText);
-                position.OffsetEast = -ValueParseMethods.DoubleParse(toEast.DistanceText);
-                position.OffsetUp = -ValueParseMethods.DoubleParse(toUp.DistanceText);
+                // The to-target readouts hold absolute values, so their north, south, east, west,
+                // up or down labels decide the sign of the stored offsets.
+                position.OffsetNorth = (toNorthText.Text == GetString(Resource.String.common_to_south_label) ? 1 : -1) * ValueParseMethods.DoubleParse(toNorth.DistanceText);
+                position.OffsetEast = (toEastText.Text == GetString(Resource.String.common_to_west_label) ? 1 : -1) * ValueParseMethods.DoubleParse(toEast.DistanceText);
+                position.OffsetUp = (toUpText.Text == GetString(Resource.String.common_to_down_label) ? 1 : -1) * ValueParseMethods.DoubleParse(toUp.DistanceText);
                 position.SourceType = FeatureSourceType.Stakeout;
                 position.DataSetId = dataService.GetDatasetIdBySourceType(position.SourceType, jobPoco.DataSetList);
                 // The creation type depends on whether the instrument service reports ready at the
@@ -1383,7 +1382,7 @@ namespace App.Droid.Activities
                 var activityParam = new ActivityNavParam();
                 activityParam.typeActivity = GetType();
                 Intent intent = new Intent(this, typeof(StakeoutSettingsActivity));
-                intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+                intent.SetFlags(ActivityFlags.ClearTop);
                 intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(activityParam));
                 StartActivityForResult(intent, AtomRequestCode.stakeout_line_settings);
             }
