@@ -947,12 +947,11 @@ namespace App.Droid.Activities
                 AntennaPoco antennaPoco = antennaService.GetAntenna(instrumentService.CurrentInstrumentSerie);
 
                 position.AntennaHeight = antennaPoco.antenna.AntennaHeight;
-                // The stored offsets are the negated guidance distances. Those distances were
-                // shown as absolute values, so the direction sign is lost here: a point 0.02 to
-                // the south is stored as -0.02 north, the same as 0.02 to the north.
-                position.OffsetNorth = -ValueParseMethods.DoubleParse(toNorth.DistanceText);
-                position.OffsetEast = -ValueParseMethods.DoubleParse(toEast.DistanceText);
-                position.OffsetUp = -ValueParseMethods.DoubleParse(toUp.DistanceText);
+                // The stored offsets are the negated guidance distances. Those distances are
+                // shown as absolute values, so the direction sign is taken from the labels.
+                position.OffsetNorth = (toNorthText.Text == Resources.GetString(Resource.String.navigation_to_south) ? 1 : -1) * ValueParseMethods.DoubleParse(toNorth.DistanceText);
+                position.OffsetEast = (toEastText.Text == Resources.GetString(Resource.String.navigation_to_west) ? 1 : -1) * ValueParseMethods.DoubleParse(toEast.DistanceText);
+                position.OffsetUp = (toUpText.Text == Resources.GetString(Resource.String.navigation_to_down) ? 1 : -1) * ValueParseMethods.DoubleParse(toUp.DistanceText);
                 position.SourceType = FeatureSourceType.Stakeout;
                 position.DataSetId = dataService.GetDatasetIdBySourceType(position.SourceType, jobPoco.DataSetList);
                 // The point is marked as observed only when the instrument is ready, and as office
@@ -1005,6 +1004,7 @@ namespace App.Droid.Activities
         /// </summary>
         public void Define(PointPoco poco)
         {
+            currIndex = Math.Min(currIndex, pointList.Count);
             pointList.Insert(currIndex, poco);
             LoadPoint(currIndex);
         }
