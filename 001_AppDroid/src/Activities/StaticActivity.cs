@@ -430,11 +430,11 @@ namespace App.Droid.Activities
         {
             try
             {
-                // The cast of Tag to int runs before the null test, so the right-hand check is
-                // reached only when the left-hand comparison is false; when Tag matches the
+                // The null test on Tag runs before the cast to int, so the cast is reached only
+                // when a tag is set; when Tag matches the
                 // position the selection is treated as unchanged and the stored interval is not
                 // rewritten.
-                if (((int)(sender as Spinner).Tag != e.Position) || ((sender as Spinner).Tag == null))
+                if (((sender as Spinner).Tag == null) || ((int)(sender as Spinner).Tag != e.Position))
                 {
                     SelectedLogIntervalItems = LogIntervalItems[e.Position];
                 }
