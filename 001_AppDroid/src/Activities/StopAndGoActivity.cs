@@ -686,7 +686,7 @@ namespace App.Droid.Activities
 
                 // Tag holds the spinner's last position, so a selection event for the position
                 // already shown does not reset the interval.
-                if ((int)spinner.Tag != e.Position || spinner.Tag == null)
+                if (spinner.Tag == null || (int)spinner.Tag != e.Position)
                 {
                     // The selected position indexes LogIntervalItems, which must be in the same
                     // order as the adapter's items.
