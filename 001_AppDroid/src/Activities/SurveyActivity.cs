@@ -386,8 +386,10 @@ namespace App.Droid.Activities
             Intent resultIntent = new Intent(this, surveyParam.typeActivity);
             resultIntent.PutExtra(Base.Droid.Utils.ConstValue.NavBackKey, JsonConvert.SerializeObject(position));
             SetResult(Result.Ok, resultIntent);
-            Exit();
-            Close();
+            if (Exit())
+            {
+                Close();
+            }
         }
 
         bool SurveyOperationFragment_OnIsPosReporting()
