@@ -207,9 +207,12 @@ namespace App.Droid.Activities
             try
             {
                 MapParam param = new MapParam();
-                // LastPoint is read from the position report fragment, which exists only in GNSS
-                // mode; any failure is logged and the map is not opened.
-                param.centerPoint = positionReportFragment.LastPoint;
+                // LastPoint is read from the position report fragment only when it exists (GNSS
+                // mode); any failure is logged and the map is not opened.
+                if (positionReportFragment != null)
+                {
+                    param.centerPoint = positionReportFragment.LastPoint;
+                }
                 param.operationType = MapOperationType.ViewAll;
                 Intent intent = new Intent(this, typeof(MapActivity));
                 intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(param));
