@@ -286,10 +286,10 @@ namespace App.Droid.Activities
                     {
                         lastStationRow.Visibility = ViewStates.Visible;
                     }
-                    // InitializeTraverse runs before GetCrs. On first load the scale factor is
-                    // therefore 1, because isGridCoor is still false at that point.
-                    InitializeTraverse();
+                    // GetCrs runs before InitializeTraverse, so the scale factor is worked out
+                    // with the job's coordinate system.
                     crs = jobPoco.GetCrs(ref isGridCoor);
+                    InitializeTraverse();
                     pointName.SetEditTextCursorEnd();
                 }
                 else
@@ -388,7 +388,7 @@ namespace App.Droid.Activities
                 // The station can only be switched before anything has been measured on the
                 // current station, meaning the first left-face backsight. Otherwise the rounds
                 // already measured would refer to the wrong setup.
-                if (OpticalPointType != OpticalPointType.Backsight || faceType != FaceType.FaceLeft)
+                if (OpticalPointType != OpticalPointType.Backsight || faceType != FaceType.FaceLeft || currentRoundIndex != 0)
                 {
                     this.AlertOK(Resource.String.switchStationNeedBacksightFaceLeft);
                     return;
