@@ -319,7 +319,7 @@ namespace App.Droid.Activities
             catch (Exception ex)
             {
                 Logger.Logger<TraversePointsActivity>(this).Error(ex.ToString());
-                return false;
+                return base.OnKeyUp(keyCode, e);
             }
         }
         #endregion
