@@ -170,7 +170,9 @@ namespace App.Droid.Activities
         protected override void OKHandler()
         {
             // The settings object loaded in InitConfig is edited in place and handed back whole.
-            // If loading returned null or threw, this method has nothing to write into.
+            // If loading returned null or threw, a new one is filled from the screen instead.
+            if (traverseSettings == null)
+                traverseSettings = new TraverseSettings();
             traverseSettings.MeasRoundsSettings.FaceOrder = AtomTypeParseMethods.GetFaceOrderMeasureRoundsType(this.Resources, SelectedFaceOrderItem);
             traverseSettings.MeasRoundsSettings.ObervationOrder = AtomTypeParseMethods.GetObervationOrderType(this.Resources, SelectedObservationOrderItem);
             traverseSettings.MeasRoundsSettings.NumberOfRounds = numberOfRounds.RangeText.IntParse();
