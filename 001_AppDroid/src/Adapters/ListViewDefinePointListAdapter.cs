@@ -120,9 +120,9 @@ namespace App.Droid.Adapters
             holder.z.DistanceText = datas[position].point.Z.ToString(CultureInfo.InvariantCulture);
 
 
-            // A Grid point shows the latitude, longitude and height group, not north, east and
-            // elevation; Local shows north, east and elevation; Global shows X, Y and Z.
-            if (datas[position].point.CoordinateType == Trimble.Ems.Definition.CoordinateType.Grid)
+            // A Grid point shows north, east and elevation; Local shows the latitude, longitude
+            // and height group; Global shows X, Y and Z.
+            if (datas[position].point.CoordinateType == Trimble.Ems.Definition.CoordinateType.Local)
             {
                 ((View)holder.lat.Parent).Visibility = ViewStates.Visible;
                 ((View)holder.lon.Parent).Visibility = ViewStates.Visible;
@@ -134,7 +134,7 @@ namespace App.Droid.Adapters
                 ((View)holder.y.Parent).Visibility = ViewStates.Gone;
                 ((View)holder.z.Parent).Visibility = ViewStates.Gone;
             }
-            else if (datas[position].point.CoordinateType == Trimble.Ems.Definition.CoordinateType.Local)
+            else if (datas[position].point.CoordinateType == Trimble.Ems.Definition.CoordinateType.Grid)
             {
                 ((View)holder.lat.Parent).Visibility = ViewStates.Gone;
                 ((View)holder.lon.Parent).Visibility = ViewStates.Gone;
