@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Android.Content;
 using Android.Graphics;
 using Android.Views;
@@ -64,9 +65,11 @@ namespace App.Droid.Adapters
                 // effect on this row.
                 ViewGroup.LayoutParams layoutParams = holder.view.LayoutParameters;
                 // The bar width is SNR divided by 60, times the screen width minus 40 px. For
-                // example, SNR "30" on a 1080 px screen gives 30/60*1040 = 520 px. Snr1 must parse
-                // as a number, otherwise the catch below handles it.
-                layoutParams.Width = (int)((double.Parse(datas[position].Snr1) / 60) * (context.Resources.DisplayMetrics.WidthPixels - 40));
+                // example, SNR "30" on a 1080 px screen gives 30/60*1040 = 520 px. An Snr1 that
+                // does not parse as a number gives a zero-width bar.
+                double snr;
+                double.TryParse(datas[position].Snr1, NumberStyles.Float, CultureInfo.InvariantCulture, out snr);
+                layoutParams.Width = (int)((snr / 60) * (context.Resources.DisplayMetrics.WidthPixels - 40));
 
                 holder.view.LayoutParameters = layoutParams;
 
