@@ -84,6 +84,24 @@ namespace App.Droid.CustomViews
             base.Dispose(disposing);
         }
 
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if (this.sensorManager != null && this.orientationSensor != null)
+            {
+                this.sensorManager.RegisterListener(this, this.orientationSensor, SensorDelay.Ui);
+            }
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            if (this.sensorManager != null && this.orientationSensor != null)
+            {
+                this.sensorManager.UnregisterListener(this, this.orientationSensor);
+            }
+            base.OnDetachedFromWindow();
+        }
+
         #region 组件初始化
         /// <summary>
         /// Order matters: the child views must be found before any sensor callback can use them,
