@@ -327,9 +327,9 @@ namespace App.Droid.CustomViews
 									canvas.DrawCircle(x, y, satelliteDiameter / 2, paintGPS);
 								else if (column.Type.ToUpperInvariant() == Trimble.Ssi.Interfaces.Gnss.Satellites.SatelliteType.GLONASS.ToString())
 									canvas.DrawCircle(x, y, satelliteDiameter / 2, paintGlonass);
-								else if (column.Type.ToUpperInvariant() == Trimble.Ssi.Interfaces.Gnss.Satellites.SatelliteType.Beidou.ToString())
+								else if (column.Type.ToUpperInvariant() == Trimble.Ssi.Interfaces.Gnss.Satellites.SatelliteType.Beidou.ToString().ToUpperInvariant())
 									canvas.DrawCircle(x, y, satelliteDiameter / 2, paintBeidou);
-								else if (column.Type.ToUpperInvariant() == Trimble.Ssi.Interfaces.Gnss.Satellites.SatelliteType.Galileo.ToString())
+								else if (column.Type.ToUpperInvariant() == Trimble.Ssi.Interfaces.Gnss.Satellites.SatelliteType.Galileo.ToString().ToUpperInvariant())
 									canvas.DrawCircle(x, y, satelliteDiameter / 2, paintGalileo);
 								else if (column.Type.ToUpperInvariant() == Trimble.Ssi.Interfaces.Gnss.Satellites.SatelliteType.QZSS.ToString())
 									canvas.DrawCircle(x, y, satelliteDiameter / 2, paintQZSS);
