@@ -116,11 +116,16 @@ namespace App.Droid.CustomViews
         #endregion
 
         /// <summary>
-        /// Needs TargetPoint, CurrentPoint and StationPoint to be set. The distances and azimuths
-        /// are worked out before the null check below, so a null point throws first.
+        /// Needs TargetPoint, CurrentPoint and StationPoint to be set. While any of them is null,
+        /// the method returns without changing the views.
         /// </summary>
         public void SetNavigation()
         {
+            if (this.TargetPoint == null || this.CurrentPoint == null || this.StationPoint == null)
+            {
+                return;
+            }
+
             // 仪器站与未放样测量点距离
             double surveyLength = Math.Sqrt(Math.Pow(TargetPoint.East - CurrentPoint.East, 2) + Math.Pow(TargetPoint.North - CurrentPoint.North, 2));
             //  仪器站与放样之后的测量点距离
