@@ -403,14 +403,17 @@ namespace App.Droid.Fragments
             // InsertAction and the one compared here must stay the same string resource.
             if (add.Text == Resources.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_insertAbove))
             {
+                bool finishLast = points.Count > 0 && points[points.Count - 1].type == AlignmentHorizontalIntersectionPointType.Finish;
                 if (!Add())
                 {
                     return;
                 }
-                // The new point was appended at the end, so it is moved up by the distance from
-                // the end to insertIndex. For example, with 6 points and insertIndex 2, the point
-                // moves from index 5 by -3 and lands at index 2, above the point that was chosen.
-                if (!MoveAction(points.Count - 1, -(points.Count - 1 - insertIndex)))
+                // The new point was placed at the end, or just above a trailing Finish, so it is
+                // moved up by the distance from there to insertIndex. For example, with 6 points
+                // and insertIndex 2, the point moves from index 5 by -3 and lands at index 2,
+                // above the point that was chosen.
+                int newIndex = finishLast ? points.Count - 2 : points.Count - 1;
+                if (newIndex > insertIndex && !MoveAction(newIndex, -(newIndex - insertIndex)))
                 {
                     return;
                 }
@@ -423,8 +426,8 @@ namespace App.Droid.Fragments
             }
         }
         /// <summary>
-        /// This validates the form and then either updates points[editIndex] or appends a new
-        /// point. It returns false if validation fails, so the insert path does not move a point
+        /// This validates the form and then either updates points[editIndex] or adds a new
+        /// point, keeping a trailing Finish last. It returns false if validation fails, so the insert path does not move a point
         /// that was never added.
         /// </summary>
         private bool Add()
@@ -545,7 +548,14 @@ namespace App.Droid.Fragments
                     }
                 }
 
-                points.Add(point);
+                if (points.Count > 0 && points[points.Count - 1].type == AlignmentHorizontalIntersectionPointType.Finish)
+                {
+                    points.Insert(points.Count - 1, point);
+                }
+                else
+                {
+                    points.Add(point);
+                }
                 Base.Droid.Methods.BasePopupMethods.ToastShow(context, Resource.String.HorizontalAlignmentFragment_pointAdded);
             }
 
