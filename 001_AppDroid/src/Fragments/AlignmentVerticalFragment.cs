@@ -305,12 +305,13 @@ namespace App.Droid.Fragments
         /// <param name="index"></param>
         private void EditAction(int index)
         {
-            // The type spinner is locked during editing. Line 349 writes back whatever type is
-            // currently selected.
+            // The type spinner shows the element's own type and is locked during editing, so the
+            // type written back on confirm is unchanged.
             editMode = true;
             editIndex = index;
             add.SetText(Resource.String.common_ok);
             cancel.Visibility = ViewStates.Visible;
+            SelectedType = AtomTypeParseMethods.GetAlignmentVerticalElementTypeString(context.Resources, list[editIndex].type);
             type.Enabled = false;
             station.Station = list[editIndex].station;
             // Invariant culture keeps the decimal point the same on any device locale.
