@@ -270,9 +270,9 @@ namespace App.Droid.Fragments
                     }
                 }
 
-                // The update is keyed by the name field, which was disabled for editing and so
-                // still names the loaded system.
-                var updatedCoor = PlateauService.coordSysService.UpdateCoordSys(coorName.Text, datumFragment.datum, datumFragment.geoid, datumFragment.shiftGrid, projectionFragment.projection, horizontalAdjustFragment.horizontalAdjust, verticalAdjustFragment.verticalAdjust);
+                // The update is keyed by the raw stored name of the loaded system, not the
+                // display form shown in the name field.
+                var updatedCoor = PlateauService.coordSysService.UpdateCoordSys(coor?.Name ?? coorName.Text, datumFragment.datum, datumFragment.geoid, datumFragment.shiftGrid, projectionFragment.projection, horizontalAdjustFragment.horizontalAdjust, verticalAdjustFragment.verticalAdjust);
 
                 if (updatedCoor == null)
                 {
