@@ -87,12 +87,12 @@ namespace App.Droid.Fragments
             // settings from the layout are kept.
             if (isEncryption)
             {
-                Constant.InputType |= Android.Text.InputTypes.TextVariationPassword;
-                originalNorth.InputType |= Android.Text.InputTypes.TextVariationPassword;
-                originalEast.InputType |= Android.Text.InputTypes.TextVariationPassword;
-                slopeNorth.InputType |= Android.Text.InputTypes.TextVariationPassword;
-                slopeEast.InputType |= Android.Text.InputTypes.TextVariationPassword;
-                inclinedPlaneConstant.InputType |= Android.Text.InputTypes.TextVariationPassword;
+                Constant.InputType |= Android.Text.InputTypes.NumberVariationPassword;
+                originalNorth.InputType |= Android.Text.InputTypes.NumberVariationPassword;
+                originalEast.InputType |= Android.Text.InputTypes.NumberVariationPassword;
+                slopeNorth.InputType |= Android.Text.InputTypes.NumberVariationPassword;
+                slopeEast.InputType |= Android.Text.InputTypes.NumberVariationPassword;
+                inclinedPlaneConstant.InputType |= Android.Text.InputTypes.NumberVariationPassword;
             }
 
         }
