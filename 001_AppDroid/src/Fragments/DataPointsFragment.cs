@@ -713,6 +713,7 @@ namespace App.Droid.Fragments
                     try
                     {
                         // delete points from database
+                        List<int> deletedIndexes = new List<int>();
                         Task.Factory.StartNew(() =>
                                         {
                                             for (int i = CheckPoints.Count - 1; i >= 0; i--)
@@ -721,18 +722,22 @@ namespace App.Droid.Fragments
                                                 {
                                                     if (PlateauService.dataService.DeleteGeometry(CheckPoints[i].point).Status.IsSuccess())
                                                     {
-                                                        CheckPoints.RemoveAt(i);
-                                                        points.RemoveAt(i);
-                                                        pointsNumberTotal--;
-                                                        pointsNumberListed--;
+                                                        deletedIndexes.Add(i);
                                                     }
-                                                    // SetFooterText marshals itself onto the UI thread,
-                                                    // because this loop runs off it.
-                                                    SetFooterText();
                                                 }
                                             }
                                         }).ContinueWith(t =>
                                         {
+                                            // Indexes were collected in descending order, so each
+                                            // RemoveAt leaves the remaining ones valid.
+                                            foreach (int i in deletedIndexes)
+                                            {
+                                                CheckPoints.RemoveAt(i);
+                                                points.RemoveAt(i);
+                                                pointsNumberTotal--;
+                                                pointsNumberListed--;
+                                            }
+                                            SetFooterText();
                                             progressDelete.Dismiss();
                                             // BackToSingle also refreshes the adapter, which
                                             // redraws the rows removed above.
