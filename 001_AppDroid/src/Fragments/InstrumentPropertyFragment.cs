@@ -161,6 +161,7 @@ namespace App.Droid.Fragments
                             }
                             else
                             {
+                                systemNameRow.Visibility = ViewStates.Visible;
                                 systemName.Text = data.Name;
                             }
                             //仪器型号
@@ -170,6 +171,7 @@ namespace App.Droid.Fragments
                             }
                             else
                             {
+                                modelRow.Visibility = ViewStates.Visible;
                                 // The raw model string is passed through GetInstrumentModel before
                                 // display rather than shown as it is.
                                 model.Text = Methods_App.AtomMiscMethods.GetInstrumentModel(data.Model);
@@ -181,11 +183,13 @@ namespace App.Droid.Fragments
                             }
                             else
                             {
+                                serialNumberRow.Visibility = ViewStates.Visible;
                                 serialNumber.Text = data.SerialNumber;
                             }
                             //内存大小
                             if (data.InstalledMemory > 0)
                             {
+                                installedMemoryRow.Visibility = ViewStates.Visible;
                                 installedMemory.Text = UtilsUnitMethods.ShowSize(data.InstalledMemory);
                             }
                             else
@@ -199,11 +203,13 @@ namespace App.Droid.Fragments
                             }
                             else
                             {
+                                firmwareVersionRow.Visibility = ViewStates.Visible;
                                 firmwareVersion.Text = data.FirmwareVersion;
                             }
                             //固件过期时间
                             if (data.FirmwareExpireDate > DateTime.MinValue)
                             {
+                                firmwareExpireDateRow.Visibility = ViewStates.Visible;
                                 firmwareExpireDate.Text = data.FirmwareExpireDate.ToLocalTime().ToShortDateString();
                             }
                             else
@@ -213,6 +219,7 @@ namespace App.Droid.Fragments
                             //固件保修时间
                             if (data.FirmwareWarrantyDate > DateTime.MinValue)
                             {
+                                firmwareWarrantyDateRow.Visibility = ViewStates.Visible;
                                 firmwareWarrantyDate.Text = data.FirmwareWarrantyDate.ToLocalTime().ToShortDateString();
                             }
                             else
@@ -222,6 +229,7 @@ namespace App.Droid.Fragments
                             //接收机Id
                             if (data.ReceiverId > 0)
                             {
+                                receiverIdRow.Visibility = ViewStates.Visible;
                                 receiverId.Text = data.ReceiverId.ToString();
                             }
                             else
@@ -231,6 +239,7 @@ namespace App.Droid.Fragments
                             //接收通道数
                             if (data.NumberOfChannels > 0)
                             {
+                                numberOfChannelsRow.Visibility = ViewStates.Visible;
                                 numberOfChannels.Text = data.NumberOfChannels.ToString(CultureInfo.InvariantCulture);
                             }
                             else
@@ -244,11 +253,13 @@ namespace App.Droid.Fragments
                             }
                             else
                             {
+                                antennaSerialNumRow.Visibility = ViewStates.Visible;
                                 antennaSerialNum.Text = data.AntennaSerialNumber;
                             }
                             //内置天线ID
                             if (data.InternalAntennaId > 0)
                             {
+                                internalAntennaIdRow.Visibility = ViewStates.Visible;
                                 internalAntennaId.Text = data.InternalAntennaId.ToString(CultureInfo.InvariantCulture);
                             }
                             else
@@ -267,10 +278,6 @@ namespace App.Droid.Fragments
                             else
                             {
                                 systemNameRow.Visibility = ViewStates.Gone;
-                                receiverIdRow.Visibility = ViewStates.Gone;
-                                numberOfChannelsRow.Visibility = ViewStates.Gone;
-                                antennaSerialNumRow.Visibility = ViewStates.Gone;
-                                internalAntennaIdRow.Visibility = ViewStates.Gone;
                             }
 
                             IEnumerable<Subscription> subs = PlateauService.instrumentService.Subscriptions;
