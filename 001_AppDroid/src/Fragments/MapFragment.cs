@@ -412,7 +412,7 @@ namespace App.Droid.Fragments
                 // temporary snap layer, or it is a DXF point while in SelectGeometry mode. Job
                 // features shown in this dialog are view-only.
                 bool isSave = (dataSetSnapToLayer != null && geometryPoco.DataSetId == dataSetSnapToLayer.Id) ||
-                (mapParam.operationType == MapOperationType.SelectGeometry && dxfDataSetIds != null && dxfDataSetIds.Contains(geometryPoco.DataSetId));
+                (mapParam.operationType == MapOperationType.SelectGeometry && geometryPoco is PointPoco && dxfDataSetIds != null && dxfDataSetIds.Contains(geometryPoco.DataSetId));
                 // In the three select modes, confirming the dialog always raises OnSelect. The tag
                 // tells the listener whether the point was also copied into the job.
                 if (isMultipleType)
@@ -872,10 +872,10 @@ namespace App.Droid.Fragments
                     double offset;
                     PlateauService.stakeoutService.GetTransitionRealtimeStationAndOffset(transitionPoco, currentPoint, out realDistance, out realStation, out nearestPoint, out offset);
                     transitionPoco.tag = nearestPoint;
-                    // For transitions the offset is stored as the ranking distance without
-                    // Math.Abs, unlike lines and arcs. The nearest point is kept in the tag for
+                    // For transitions the absolute offset is stored as the ranking distance,
+                    // like lines and arcs. The nearest point is kept in the tag for
                     // GetLineNearestPoint.
-                    result.Add(new Tuple<double, GeometryPoco>(offset, transitionPoco));
+                    result.Add(new Tuple<double, GeometryPoco>(Math.Abs(offset), transitionPoco));
                 }
             }
             return result;
