@@ -853,6 +853,13 @@ namespace App.Droid.Fragments
         private void rtkRadioCheck_Click(object sender, System.EventArgs e)
         {
             this.CheckRtkRadio();
+
+            // The source and link the radio screen writes for a base.
+            if (configPoco != null && configPoco.RtkRadio != null)
+            {
+                configPoco.CorrectionDataSourceType = CorrectionDataSourceType.RtkRadio;
+                configPoco.LinkParameterType = configPoco.RtkRadio.IsDefault ? LinkParameterType.UseInternalRadio : LinkParameterType.UseExternalRadio;
+            }
         }
 
         private void rtkNetworkLayout_Click(object sender, System.EventArgs e)
@@ -871,6 +878,14 @@ namespace App.Droid.Fragments
         private void rtkNetworkCheck_Click(object sender, System.EventArgs e)
         {
             this.CheckRtkNetwork();
+
+            // The source and link the network screen writes for a base: IpBase for NTRIP, which
+            // keeps the mount points, else Hybrid; GSM for phone data, which keeps an APN, else TCP/IP.
+            if (configPoco != null && configPoco.RtkNetwork != null)
+            {
+                configPoco.CorrectionDataSourceType = configPoco.RtkNetwork.MountPoint != null ? CorrectionDataSourceType.IpBase : CorrectionDataSourceType.Hybrid;
+                configPoco.LinkParameterType = configPoco.RtkNetwork.Apn != null ? LinkParameterType.GSM : LinkParameterType.TCPIP;
+            }
         }
 
         private void RtkBluetoothLayout_Click(object sender, System.EventArgs e)
@@ -889,6 +904,13 @@ namespace App.Droid.Fragments
         private void RtkBluetoothCheck_Click(object sender, System.EventArgs e)
         {
             this.CheckRtkBluetooth();
+
+            // The source and link the Bluetooth screen writes for a base.
+            if (configPoco != null && configPoco.RtkBluetooth != null)
+            {
+                configPoco.CorrectionDataSourceType = CorrectionDataSourceType.ExternalReceiverBluetooth;
+                configPoco.LinkParameterType = LinkParameterType.BSI;
+            }
         }
 
         /// <summary>
