@@ -929,13 +929,11 @@ namespace App.Droid.Fragments
 
         /// <summary>
         /// On the disconnect path, the internal radio has already been disconnected. This handler
-        /// reports success without sending a stop command to the receiver.
+        /// then sends the stop command through StopRtkRtxHandler, which reports the outcome.
         /// </summary>
         void StopRtkRtxHandlerForTrimble(int successStrId, int failedStrId, bool showProgress)
         {
-            progressStop.Dismiss();
-            BasePopupMethods.ToastShow(context, successStrId);
-            PlateauService.receiverService.OnDatumRtcmRecieved -= ReceiverService_OnDatumRtcmRecieved;
+            StopRtkRtxHandler(successStrId, failedStrId, showProgress);
         }
 
         /// <summary>
