@@ -622,33 +622,33 @@ namespace App.Droid.Fragments
                         // This exclusion is applied separately from the per-system chain below. An
                         // Omnistar satellite increments none of the counters. A type outside the
                         // listed systems still adds to the total.
-                        if (sat.Type.ToUpperInvariant() != SatelliteType.Sbas.ToString()
-                            && sat.Type.ToUpperInvariant() != SatelliteType.Omnistar.ToString())
+                        if (sat.Type.ToUpperInvariant() != SatelliteType.Sbas.ToString().ToUpperInvariant()
+                            && sat.Type.ToUpperInvariant() != SatelliteType.Omnistar.ToString().ToUpperInvariant())
                         {
                             trackedCount++;
                         }
 
-                        if (sat.Type.ToUpperInvariant() == SatelliteType.Gps.ToString())
+                        if (sat.Type.ToUpperInvariant() == SatelliteType.Gps.ToString().ToUpperInvariant())
                         {
                             gpsTrackedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Glonass.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Glonass.ToString().ToUpperInvariant())
                         {
                             glonassTrackedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Beidou.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Beidou.ToString().ToUpperInvariant())
                         {
                             beidouTrackedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Galileo.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Galileo.ToString().ToUpperInvariant())
                         {
                             galileoTrackedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Sbas.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Sbas.ToString().ToUpperInvariant())
                         {
                             sbasTrackedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Qzss.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Qzss.ToString().ToUpperInvariant())
                         {
                             qzssTrackedCount++;
                         }
@@ -658,33 +658,33 @@ namespace App.Droid.Fragments
                     // system is not enabled in the track list.
                     if (sat.Used)
                     {
-                        if (sat.Type.ToUpperInvariant() != SatelliteType.Sbas.ToString()
-                            && sat.Type.ToUpperInvariant() != SatelliteType.Omnistar.ToString())
+                        if (sat.Type.ToUpperInvariant() != SatelliteType.Sbas.ToString().ToUpperInvariant()
+                            && sat.Type.ToUpperInvariant() != SatelliteType.Omnistar.ToString().ToUpperInvariant())
                         {
                             usedCount++;
                         }
 
-                        if (sat.Type.ToUpperInvariant() == SatelliteType.Gps.ToString())
+                        if (sat.Type.ToUpperInvariant() == SatelliteType.Gps.ToString().ToUpperInvariant())
                         {
                             gpsUsedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Glonass.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Glonass.ToString().ToUpperInvariant())
                         {
                             glonassUsedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Beidou.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Beidou.ToString().ToUpperInvariant())
                         {
                             beidouUsedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Galileo.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Galileo.ToString().ToUpperInvariant())
                         {
                             galileoUsedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Sbas.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Sbas.ToString().ToUpperInvariant())
                         {
                             sbasUsedCount++;
                         }
-                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Qzss.ToString())
+                        else if (sat.Type.ToUpperInvariant() == SatelliteType.Qzss.ToString().ToUpperInvariant())
                         {
                             qzssUsedCount++;
                         }
@@ -720,7 +720,7 @@ namespace App.Droid.Fragments
         /// </summary>
         bool IsTracked(List<SatelliteTrack> trackList, string satelliteType)
         {
-            if (satelliteType == Trimble.Ssi.Interfaces.Gnss.Satellites.SatelliteType.Gps.ToString()
+            if (satelliteType == Trimble.Ssi.Interfaces.Gnss.Satellites.SatelliteType.Gps.ToString().ToUpperInvariant()
                 && PlateauService.instrumentService.CurrentInstrumentSerie != Services.Pcl.Utils.InstrumentSeries.R8GNSS)
             {
                 return true;
