@@ -396,7 +396,7 @@ namespace App.Droid.Fragments
 
         /// <summary>
         /// Values passed from road stakeout take priority. Otherwise the job's last cross section,
-        /// last point name and code are restored. This needs jobPoco, so it assumes an active job.
+        /// last point name and code are restored when a job is active.
         /// </summary>
         private void LoadLastSavedOrFromRoadStakeout()
         {
@@ -406,7 +406,7 @@ namespace App.Droid.Fragments
                 LoadRoad(param.roadPoco);
                 station.Station = param.station;
             }
-            else
+            else if (jobPoco != null)
             {
                 if (jobPoco.LastCrossSection != null)
                 {
