@@ -467,12 +467,13 @@ namespace App.Droid.Fragments
 
 			if (selectedTargetType == TargetType.Mini360HorizontalMountedBicycleMode ||
 				selectedTargetType == TargetType.Mini360HorizontalMountedHandheldMode ||
-				selectedTargetType == TargetType.Mini360HorizontalMountedTripodMode)
+				selectedTargetType == TargetType.Mini360HorizontalMountedTripodMode ||
+				selectedTargetType == TargetType.GreenHighPowerLaser)
 			{
 				//Mini
 				targetSaved.IsDR = true;
-				// Mini 360 types are direct reflex targets, so their working constant is 0
-				// whatever the field shows.
+				// Mini 360 and green laser types are direct reflex targets, so their working
+				// constant is 0 whatever the field shows.
 				targetSaved.PrismConstant = 0;
 				targetSaved.TargetHightDR = global::Utils.Pcl.Methods.ValueParseMethods.DoubleParse(targetHeightDR.DistanceText);
 			}
