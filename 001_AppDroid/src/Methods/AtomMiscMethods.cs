@@ -185,12 +185,15 @@ namespace App.Droid.Methods
                     }
                     else
                     {
-                        // The failure branch reports and calls failed only while the dialog is
-                        // showing. With showDialog false, or after a cancel has already dismissed
-                        // it, a failed result is silent here.
-                        if (progress != null && progress.IsShowing)
+                        // The failure branch reports and calls failed when no dialog is used or
+                        // while the dialog is showing. After a cancel has already dismissed it, a
+                        // failed result is silent here.
+                        if (progress == null || progress.IsShowing)
                         {
-                            progress.Dismiss();
+                            if (progress != null)
+                            {
+                                progress.Dismiss();
+                            }
 
                             // This result code closes the dialog and calls failed without an error
                             // alert. Any other failure also shows the name of the file at the
