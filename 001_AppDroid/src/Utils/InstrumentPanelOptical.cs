@@ -64,6 +64,10 @@ namespace App.Droid.Utils
                 PlateauService.instrumentService.OnPowerStatusChanged -= new Action<Trimble.Ems.Definition.PowerStatus>(instrumentService_OnPowerStatusChanged);
                 PlateauService.instrumentService.OnInstrumentStatusChanged -= new Action<Trimble.Ems.Definition.InstrumentStatus>(instrumentService_OnInstrumentStatusChanged);
             }
+            if (PlateauService.totalStationService != null)
+            {
+                PlateauService.totalStationService.OnTargetChanged -= TotalStationService_OnTargetChanged;
+            }
             if (layoutBattery != null)
             {
                 layoutBattery.Click -= layoutBattery_Click;
@@ -201,7 +205,7 @@ namespace App.Droid.Utils
                 laserOff.Visibility = ViewStates.Visible;
             }
 
-            // This handler is never removed in ClearEvent, so SetLaser relies on isDisposed to
+            // This handler is removed in ClearEvent; SetLaser also checks isDisposed to
             // ignore late events.
             PlateauService.totalStationService.OnTargetChanged += TotalStationService_OnTargetChanged;
             layoutLaser.Click += layoutLaser_Click;
