@@ -128,12 +128,15 @@ namespace App.Droid.Fragments
                 {
                     Base.Droid.Methods.BaseDisposeMethods.DisposeView(view);
                 }
-                // If an earlier step throws, base.OnDestroy is skipped.
-                base.OnDestroy();
             }
             catch (Exception ex)
             {
                 this.Logger().Error(ex.ToString());
+            }
+            finally
+            {
+                // Runs even if an earlier step throws.
+                base.OnDestroy();
             }
         }
 
