@@ -20,11 +20,12 @@ namespace App.Droid.Utils
         public static Android.Net.Uri GetUserManualUri(string domain, int versionCode)
         {
             // Chinese UI gets the zh manual and every other language gets the en manual. The path
-            // embeds the resource id integer, not the string text.
+            // embeds the product name string text.
+            string productName = Android.App.Application.Context.GetString(Resource.String.product_name_no_space);
             if (BaseValidateMethods.IsChineseLang())
-                return Android.Net.Uri.Parse(domain + "/app/manual/" + Resource.String.product_name_no_space + "/" + versionCode + "/zh/" + Resource.String.product_name_no_space + ".pdf");
+                return Android.Net.Uri.Parse(domain + "/app/manual/" + productName + "/" + versionCode + "/zh/" + productName + ".pdf");
             else
-                return Android.Net.Uri.Parse(domain + "/app/manual/" + Resource.String.product_name_no_space + "/" + versionCode + "/en/" + Resource.String.product_name_no_space + ".pdf");
+                return Android.Net.Uri.Parse(domain + "/app/manual/" + productName + "/" + versionCode + "/en/" + productName + ".pdf");
         }
 
         public static System.IO.Stream GetAgreementStream(Context context)
