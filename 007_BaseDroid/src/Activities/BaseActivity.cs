@@ -52,9 +52,9 @@ namespace Base.Droid.Activities
             {
                 if (keyCode == Keycode.Back) 
                 {
-                    // Runs on key release, so Close happens before the base handling of the same
-                    // key.
+                    // Runs on key release, and the key is consumed here so only Close handles it.
                     Close();
+                    return true;
                 }
                 return base.OnKeyUp(keyCode, e);
             } 
