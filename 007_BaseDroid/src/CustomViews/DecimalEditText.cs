@@ -53,6 +53,7 @@ namespace Base.Droid.CustomViews
             var result = BaseUnitMethods.FormatString(inputValue, 3);
             if (!result.DoubleParse().Equals(inputValue))
             {
+                start = Math.Min(SelectionStart, result.Length);
                 Text = result;
                 SetSelection(start);
                 return;
