@@ -90,6 +90,8 @@ namespace Base.Droid.CustomViews
             {
                 base.OnTextChanged(text, start, lengthBefore, lengthAfter);
 
+                distanceText = text?.ToString().Replace(decimalSeparator, '.') ?? string.Empty;
+
                 // Empty text is left as is, with no parsing or reformatting.
                 if (string.IsNullOrWhiteSpace(text.ToString()))
                 {
