@@ -11,6 +11,7 @@ using Android.Widget;
 using Base.Droid.Adapters;
 using Base.Droid.Methods;
 using Base.Droid.Utils;
+using Trimble.Ems.Cross;
 
 namespace Base.Droid.CustomViews
 {
@@ -130,8 +131,18 @@ namespace Base.Droid.CustomViews
                 var fileInfo = fileSystemInfos[e.Position];
                 if (fileInfo.IsDirectory())
                 {
+                    var prevDir = CurrDir;
                     CurrDir = fileSystemInfos[e.Position].FullName;
-                    Refresh();
+                    try
+                    {
+                        Refresh();
+                    }
+                    catch (Exception dirEx)
+                    {
+                        this.Logger().Error(dirEx.ToString());
+                        CurrDir = prevDir;
+                        Refresh();
+                    }
                 }
                 else
                     OnSelectPath?.Invoke(fileSystemInfos[e.Position]);
