@@ -92,7 +92,7 @@ namespace Base.Droid.CustomViews
         {
             var inflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
             var editText = (RangeEditText)inflater.Inflate(Resource.Layout.value_range_edit_text, null);
-            editText.RangeText = this.Station.ToString(CultureInfo.InvariantCulture);
+            editText.RangeText = (this.unit == Trimble.Ems.Units.DistanceType.INTL ? UnitMethods.MeterToFeet(this.Station) : this.unit == Trimble.Ems.Units.DistanceType.US ? UnitMethods.MeterToFeetUS(this.Station) : this.Station).ToString(CultureInfo.InvariantCulture);
 
             BasePopupMethods.AlertCustomView(this.context, Resource.String.input_hint, editText, () =>
             {
