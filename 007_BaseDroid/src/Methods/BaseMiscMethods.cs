@@ -36,6 +36,10 @@ namespace Base.Droid.Methods
             if (value.CompareTo(int.MaxValue) > 0 || value.CompareTo(int.MinValue) < 0)
             {
                 string s = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                if (s.Contains("E"))
+                {
+                    return Math.Truncate(value);
+                }
                 if (s.Contains("."))
                 {
                     string val = s.Substring(0, s.IndexOf("."));
