@@ -421,13 +421,14 @@ namespace Base.Droid.Methods
                 dialog.SetCanceledOnTouchOutside(cancelTouchOutside);
                 dialog.SetCancelable(cancelable);
                 dialog.CancelEvent += actionCancel;
+                dialog.CancelEvent += (sender, e) => container.RemoveView(customView);
                 dialog.Show();
 
                 okButton.Click += (sender, e) =>
                 {
                     if (actionOk != null && !actionOk()) { return; }
-                    // The view is detached only on button dismissal; after a back press or
-                    // outside-touch cancel it stays inside the container.
+                    // The view is detached on button dismissal here; a back press or
+                    // outside-touch cancel detaches it through the cancel event.
                     container.RemoveView(customView);
                     dialog.Dismiss();
                 };
