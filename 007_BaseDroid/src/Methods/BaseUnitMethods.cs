@@ -201,14 +201,18 @@ namespace Base.Droid.Methods
 
         private static bool IsRegMatch(string unitStr, string text, bool positiveOnly = false)
         {
-            // The unescaped "." matches any character, and without "^" when positiveOnly is true
-            // the match may begin anywhere, so the final DoubleTryParse is what actually rejects
-            // bad text. unitStr is inserted raw, so regex metacharacters in it act as pattern
-            // syntax.
+            // The unescaped "." matches any character, and when positiveOnly is true the match is
+            // anchored at the start and may not begin with "-", so the final DoubleTryParse is what
+            // actually rejects bad text. unitStr is inserted raw, so regex metacharacters in it act
+            // as pattern syntax.
             string pattern = string.Format(@"{0}", @"\d*.?\d*(E-)?(E\+)?(e-)?(e\+)?\d*" + unitStr + "$");
             if (!positiveOnly)
             {
                 pattern = string.Format(@"{0}", @"^-?" + pattern);
+            }
+            else
+            {
+                pattern = string.Format(@"{0}", @"^(?!-)" + pattern);
             }
             Regex reg = new Regex(pattern, RegexOptions.IgnoreCase);
             return reg.IsMatch(text);
