@@ -143,6 +143,11 @@ namespace Services.Pcl.ImportExport
         /// <returns>成否</returns>
         public bool WriteEnd(bool success)
         {
+            if (!success)
+            {
+                return true;
+            }
+
             try
             {
                 // The DXF is built entirely in memory and written only here, so nothing reaches
@@ -188,7 +193,7 @@ namespace Services.Pcl.ImportExport
                 // Projectionの場合、座標はNEZから
                 y = c.X;
                 x = c.Y;
-                z = (coordZ == null ? double.NaN : coordZ.Z);
+                z = (coordZ == null ? 0 : coordZ.Z);
             }
             else if (!this.isWgs84)
             {
@@ -202,10 +207,10 @@ namespace Services.Pcl.ImportExport
                         return false;
                     }
 
-                    // A 2D input keeps NaN height so the output does not claim a zero elevation.
+                    // A 2D input is written at zero elevation, since DXF numeric fields cannot hold NaN.
                     if (coordZ == null)
                     {
-                        z = double.NaN;
+                        z = 0;
                     }
                 }
                 else if (c.CoordinateType == CoordinateType.Geographic)
@@ -217,9 +222,13 @@ namespace Services.Pcl.ImportExport
 
                     if (coordZ == null)
                     {
-                        z = double.NaN;
+                        z = 0;
                     }
                 }
+            }
+            else
+            {
+                return false;
             }
 
             return true;
