@@ -52,12 +52,11 @@ namespace Services.Pcl.Poco
             return t.Name == Name && t.TypeCode == TypeCode;
         }
         /// <summary>
-        /// The base hash depends on the instance, so two equal antennas can hash differently; use
-        /// the list lookups that go through Equals, not a hash-keyed collection.
+        /// The hash is built from Name and TypeCode, the same fields that Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked(((Name == null ? 0 : Name.GetHashCode()) * 397) ^ TypeCode);
         }
 
     }
