@@ -32,9 +32,9 @@ namespace Services.Pcl.Poco
         {
             get
             {
-                // Path.Combine throws if DirectoryName is null, which is the case after the
-                // (datas, name) constructor until FullName is set.
-                return Path.Combine(DirectoryName, Name + Extension);
+                // DirectoryName is null after the (datas, name) constructor until FullName is set;
+                // it is treated as empty then.
+                return Path.Combine(DirectoryName ?? string.Empty, Name + Extension);
             }
             set
             {
@@ -126,8 +126,8 @@ namespace Services.Pcl.Poco
 
         public static ImportExportData GetDataType(string extension)
         {
-            // Both ".ext" and "ext" are accepted. The match is case-sensitive, so ".CSV" throws.
-            switch (extension)
+            // Both ".ext" and "ext" are accepted. The match ignores case.
+            switch (extension?.ToLowerInvariant())
             {
                 case ".txt":
                 case "txt":
