@@ -32,9 +32,8 @@ namespace Services.Pcl.Roads
                         item.startStation = points[0].station;
                         item.startPoint.North = points[0].point.North;
                         item.startPoint.East = points[0].point.East;
-                        // The first bearing is the bearing from point 0 to point 1, which
-                        // InitIntersectionElements stores on point 1.
-                        item.azimuth = points[1].distanceAzimuth;
+                        // The first bearing is the bearing from point 0 to point 1.
+                        item.azimuth = RoadUtil.CalcLineAzimuth(points[0].point.North, points[0].point.East, points[1].point.North, points[1].point.East);
 
                         startStation = points[0].station;
                         i = i + 1;
@@ -196,7 +195,7 @@ namespace Services.Pcl.Roads
                     double T1 = (R + m) * RoadUtil.mtan(Math.Abs(angle) / 2) +
                     (m1 - m) / RoadUtil.msin(Math.Abs(angle)) + k,
                     T2 = (R + m1) * RoadUtil.mtan(Math.Abs(angle) / 2) +
-                    (m1 - m) / RoadUtil.msin(Math.Abs(angle)) + k1,
+                    (m - m1) / RoadUtil.msin(Math.Abs(angle)) + k1,
                     //曲线长度
                     L = R * Math.Abs(angle) * Math.PI / 180 + (ls1 + ls2) / 2,
                     //外矢距
