@@ -258,8 +258,8 @@ namespace Services.Pcl.Roads
 
             NEPoint firstPoint = new NEPoint();
             firstPoint.station = station;
-            firstPoint.n = elements[0].startPoint.North;
-            firstPoint.e = elements[0].startPoint.East;
+            firstPoint.n = elements[0].startPoint.North + offset * RoadUtil.mcos(offset_angle + elements[0].azimuth);
+            firstPoint.e = elements[0].startPoint.East + offset * RoadUtil.msin(offset_angle + elements[0].azimuth);
             firstPoint.azimuth = elements[0].azimuth;
             resultList.Add(firstPoint);
 
@@ -297,8 +297,8 @@ namespace Services.Pcl.Roads
                 if (station == item.startStation)
                 {
                     nep.station = station;
-                    nep.n = item.startPoint.North;
-                    nep.e = item.startPoint.East;
+                    nep.n = item.startPoint.North + offset * RoadUtil.mcos(offset_angle + item.azimuth);
+                    nep.e = item.startPoint.East + offset * RoadUtil.msin(offset_angle + item.azimuth);
                     nep.azimuth =item.azimuth;
 
                     break;
