@@ -138,8 +138,10 @@ namespace Services.Pcl.Services
         {
             if (this.OnAntennaSettingsChanged != null)
             {
-                // If GetAntenna returns null this throws a NullReferenceException.
-                this.OnAntennaSettingsChanged.Invoke(this.GetAntenna(serie).antenna);
+                // If GetAntenna returns null nothing is sent.
+                var antennaPoco = this.GetAntenna(serie);
+                if (antennaPoco != null)
+                    this.OnAntennaSettingsChanged.Invoke(antennaPoco.antenna);
             }
         }
 
