@@ -240,10 +240,23 @@ namespace Services.Pcl.Services
         /// <returns>if update success, return the new coordinate system, else return null</returns>
         public ICrs UpdateCoordSys(string name, Datum datum, GeoidModel geoid, ShiftGrid shiftGrid, Projection projection, HorizontalAdjustment horiAdjust, VerticalAdjustment vertAdjust)
         {
-            //delete first, create later
+            //create first, then delete the old one and save the new one; the old one is saved back if that fails
+            ICrs oldCrs = GetCoordSys(crsManager.CustomizedSystem, name);
+            ICrs cs = CreateCoordSysOnly(name, datum, geoid, shiftGrid, projection, horiAdjust, vertAdjust);
+            if (null == cs)
+            {
+                return null;
+            }
             if (ReturnCodeExt.IsSuccess(DeleteCoordSys(name)))
             {
-                return CreateCoordSys(name, datum, geoid, shiftGrid, projection, horiAdjust, vertAdjust);
+                if (ReturnCodeExt.IsSuccess(crsManager.SaveCustomizedCrs(cs)))
+                {
+                    return cs;
+                }
+                if (null != oldCrs)
+                {
+                    crsManager.SaveCustomizedCrs(oldCrs);
+                }
             }
             return null;
         }
