@@ -25,6 +25,7 @@ namespace Services.Pcl.Services
 	{
 		private readonly IDataManager dataManager;
 		private readonly ICrsManager crsManager;
+		private static readonly object lineLabelLock = new object();
 
 		[ImportingConstructor]
 		public DataService(IDataManager dataManager,ICrsManager crsManager)
@@ -1253,7 +1254,11 @@ namespace Services.Pcl.Services
 		{
 			try
 			{
-				var feature = GetLineGeoFeature(line);
+				IGeoFeature feature;
+				lock (lineLabelLock)
+				{
+					feature = GetLineGeoFeature(line);
+				}
 				if (feature == null)
 				{
 					return new NamePoco(ReturnCode.InternalError);
@@ -1993,7 +1998,8 @@ namespace Services.Pcl.Services
 		}
 
 		/// <summary>
-		/// Rebuilds each poco as a new feature and sends the whole batch to UpdateFeature.
+		/// Rebuilds each poco's geometry, applies it to the existing feature with the poco's id and
+		/// sends the whole batch to UpdateFeature.
 		/// Transitions and unknown types are not handled and are skipped.
 		/// </summary>
 		public NamePoco UpdateGeometryPocos(List<GeometryPoco> pocos, ICrs crs, ICrs crsDefault, bool isGridCoor = true)
@@ -2052,7 +2058,12 @@ namespace Services.Pcl.Services
 					}
 					if (feature != null)
 					{
-						features.Add(feature);
+						IGeoFeature existing;
+						if (dataManager.TryGetFeature(poco.Id, out existing).IsSuccess())
+						{
+							existing.Geometry = feature.Geometry;
+							features.Add(existing);
+						}
 					}
 				}
 				var ret = dataManager.UpdateFeature(features);
