@@ -228,14 +228,14 @@ namespace Services.Pcl.Services
         {
             try
             {
-                if (this.driverCategory.Equals(category))
+                if (!this.driverStartFailed && this.driverCategory.Equals(category))
                 {
                     return true;
                 }
                 // The category is stored before the stop and start run. If StartDriver then fails
-                // or throws, a later call with the same category still returns true without
-                // retrying.
+                // or throws, a later call with the same category retries the start.
                 this.driverCategory = category;
+                this.driverStartFailed = true;
 
                 // With no series chosen yet, the driver to stop is guessed from the target
                 // category. Otherwise the stop follows the current series, so the currently
@@ -267,11 +267,13 @@ namespace Services.Pcl.Services
                 if (category == DriverCategory.Optical)
                 {
                     var dr = await this.opticalInstrumentManager.StartDriver(category);
+                    this.driverStartFailed = !dr.IsSuccess();
                     return dr.IsSuccess();
                 }
                 else
                 {
                     var dr = await this.gnssInstrumentManager.StartDriver(category);
+                    this.driverStartFailed = !dr.IsSuccess();
                     return dr.IsSuccess();
                 }
             }
@@ -613,6 +615,7 @@ namespace Services.Pcl.Services
         private IOpticalInstrumentManager opticalInstrumentManager;
         private IConfigureManager configManager;
         private DriverCategory driverCategory;
+        private bool driverStartFailed;
 
         private InstrumentSeries currentInstrumentSerie;
         private List<InstrumentSeries> supportedInstrumentSeries;
