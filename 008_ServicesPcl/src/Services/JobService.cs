@@ -382,9 +382,13 @@ namespace Services.Pcl.Services
                     configManager.Remove(key);
                     return new NamePoco(ret);
                 }
-                // Success and the final fall-through both give ParamError, so callers cannot tell
-                // a created traverse from this result alone.
-                return new NamePoco(ReturnCode.ParamError);
+                // A created traverse is reported with the created status and its stored time.
+                return new NamePoco
+                {
+                    Name = traverse.Name,
+                    Status = ReturnCode.JobCreated,
+                    UpdateTime = contentWithTime.Item2.ToLocalTime()
+                };
             }
             catch (Exception e)
             {
