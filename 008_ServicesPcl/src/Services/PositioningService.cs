@@ -96,12 +96,13 @@ namespace Services.Pcl.Services
             if (crs == null)
             {
                 this.crs = null;
+                this.tranformationFilter.Srid = 0;
                 return;
             }
 
             this.crs = crs;
             // A value of 0 matches the constructor default and means no grid transformation. A
-            // null CRS returns before this line, so the filter keeps its previous Srid.
+            // null CRS returns before this line, after resetting the Srid to 0.
             this.tranformationFilter.Srid = isGrid ? crs.Id : 0;
         }
 
