@@ -358,7 +358,7 @@ namespace Services.Pcl.Services
                 else
                 {
                     // Curves are sampled in 100 steps of their length; for a 250 m arc the step is
-                    // 2.5 m. A zero length gives a zero step and the loop never ends.
+                    // 2.5 m. A zero or negative length samples only the start.
                     double interval = elements[i].length / 100;
                     double k = elements[i].startStation;
                     // Accumulated addition can overshoot the end station slightly, so the final
@@ -392,6 +392,8 @@ namespace Services.Pcl.Services
                                 CoordinateType = CoordinateType.LocalGround,
                             });
                         }
+                        if (interval <= 0)
+                            break;
                         k = k + interval;
                     }
                 }
@@ -544,9 +546,9 @@ namespace Services.Pcl.Services
                         East = neEnd.e,
                     };
                     a.EndAzimuth = neEnd.azimuth;
-                    // Arc angle is the absolute azimuth change with no wrap-around, so an arc
-                    // crossing north gives a large angle instead of the small one.
-                    a.Angle = Math.Abs(a.StartAzimuth - a.EndAzimuth);
+                    // Arc angle is the azimuth change in the turning direction, wrapped into one
+                    // full circle so an arc crossing north keeps its true angle.
+                    a.Angle = ((element.direction == LineDirection.Right ? a.EndAzimuth - a.StartAzimuth : a.StartAzimuth - a.EndAzimuth) % 360 + 360) % 360;
                     a.Radius = element.startRadius;
                     a.Direction = element.direction == LineDirection.Right ? DirectionType.Right : DirectionType.Left;
                     ha.Elements.Add(a);
@@ -999,8 +1001,8 @@ namespace Services.Pcl.Services
             return ImportRXLStatus.Ok;
         }
         /// <summary>
-        /// Both sides must name a record when a template position exists, even if the road uses
-        /// only one side; a missing side fails the whole import.
+        /// A side with no template in the template position gives an empty list; a side that
+        /// names no usable record fails the whole import.
         /// </summary>
         private ImportRXLStatus GetTranverseList(TrimbleRoad tr, out List<AlignmentCrossSection> list, bool isLeft)
         {
@@ -1014,7 +1016,11 @@ namespace Services.Pcl.Services
                 }
                 var templateType = isLeft ? tr.TemplatePosition.ApplyTemplatesList[0].LeftSide
                     : tr.TemplatePosition.ApplyTemplatesList[0].RightSide;
-                if (templateType == null || String.IsNullOrWhiteSpace(templateType.Name))
+                if (templateType == null)
+                {
+                    return ImportRXLStatus.Ok;
+                }
+                if (String.IsNullOrWhiteSpace(templateType.Name))
                 {
                     return ImportRXLStatus.Failed_ParseError;
                 }
