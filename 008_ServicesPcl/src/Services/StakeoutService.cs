@@ -76,11 +76,16 @@ namespace Services.Pcl.Services
         private void positionManager_PositionChanged(object sender, Trimble.Ems.Cross.Types.EventArgs<IGnssPositionReading> e)
         {
             // Iterates backwards so that a stakeout removed during the pass does not shift the
-            // entries still to visit. The list is read here without the lock that Add and Remove
-            // take.
-            for (int i = stakeouters.Count - 1; i > -1; i--)
+            // entries still to visit. A copy of the list is taken under the lock that Add and
+            // Remove take.
+            StakeouterEx[] snapshot;
+            lock (sync_obj)
             {
-                stakeouters[i].Step(e.Value.East, e.Value.North, e.Value.Elevation);
+                snapshot = stakeouters.ToArray();
+            }
+            for (int i = snapshot.Length - 1; i > -1; i--)
+            {
+                snapshot[i].Step(e.Value.East, e.Value.North, e.Value.Elevation);
             }
         }
 
@@ -197,8 +202,9 @@ namespace Services.Pcl.Services
             // A foot point ahead of the start has the same azimuth as the line. One behind it is
             // about 180 degrees off, so a 10-degree window separates the two cases and the station
             // is subtracted. An azimuth near the 0/360 wrap differs by about 360 and is treated as
-            // behind.
-            if (Math.Abs(line.Azimuth.Value - azimuth.Value) < 10)
+            // ahead.
+            var azimuthDiff = Math.Abs(line.Azimuth.Value - azimuth.Value) % 360;
+            if (azimuthDiff < 10 || azimuthDiff > 350)
             {
                 return (line.StartStation + distance.Value);
             }
