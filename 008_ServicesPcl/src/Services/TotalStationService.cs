@@ -285,7 +285,7 @@ namespace Services.Pcl.Services
             {
                 return(Task.FromResult(double.NaN));
             }
-            return instrumentManager.GetPressureAsync();
+            return instrumentManager.GetIdleAngleAsync();
         }
         #endregion
 
