@@ -312,6 +312,11 @@ namespace Services.Pcl.Utils {
 			return linePoco;
 		}
 
+		private static T GetAttributeEnum<T>(IGeoFeature geometryFeature, string key) where T : struct {
+			string text = GetAttribute(geometryFeature, key);
+			return string.IsNullOrEmpty(text) ? default(T) : (T)Enum.Parse(typeof(T), text);
+		}
+
 		public static ArcPoco ArcToArcPoco(IGeoFeature geometryFeature, ICrs crs = null, ICrs crsDefault = null) {
 			Arc arc = geometryFeature.Geometry as Arc;
 			if(arc == null) {
@@ -328,9 +333,9 @@ namespace Services.Pcl.Utils {
 				EndPoint = GetAttributeTemplte<PointPoco>(geometryFeature, ArcAttribute.EndPoint),
 				CenterPoint = GetAttributeTemplte<PointPoco>(geometryFeature, ArcAttribute.CenterPoint),
 				ArcPoint = GetAttributeTemplte<PointPoco>(geometryFeature, ArcAttribute.ArcPoint),
-				ArcType = (ArcType)Enum.Parse(typeof(ArcType), GetAttribute(geometryFeature, ArcAttribute.ArcType)),
-				Direction = (LineDirection)Enum.Parse(typeof(LineDirection), GetAttribute(geometryFeature, ArcAttribute.ArcDirection)),
-				ArcCenterLiesAtChord = (ArcCenterLiesAtChord)Enum.Parse(typeof(ArcCenterLiesAtChord), GetAttribute(geometryFeature, ArcAttribute.ArcCenterLiesAtChord)),
+				ArcType = GetAttributeEnum<ArcType>(geometryFeature, ArcAttribute.ArcType),
+				Direction = GetAttributeEnum<LineDirection>(geometryFeature, ArcAttribute.ArcDirection),
+				ArcCenterLiesAtChord = GetAttributeEnum<ArcCenterLiesAtChord>(geometryFeature, ArcAttribute.ArcCenterLiesAtChord),
 				Interval = GetAttributeDouble(geometryFeature, ArcAttribute.Interval),
 				StartStation = GetAttributeDouble(geometryFeature, ArcAttribute.StartStation),
 				Length = GetAttributeDouble(geometryFeature, ArcAttribute.Length),
