@@ -1256,7 +1256,7 @@ namespace App.Droid.Activities
                 this.stationSetup.Backsight.BacksightPointMeasured.HA);
             this.haExpected.AngleText = expectedValue.ToString(CultureInfo.InvariantCulture);
             // Expected minus observed horizontal angle is how far the instrument must still turn.
-            this.haOffset.AngleText = (expectedValue - this.observedPoint.HA).ToString();
+            this.haOffset.AngleText = (expectedValue - this.observedPoint.HA).ToString(CultureInfo.InvariantCulture);
 
             // The coloured-green test compares horizontal distance in metres with the tolerance
             // divided by 100, so the tolerance is read in centimetres; the default "3" gives 0.03
