@@ -345,5 +345,18 @@ namespace App.Tests
                 Assert.Contains("| 200.0000m | 10.0000m |", app.Screen);
             }
         }
+
+        [Fact]
+        public void DefinePointReviewShowsAGridPointsNorthEastElevation()
+        {
+            using (AppSession app = new AppSession())
+            {
+                List<string> commands = JobWithPoints("P1 1000 2000 50");
+                commands.Remove("back");
+                commands.Add("tap atom_review");
+                app.Run(commands.ToArray());
+                Assert.Contains("[0] P1 | Data entry | Not a control point | 1000.0000m | 2000.0000m | 50.0000m", app.Screen);
+            }
+        }
     }
 }
