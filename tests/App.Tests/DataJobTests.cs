@@ -358,5 +358,29 @@ namespace App.Tests
                 Assert.Contains("[0] P1 | Data entry | Not a control point | 1000.0000m | 2000.0000m | 50.0000m", app.Screen);
             }
         }
+
+        [Fact]
+        public void CrossSectionWithOnlyALeftPointIsDeletedWithItsPoint()
+        {
+            using (AppSession app = new AppSession())
+            {
+                List<string> commands = new List<string>
+                {
+                    "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
+                    "back", "tap action_receiver", "tap newDevice", "wait 1000", "pick select_device_bluetooth_device 0", "tap select_device_ok",
+                };
+                commands = RoadR1(new List<string>(commands.Concat(JobWithPoints("P1 1000 2000 50", "P2 1100 2000 50", "P3 1100 2100 50"))));
+                commands.AddRange(new[]
+                {
+                    "back", "tap action_receiver", "tap connect", "start ApplicationActivity", "tap rlCrossSectionSurvey", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 2000",
+                    "tap road_select", "pick listViewResult 0", "pick crossSectionType 1", "type pointName L1", "type epoches 1", "tap measure", "wait 2000", "tap alert_dialog_custom_view_ok",
+                    "back", "tap rlCrossSectionManage", "longtap \"R1_0\"", "dialog 0", "dialog positive", "wait 1000", "start DataPointsActivity NavToKey={}",
+                });
+                app.Run(commands.ToArray());
+                Assert.Contains("[0] R1_0 | R1 | 0+000.0000m | 1 | 0", app.Screens[app.Screens.Count - 6]);
+                Assert.DoesNotContain("R1_0 |", app.Screens[app.Screens.Count - 2]);
+                Assert.Contains("Total:3 ", app.Screen);
+            }
+        }
     }
 }
