@@ -249,5 +249,35 @@ namespace App.Tests
                 Assert.Contains("target_height_prism  DistanceEditText  \"1.75m\"", app.Screen);
             }
         }
+
+        [Fact]
+        public void PropertyTabShowsTheReceiverIdAndChannels()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Then("tap connect", "wait 2000", "tap \"Instrument property\""));
+                Assert.Contains("receiverIdValue  TextView  \"1\"", app.Screen);
+                Assert.Contains("numberOfChannelsValue  TextView  \"336\"", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void BaseSetupIsSavedWithTheTickedLink()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(AddReceiver, NewJobAndConnect, new[]
+                {
+                    "tap \"Base\"", "tap receiver_base_rtk_network_layout", "pick settingRtkNetworkLinkTypeSpinner 1",
+                    "type settingRtkNetworkIpEditText 127.0.0.1", "type settingRtkNetworkPortEditText 2101", "tap rtkNetworkOkButton",
+                    "tap receiver_base_rtk_radio_layout", "tap rtk_radio_ok", "tap receiver_base_rtk_network_check",
+                    "type receiver_base_rtk_antenna_height 1.5", "type receiver_base_index 3", "tap btn_down_list", "tap btn_measure",
+                    "type receiver_base_config_name B1", "tap receiver_base_save", "tap receiver_base_select", "pick listview_s_content 0",
+                }));
+                Assert.Contains("toast: Base settings saved", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("receiver_base_rtk_network_check  CheckBox  [x]", app.Screen);
+                Assert.Contains("receiver_base_rtk_radio_check  CheckBox  [ ]", app.Screen);
+            }
+        }
     }
 }
