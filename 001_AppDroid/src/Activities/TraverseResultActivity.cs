@@ -555,7 +555,7 @@ namespace App.Droid.Activities
             catch (Exception exce)
             {
                 Log.Logger<TraverseResultActivity>(this).Error(exce.ToString());
-                return false;
+                return base.OnKeyUp(keyCode, e);
             }
         }
 
