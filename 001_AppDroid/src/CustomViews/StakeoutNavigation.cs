@@ -109,6 +109,24 @@ namespace App.Droid.CustomViews
             base.Dispose(disposing);
         }
 
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if(orientationSensor != null)
+            {
+                sensorManager.RegisterListener(this, orientationSensor, SensorDelay.Normal);
+            }
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            if(orientationSensor != null)
+            {
+                sensorManager.UnregisterListener(this, orientationSensor);
+            }
+            base.OnDetachedFromWindow();
+        }
+
         private void Initialize()
         {
             FindViews();
