@@ -358,5 +358,51 @@ namespace App.Tests
                 Assert.Contains("guideType  Spinner  selected 1", app.Screen);
             }
         }
+
+        /// <summary>At station S1 of TR1: two rounds on face 1 of backsight B1 and foresight T1, averaged.</summary>
+        private static readonly string[] TraverseTwoRoundsMeasured =
+        {
+            "tap ic_action_setting", "pick FaceOrder 0", "type NumberOfRounds 2", "tap ok",
+            "type edtiSurveyInstrumentHeight 1.5", "type edtiSurveyTargetHeight 1.5",
+            "tap btnSurveyMeasure", "wait 1000", "type edtiSurveyPointName T1", "tap btnSurveyMeasure", "wait 1000",
+            "tap btnSurveyMeasure", "wait 1000", "tap btnSurveyMeasure", "wait 1000",
+        };
+
+        /// <summary>The foresight is placed from the mean backsight reading of the two rounds, not from their sum.</summary>
+        [Fact]
+        public void TraverseOfTwoRoundsIsComputedAndStored()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(Then(ConnectedTotalStation, TraverseCreated), TraverseTwoRoundsMeasured),
+                    "tap btMeasureRoundsResultOk",
+                    "dialog positive",
+                    "tap btn_finish_traverse_points",
+                    "tap ok",
+                    "dialog positive",
+                    "start DataPointsActivity NavToKey={}"));
+                Assert.Matches("T1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
+            }
+        }
+
+        /// <summary>With every round deleted there is nothing to compute: OK leaves the result screen open.</summary>
+        [Fact]
+        public void TraverseResultWithEveryRoundDeletedStaysOpenOnOk()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(Then(ConnectedTotalStation, TraverseCreated), TraverseTwoRoundsMeasured),
+                    "pick sMeasureRoundsResultRound 1",
+                    "tap btMeasureRoundsResultDeleteRound",
+                    "dialog positive",
+                    "pick sMeasureRoundsResultRound 1",
+                    "tap btMeasureRoundsResultDeleteRound",
+                    "dialog positive",
+                    "tap btMeasureRoundsResultOk",
+                    "dialog positive"));
+                Assert.Contains("== MeasureRoundsResultActivity:", app.Screen);
+                Assert.Contains("btMeasureRoundsAddRound  Button  \"Add round\"", app.Screen);
+            }
+        }
     }
 }
