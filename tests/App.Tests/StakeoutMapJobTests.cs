@@ -275,5 +275,27 @@ namespace App.Tests
                 Assert.Matches("L1_mid\\d+ \\|.*\\| 1040.0000m \\| 1028.0000m \\| 102.0000m", app.Screen);
             }
         }
+
+        /// <summary>
+        /// A point S1 south, west and below the antenna is staked and saved: the stored offsets are the position less
+        /// the target, north 2.1185, east 2.7914 and up 3.1415, all positive.
+        /// </summary>
+        [Fact]
+        public void GnssPointStakeoutStoresTheOffsetsWithTheirSigns()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(GnssJob, Points("S1 4419058 449322 55"), new[] { "start SurveyManageActivity", "tap survey_stakeout_point" }, InternalAntenna,
+                    new[]
+                    {
+                        "tap btn_down_list", "tap btn_select_from_list", "wait 500", "pick data_points_frag_point_table 0",
+                        "type tolerence 10", "tap startStakeout", "wait 2000",
+                        "tap endStakeoutAndSave", "dialog positive", "tap alert_dialog_custom_view_ok", "wait 500",
+                    }));
+                Assert.Contains("stakepointToUpText  TextView  \"Down\"\n  stakepointToUp  DistanceTextView  \"3.1415m\"", app.Screens[app.Screens.Count - 5]);
+                string stored = string.Concat(System.Array.ConvertAll(Directory.GetFiles(Path.Combine(app.DeviceDir, "data"), "dataset-*.json"), File.ReadAllText));
+                Assert.Contains("\"OffsetNorth\":\"2.1185\",\"OffsetEast\":\"2.7914\",\"OffsetUp\":\"3.1415\"", stored);
+            }
+        }
     }
 }
