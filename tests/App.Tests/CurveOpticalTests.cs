@@ -78,5 +78,22 @@ namespace App.Tests
             Assert.Equal(0, optical.Calc2C(optical.TransformHAF2ToHAF1(216.8698976458), 36.8698976458), 9);
             Assert.Equal(4 / 3600.0, optical.Calc2C(optical.TransformHAF2ToHAF1(216.8698976458 + 4 / 3600.0), 36.8698976458), 9);
         }
+
+        /// <summary>A road of a start point and a finish point 100 m due east of it is one straight of bearing 90.</summary>
+        [Fact]
+        public void ARoadOfTwoIntersectionPointsRunsFromTheFirstToTheSecond()
+        {
+            var points = new System.Collections.Generic.List<AlignmentIntersectionPoint>
+            {
+                new AlignmentIntersectionPoint { type = AlignmentHorizontalIntersectionPointType.Start, station = 0, point = new PointPoco { North = 1000, East = 1000 } },
+                new AlignmentIntersectionPoint { type = AlignmentHorizontalIntersectionPointType.Finish, point = new PointPoco { North = 1000, East = 1100 } },
+            };
+            RoadIntersection.CalcIntersectionStation(points);
+            AlignmentHorizontalElement straight = Assert.Single(RoadIntersection.TransferIntersectionToXYF(points));
+            Assert.Equal(90, straight.azimuth, 6);
+            NEPoint end = RoadXYF.Calc_NE(100, straight);
+            Assert.Equal(1000, end.n, 4);
+            Assert.Equal(1100, end.e, 4);
+        }
     }
 }
