@@ -181,5 +181,16 @@ namespace App.Tests
             Assert.True(environment.DeleteReceiverRecord("123"));
             Assert.Null(environment.GetReceiver("123"));
         }
+
+        [Fact]
+        public void AnUpdateTheManagerRefusesKeepsTheCustomizedSystem()
+        {
+            var coordSys = Service<ICoordSysService>();
+            string system = coordSys.ListCoordSys()[0];
+            var zone = coordSys.GetCoordSys(system, coordSys.GetZoneNamesOfSystem(system)[0]);
+            Assert.NotNull(coordSys.CreateCoordSys("Site", coordSys.Wgs84Datum, null, null, zone.Projection, null, null));
+            Assert.Null(coordSys.UpdateCoordSys("Site", coordSys.Wgs84Datum, null, null, null, null, null));
+            Assert.NotNull(coordSys.GetCoordSys(coordSys.CustomizedSystem, "Site"));
+        }
     }
 }
