@@ -404,5 +404,27 @@ namespace App.Tests
                 Assert.Contains("btMeasureRoundsAddRound  Button  \"Add round\"", app.Screen);
             }
         }
+
+        [Fact]
+        public void CogoSavesTheSingleResultAfterItsLabelRowIsTapped()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Then(JobWithPoints("P1 1000 2000 10"),
+                    "tap distanceAzimuth",
+                    "tap btn_down_list",
+                    "tap btn_select_from_list",
+                    "pick data_points_frag_point_table 0",
+                    "type horizontalDistance 100",
+                    "type verticalDistance 1",
+                    "tap calculate",
+                    "tap targetPointTextRow",
+                    "tap save",
+                    "type et_popupPointName C1",
+                    "tap alert_dialog_custom_view_ok",
+                    "start DataPointsActivity NavToKey={}"));
+                Assert.Matches("C1 \\|.*\\| 1100.0000m \\| 2000.0000m \\| 11.0000m", app.Screen);
+            }
+        }
     }
 }
