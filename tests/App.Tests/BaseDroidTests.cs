@@ -188,5 +188,61 @@ namespace App.Tests
             Assert.True(((RadioButton)rows[1].Control).Checked);
             Assert.False(((RadioButton)rows[0].Control).Checked);
         }
+
+        [Fact]
+        public void StationPopupKeepsAFeetStationThatIsConfirmedUnchanged()
+        {
+            Unit unit = UnitDecimal.Unit;
+            DecimalCount decimalCount = UnitDecimal.DecimalCount;
+            try
+            {
+                UnitDecimal.Unit = new Unit { Length = DistanceType.Foot, Angle = AngleType.Dms, Area = AreaType.Hectare };
+                UnitDecimal.DecimalCount = new DecimalCount { Distance = 3, Angle = 4, Area = 3 };
+                Context context = new Application();
+                var station = new StationEditText(context);
+                station.Station = 100;
+
+                station.PerformClick();
+                Dialog popup = Android.App.Device.TopDialog;
+                popup.FindViewById<Button>(Base.Droid.Resource.Id.alert_dialog_custom_view_ok).PerformClick();
+
+                Assert.Equal(100, station.Station, 6);
+            }
+            finally
+            {
+                UnitDecimal.Unit = unit;
+                UnitDecimal.DecimalCount = decimalCount;
+            }
+        }
+
+        [Fact]
+        public void DistanceViewReturnsTheShownText()
+        {
+            Unit unit = UnitDecimal.Unit;
+            DecimalCount decimalCount = UnitDecimal.DecimalCount;
+            Context context = new Application();
+            Java.Util.Locale locale = context.Resources.Configuration.Locale;
+            try
+            {
+                UnitDecimal.Unit = new Unit { Length = DistanceType.Meter, Angle = AngleType.Dms, Area = AreaType.Hectare };
+                UnitDecimal.DecimalCount = new DecimalCount { Distance = 3, Angle = 4, Area = 3 };
+                var distance = new DistanceTextView(context);
+                distance.DistanceText = "1";
+                distance.Text = "2.5m";
+                Assert.Equal("2.5", distance.DistanceText);
+
+                context.Resources.Configuration.Locale = new Java.Util.Locale("de", "DE");
+                var commaDistance = new DistanceTextView(context);
+                commaDistance.DistanceText = "1";
+                Assert.Equal("1,000m", commaDistance.Text);
+                Assert.Equal("1", commaDistance.DistanceText);
+            }
+            finally
+            {
+                context.Resources.Configuration.Locale = locale;
+                UnitDecimal.Unit = unit;
+                UnitDecimal.DecimalCount = decimalCount;
+            }
+        }
     }
 }
