@@ -71,6 +71,7 @@ namespace Base.Droid.CustomViews
             try
             {
                 base.OnTextChanged(text, start, lengthBefore, lengthAfter);
+                areaText = text?.ToString().Replace(decimalSeparator, '.') ?? string.Empty;
                 // Empty text is left alone; this also covers the empty string the base constructor
                 // may set before unit is read.
                 if (string.IsNullOrWhiteSpace(text.ToString()))
