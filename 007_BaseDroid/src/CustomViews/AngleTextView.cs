@@ -76,6 +76,7 @@ namespace Base.Droid.CustomViews
 			try
 			{
 				base.OnTextChanged(text, start, lengthBefore, lengthAfter);
+				angleText = text?.ToString().Replace(decimalSeparator, '.') ?? string.Empty;
 
 				// Degrees-minutes-seconds text is never reformatted here. Only the single-number
 				// units are rounded.
@@ -125,7 +126,7 @@ namespace Base.Droid.CustomViews
 
 		/// <summary>
 		/// Always returns degrees as invariant-culture text, whatever the display unit. It reads
-		/// angleText, the value last given to the setter, and not what the view currently shows.
+		/// angleText, which follows what the view currently shows.
 		/// </summary>
 		public string AngleText
 		{
