@@ -60,6 +60,7 @@ namespace Base.Droid.CustomViews
             try
             {
                 base.OnTextChanged(text, start, lengthBefore, lengthAfter);
+                pressureText = text?.ToString().Replace(decimalSeparator, '.') ?? string.Empty;
 
                 // Blank text has no value to format and is left as it is.
                 if (string.IsNullOrWhiteSpace(text.ToString()))
