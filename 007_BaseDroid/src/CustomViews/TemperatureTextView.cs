@@ -67,6 +67,7 @@ namespace Base.Droid.CustomViews
             try
             {
                 base.OnTextChanged(text, start, lengthBefore, lengthAfter);
+                distanceText = text?.ToString().Replace(decimalSeparator, '.') ?? string.Empty;
 
                 // Empty text holds no value, so nothing is checked.
                 if (System.String.IsNullOrWhiteSpace(text.ToString()))
