@@ -302,6 +302,10 @@ namespace Base.Droid.CustomViews
         {
             get
             {
+                if ((distanceText == null || !distanceText.Contains("+")) && (this.unit == 0 || this.unit == Trimble.Ems.Units.DistanceType.INTL || this.unit == Trimble.Ems.Units.DistanceType.US))
+                {
+                    return string.Empty;
+                }
                 if (this.unit == 0)
                 {
                     return StationFormatToDouble(StationWithoutUnit(distanceText, context.Resources.GetString(Resource.String.meter))).ToString(CultureInfo.InvariantCulture);
