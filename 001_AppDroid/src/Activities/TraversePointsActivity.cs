@@ -238,7 +238,7 @@ namespace App.Droid.Activities
                 // OnActivityResult whether it should close too.
                 ActivityNavParam param = new ActivityNavParam() { poco = traversePoco, typeActivity = GetType() };
                 intent.PutExtra(ConstValue.NavToKey, JsonConvert.SerializeObject(param));
-                intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+                intent.SetFlags(ActivityFlags.ClearTop);
                 StartActivityForResult(intent, AtomRequestCode.traverse_points_result);
             }
             catch (Exception ex)
