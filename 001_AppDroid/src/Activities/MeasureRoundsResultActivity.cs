@@ -558,12 +558,11 @@ namespace App.Droid.Activities
             double backsightAzimuth = param.ViewMeasureRoundsResultType == ViewMeasureRoundsResultType.Backsight ? stationSetup.BacksightAzimuth : PlateauService.opticalAlgorithService.CalcAzimuthByTwoPoints(param.TraversePoint.Station, param.TraversePoint.Backsight);
             double foresightAzimuth = PlateauService.opticalAlgorithService.CalcForesightAzimuthByBacksight(item.Point.HA, backsightAzimuth, haBacksight);
             // VA and SD are corrected for instrument and target height before horizontal and
-            // vertical distances are taken from them. Despite its name, targetHaFinal holds a
-            // vertical angle.
-            double targetHaFinal = PlateauService.opticalAlgorithService.CalcVaByInstrumentAndTargetHeight(item.Point.VA, item.Point.SD, item.Point.InstrumentHeight, item.Point.TargetHeight);
+            // vertical distances are taken from them.
+            double targetVaFinal = PlateauService.opticalAlgorithService.CalcVaByInstrumentAndTargetHeight(item.Point.VA, item.Point.SD, item.Point.InstrumentHeight, item.Point.TargetHeight);
             double targetSDFinal = PlateauService.opticalAlgorithService.CalcSDByInstrumentAndTargetHeight(item.Point.VA, item.Point.SD, item.Point.InstrumentHeight, item.Point.TargetHeight);
-            double targetHDFinal = PlateauService.opticalAlgorithService.CalcHorizontalDistance(targetSDFinal, targetHaFinal);
-            double targetVDFinal = PlateauService.opticalAlgorithService.CalcVerticalDistance(targetSDFinal, targetHaFinal);
+            double targetHDFinal = PlateauService.opticalAlgorithService.CalcHorizontalDistance(targetSDFinal, targetVaFinal);
+            double targetVDFinal = PlateauService.opticalAlgorithService.CalcVerticalDistance(targetSDFinal, targetVaFinal);
 
 
             PointPoco station = param.ViewMeasureRoundsResultType == ViewMeasureRoundsResultType.Backsight ? stationSetup.station : param.TraversePoint.Station;
@@ -575,7 +574,7 @@ namespace App.Droid.Activities
             item.Point.East = result.East;
             item.Point.Elevation = result.Elevation;
 
-            item.Point.VAFinal = targetHaFinal;
+            item.Point.VAFinal = targetVaFinal;
             item.Point.SDFinal = targetSDFinal;		
             item.Point.HDFinal = targetHDFinal;
             item.Point.VDFinal = targetVDFinal;

@@ -144,9 +144,9 @@ namespace App.Droid.Activities
             {
                 // A result is returned only when the caller named an activity type; either way the
                 // activity closes.
-                Intent iit = new Intent(this, param.typeActivity);
-                iit.PutExtra(ConstValue.NavBackKey, JsonConvert.SerializeObject(roadPoco));
-                SetResult(Result.Ok, iit);
+                Intent resultIntent = new Intent(this, param.typeActivity);
+                resultIntent.PutExtra(ConstValue.NavBackKey, JsonConvert.SerializeObject(roadPoco));
+                SetResult(Result.Ok, resultIntent);
             }
             this.Close();
         }

@@ -143,7 +143,7 @@ namespace App.Droid.CustomViews
 
             if (this.TargetPoint != null && this.CurrentPoint != null)
             {
-                float aaa = 0;
+                float targetBearing = 0;
 
                 // 目标点坐标差
                 double deltaEast = TargetPoint.East - CurrentPoint.East;
@@ -155,35 +155,35 @@ namespace App.Droid.CustomViews
                 if (deltaEast.CompareTo(0) == 0 && deltaNorth.CompareTo(0) >= 0)
                 {
                     // When both deltas are zero, this first branch gives 0.
-                    aaa = 0;
+                    targetBearing = 0;
                 }
                 else if ((deltaEast.CompareTo(0) == 0) && (deltaNorth.CompareTo(0) < 0))
                 {
-                    aaa = 180;
+                    targetBearing = 180;
                 }
                 else if ((deltaEast.CompareTo(0) >= 0) && (deltaNorth.CompareTo(0) == 0))
                 {
-                    aaa = 90;
+                    targetBearing = 90;
                 }
                 else if ((deltaEast.CompareTo(0) < 0) && (deltaNorth.CompareTo(0) == 0))
                 {
-                    aaa = 270;
+                    targetBearing = 270;
                 }
                 else if ((deltaEast.CompareTo(0) > 0) && (deltaNorth.CompareTo(0) > 0))
                 {
-                    aaa = Convert.ToSingle(UnitMethods.RadianToDegree(Math.Atan(Math.Abs(deltaEast) / Math.Abs(deltaNorth))), CultureInfo.InvariantCulture);
+                    targetBearing = Convert.ToSingle(UnitMethods.RadianToDegree(Math.Atan(Math.Abs(deltaEast) / Math.Abs(deltaNorth))), CultureInfo.InvariantCulture);
                 }
                 else if ((deltaEast.CompareTo(0) > 0) && (deltaNorth.CompareTo(0) < 0))
                 {
-                    aaa = Convert.ToSingle(UnitMethods.RadianToDegree(Math.PI - Math.Atan(Math.Abs(deltaEast) / Math.Abs(deltaNorth))), CultureInfo.InvariantCulture);
+                    targetBearing = Convert.ToSingle(UnitMethods.RadianToDegree(Math.PI - Math.Atan(Math.Abs(deltaEast) / Math.Abs(deltaNorth))), CultureInfo.InvariantCulture);
                 }
                 else if ((deltaEast.CompareTo(0) < 0) && (deltaNorth.CompareTo(0) < 0))
                 {
-                    aaa = Convert.ToSingle(UnitMethods.RadianToDegree(Math.PI + Math.Atan(Math.Abs(deltaEast) / Math.Abs(deltaNorth))), CultureInfo.InvariantCulture);
+                    targetBearing = Convert.ToSingle(UnitMethods.RadianToDegree(Math.PI + Math.Atan(Math.Abs(deltaEast) / Math.Abs(deltaNorth))), CultureInfo.InvariantCulture);
                 }
                 else if ((deltaEast.CompareTo(0) < 0) && (deltaNorth.CompareTo(0) > 0))
                 {
-                    aaa = Convert.ToSingle(UnitMethods.RadianToDegree((Math.PI * 2) - Math.Atan(Math.Abs(deltaEast) / Math.Abs(deltaNorth))), CultureInfo.InvariantCulture);
+                    targetBearing = Convert.ToSingle(UnitMethods.RadianToDegree((Math.PI * 2) - Math.Atan(Math.Abs(deltaEast) / Math.Abs(deltaNorth))), CultureInfo.InvariantCulture);
                 }
 
                 // From 1 unit away the compass shrinks and the point uses a fixed ratio. Closer
@@ -219,7 +219,7 @@ namespace App.Droid.CustomViews
                 }
                 // The target angle is the target's azimuth minus the perspective azimuth. From the
                 // station, azimuthFrom is used; otherwise, the reverse azimuth is used.
-                this.point.TargetAngle = (this.IsStationPerspective ? -(float)azimuthFrom : -(float)azimuthTo) + aaa;
+                this.point.TargetAngle = (this.IsStationPerspective ? -(float)azimuthFrom : -(float)azimuthTo) + targetBearing;
                 this.point.Invalidate();
                 this.compass.Invalidate();
             }

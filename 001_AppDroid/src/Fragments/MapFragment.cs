@@ -669,26 +669,26 @@ namespace App.Droid.Fragments
             ArcPoco arcPoco = tuple.Item2;
             //注：参考软件计算结果不是这样的
             //圆心到原点的一组水平线和切割弧交点
-            double ctt = arcPoco.EndAngle - arcPoco.StartAngle;
-            ctt = MathTool.ModPositive(ctt, 360);
+            double arcSpan = arcPoco.EndAngle - arcPoco.StartAngle;
+            arcSpan = MathTool.ModPositive(arcSpan, 360);
             // A zero difference gives no arc to work with, and 180 degrees makes the half angle
             // 90, so Math.Cos below would be zero and the distance would have no finite value.
             // Both cases return without saving a point.
-            if (ctt % 180 == 0) return;
+            if (arcSpan % 180 == 0) return;
             double angle;
             double startAngle;
             // The half angle is always taken on the side shorter than 180 degrees. Take start 30
             // and end 150: the span is 120 and the half angle is 60. With start 150 and end 30 the
             // span is 240, so the other side is used, with the same half angle of 60, measured
             // from EndAngle.
-            if (ctt < 180)
+            if (arcSpan < 180)
             {
-                angle = ctt / 2;
+                angle = arcSpan / 2;
                 startAngle = arcPoco.StartAngle;
             }
             else
             {
-                angle = (360 - ctt) / 2;
+                angle = (360 - arcSpan) / 2;
                 startAngle = arcPoco.EndAngle;
             }
             //圆心到交点长度

@@ -226,7 +226,7 @@ namespace App.Droid.Methods
                 }
 
                 return true;
-            }, null, 0, (sss, eee) =>
+            }, null, 0, (sender, args) =>
             {
                 if (failed != null)
                 {

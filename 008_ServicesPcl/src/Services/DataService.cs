@@ -1145,8 +1145,8 @@ namespace Services.Pcl.Services
 						
 					}
 					double[] xyz = new double[3];
-					var rrr = crs.Transform(CoordinateTypes.LLA_METER, lla[0], lla[1], lla[2], CoordinateTypes.XYZ_METER, out xyz[0], out xyz[1], out xyz[2]);
-					if (rrr)
+					var transformed = crs.Transform(CoordinateTypes.LLA_METER, lla[0], lla[1], lla[2], CoordinateTypes.XYZ_METER, out xyz[0], out xyz[1], out xyz[2]);
+					if (transformed)
 					{
 						point.X = xyz[0];
 						point.Y = xyz[1];
@@ -1169,8 +1169,8 @@ namespace Services.Pcl.Services
 					if (isGridCoor)
 					{
 						double[] nee = new double[3];
-						var rrr = crs.Transform(CoordinateTypes.LLA_METER, lla[0], lla[1], lla[2], CoordinateTypes.NEE_METER, out nee[0], out nee[1], out nee[2]);
-						if (rrr)
+						var transformed = crs.Transform(CoordinateTypes.LLA_METER, lla[0], lla[1], lla[2], CoordinateTypes.NEE_METER, out nee[0], out nee[1], out nee[2]);
+						if (transformed)
 						{
 							point.North = nee[0];
 							point.East = nee[1];
@@ -1191,8 +1191,8 @@ namespace Services.Pcl.Services
 					if (isGridCoor)
 					{
 						double[] nee = new double[3];
-						var rrr = crs.Transform(CoordinateTypes.LLA_METER, point.Latitude, point.Longitude, point.Height, CoordinateTypes.NEE_METER, out nee[0], out nee[1], out nee[2]);
-						if (rrr)
+						var transformed = crs.Transform(CoordinateTypes.LLA_METER, point.Latitude, point.Longitude, point.Height, CoordinateTypes.NEE_METER, out nee[0], out nee[1], out nee[2]);
+						if (transformed)
 						{
 							point.North = nee[0];
 							point.East = nee[1];

@@ -146,13 +146,13 @@ namespace Services.Pcl.Services
                     // The transform takes the epoch by ref and may change this local copy, while
                     // the stored epoch below still comes from the reading.
                     double newEpoch = reading.ReferenceSystemEpoch;
-                    double safecast2 = 0;
+                    double toEpoch = 0;
                     double[] outElements2 = new double[3];
                     this.crs.Transform(MiscMethods.GetCoordinateTypeByReferenceFrame(reading.ReferenceSystemReferenceFrame), ref newEpoch,
                         reading.Latitude,
                         reading.Longitude,
                         Trimble.Ems.Cross.Defaults.IsDefaultValue(reading.Height) ? 0 : reading.Height,
-                        CoordinateTypes.Local, ref safecast2,
+                        CoordinateTypes.Local, ref toEpoch,
                         ref outElements2[0], ref outElements2[1], ref outElements2[2]);
                     poco.Latitude = outElements2[0];
                     poco.Longitude = outElements2[1];

@@ -422,8 +422,8 @@ namespace Services.Pcl.Services
                 offset = Double.NaN;
                 return;
             }
-            var bbb = new Coordinate(bb[0], bb[1], CoordinateType.Projection);
-            var bOffset = CogoManager.CalcHorizontalDistanceByTwoPoints(p, CogoManager.CreateXYZ(bbb.Y, bbb.X, 0));
+            var bCoordinate = new Coordinate(bb[0], bb[1], CoordinateType.Projection);
+            var bOffset = CogoManager.CalcHorizontalDistanceByTwoPoints(p, CogoManager.CreateXYZ(bCoordinate.Y, bCoordinate.X, 0));
             // Same bisection as the transition method, but positions come from the supplied
             // delegate, which returns North at [0] and East at [1].
             for (int i = 0; i < 30; i++)
@@ -433,7 +433,7 @@ namespace Services.Pcl.Services
                 {
                     station = a;
                     offset = aOffset;
-                    if (GetShortestDistanceToLine(new LinePoco { StartPosition = new PointPoco { North = aa.X, East = aa.Y }, EndPosition = new PointPoco { North = bbb.X, East = bbb.Y } }, point) < 0)
+                    if (GetShortestDistanceToLine(new LinePoco { StartPosition = new PointPoco { North = aa.X, East = aa.Y }, EndPosition = new PointPoco { North = bCoordinate.X, East = bCoordinate.Y } }, point) < 0)
                     {
                         offset = -offset;
                     }
@@ -451,8 +451,8 @@ namespace Services.Pcl.Services
                 {
                     b = a + (b - a) / 2;
                     bb = calcAlignmentStationCentralPillar(alignmentPoco, b);
-                    bbb = new Coordinate(bb[0], bb[1], CoordinateType.Projection);
-                    bOffset = CogoManager.CalcHorizontalDistanceByTwoPoints(p, CogoManager.CreateXYZ(bbb.Y, bbb.X, 0));
+                    bCoordinate = new Coordinate(bb[0], bb[1], CoordinateType.Projection);
+                    bOffset = CogoManager.CalcHorizontalDistanceByTwoPoints(p, CogoManager.CreateXYZ(bCoordinate.Y, bCoordinate.X, 0));
                 }
             }
             station = Double.NaN;
