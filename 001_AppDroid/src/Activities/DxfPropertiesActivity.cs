@@ -458,7 +458,7 @@ namespace App.Droid.Activities
                     {
                         // Points alone are converted with both the job CRS and the default CRS.
                         // The same pair is passed to the final update.
-                        GeometryPointPoco geometryPointPoco = f.PointToGeometryPointPoco(crs, (ICrs)PlateauService.coordSysService.DefaultCrs);
+                        GeometryPointPoco geometryPointPoco = f.PointToGeometryPointPoco(crs, PlateauService.coordSysService.DefaultCrs);
 
                         geometryPointPoco.North = UnitConvert(geometryPointPoco.North, originalDistanceUnitStr);
                         geometryPointPoco.East = UnitConvert(geometryPointPoco.East, originalDistanceUnitStr);
@@ -521,7 +521,7 @@ namespace App.Droid.Activities
                     }
                 }
 
-                PlateauService.dataService.UpdateGeometryPocos(pocoList, crs, (ICrs)PlateauService.coordSysService.DefaultCrs, true);
+                PlateauService.dataService.UpdateGeometryPocos(pocoList, crs, PlateauService.coordSysService.DefaultCrs, true);
             }
             catch (Exception e)
             {

@@ -356,7 +356,7 @@ namespace App.Droid.Activities
         /// <param name="data">Extra</param>
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
-            base.OnActivityResult(requestCode, (Result)resultCode, data);
+            base.OnActivityResult(requestCode, resultCode, data);
 
             try
             {

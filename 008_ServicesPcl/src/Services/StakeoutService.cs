@@ -40,7 +40,7 @@ namespace Services.Pcl.Services
                 {
                     // Progress is reported on every position update, and the calculator itself is
                     // passed as the progress info.
-                    Progresser.Report((IStakeoutProgressInfo)Outer);
+                    Progresser.Report(Outer);
                 }
             }
         }
