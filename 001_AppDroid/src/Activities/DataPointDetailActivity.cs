@@ -260,7 +260,7 @@ namespace App.Droid.Activities
                     pointParam.flag,
                     pointParam.sourceType,
                     currIndex,
-                    200,
+                    ServiceConst.GeoObjOneTime,
                     pointParam.solutionType).ContinueWith(x =>
                             {
                                 progress.Dismiss();
@@ -560,7 +560,7 @@ namespace App.Droid.Activities
                     // Fewer than 200 points lie before currIndex, so fetch exactly the points from
                     // 0 to currIndex - 1. For example, with currIndex 50 this fetches 50 points,
                     // covering indices 0 to 49.
-                    if (currIndex - 200 < 0)
+                    if (currIndex - ServiceConst.GeoObjOneTime < 0)
                     {
                         PlateauService.dataService.ListPointsOfJobAsync(
                             pointParam.jobPoco,
@@ -616,8 +616,8 @@ namespace App.Droid.Activities
                             PlateauService.coordSysService.DefaultCrs,
                             pointParam.flag,
                             pointParam.sourceType,
-                            currIndex - 200,
-                            200,
+                            currIndex - ServiceConst.GeoObjOneTime,
+                            ServiceConst.GeoObjOneTime,
                             pointParam.solutionType).ContinueWith(x =>
                             {
                                 progress.Dismiss();
@@ -712,7 +712,7 @@ namespace App.Droid.Activities
                         pointParam.flag,
                         pointParam.sourceType,
                         currIndex + 1,
-                        200,
+                        ServiceConst.GeoObjOneTime,
                         pointParam.solutionType).ContinueWith(x =>
                         {
                             progress.Dismiss();

@@ -288,7 +288,7 @@ namespace App.Droid.Activities
                 var dataSet = PlateauService.dataService.GetDataSet(dxfPropertiesParam.dxfConfiguration.dataSetId);
                 if (dataSet != null)
                 {
-                    PlateauService.dataService.ListGeometriesOfDataSetAsync(dataSet.Id, AtomMiscMethods.IsDataOrderDesending(), (FeatureFlag)(-1), 0, 100000000).ContinueWith(
+                    PlateauService.dataService.ListGeometriesOfDataSetAsync(dataSet.Id, AtomMiscMethods.IsDataOrderDesending(), (FeatureFlag)(-1), 0, ServiceConst.MaxGeoObj).ContinueWith(
                         preTask =>
                         {
                             progress.Dismiss();
@@ -451,7 +451,7 @@ namespace App.Droid.Activities
             try
             {
                 var pocoList = new List<GeometryPoco>();
-                var from = PlateauService.dataService.ListGeoFeaturesOfDataSet(dxfPropertiesParam.dxfConfiguration.dataSetId, AtomMiscMethods.IsDataOrderDesending(), (FeatureFlag)(-1), 0, 100000000);
+                var from = PlateauService.dataService.ListGeoFeaturesOfDataSet(dxfPropertiesParam.dxfConfiguration.dataSetId, AtomMiscMethods.IsDataOrderDesending(), (FeatureFlag)(-1), 0, ServiceConst.MaxGeoObj);
                 foreach (var f in from)
                 {
                     if (f.Geometry.Type == GeometryType.Point)

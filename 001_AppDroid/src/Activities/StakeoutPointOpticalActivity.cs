@@ -663,7 +663,7 @@ namespace App.Droid.Activities
             // Fetches every point in the same order and filter as ReloadPoints, only to find the
             // chosen point's position. That position becomes the offset for the page reload. If no
             // Id matches, nothing changes.
-            System.Threading.Tasks.Task<List<PointPoco>> task = PlateauService.dataService.ListPointsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, sourceTypes: filterSource, start: 0, end: 100000000);
+            System.Threading.Tasks.Task<List<PointPoco>> task = PlateauService.dataService.ListPointsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, sourceTypes: filterSource, start: 0, end: ServiceConst.MaxGeoObj);
             task.ContinueWith(x =>
             {
                 progress.Dismiss();

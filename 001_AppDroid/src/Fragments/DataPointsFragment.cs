@@ -206,7 +206,7 @@ namespace App.Droid.Fragments
         }
 
         /// <summary>
-        /// Starts the asynchronous query with a 0 to 100000000 window, so in practice one request
+        /// Starts the asynchronous query with a 0 to ServiceConst.MaxGeoObj window, so in practice one request
         /// returns the whole set. The continuation runs on the UI context captured here, so it can
         /// touch views and lists.
         /// </summary>
@@ -218,7 +218,7 @@ namespace App.Droid.Fragments
                 {
                     // DXF mode lists the features of the imported data set and not the job's
                     // points. The footer counters stay at zero in this mode.
-                    PlateauService.dataService.ListGeoFeaturesOfDataSetAsync(pointsParam.dxfConfiguration.dataSetId, AtomMiscMethods.IsDataOrderDesending(), FilterFlag, 0, 100000000).ContinueWith(
+                    PlateauService.dataService.ListGeoFeaturesOfDataSetAsync(pointsParam.dxfConfiguration.dataSetId, AtomMiscMethods.IsDataOrderDesending(), FilterFlag, 0, ServiceConst.MaxGeoObj).ContinueWith(
                                     x =>
                      {
                          progress.Dismiss();
@@ -231,7 +231,7 @@ namespace App.Droid.Fragments
                 }
                 else
                 {
-                    PlateauService.dataService.ListPointsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FilterFlag, FilterSource, 0, 100000000, filterSolutionType).ContinueWith(
+                    PlateauService.dataService.ListPointsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FilterFlag, FilterSource, 0, ServiceConst.MaxGeoObj, filterSolutionType).ContinueWith(
                                     m =>
                      {
                          progress.Dismiss();
@@ -377,7 +377,7 @@ namespace App.Droid.Fragments
         /// Paging window over points, 200 rows per page by default. The skip position comes from
         /// pointsNumberListed, so rows already wrapped are never added twice.
         /// </summary>
-        private List<PointPoco> ListPoints(int startIndex, int count = 200)
+        private List<PointPoco> ListPoints(int startIndex, int count = ServiceConst.GeoObjOneTime)
         {
             return points.Skip(pointsNumberListed).Take(count).ToList();
         }

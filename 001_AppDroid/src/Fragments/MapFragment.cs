@@ -1329,8 +1329,8 @@ namespace App.Droid.Fragments
         private List<Coordinate> GetSelectCoordinatesFromDxf(int dataSetId)
         {
             List<Coordinate> coordinates = new List<Coordinate>();
-            // The upper bound of 100000000 effectively reads the whole dataset in one page.
-            List<IGeoFeature> featureQueryList = PlateauService.dataService.ListGeoFeaturesOfDataSet(dataSetId, AtomMiscMethods.IsDataOrderDesending(), FeatureFlag.All, 0, 100000000).ToList();
+            // The upper bound of ServiceConst.MaxGeoObj effectively reads the whole dataset in one page.
+            List<IGeoFeature> featureQueryList = PlateauService.dataService.ListGeoFeaturesOfDataSet(dataSetId, AtomMiscMethods.IsDataOrderDesending(), FeatureFlag.All, 0, ServiceConst.MaxGeoObj).ToList();
             foreach (var fs in featureQueryList)
             {
                 if (fs.Geometry.Type == GeometryType.Point)

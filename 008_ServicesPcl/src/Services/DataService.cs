@@ -339,7 +339,7 @@ namespace Services.Pcl.Services
 		/// <summary>
 		/// Returns one count per id, in the same order as datasetIds.
 		/// </summary>
-		public Task<List<int>> ListGeometryCountOfDataSetAsync(List<int> datasetIds, bool reverse, FeatureFlag flag = FeatureFlag.All, int startIndex = 0, int count = 100000000)
+		public Task<List<int>> ListGeometryCountOfDataSetAsync(List<int> datasetIds, bool reverse, FeatureFlag flag = FeatureFlag.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj)
 		{
 			return Task.Factory.StartNew(() => 
 			{
@@ -352,7 +352,7 @@ namespace Services.Pcl.Services
 			});
 		}
 
-		public Task<int> ListGeometryCountOfDataSetAsync(int datasetId, bool reverse, FeatureFlag flag = FeatureFlag.All, int startIndex = 0, int count = 100000000)
+		public Task<int> ListGeometryCountOfDataSetAsync(int datasetId, bool reverse, FeatureFlag flag = FeatureFlag.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj)
 		{
 			return Task.Factory.StartNew(() => ListGeometryCountOfDataSet(datasetId, reverse, flag, startIndex, count));
 		}
@@ -361,7 +361,7 @@ namespace Services.Pcl.Services
 		/// Counts what a page would hold. The large default count is used for counting everything;
 		/// reversing has no effect on the count.
 		/// </summary>
-		public int ListGeometryCountOfDataSet(int datasetId, bool reverse, FeatureFlag flag = FeatureFlag.All, int startIndex = 0, int count = 100000000)
+		public int ListGeometryCountOfDataSet(int datasetId, bool reverse, FeatureFlag flag = FeatureFlag.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj)
 		{
 			var geoFeatures = dataManager.GetFeatures((id, type, featureflag) =>
 			{
@@ -449,7 +449,7 @@ namespace Services.Pcl.Services
 		/// that fail to convert are never counted. The jobPoco null check covers only the CRS;
 		/// DataSetList is read unconditionally.
 		/// </summary>
-		public int GetPointsNumberOfJob(JobPoco jobPoco,bool reverse,ICrs crsDefault = null,FeatureFlag flag=FeatureFlag.All,FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000, SolutionType solutionType = SolutionType.All)
+		public int GetPointsNumberOfJob(JobPoco jobPoco,bool reverse,ICrs crsDefault = null,FeatureFlag flag=FeatureFlag.All,FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj, SolutionType solutionType = SolutionType.All)
 		{
 			ICrs crs = null;
 			if ((jobPoco != null) && (jobPoco.CoordSys != null))
@@ -479,14 +479,14 @@ namespace Services.Pcl.Services
 			return geoFeaturesList.Count();
 		}
 
-		public Task<int> GetPointsNumberOfJobAsync(JobPoco jobPoco,bool reverse, ICrs crsDefault = null, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000, SolutionType solutionType = SolutionType.All)
+		public Task<int> GetPointsNumberOfJobAsync(JobPoco jobPoco,bool reverse, ICrs crsDefault = null, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj, SolutionType solutionType = SolutionType.All)
 		{
 			
 			
 			return Task.Factory.StartNew(() => GetPointsNumberOfJob(jobPoco, reverse,crsDefault,flag, sourceType, startIndex, count, solutionType));
 		}
 
-		public int GetPointsNumberOfDataLayer(int layerId, bool reverse, ICrs crsDefault = null, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000, SolutionType solutionType = SolutionType.All)
+		public int GetPointsNumberOfDataLayer(int layerId, bool reverse, ICrs crsDefault = null, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj, SolutionType solutionType = SolutionType.All)
 		{
 			// The layer CRS comes from the data set's Srid, so an unknown layerId throws.
 			// sourceType is not used for layers.
@@ -514,7 +514,7 @@ namespace Services.Pcl.Services
 			return geoFeaturesList.Count();
 		}
 
-		public Task<int> GetPointsNumberOfDataLayerAsync(int layerId, bool reverse, ICrs crsDefault = null, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000, SolutionType solutionType = SolutionType.All)
+		public Task<int> GetPointsNumberOfDataLayerAsync(int layerId, bool reverse, ICrs crsDefault = null, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj, SolutionType solutionType = SolutionType.All)
 		{
 			return Task.Factory.StartNew(() => GetPointsNumberOfDataLayer(layerId, reverse, crsDefault, flag, sourceType, startIndex, count, solutionType));
 		}
@@ -674,13 +674,13 @@ namespace Services.Pcl.Services
 			return Task.Factory.StartNew(() => ListPointsOfDataLayer(layerId,reverse, crsDefault, flag, sourceType, startIndex, count, solutionType));
 		}
 
-		public Task<int> GetLinesNumberOfJobAsync(JobPoco jobPoco,bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000)
+		public Task<int> GetLinesNumberOfJobAsync(JobPoco jobPoco,bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj)
 		{
 
 			return Task.Factory.StartNew(() => GetLinesNumberOfJob(jobPoco, reverse, flag, sourceType, startIndex, count));
 		}
 
-		public int GetLinesNumberOfJob(JobPoco jobPoco, bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000)
+		public int GetLinesNumberOfJob(JobPoco jobPoco, bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj)
 		{
 
 			var datasetIds = GetDatasetsIdByFeatureSourceType(sourceType, jobPoco.DataSetList);
@@ -771,13 +771,13 @@ namespace Services.Pcl.Services
 			return retLines;
 		}
 
-		public Task<int> GetArcsNumberOfJobAsync(JobPoco jobPoco,bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000)
+		public Task<int> GetArcsNumberOfJobAsync(JobPoco jobPoco,bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj)
 		{
 
 			return Task.Factory.StartNew(() => GetArcsNumberOfJob(jobPoco, reverse, flag, sourceType, startIndex, count));
 		}
 
-		public int GetArcsNumberOfJob(JobPoco jobPoco, bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000)
+		public int GetArcsNumberOfJob(JobPoco jobPoco, bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj)
 		{
 
 			var datasetIds = GetDatasetsIdByFeatureSourceType(sourceType, jobPoco.DataSetList);
@@ -885,13 +885,13 @@ namespace Services.Pcl.Services
 
 		}
 
-		public Task<int> GetTransitionsNumberOfJobAsync(JobPoco jobPoco,bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000)
+		public Task<int> GetTransitionsNumberOfJobAsync(JobPoco jobPoco,bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj)
 		{
 
 			return Task.Factory.StartNew(() => GetTransitionsNumberOfJob(jobPoco, reverse, flag, sourceType, startIndex, count));
 		}
 
-		public int GetTransitionsNumberOfJob(JobPoco jobPoco, bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = 100000000)
+		public int GetTransitionsNumberOfJob(JobPoco jobPoco, bool reverse, FeatureFlag flag = FeatureFlag.All, FeatureSourceType sourceType = FeatureSourceType.All, int startIndex = 0, int count = ServiceConst.MaxGeoObj)
 		{
 
 			var datasetIds = GetDatasetsIdByFeatureSourceType(sourceType, jobPoco.DataSetList);
