@@ -241,7 +241,7 @@ namespace App.Droid.Activities
                     && ActivityCompat.ShouldShowRequestPermissionRationale(this, Manifest.Permission.ReadExternalStorage))
                     strs.Add(Resources.GetString(Resource.String.storage));
                 // GetTasks is requested only below API 21 and never adds a rationale name.
-                if ((int)Build.VERSION.SdkInt < 21)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
                 {
                     RequestPermission(permissions, Manifest.Permission.GetTasks);
                 }
