@@ -419,9 +419,10 @@ namespace App.Droid.Activities
             SetStakeoutOperVissible(false);
             SetStakeoutDirectionVisible(true);
             LinePoco stationAngleLine = new LinePoco() { StartPosition = stationSetup.station, EndPosition = observedPoint };
-            // Builds a second point 100 units from the observed point, along the azimuth from
-            // station to prism. That is, it lies on the station-to-prism line beyond the prism.
-            // The perpendicular distance from this line is used below as the forward/back
+            // Builds a second point 100 units from the observed point, at right angles to the
+            // azimuth from station to prism (CalcLineCustomizedOffset turns the azimuth by 90
+            // degrees). That is, it lies on the line through the prism perpendicular to the sight
+            // line. The perpendicular distance from this line is used below as the forward/back
             // distance.
             double[] stationPoint = PlateauService.cogoService.CalcLineCustomizedOffset(new double[] { observedPoint.East, observedPoint.North }, (Degree)PlateauService.cogoService.CalcAzimuthByTwoPoints(stationAngleLine.StartPosition, stationAngleLine.EndPosition), 100);
             PointPoco stationPointObject = new PointPoco() { East = stationPoint[0], North = stationPoint[1] };
