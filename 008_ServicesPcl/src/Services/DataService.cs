@@ -311,8 +311,7 @@ namespace Services.Pcl.Services
 				geoFeatures = geoFeatures.Reverse();
 			}
 
-			var geoFeaturesList = geoFeatures.Skip(startIndex).Take(count).Select(x=>x.Geometry).ToList();
-			return geoFeaturesList;
+			return geoFeatures.Skip(startIndex).Take(count).Select(x=>x.Geometry).ToList();
 		}
 
 		public Task<List<IGeoFeature>>  ListGeoFeaturesOfDataSetAsync(int datasetId, bool reverse, FeatureFlag flag = FeatureFlag.All, int startIndex = 0, int count = 20)
@@ -331,8 +330,7 @@ namespace Services.Pcl.Services
 				geoFeatures = geoFeatures.Reverse();
 			}
 
-			var geoFeaturesList = geoFeatures.Skip(startIndex).Take(count).ToList();
-			return geoFeaturesList;
+			return geoFeatures.Skip(startIndex).Take(count).ToList();
 		}
 
 

@@ -781,8 +781,7 @@ namespace Services.Pcl.Services
             {
                 return ImportRXLStatus.Failed_BadFile;
             }
-            var road = AdapterToRoad(rd, rename);
-            return road;
+            return AdapterToRoad(rd, rename);
         }
             private ImportRXLStatus AdapterToRoad(TrimbleRoad tr, string rename = null)
         {
