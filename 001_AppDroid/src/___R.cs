@@ -947,7 +947,7 @@ namespace App.Droid.Utils
 
         public static readonly int BaseInfoThreshold = 60;
 
-        public static readonly int positionReportThread = 5;
+        public static readonly int positionReportThreshold = 5;
 
 		/// <summary>
 		/// 2592000 seconds is 30 days (30 × 24 × 3600).

@@ -45,7 +45,7 @@ namespace App.Droid.Activities
         /// <summary>
         /// Each timer is one-shot (AutoReset false) and started only on the first click of a burst,
         /// giving a two-minute window in which the click count must pass
-        /// AtomConst.positionReportThread.
+        /// AtomConst.positionReportThreshold.
         /// </summary>
         private Timer hideTimer;
         private Timer showTimer;
@@ -335,10 +335,10 @@ namespace App.Droid.Activities
 
         private void versionInfo_Click(object sender, EventArgs e)
         {
-            // Clicking more than positionReportThread times turns the debug switch on and shows
+            // Clicking more than positionReportThreshold times turns the debug switch on and shows
             // the language row; each extra click shows the toast again.
             hidePositionReportCount++;
-            if (hidePositionReportCount > AtomConst.positionReportThread)
+            if (hidePositionReportCount > AtomConst.positionReportThreshold)
             {
                 this.ToastShow(Resource.String.ShowHideReportData);
                 AtomConst.DebugSwitchOn = true;
@@ -361,7 +361,7 @@ namespace App.Droid.Activities
             }
             // Once the threshold has been passed the count is never reset, so every later click
             // repeats the toast and keeps the switch on.
-            if (hidePositionReportCount <= AtomConst.positionReportThread)
+            if (hidePositionReportCount <= AtomConst.positionReportThreshold)
             {
                 // 在2分钟内 没有超过阈值 计数器归零 
                 hidePositionReportCount = 0;
@@ -371,7 +371,7 @@ namespace App.Droid.Activities
         private void copyright_Click(object sender, EventArgs e)
         {
             showPositionReportCount++;
-            if (showPositionReportCount > AtomConst.positionReportThread)
+            if (showPositionReportCount > AtomConst.positionReportThreshold)
             {
                 this.ToastShow(Resource.String.HideReportData);
                 AtomConst.DebugSwitchOn = false;
@@ -390,7 +390,7 @@ namespace App.Droid.Activities
             }
             // This runs on a timer thread and shares the counter with the UI thread without a
             // lock.
-            if (showPositionReportCount <= AtomConst.positionReportThread)
+            if (showPositionReportCount <= AtomConst.positionReportThreshold)
             {
                 showPositionReportCount = 0;
             }
