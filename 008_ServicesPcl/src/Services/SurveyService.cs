@@ -227,7 +227,7 @@ namespace Services.Pcl.Services
                 {
                     PointPoco state = new PointPoco();
                     double epoch1 = position.ReferenceSystemEpoch;
-                    double svpHt0 = 0;
+                    double datumEpoch = 0;
                     double[] llhInDatum = new double[3];
                     double epoch2 = position.ReferenceSystemEpoch;
                     double preEpoch2 = 0;
@@ -237,9 +237,9 @@ namespace Services.Pcl.Services
                     // already ruled out a null or incapable crs.
                     if (position.ReferenceSystemReferenceFrame.IsRawRtx() && crs.CanTransformRtx)
                     {
-                        // A default-valued height goes to the transform as 0. epoch1 and svpHt0
+                        // A default-valued height goes to the transform as 0. epoch1 and datumEpoch
                         // come back through ref and are fed into the reverse transform below.
-                        crs.Transform(position.ReferenceSystemReferenceFrame.GetCoordinateTypeByReferenceFrame(), ref epoch1, position.Latitude, position.Longitude, position.Height.IsDefaultValue() ? 0 : position.Height, CoordinateTypes.Ll, ref svpHt0, ref llhInDatum[0], ref llhInDatum[1], ref llhInDatum[2]);
+                        crs.Transform(position.ReferenceSystemReferenceFrame.GetCoordinateTypeByReferenceFrame(), ref epoch1, position.Latitude, position.Longitude, position.Height.IsDefaultValue() ? 0 : position.Height, CoordinateTypes.Ll, ref datumEpoch, ref llhInDatum[0], ref llhInDatum[1], ref llhInDatum[2]);
 
                         state.Latitude = llhInDatum[0];
                         state.Longitude = llhInDatum[1];
@@ -268,7 +268,7 @@ namespace Services.Pcl.Services
                         // Reverse transform back into the RTX frame after the offset, with the
                         // epoch roles swapped so that the result lands in the receiver's original
                         // frame and epoch.
-                        epoch2 = svpHt0;
+                        epoch2 = datumEpoch;
                         preEpoch2 = epoch1;
 
                         // Here a default-valued state height is also sent as 0.
@@ -298,9 +298,9 @@ namespace Services.Pcl.Services
                     if (crs != null && crs.CanTransformRtx)
                     {
                         double epoch3 = position.ReferenceSystemEpoch;
-                        double svpHt1 = 0;
+                        double datumEpoch = 0;
                         double[] llhInDatum = new double[3];
-                        crs.Transform(position.ReferenceSystemReferenceFrame.GetCoordinateTypeByReferenceFrame(), ref epoch3, position.Latitude, position.Longitude, position.Height.IsDefaultValue() ? 0 : position.Height, CoordinateTypes.Ll, ref svpHt1, ref llhInDatum[0], ref llhInDatum[1], ref llhInDatum[2]);
+                        crs.Transform(position.ReferenceSystemReferenceFrame.GetCoordinateTypeByReferenceFrame(), ref epoch3, position.Latitude, position.Longitude, position.Height.IsDefaultValue() ? 0 : position.Height, CoordinateTypes.Ll, ref datumEpoch, ref llhInDatum[0], ref llhInDatum[1], ref llhInDatum[2]);
                         positionTarget.Latitude = llhInDatum[0];
                         positionTarget.Longitude = llhInDatum[1];
                         positionTarget.Height = llhInDatum[2];
