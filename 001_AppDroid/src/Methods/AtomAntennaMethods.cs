@@ -23,12 +23,12 @@ namespace App.Droid.Methods
 		/// <summary>
 		/// A null array yields an empty list, so callers can bind it to an adapter directly.
 		/// </summary>
-		public static List<string> GetMeasureMethodShowNames(Resources rscs, string[] measureMethods)
+		public static List<string> GetMeasureMethodShowNames(Resources resources, string[] measureMethods)
 		{
 			if (measureMethods == null) {
 				return new List<string> ();
 			}
-			return measureMethods.Select (t => AtomTypeParseMethods.GetShowName (AntennaModelConst.MeasureToList, rscs, t)).ToList ();
+			return measureMethods.Select (t => AtomTypeParseMethods.GetShowName (AntennaModelConst.MeasureToList, resources, t)).ToList ();
 		}
 
 		/// <summary>
@@ -66,12 +66,12 @@ namespace App.Droid.Methods
 		/// Returns null for a user-defined external antenna or an unknown type. In that case the
 		/// antenna is described only by its offsets.
 		/// </summary>
-		public static AntennaModel GetAntennaModel(Resources rscs, string SelectedAntennaTypeItem, string SelectedAntennaModelItem, AntennaModel antennaInfoInternal, AntennaModel antennaInfoExternal)
+		public static AntennaModel GetAntennaModel(Resources resources, string SelectedAntennaTypeItem, string SelectedAntennaModelItem, AntennaModel antennaInfoInternal, AntennaModel antennaInfoExternal)
 		{
-			if (SelectedAntennaTypeItem == rscs.GetString (Resource.String.Antenna_Type_Internal)) {
+			if (SelectedAntennaTypeItem == resources.GetString (Resource.String.Antenna_Type_Internal)) {
 				return antennaInfoInternal;
-			} else if (SelectedAntennaTypeItem == rscs.GetString (Resource.String.Antenna_Type_External)) {
-				if (SelectedAntennaModelItem == rscs.GetString (Resource.String.Antenna_AntennaModel_Defined)) {
+			} else if (SelectedAntennaTypeItem == resources.GetString (Resource.String.Antenna_Type_External)) {
+				if (SelectedAntennaModelItem == resources.GetString (Resource.String.Antenna_AntennaModel_Defined)) {
 					return null;
 				} else {
 					return antennaInfoExternal;
@@ -81,9 +81,9 @@ namespace App.Droid.Methods
 			}
 		}
 
-		public static bool IsDefinedAntenna(Resources rscs, string SelectedAntennaTypeItem, string SelectedAntennaModelItem)
+		public static bool IsDefinedAntenna(Resources resources, string SelectedAntennaTypeItem, string SelectedAntennaModelItem)
 		{
-			return SelectedAntennaTypeItem == rscs.GetString (Resource.String.Antenna_Type_External) && SelectedAntennaModelItem == rscs.GetString (Resource.String.Antenna_AntennaModel_Defined);
+			return SelectedAntennaTypeItem == resources.GetString (Resource.String.Antenna_Type_External) && SelectedAntennaModelItem == resources.GetString (Resource.String.Antenna_AntennaModel_Defined);
 		}
 
 		/// <summary>
@@ -163,7 +163,7 @@ namespace App.Droid.Methods
 		/// list empty.
 		/// </summary>
 		public static void SelectedAntennaTypeHandler(
-			Resources rscs,
+			Resources resources,
 			List<string> AntennaModelItems,
 			ArrayAdapter<string> antennaModelAdapter,
 			string selectedAntennaTypeItem,
@@ -173,11 +173,11 @@ namespace App.Droid.Methods
 		{			
 			BaseCollectionMethods.CollectionViewClear<string> (AntennaModelItems, antennaModelAdapter);
 
-			if (selectedAntennaTypeItem == rscs.GetString (Resource.String.Antenna_Type_Internal)) {
+			if (selectedAntennaTypeItem == resources.GetString (Resource.String.Antenna_Type_Internal)) {
 				if (antennaInfoInternal != null) {
 					BaseCollectionMethods.CollectionViewAdd<string> (AntennaModelItems, antennaModelAdapter, antennaInfoInternal.Name);
 				}
-			} else if (selectedAntennaTypeItem == rscs.GetString (Resource.String.Antenna_Type_External)) {
+			} else if (selectedAntennaTypeItem == resources.GetString (Resource.String.Antenna_Type_External)) {
 				if (instrumentType == PositionInstrumentType.SPSeries) {					
 					if (instrumentProperties.Model == AppBaseConst.MB2 || instrumentProperties.Model == AppBaseConst.SP20 || instrumentProperties.Model == AppBaseConst.TDC150) {
 						BaseCollectionMethods.CollectionViewAdd<string> (AntennaModelItems, antennaModelAdapter, AntennaModelConst.ASH111661);
@@ -194,7 +194,7 @@ namespace App.Droid.Methods
 		/// looked up.
 		/// </summary>
 		public static AntennaModel SelectAntennaModelHandler(
-			Resources rscs,
+			Resources resources,
 			string selectedAntennaModelItem,
 			string selectedAntennaTypeItem,
 			AntennaModel antennaInfoInternal,		
@@ -208,7 +208,7 @@ namespace App.Droid.Methods
 		{
 			AntennaModel antennaInfoExternal = new AntennaModel ();
 
-			if (selectedAntennaModelItem == rscs.GetString (Resource.String.Antenna_AntennaModel_Defined)) {
+			if (selectedAntennaModelItem == resources.GetString (Resource.String.Antenna_AntennaModel_Defined)) {
 				measureToRow.Visibility = Android.Views.ViewStates.Gone;
 				hOffsetRow.Visibility = Android.Views.ViewStates.Visible;
 				vOffsetRow.Visibility = Android.Views.ViewStates.Visible;
@@ -219,16 +219,16 @@ namespace App.Droid.Methods
 			}
 
 			var availableMeasureToItems = new List<string> ();
-			if (selectedAntennaTypeItem == rscs.GetString (Resource.String.Antenna_Type_Internal)) {
+			if (selectedAntennaTypeItem == resources.GetString (Resource.String.Antenna_Type_Internal)) {
 				// Assumes antennaInfoInternal is not null when the internal type is selected.
-				availableMeasureToItems = GetMeasureMethodShowNames (rscs, antennaInfoInternal.MeasureMethod);
-			} else if (selectedAntennaTypeItem == rscs.GetString (Resource.String.Antenna_Type_External)) {
+				availableMeasureToItems = GetMeasureMethodShowNames (resources, antennaInfoInternal.MeasureMethod);
+			} else if (selectedAntennaTypeItem == resources.GetString (Resource.String.Antenna_Type_External)) {
 				if (instrumentType == PositionInstrumentType.SPSeries) {
 					if (instrumentProperties.Model == AppBaseConst.MB2 || instrumentProperties.Model == AppBaseConst.SP20 || instrumentProperties.Model == AppBaseConst.TDC150) {
 						// Blocks on the lookup with .Result, so this runs synchronously on the
 						// caller's thread.
 						antennaInfoExternal = PlateauService.antennaService.FindAntennaInfoById (GetExternalAntennaIdByModel (selectedAntennaModelItem)).Result.antenna.AntennaModel;
-						availableMeasureToItems = GetMeasureMethodShowNames (rscs, antennaInfoExternal.MeasureMethod);
+						availableMeasureToItems = GetMeasureMethodShowNames (resources, antennaInfoExternal.MeasureMethod);
 					}
 				}
 			}

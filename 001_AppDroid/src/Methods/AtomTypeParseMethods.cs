@@ -25,157 +25,157 @@ namespace App.Droid.Methods
         /// <summary>
         /// Unknown unit values are shown as meters, matching the fallback in GetLengthType.
         /// </summary>
-        public static string GetLengthString(this Resources rscs, DistanceType type)
+        public static string GetLengthString(this Resources resources, DistanceType type)
         {
             switch (type)
             {
                 case DistanceType.Meters:
                     {
-                        return rscs.GetString(Resource.String.res_unit_length_meter);
+                        return resources.GetString(Resource.String.res_unit_length_meter);
                     }
 
                 case DistanceType.Foot:
                     {
-                        return rscs.GetString(Resource.String.res_unit_length_foot);
+                        return resources.GetString(Resource.String.res_unit_length_foot);
                     }
 
                 case DistanceType.USFoot:
                     {
-                        return rscs.GetString(Resource.String.res_unit_length_usfoot);
+                        return resources.GetString(Resource.String.res_unit_length_usfoot);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.res_unit_length_meter);
+                        return resources.GetString(Resource.String.res_unit_length_meter);
                     }
             }
         }
 
-        public static string GetAreaString(this Resources rscs, AreaType type)
+        public static string GetAreaString(this Resources resources, AreaType type)
         {
             switch (type)
             {
                 case AreaType.SquareMeter:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_square_meters);
+                        return resources.GetString(Resource.String.settings_unit_square_meters);
                     }
 
                 case AreaType.Hectare:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_hectares);
+                        return resources.GetString(Resource.String.settings_unit_hectares);
                     }
 
                 case AreaType.Acre:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_intl_acres);
+                        return resources.GetString(Resource.String.settings_unit_intl_acres);
                     }
 
                 case AreaType.USAcre:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_us_acres);
+                        return resources.GetString(Resource.String.settings_unit_us_acres);
                     }
 
                 case AreaType.SQFoot:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_square_feet);
+                        return resources.GetString(Resource.String.settings_unit_square_feet);
                     }
 
                 case AreaType.US_SQFoot:
                     {
-                        return rscs.GetString(Resource.String.res_unit_area_ussquarefoot);
+                        return resources.GetString(Resource.String.res_unit_area_ussquarefoot);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_square_meters);
+                        return resources.GetString(Resource.String.settings_unit_square_meters);
                     }
             }
         }
 
-        public static string GetAngleString(this Resources rscs, AngleType type)
+        public static string GetAngleString(this Resources resources, AngleType type)
         {
             switch (type)
             {
                 case AngleType.DEGREES:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_degrees_minutes_seconds);
+                        return resources.GetString(Resource.String.settings_unit_degrees_minutes_seconds);
                     }
 
                 case AngleType.Degree:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_decimal_degrees);
+                        return resources.GetString(Resource.String.settings_unit_decimal_degrees);
                     }
 
                 case AngleType.RADIANS:
                     {
-                        return rscs.GetString(Resource.String.res_unit_angle_radian);
+                        return resources.GetString(Resource.String.res_unit_angle_radian);
                     }
 
                 case AngleType.GRADS:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_gons);
+                        return resources.GetString(Resource.String.settings_unit_gons);
                     }
 
                 case AngleType.MILS:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_gons_mils);
+                        return resources.GetString(Resource.String.settings_unit_gons_mils);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_degrees_minutes_seconds);
+                        return resources.GetString(Resource.String.settings_unit_degrees_minutes_seconds);
                     }
             }
         }
 
-        public static string GetTemperatureString(this Resources rscs, TemperatureType type)
+        public static string GetTemperatureString(this Resources resources, TemperatureType type)
         {
             switch (type)
             {
                 case TemperatureType.CELCIUS:
                     {
-                        return rscs.GetString(Resource.String.res_unit_temperature_c);
+                        return resources.GetString(Resource.String.res_unit_temperature_c);
                     }
 
                 case TemperatureType.Fahrenheit:
                     {
-                        return rscs.GetString(Resource.String.res_unit_temperature_f);
+                        return resources.GetString(Resource.String.res_unit_temperature_f);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.res_unit_temperature_c);
+                        return resources.GetString(Resource.String.res_unit_temperature_c);
                     }
             }
         }
 
-        public static string GetPressureString(this Resources rscs, PressureType type)
+        public static string GetPressureString(this Resources resources, PressureType type)
         {
             switch (type)
             {
                 case PressureType.Millibar:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_mbar);
+                        return resources.GetString(Resource.String.settings_unit_mbar);
                     }
 
                 case PressureType.MM_OF_HG:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_mm_hg);
+                        return resources.GetString(Resource.String.settings_unit_mm_hg);
                     }
 
                 case PressureType.INCH_OF_HG:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_inch_hg);
+                        return resources.GetString(Resource.String.settings_unit_inch_hg);
                     }
 
                 case PressureType.PSI:
                     {
-                        return rscs.GetString(Resource.String.res_unit_pressure_psi);
+                        return resources.GetString(Resource.String.res_unit_pressure_psi);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.settings_unit_mbar);
+                        return resources.GetString(Resource.String.settings_unit_mbar);
                     }
             }
         }
@@ -185,21 +185,21 @@ namespace App.Droid.Methods
         /// against the current locale's string, so text saved under another language will not
         /// match.
         /// </summary>
-        public static DistanceType GetLengthType(this Resources rscs, string type)
+        public static DistanceType GetLengthType(this Resources resources, string type)
         {
             if (type == null)
             {
                 return DistanceType.Meters;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_length_meter))
+            else if (type == resources.GetString(Resource.String.res_unit_length_meter))
             {
                 return DistanceType.Meters;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_length_foot))
+            else if (type == resources.GetString(Resource.String.res_unit_length_foot))
             {
                 return DistanceType.Foot;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_length_usfoot))
+            else if (type == resources.GetString(Resource.String.res_unit_length_usfoot))
             {
                 return DistanceType.USFoot;
             }
@@ -212,33 +212,33 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text falls back to square meters.
         /// </summary>
-        public static AreaType GetAreaType(this Resources rscs, string type)
+        public static AreaType GetAreaType(this Resources resources, string type)
         {
             if (type == null)
             {
                 return AreaType.SquareMeter;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_square_meters))
+            else if (type == resources.GetString(Resource.String.settings_unit_square_meters))
             {
                 return AreaType.SquareMeter;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_hectares))
+            else if (type == resources.GetString(Resource.String.settings_unit_hectares))
             {
                 return AreaType.Hectare;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_intl_acres))
+            else if (type == resources.GetString(Resource.String.settings_unit_intl_acres))
             {
                 return AreaType.Acre;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_us_acres))
+            else if (type == resources.GetString(Resource.String.settings_unit_us_acres))
             {
                 return AreaType.USAcre;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_square_feet))
+            else if (type == resources.GetString(Resource.String.settings_unit_square_feet))
             {
                 return AreaType.SQFoot;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_area_ussquarefoot))
+            else if (type == resources.GetString(Resource.String.res_unit_area_ussquarefoot))
             {
                 return AreaType.US_SQFoot;
             }
@@ -251,29 +251,29 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text falls back to degrees, minutes and seconds.
         /// </summary>
-        public static AngleType GetAngleType(this Resources rscs, string type)
+        public static AngleType GetAngleType(this Resources resources, string type)
         {
             if (type == null)
             {
                 return AngleType.DEGREES;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_degrees_minutes_seconds))
+            else if (type == resources.GetString(Resource.String.settings_unit_degrees_minutes_seconds))
             {
                 return AngleType.DEGREES;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_decimal_degrees))
+            else if (type == resources.GetString(Resource.String.settings_unit_decimal_degrees))
             {
                 return AngleType.Degree;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_angle_radian))
+            else if (type == resources.GetString(Resource.String.res_unit_angle_radian))
             {
                 return AngleType.RADIANS;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_gons))
+            else if (type == resources.GetString(Resource.String.settings_unit_gons))
             {
                 return AngleType.GRADS;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_gons_mils))
+            else if (type == resources.GetString(Resource.String.settings_unit_gons_mils))
             {
                 return AngleType.MILS;
             }
@@ -286,17 +286,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text falls back to Celsius.
         /// </summary>
-        public static TemperatureType GetTemperatureType(this Resources rscs, string type)
+        public static TemperatureType GetTemperatureType(this Resources resources, string type)
         {
             if (type == null)
             {
                 return TemperatureType.CELCIUS;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_temperature_c))
+            else if (type == resources.GetString(Resource.String.res_unit_temperature_c))
             {
                 return TemperatureType.CELCIUS;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_temperature_f))
+            else if (type == resources.GetString(Resource.String.res_unit_temperature_f))
             {
                 return TemperatureType.Fahrenheit;
             }
@@ -309,25 +309,25 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text falls back to millibar.
         /// </summary>
-        public static PressureType GetPressureType(this Resources rscs, string type)
+        public static PressureType GetPressureType(this Resources resources, string type)
         {
             if (type == null)
             {
                 return PressureType.Millibar;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_mbar))
+            else if (type == resources.GetString(Resource.String.settings_unit_mbar))
             {
                 return PressureType.Millibar;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_mm_hg))
+            else if (type == resources.GetString(Resource.String.settings_unit_mm_hg))
             {
                 return PressureType.MM_OF_HG;
             }
-            else if (type == rscs.GetString(Resource.String.settings_unit_inch_hg))
+            else if (type == resources.GetString(Resource.String.settings_unit_inch_hg))
             {
                 return PressureType.INCH_OF_HG;
             }
-            else if (type == rscs.GetString(Resource.String.res_unit_pressure_psi))
+            else if (type == resources.GetString(Resource.String.res_unit_pressure_psi))
             {
                 return PressureType.PSI;
             }
@@ -341,45 +341,45 @@ namespace App.Droid.Methods
         /// There is no null guard. A null input simply fails every comparison and falls back to
         /// Bluetooth.
         /// </summary>
-        public static LinkParameterType GetLinkParameterType(Resources rscs, string type)
+        public static LinkParameterType GetLinkParameterType(Resources resources, string type)
         {
-            if (type == rscs.GetString(Resource.String.common_linktype_rs232))
+            if (type == resources.GetString(Resource.String.common_linktype_rs232))
             {
                 return LinkParameterType.RS232;
             }
-            else if (type == rscs.GetString(Resource.String.common_linktype_bluetooth))
+            else if (type == resources.GetString(Resource.String.common_linktype_bluetooth))
             {
                 return LinkParameterType.BLUETOOTH;
             }
-            else if (type == rscs.GetString(Resource.String.common_linktype_tcp_ip))
+            else if (type == resources.GetString(Resource.String.common_linktype_tcp_ip))
             {
                 return LinkParameterType.TCPIP;
             }
-            else if (type == rscs.GetString(Resource.String.rtk_network_link_type_gprs_cdma))
+            else if (type == resources.GetString(Resource.String.rtk_network_link_type_gprs_cdma))
             {
                 return LinkParameterType.GSM;
             }
-            else if (type == rscs.GetString(Resource.String.common_linktype_xnet))
+            else if (type == resources.GetString(Resource.String.common_linktype_xnet))
             {
                 return LinkParameterType.XNET;
             }
-            else if (type == rscs.GetString(Resource.String.common_linktype_tsip))
+            else if (type == resources.GetString(Resource.String.common_linktype_tsip))
             {
                 return LinkParameterType.TSIP;
             }
-            else if (type == rscs.GetString(Resource.String.common_linktype_internal_gnss))
+            else if (type == resources.GetString(Resource.String.common_linktype_internal_gnss))
             {
                 return LinkParameterType.INTERNAL_GNSS;
             }
-            else if (type == rscs.GetString(Resource.String.common_linktype_xnet_dual_antenna))
+            else if (type == resources.GetString(Resource.String.common_linktype_xnet_dual_antenna))
             {
                 return LinkParameterType.XNET_DUAL_ANTENNA;
             }
-            else if (type == rscs.GetString(Resource.String.common_linktype_uhf_slave))
+            else if (type == resources.GetString(Resource.String.common_linktype_uhf_slave))
             {
                 return LinkParameterType.UHF_SLAVE;
             }
-            else if (type == rscs.GetString(Resource.String.common_linktype_virtual_base))
+            else if (type == resources.GetString(Resource.String.common_linktype_virtual_base))
             {
                 return LinkParameterType.VIRTUAL_BASE;
             }
@@ -393,63 +393,63 @@ namespace App.Droid.Methods
         /// Unlisted link types are shown as "other", which GetLinkParameterType does not read back;
         /// that text becomes Bluetooth.
         /// </summary>
-        public static string GetLinkTypeString(Resources rscs, LinkParameterType type)
+        public static string GetLinkTypeString(Resources resources, LinkParameterType type)
         {
             switch (type)
             {
                 case LinkParameterType.RS232:
                     {
-                        return rscs.GetString(Resource.String.common_linktype_rs232);
+                        return resources.GetString(Resource.String.common_linktype_rs232);
                     }
 
                 case LinkParameterType.BLUETOOTH:
                     {
-                        return rscs.GetString(Resource.String.common_linktype_bluetooth);
+                        return resources.GetString(Resource.String.common_linktype_bluetooth);
                     }
 
                 case LinkParameterType.TCPIP:
                     {
-                        return rscs.GetString(Resource.String.common_linktype_tcp_ip);
+                        return resources.GetString(Resource.String.common_linktype_tcp_ip);
                     }
 
                 case LinkParameterType.GSM:
                     {
-                        return rscs.GetString(Resource.String.rtk_network_link_type_gprs_cdma);
+                        return resources.GetString(Resource.String.rtk_network_link_type_gprs_cdma);
                     }
 
                 case LinkParameterType.XNET:
                     {
-                        return rscs.GetString(Resource.String.common_linktype_xnet);
+                        return resources.GetString(Resource.String.common_linktype_xnet);
                     }
 
                 case LinkParameterType.TSIP:
                     {
-                        return rscs.GetString(Resource.String.common_linktype_tsip);
+                        return resources.GetString(Resource.String.common_linktype_tsip);
                     }
 
                 case LinkParameterType.INTERNAL_GNSS:
                     {
-                        return rscs.GetString(Resource.String.common_linktype_internal_gnss);
+                        return resources.GetString(Resource.String.common_linktype_internal_gnss);
                     }
 
                 case LinkParameterType.XNET_DUAL_ANTENNA:
                     {
-                        return rscs.GetString(Resource.String.common_linktype_xnet_dual_antenna);
+                        return resources.GetString(Resource.String.common_linktype_xnet_dual_antenna);
                     }
 
                 case LinkParameterType.UHF_SLAVE:
                     {
-                        return rscs.GetString(Resource.String.common_linktype_uhf_slave);
+                        return resources.GetString(Resource.String.common_linktype_uhf_slave);
                     }
 
                 case LinkParameterType.VIRTUAL_BASE:
                     {
-                        return rscs.GetString(Resource.String.common_linktype_virtual_base);
+                        return resources.GetString(Resource.String.common_linktype_virtual_base);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.res_other);
+                        return resources.GetString(Resource.String.res_other);
                     }
             }
         }
@@ -457,21 +457,21 @@ namespace App.Droid.Methods
         /// <summary>
         /// Unrecognised text, including the "none" label and null, gives no parity.
         /// </summary>
-        public static Parity GetParityType(Resources rscs, string type)
+        public static Parity GetParityType(Resources resources, string type)
         {
-            if (type == rscs.GetString(Resource.String.port_odd))
+            if (type == resources.GetString(Resource.String.port_odd))
             {
                 return Parity.ODD_PARITY;
             }
-            else if (type == rscs.GetString(Resource.String.port_even))
+            else if (type == resources.GetString(Resource.String.port_even))
             {
                 return Parity.EVEN_PARITY;
             }
-            else if (type == rscs.GetString(Resource.String.port_mark))
+            else if (type == resources.GetString(Resource.String.port_mark))
             {
                 return Parity.MARK_PARITY;
             }
-            else if (type == rscs.GetString(Resource.String.port_space))
+            else if (type == resources.GetString(Resource.String.port_space))
             {
                 return Parity.SPACE_PARITY;
             }
@@ -484,13 +484,13 @@ namespace App.Droid.Methods
         /// <summary>
         /// Anything other than the 2 or 1.5 labels, including null, gives one stop bit.
         /// </summary>
-        public static StopBits GetStopBitsType(Resources rscs, string type)
+        public static StopBits GetStopBitsType(Resources resources, string type)
         {
-            if (type == rscs.GetString(Resource.String.port_2))
+            if (type == resources.GetString(Resource.String.port_2))
             {
                 return StopBits.TWO_STOPBITS;
             }
-            else if (type == rscs.GetString(Resource.String.port_1_5))
+            else if (type == resources.GetString(Resource.String.port_1_5))
             {
                 return StopBits.ONE5_STOPBITS;
             }
@@ -500,64 +500,64 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetParityString(Resources rscs, Parity parity)
+        public static string GetParityString(Resources resources, Parity parity)
         {
             switch (parity)
             {
                 case Parity.NONE_PARITY:
                     {
-                        return rscs.GetString(Resource.String.port_none);
+                        return resources.GetString(Resource.String.port_none);
                     }
 
                 case Parity.ODD_PARITY:
                     {
-                        return rscs.GetString(Resource.String.port_odd);
+                        return resources.GetString(Resource.String.port_odd);
                     }
 
                 case Parity.EVEN_PARITY:
                     {
-                        return rscs.GetString(Resource.String.port_even);
+                        return resources.GetString(Resource.String.port_even);
                     }
 
                 case Parity.MARK_PARITY:
                     {
-                        return rscs.GetString(Resource.String.port_mark);
+                        return resources.GetString(Resource.String.port_mark);
                     }
 
                 case Parity.SPACE_PARITY:
                     {
-                        return rscs.GetString(Resource.String.port_space);
+                        return resources.GetString(Resource.String.port_space);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.port_none);
+                        return resources.GetString(Resource.String.port_none);
                     }
             }
         }
 
-        public static string GetStopBitsString(Resources rscs, StopBits stopbits)
+        public static string GetStopBitsString(Resources resources, StopBits stopbits)
         {
             switch (stopbits)
             {
                 case StopBits.ONE_STOPBIT:
                     {
-                        return rscs.GetString(Resource.String.port_1);
+                        return resources.GetString(Resource.String.port_1);
                     }
 
                 case StopBits.TWO_STOPBITS:
                     {
-                        return rscs.GetString(Resource.String.port_2);
+                        return resources.GetString(Resource.String.port_2);
                     }
 
                 case StopBits.ONE5_STOPBITS:
                     {
-                        return rscs.GetString(Resource.String.port_1_5);
+                        return resources.GetString(Resource.String.port_1_5);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.port_1);
+                        return resources.GetString(Resource.String.port_1);
                     }
             }
         }
@@ -567,19 +567,19 @@ namespace App.Droid.Methods
         /// match the stored data exactly, including the trailing underscore, or the localized name
         /// will not appear.
         /// </summary>
-        public static string GetCoordSysShowName(Resources rscs, string name)
+        public static string GetCoordSysShowName(Resources resources, string name)
         {
             if (name == "No datum no projection")
             {
-                return rscs.GetString(Resource.String.settings_datum_nodatnoproj);
+                return resources.GetString(Resource.String.settings_datum_nodatnoproj);
             }
             else if (name == "Grid scale 1.0")
             {
-                return rscs.GetString(Resource.String.settings_datum_gridscale);
+                return resources.GetString(Resource.String.settings_datum_gridscale);
             }
             else if (name == "Broadcast RTCM_")
             {
-                return rscs.GetString(Resource.String.collect_sigma);
+                return resources.GetString(Resource.String.collect_sigma);
             }
 
             // Any other coordinate system name is user or library data and is shown unchanged.
@@ -590,17 +590,17 @@ namespace App.Droid.Methods
         /// This is the inverse of GetCoordSysShowName. The literals here and there must stay
         /// identical, or a saved system will not be found again after editing.
         /// </summary>
-        public static string GetCoordSysRealName(Resources rscs, string name)
+        public static string GetCoordSysRealName(Resources resources, string name)
         {
-            if (name == rscs.GetString(Resource.String.settings_datum_nodatnoproj))
+            if (name == resources.GetString(Resource.String.settings_datum_nodatnoproj))
             {
                 return "No datum no projection";
             }
-            else if (name == rscs.GetString(Resource.String.settings_datum_gridscale))
+            else if (name == resources.GetString(Resource.String.settings_datum_gridscale))
             {
                 return "Grid scale 1.0";
             }
-            else if (name == rscs.GetString(Resource.String.collect_sigma))
+            else if (name == resources.GetString(Resource.String.collect_sigma))
             {
                 return "Broadcast RTCM_";
             }
@@ -612,31 +612,31 @@ namespace App.Droid.Methods
         /// <summary>
         /// These are the stored ellipsoid identifiers, and names not listed pass through unchanged.
         /// </summary>
-        public static string GetEllipsoidShowName(Resources rscs, string name)
+        public static string GetEllipsoidShowName(Resources resources, string name)
         {
             if (name == EllipsoidTypeUsed.CGCS2000)
             {
-                return rscs.GetString(Resource.String.ellipsoid_cgcs2000);
+                return resources.GetString(Resource.String.ellipsoid_cgcs2000);
             }
             else if (name == EllipsoidTypeUsed.IAG1975)
             {
-                return rscs.GetString(Resource.String.ellipsoid_iag1975);
+                return resources.GetString(Resource.String.ellipsoid_iag1975);
             }
             else if (name == EllipsoidTypeUsed.Krassowsky1940)
             {
-                return rscs.GetString(Resource.String.ellipsoid_krassowsky1940);
+                return resources.GetString(Resource.String.ellipsoid_krassowsky1940);
             }
             else if (name == EllipsoidTypeUsed.WGS84)
             {
-                return rscs.GetString(Resource.String.ellipsoid_wgs84);
+                return resources.GetString(Resource.String.ellipsoid_wgs84);
             }
             else if (name == EllipsoidTypeUsed.WGS72)
             {
-                return rscs.GetString(Resource.String.ellipsoid_wgs72);
+                return resources.GetString(Resource.String.ellipsoid_wgs72);
             }
             else if (name == EllipsoidTypeUsed.GRS1980)
             {
-                return rscs.GetString(Resource.String.ellipsoid_grs1980);
+                return resources.GetString(Resource.String.ellipsoid_grs1980);
             }
 
             return name;
@@ -646,29 +646,29 @@ namespace App.Droid.Methods
         /// This is the exact inverse of GetEllipsoidShowName. Each localized string must be unique,
         /// or the earlier test in this chain wins.
         /// </summary>
-        public static string GetEllipsoidRealName(Resources rscs, string name)
+        public static string GetEllipsoidRealName(Resources resources, string name)
         {
-            if (name == rscs.GetString(Resource.String.ellipsoid_cgcs2000))
+            if (name == resources.GetString(Resource.String.ellipsoid_cgcs2000))
             {
                 return EllipsoidTypeUsed.CGCS2000;
             }
-            else if (name == rscs.GetString(Resource.String.ellipsoid_iag1975))
+            else if (name == resources.GetString(Resource.String.ellipsoid_iag1975))
             {
                 return EllipsoidTypeUsed.IAG1975;
             }
-            else if (name ==rscs.GetString( Resource.String.ellipsoid_krassowsky1940))
+            else if (name ==resources.GetString( Resource.String.ellipsoid_krassowsky1940))
             {
                 return EllipsoidTypeUsed.Krassowsky1940;
             }
-            else if (name == rscs.GetString(Resource.String.ellipsoid_wgs84))
+            else if (name == resources.GetString(Resource.String.ellipsoid_wgs84))
             {
                 return EllipsoidTypeUsed.WGS84;
             }
-            else if (name == rscs.GetString(Resource.String.ellipsoid_wgs72))
+            else if (name == resources.GetString(Resource.String.ellipsoid_wgs72))
             {
                 return EllipsoidTypeUsed.WGS72;
             }
-            else if (name == rscs.GetString(Resource.String.ellipsoid_grs1980))
+            else if (name == resources.GetString(Resource.String.ellipsoid_grs1980))
             {
                 return EllipsoidTypeUsed.GRS1980;
             }
@@ -817,21 +817,21 @@ namespace App.Droid.Methods
         /// <summary>
         /// The dual-point text maps to Grid. Unrecognised text or null also gives Grid.
         /// </summary>
-        public static CoordinateType GetCoordinateTypeByString(Resources rscs, string type)
+        public static CoordinateType GetCoordinateTypeByString(Resources resources, string type)
         {
-            if (rscs.GetString(Resource.String.common_coordinate_dual_point) == type)
+            if (resources.GetString(Resource.String.common_coordinate_dual_point) == type)
             {
                 return CoordinateType.Grid;
             }
-            else if (rscs.GetString(Resource.String.common_coordinate_local_point) == type)
+            else if (resources.GetString(Resource.String.common_coordinate_local_point) == type)
             {
                 return CoordinateType.Local;
             }
-            else if (rscs.GetString(Resource.String.common_coordinate_geodetic_point) == type || rscs.GetString(Resource.String.blh) == type)
+            else if (resources.GetString(Resource.String.common_coordinate_geodetic_point) == type || resources.GetString(Resource.String.blh) == type)
             {
                 return CoordinateType.Geodetic;
             }
-            else if (rscs.GetString(Resource.String.xyz) == type)
+            else if (resources.GetString(Resource.String.xyz) == type)
             {
                 return CoordinateType.Xyz;
             }
@@ -844,55 +844,55 @@ namespace App.Droid.Methods
         /// <summary>
         /// Unlisted values are shown as the dual-point text, the Grid label.
         /// </summary>
-        public static string GetStringByCoordinateType(Resources rscs, CoordinateType type)
+        public static string GetStringByCoordinateType(Resources resources, CoordinateType type)
         {
             if (type == CoordinateType.Grid)
             {
-                return rscs.GetString(Resource.String.common_coordinate_dual_point);
+                return resources.GetString(Resource.String.common_coordinate_dual_point);
             }
             else if (CoordinateType.Local == type)
             {
-                return rscs.GetString(Resource.String.common_coordinate_local_point);
+                return resources.GetString(Resource.String.common_coordinate_local_point);
             }
             else if (CoordinateType.Geodetic == type)
             {
-                return rscs.GetString(Resource.String.common_coordinate_geodetic_point);
+                return resources.GetString(Resource.String.common_coordinate_geodetic_point);
             }
             else
             {
-                return rscs.GetString(Resource.String.common_coordinate_dual_point);
+                return resources.GetString(Resource.String.common_coordinate_dual_point);
             }
         }
 
-        public static string GetPointType(PointPoco point, Resources rscs)
+        public static string GetPointType(PointPoco point, Resources resources)
         {
             // SourceType is a flag set, so a point can carry several origins. The tests run in a
             // fixed priority order, and only the first flag present decides the label: Survey,
             // then ImportFile, Intersection, Manual and Xls.
             if ((point.SourceType & FeatureSourceType.Survey) == FeatureSourceType.Survey)
             {
-                return rscs.GetString(Resource.String.switch_dimension_ground_surveyed);
+                return resources.GetString(Resource.String.switch_dimension_ground_surveyed);
             }
             else if ((point.SourceType & FeatureSourceType.ImportFile) == FeatureSourceType.ImportFile)
             {
-                return rscs.GetString(Resource.String.switch_dimension_file_imported);
+                return resources.GetString(Resource.String.switch_dimension_file_imported);
             }
             else if ((point.SourceType & FeatureSourceType.Intersection) == FeatureSourceType.Intersection)
             {
-                return rscs.GetString(Resource.String.switch_dimension_calculated);
+                return resources.GetString(Resource.String.switch_dimension_calculated);
             }
             else if ((point.SourceType & FeatureSourceType.Manual) == FeatureSourceType.Manual)
             {
-                return rscs.GetString(Resource.String.switch_dimension_data_entry);
+                return resources.GetString(Resource.String.switch_dimension_data_entry);
             }
             else if ((point.SourceType & FeatureSourceType.Xls) == FeatureSourceType.Xls)
             {
-                return rscs.GetString(Resource.String.switch_dimension_xls_imported);
+                return resources.GetString(Resource.String.switch_dimension_xls_imported);
             }
             else
             {
                 // This covers a point with none of the listed flags, including a value of zero.
-                return rscs.GetString(Resource.String.res_other);
+                return resources.GetString(Resource.String.res_other);
             }
         }
 
@@ -900,7 +900,7 @@ namespace App.Droid.Methods
         /// A null name gives an empty string rather than null, so callers can bind the result
         /// directly.
         /// </summary>
-        public static string GetZoneShowName(Resources rscs, string name)
+        public static string GetZoneShowName(Resources resources, string name)
         {
             if (name == null)
             {
@@ -921,7 +921,7 @@ namespace App.Droid.Methods
                         // LastIndexOf cuts at the final occurrence, which is the suffix that
                         // EndsWith just confirmed. For example, with a keyword "N" and the name
                         // "Zone 50N", this keeps "Zone 50" and appends the localized text.
-                        name = name.Substring(0, name.LastIndexOf(zone.Key.Name)) + rscs.GetString(zone.Value);
+                        name = name.Substring(0, name.LastIndexOf(zone.Key.Name)) + resources.GetString(zone.Value);
                     }
                 }
                 else
@@ -930,7 +930,7 @@ namespace App.Droid.Methods
                     // first.
                     if (name.Contains(zone.Key.Name))
                     {
-                        name = name.Replace(zone.Key.Name, rscs.GetString(zone.Value));
+                        name = name.Replace(zone.Key.Name, resources.GetString(zone.Value));
                     }
                 }
             }
@@ -938,7 +938,7 @@ namespace App.Droid.Methods
             return name;
         }
 
-        public static string GetZoneRealName(Resources rscs, string name)
+        public static string GetZoneRealName(Resources resources, string name)
         {
             if (name == null)
             {
@@ -952,21 +952,21 @@ namespace App.Droid.Methods
             {
                 if (zone.Key.IsEnd)
                 {
-                    if (name.EndsWith(rscs.GetString(zone.Value)))
+                    if (name.EndsWith(resources.GetString(zone.Value)))
                     {
                         // The localized suffix is removed at its last occurrence and the stored
                         // keyword is put back. The resource string is looked up twice, so both
                         // lookups must return the same text.
-                        name = name.Substring(0, name.LastIndexOf(rscs.GetString(zone.Value))) + zone.Key.Name;
+                        name = name.Substring(0, name.LastIndexOf(resources.GetString(zone.Value))) + zone.Key.Name;
                     }
                 }
                 else
                 {
                     // If a localized value also appears inside ordinary parts of a name, that text
                     // is rewritten too. Localized strings therefore need to be distinctive.
-                    if (name.Contains(rscs.GetString(zone.Value)))
+                    if (name.Contains(resources.GetString(zone.Value)))
                     {
-                        name = name.Replace(rscs.GetString(zone.Value), zone.Key.Name);
+                        name = name.Replace(resources.GetString(zone.Value), zone.Key.Name);
                     }
                 }
             }
@@ -980,7 +980,7 @@ namespace App.Droid.Methods
         /// </summary>
         public static string GetProjectionShowName(
             Dictionary<ProjectionTypes, int> list,
-            Resources rscs,
+            Resources resources,
             string name)
         {
             if (name == null)
@@ -994,7 +994,7 @@ namespace App.Droid.Methods
             {
                 if (name.Equals(projection.Key.ToString()))
                 {
-                    return rscs.GetString(projection.Value);
+                    return resources.GetString(projection.Value);
                 }
             }
 
@@ -1005,7 +1005,7 @@ namespace App.Droid.Methods
 
         public static string GetProjectionRealName(
             Dictionary<ProjectionTypes, int> list,
-            Resources rscs,
+            Resources resources,
             string name)
         {
             if (name == null)
@@ -1015,7 +1015,7 @@ namespace App.Droid.Methods
 
             foreach (KeyValuePair<ProjectionTypes, int> projection in list)
             {
-                if (name.Equals(rscs.GetString(projection.Value)))
+                if (name.Equals(resources.GetString(projection.Value)))
                 {
                     // The stored form is the enum member name, so this must stay the exact inverse
                     // of GetProjectionShowName.
@@ -1032,7 +1032,7 @@ namespace App.Droid.Methods
         /// </summary>
         public static string GetShowName(
             this Dictionary<string, int> list,
-            Resources rscs,
+            Resources resources,
             string name)
         {
             if (name == null)
@@ -1047,7 +1047,7 @@ namespace App.Droid.Methods
                 // applied first when keys overlap.
                 if (name.Contains(projection.Key))
                 {
-                    name = name.Replace(projection.Key, rscs.GetString(projection.Value));
+                    name = name.Replace(projection.Key, resources.GetString(projection.Value));
                 }
             }
 
@@ -1056,7 +1056,7 @@ namespace App.Droid.Methods
 
         public static string GetRealName(
             this Dictionary<string, int> list,
-            Resources rscs,
+            Resources resources,
             string name)
         {
             if (name == null)
@@ -1069,22 +1069,22 @@ namespace App.Droid.Methods
                 // This is the mirror of GetShowName. Every occurrence of the localized text is
                 // turned back into its key, so a localized value contained in another key's text
                 // can change the round trip.
-                if (name.Contains(rscs.GetString(projection.Value)))
+                if (name.Contains(resources.GetString(projection.Value)))
                 {
-                    name = name.Replace(rscs.GetString(projection.Value), projection.Key);
+                    name = name.Replace(resources.GetString(projection.Value), projection.Key);
                 }
             }
 
             return name;
         }
 
-        public static string GetSolutionType(Resources rscs, string solutionType)
+        public static string GetSolutionType(Resources resources, string solutionType)
         {
             // A missing solution type is shown as the generic "other" text instead of failing on
             // ToLowerInvariant.
             if (solutionType == null)
             {
-                return rscs.GetString(Resource.String.res_other);
+                return resources.GetString(Resource.String.res_other);
             }
 
             // Matching ignores case because the input is lowered first. The SolutionTypeStr
@@ -1095,39 +1095,39 @@ namespace App.Droid.Methods
             // must be placed with its overlaps in mind.
             if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.auto))
             {
-                return rscs.GetString(Resource.String.rtk_solution_auto);
+                return resources.GetString(Resource.String.rtk_solution_auto);
             }
             else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.floatType))
             {
-                return rscs.GetString(Resource.String.common_solution_type_float);
+                return resources.GetString(Resource.String.common_solution_type_float);
             }
             else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.differential))
             {
-                return rscs.GetString(Resource.String.common_solution_type_differential);
+                return resources.GetString(Resource.String.common_solution_type_differential);
             }
             else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.dgps))
             {
-                return rscs.GetString(Resource.String.common_solution_type_dgps);
+                return resources.GetString(Resource.String.common_solution_type_dgps);
             }
             else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.rtkFixed))
             {
-                return rscs.GetString(Resource.String.common_solution_type_rtk_fixed);
+                return resources.GetString(Resource.String.common_solution_type_rtk_fixed);
             }
             else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.hdRtk))
             {
-                return rscs.GetString(Resource.String.common_solution_type_hd_rtk);
+                return resources.GetString(Resource.String.common_solution_type_hd_rtk);
             }
             else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.internalGPS))
             {
-                return rscs.GetString(Resource.String.rtk_solution_internalgps);
+                return resources.GetString(Resource.String.rtk_solution_internalgps);
             }
             else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.rtx))
             {
-                return rscs.GetString(Resource.String.common_solution_type_rtx);
+                return resources.GetString(Resource.String.common_solution_type_rtx);
             }
             else if (s.Contains(Services.Pcl.Utils.SolutionTypeStr.sbas))
             {
-                return rscs.GetString(Resource.String.common_solution_type_sbas);
+                return resources.GetString(Resource.String.common_solution_type_sbas);
             }
             else
             {
@@ -1166,7 +1166,7 @@ namespace App.Droid.Methods
             return ret.Remove(type);
         }
 
-        public static string GetLanguageNativeString(Resources rscs, LanguagePoco poco)
+        public static string GetLanguageNativeString(Resources resources, LanguagePoco poco)
         {
             // A language matches only when both Language and Country are equal. An entry with an
             // empty Country is therefore distinct from the same language with a region.
@@ -1174,26 +1174,26 @@ namespace App.Droid.Methods
             {
                 if (language.Value.Language == poco.Language && language.Value.Country == poco.Country)
                 {
-                    return rscs.GetString(language.Key);
+                    return resources.GetString(language.Key);
                 }
             }
 
             // Any pair not listed in the table is shown as automatic selection, which is the same
             // pair that GetLanguageTypeStr writes for unknown text.
-            return rscs.GetString(Resource.String.settings_autoselect);
+            return resources.GetString(Resource.String.settings_autoselect);
         }
 
         /// <summary>
         /// This fills the caller's LanguagePoco in place instead of returning a value. The object
         /// passed in must be non-null.
         /// </summary>
-        public static void GetLanguageTypeStr(Resources rscs, string language, LanguagePoco poco)
+        public static void GetLanguageTypeStr(Resources resources, string language, LanguagePoco poco)
         {
             foreach (KeyValuePair<int, LanguagePoco> lang in AtomConst.LanguageTable)
             {
                 // The lookup compares against the localized native name, so it works only with the
                 // same Resources the list was shown with.
-                if (rscs.GetString(lang.Key) == language)
+                if (resources.GetString(lang.Key) == language)
                 {
                     poco.Language = lang.Value.Language;
                     poco.Country = lang.Value.Country;
@@ -1212,7 +1212,7 @@ namespace App.Droid.Methods
         /// The string id of the language's native name in AtomConst.LanguageTable; a pair not in
         /// the table gives the automatic selection.
         /// </summary>
-        public static int GetLanguageCode(Resources rscs, LanguagePoco poco)
+        public static int GetLanguageCode(Resources resources, LanguagePoco poco)
         {
             foreach (KeyValuePair<int, LanguagePoco> language in AtomConst.LanguageTable)
             {
@@ -1228,9 +1228,9 @@ namespace App.Droid.Methods
         /// <summary>
         /// Sets the current language in place from the native name chosen in the list.
         /// </summary>
-        public static void SetCurrentLanguage(Resources rscs, LanguagePoco currentLanguage, string selectLanguage)
+        public static void SetCurrentLanguage(Resources resources, LanguagePoco currentLanguage, string selectLanguage)
         {
-            GetLanguageTypeStr(rscs, selectLanguage, currentLanguage);
+            GetLanguageTypeStr(resources, selectLanguage, currentLanguage);
         }
 
         /// <summary>
@@ -1267,13 +1267,13 @@ namespace App.Droid.Methods
         /// Only the "measured" text selects Normal. Everything else, including null and the
         /// "refmeasured" text, becomes Auto.
         /// </summary>
-        public static MeasurementType GetOpticalMeasureMethodType(Resources rscs, string type)
+        public static MeasurementType GetOpticalMeasureMethodType(Resources resources, string type)
         {
             if (type == null)
             {
                 return MeasurementType.Auto;
             }
-            else if (type == rscs.GetString(Resource.String.opticalflood_measured))
+            else if (type == resources.GetString(Resource.String.opticalflood_measured))
             {
                 return MeasurementType.Normal;
             }
@@ -1287,15 +1287,15 @@ namespace App.Droid.Methods
         /// Any value other than Normal, not only Auto, is shown with the refmeasured text, which
         /// GetOpticalMeasureMethodType reads back as Auto.
         /// </summary>
-        public static string GetOpticalMeasureMethodString(Resources rscs, MeasurementType type)
+        public static string GetOpticalMeasureMethodString(Resources resources, MeasurementType type)
         {
             if (type == MeasurementType.Normal)
             {
-                return rscs.GetString(Resource.String.opticalflood_measured);
+                return resources.GetString(Resource.String.opticalflood_measured);
             }
             else
             {
-                return rscs.GetString(Resource.String.opticalflood_refmeasured);
+                return resources.GetString(Resource.String.opticalflood_refmeasured);
             }
         }
 
@@ -1304,21 +1304,21 @@ namespace App.Droid.Methods
         /// uses for First. Each method sees only its own list, so the shared text is unambiguous
         /// here.
         /// </summary>
-        public static Services.Pcl.Utils.FaceOrderMeasureRounds GetFaceOrderMeasureRoundsType(Resources rscs, string type)
+        public static Services.Pcl.Utils.FaceOrderMeasureRounds GetFaceOrderMeasureRoundsType(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Utils.FaceOrderMeasureRounds.Group;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodrep_grp))
+            else if (type == resources.GetString(Resource.String.opticalfloodrep_grp))
             {
                 return Services.Pcl.Utils.FaceOrderMeasureRounds.Group;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodrep_sgl))
+            else if (type == resources.GetString(Resource.String.opticalfloodrep_sgl))
             {
                 return Services.Pcl.Utils.FaceOrderMeasureRounds.Single;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodfirst))
+            else if (type == resources.GetString(Resource.String.opticalfloodfirst))
             {
                 return Services.Pcl.Utils.FaceOrderMeasureRounds.Fog;
             }
@@ -1328,28 +1328,28 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetFaceOrderMeasureRoundsString(Resources rscs, Services.Pcl.Utils.FaceOrderMeasureRounds type)
+        public static string GetFaceOrderMeasureRoundsString(Resources resources, Services.Pcl.Utils.FaceOrderMeasureRounds type)
         {
             switch (type)
             {
                 case Services.Pcl.Utils.FaceOrderMeasureRounds.Group:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodrep_grp);
+                        return resources.GetString(Resource.String.opticalfloodrep_grp);
                     }
 
                 case Services.Pcl.Utils.FaceOrderMeasureRounds.Single:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodrep_sgl);
+                        return resources.GetString(Resource.String.opticalfloodrep_sgl);
                     }
 
                 case Services.Pcl.Utils.FaceOrderMeasureRounds.Fog:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodfirst);
+                        return resources.GetString(Resource.String.opticalfloodfirst);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodrep_grp);
+                        return resources.GetString(Resource.String.opticalfloodrep_grp);
                     }
             }
         }
@@ -1357,17 +1357,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives First.
         /// </summary>
-        public static Services.Pcl.Utils.FaceOrderSurvey GetFaceOrderSurveyType(Resources rscs, string type)
+        public static Services.Pcl.Utils.FaceOrderSurvey GetFaceOrderSurveyType(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Utils.FaceOrderSurvey.First;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodfirst))
+            else if (type == resources.GetString(Resource.String.opticalfloodfirst))
             {
                 return Services.Pcl.Utils.FaceOrderSurvey.First;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodsecond))
+            else if (type == resources.GetString(Resource.String.opticalfloodsecond))
             {
                 return Services.Pcl.Utils.FaceOrderSurvey.Second;
             }
@@ -1377,23 +1377,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetFaceOrderSurveyString(Resources rscs, Services.Pcl.Utils.FaceOrderSurvey type)
+        public static string GetFaceOrderSurveyString(Resources resources, Services.Pcl.Utils.FaceOrderSurvey type)
         {
             switch (type)
             {
                 case Services.Pcl.Utils.FaceOrderSurvey.First:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodfirst);
+                        return resources.GetString(Resource.String.opticalfloodfirst);
                     }
 
                 case Services.Pcl.Utils.FaceOrderSurvey.Second:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodsecond);
+                        return resources.GetString(Resource.String.opticalfloodsecond);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodfirst);
+                        return resources.GetString(Resource.String.opticalfloodfirst);
                     }
             }
         }
@@ -1401,17 +1401,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives Backsight.
         /// </summary>
-        public static Services.Pcl.Utils.OpticalStakeoutPerspective GetStakeoutPerspectiveType(Resources rscs, string type)
+        public static Services.Pcl.Utils.OpticalStakeoutPerspective GetStakeoutPerspectiveType(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Utils.OpticalStakeoutPerspective.Backsight;
             }
-            else if (type == rscs.GetString(Resource.String.stakeout_setting_backsight))
+            else if (type == resources.GetString(Resource.String.stakeout_setting_backsight))
             {
                 return Services.Pcl.Utils.OpticalStakeoutPerspective.Backsight;
             }
-            else if (type == rscs.GetString(Resource.String.stakeout_setting_instrument))
+            else if (type == resources.GetString(Resource.String.stakeout_setting_instrument))
             {
                 return Services.Pcl.Utils.OpticalStakeoutPerspective.Instrument;
             }
@@ -1421,23 +1421,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetStakeoutPerspectiveString(Resources rscs, Services.Pcl.Utils.OpticalStakeoutPerspective type)
+        public static string GetStakeoutPerspectiveString(Resources resources, Services.Pcl.Utils.OpticalStakeoutPerspective type)
         {
             switch (type)
             {
                 case Services.Pcl.Utils.OpticalStakeoutPerspective.Backsight:
                     {
-                        return rscs.GetString(Resource.String.stakeout_setting_backsight);
+                        return resources.GetString(Resource.String.stakeout_setting_backsight);
                     }
 
                 case Services.Pcl.Utils.OpticalStakeoutPerspective.Instrument:
                     {
-                        return rscs.GetString(Resource.String.stakeout_setting_instrument);
+                        return resources.GetString(Resource.String.stakeout_setting_instrument);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.stakeout_setting_backsight);
+                        return resources.GetString(Resource.String.stakeout_setting_backsight);
                     }
             }
         }
@@ -1445,17 +1445,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives Fis.
         /// </summary>
-        public static Services.Pcl.Utils.ObervationOrder GetObervationOrderType(Resources rscs, string type)
+        public static Services.Pcl.Utils.ObervationOrder GetObervationOrderType(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Utils.ObervationOrder.Fis;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodfis))
+            else if (type == resources.GetString(Resource.String.opticalfloodfis))
             {
                 return Services.Pcl.Utils.ObervationOrder.Fis;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodsif))
+            else if (type == resources.GetString(Resource.String.opticalfloodsif))
             {
                 return Services.Pcl.Utils.ObervationOrder.Sif;
             }
@@ -1465,23 +1465,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetObervationOrderString(Resources rscs, Services.Pcl.Utils.ObervationOrder type)
+        public static string GetObervationOrderString(Resources resources, Services.Pcl.Utils.ObervationOrder type)
         {
             switch (type)
             {
                 case Services.Pcl.Utils.ObervationOrder.Fis:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodfis);
+                        return resources.GetString(Resource.String.opticalfloodfis);
                     }
 
                 case Services.Pcl.Utils.ObervationOrder.Sif:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodsif);
+                        return resources.GetString(Resource.String.opticalfloodsif);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodfis);
+                        return resources.GetString(Resource.String.opticalfloodfis);
                     }
             }
         }
@@ -1489,17 +1489,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives Face1.
         /// </summary>
-        public static FaceType GetFaceType(Resources rscs, string type)
+        public static FaceType GetFaceType(Resources resources, string type)
         {
             if (type == null)
             {
                 return FaceType.Face1;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodface_1))
+            else if (type == resources.GetString(Resource.String.opticalfloodface_1))
             {
                 return FaceType.Face1;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodface_2))
+            else if (type == resources.GetString(Resource.String.opticalfloodface_2))
             {
                 return FaceType.Face2;
             }
@@ -1509,23 +1509,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetFaceString(Resources rscs, FaceType type)
+        public static string GetFaceString(Resources resources, FaceType type)
         {
             switch (type)
             {
                 case FaceType.Face1:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodface_1);
+                        return resources.GetString(Resource.String.opticalfloodface_1);
                     }
 
                 case FaceType.Face2:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodface_2);
+                        return resources.GetString(Resource.String.opticalfloodface_2);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodface_1);
+                        return resources.GetString(Resource.String.opticalfloodface_1);
                     }
             }
         }
@@ -1533,17 +1533,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives Right.
         /// </summary>
-        public static Services.Pcl.Utils.TurnAngleType GetTurnAngleType(Resources rscs, string type)
+        public static Services.Pcl.Utils.TurnAngleType GetTurnAngleType(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Utils.TurnAngleType.RightAngle;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodrightangle))
+            else if (type == resources.GetString(Resource.String.opticalfloodrightangle))
             {
                 return Services.Pcl.Utils.TurnAngleType.RightAngle;
             }
-            else if (type == rscs.GetString(Resource.String.menu_settings_traverse_left))
+            else if (type == resources.GetString(Resource.String.menu_settings_traverse_left))
             {
                 return Services.Pcl.Utils.TurnAngleType.LeftAngle;
             }
@@ -1553,23 +1553,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetTurnAngleString(Resources rscs, Services.Pcl.Utils.TurnAngleType type)
+        public static string GetTurnAngleString(Resources resources, Services.Pcl.Utils.TurnAngleType type)
         {
             switch (type)
             {
                 case Services.Pcl.Utils.TurnAngleType.RightAngle:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodrightangle);
+                        return resources.GetString(Resource.String.opticalfloodrightangle);
                     }
 
                 case Services.Pcl.Utils.TurnAngleType.LeftAngle:
                     {
-                        return rscs.GetString(Resource.String.menu_settings_traverse_left);
+                        return resources.GetString(Resource.String.menu_settings_traverse_left);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodrightangle);
+                        return resources.GetString(Resource.String.opticalfloodrightangle);
                     }
             }
         }
@@ -1577,21 +1577,21 @@ namespace App.Droid.Methods
         /// <summary>
         /// Reads the new-traverse screen's type texts. Null or unrecognised text gives Open.
         /// </summary>
-        public static Services.Pcl.Utils.TraverseType GetTraverseType(Resources rscs, string type)
+        public static Services.Pcl.Utils.TraverseType GetTraverseType(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Utils.TraverseType.OpenTraverse;
             }
-            else if (type == rscs.GetString(Resource.String.traverse_open_traverse))
+            else if (type == resources.GetString(Resource.String.traverse_open_traverse))
             {
                 return Services.Pcl.Utils.TraverseType.OpenTraverse;
             }
-            else if (type == rscs.GetString(Resource.String.traverse_closed_traverse))
+            else if (type == resources.GetString(Resource.String.traverse_closed_traverse))
             {
                 return Services.Pcl.Utils.TraverseType.ClosedTraverse;
             }
-            else if (type == rscs.GetString(Resource.String.traverse_connecting_traverse))
+            else if (type == resources.GetString(Resource.String.traverse_connecting_traverse))
             {
                 return Services.Pcl.Utils.TraverseType.Correcting;
             }
@@ -1601,28 +1601,28 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetTraverseTypeString(Resources rscs, Services.Pcl.Utils.TraverseType type)
+        public static string GetTraverseTypeString(Resources resources, Services.Pcl.Utils.TraverseType type)
         {
             switch (type)
             {
                 case Services.Pcl.Utils.TraverseType.OpenTraverse:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodopen);
+                        return resources.GetString(Resource.String.opticalfloodopen);
                     }
 
                 case Services.Pcl.Utils.TraverseType.ClosedTraverse:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodclosed);
+                        return resources.GetString(Resource.String.opticalfloodclosed);
                     }
 
                 case Services.Pcl.Utils.TraverseType.Correcting:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodcorrecting);
+                        return resources.GetString(Resource.String.opticalfloodcorrecting);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodopen);
+                        return resources.GetString(Resource.String.opticalfloodopen);
                     }
             }
         }
@@ -1630,17 +1630,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives ascending time order.
         /// </summary>
-        public static DataOrder GetGeometriesOrderType(Resources rscs, string type)
+        public static DataOrder GetGeometriesOrderType(Resources resources, string type)
         {
             if (type == null)
             {
                 return DataOrder.TimeAscending;
             }
-            else if (type == rscs.GetString(Resource.String.geometries_timeascending))
+            else if (type == resources.GetString(Resource.String.geometries_timeascending))
             {
                 return DataOrder.TimeAscending;
             }
-            else if (type == rscs.GetString(Resource.String.geometries_timedescending))
+            else if (type == resources.GetString(Resource.String.geometries_timedescending))
             {
                 return DataOrder.TimeDescending;
             }
@@ -1650,23 +1650,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetDataOrderString(this Resources rscs, DataOrder type)
+        public static string GetDataOrderString(this Resources resources, DataOrder type)
         {
             switch (type)
             {
                 case DataOrder.TimeAscending:
                     {
-                        return rscs.GetString(Resource.String.geometries_timeascending);
+                        return resources.GetString(Resource.String.geometries_timeascending);
                     }
 
                 case DataOrder.TimeDescending:
                     {
-                        return rscs.GetString(Resource.String.geometries_timedescending);
+                        return resources.GetString(Resource.String.geometries_timedescending);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.geometries_timeascending);
+                        return resources.GetString(Resource.String.geometries_timeascending);
                     }
             }
         }
@@ -1674,21 +1674,21 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives ThroughRP.
         /// </summary>
-        public static Services.Pcl.Utils.ArcType GetArcType(Resources rscs, string type)
+        public static Services.Pcl.Utils.ArcType GetArcType(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Utils.ArcType.ThroughRP;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodthroughrp))
+            else if (type == resources.GetString(Resource.String.opticalfloodthroughrp))
             {
                 return Services.Pcl.Utils.ArcType.ThroughRP;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodthroughpp))
+            else if (type == resources.GetString(Resource.String.opticalfloodthroughpp))
             {
                 return Services.Pcl.Utils.ArcType.ThroughPP;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodthroughscrew))
+            else if (type == resources.GetString(Resource.String.opticalfloodthroughscrew))
             {
                 return Services.Pcl.Utils.ArcType.ThroughScrew;
             }
@@ -1698,28 +1698,28 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetArcTypeString(Resources rscs, Services.Pcl.Utils.ArcType type)
+        public static string GetArcTypeString(Resources resources, Services.Pcl.Utils.ArcType type)
         {
             switch (type)
             {
                 case Services.Pcl.Utils.ArcType.ThroughRP:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodthroughrp);
+                        return resources.GetString(Resource.String.opticalfloodthroughrp);
                     }
 
                 case Services.Pcl.Utils.ArcType.ThroughPP:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodthroughpp);
+                        return resources.GetString(Resource.String.opticalfloodthroughpp);
                     }
 
                 case Services.Pcl.Utils.ArcType.ThroughScrew:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodthroughscrew);
+                        return resources.GetString(Resource.String.opticalfloodthroughscrew);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodthroughrp);
+                        return resources.GetString(Resource.String.opticalfloodthroughrp);
                     }
             }
         }
@@ -1727,17 +1727,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives Middle.
         /// </summary>
-        public static TransitionType GetTransitionType(Resources rscs, string type)
+        public static TransitionType GetTransitionType(Resources resources, string type)
         {
             if (type == null)
             {
                 return TransitionType.Middle;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodmiddle))
+            else if (type == resources.GetString(Resource.String.opticalfloodmiddle))
             {
                 return TransitionType.Middle;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodtail))
+            else if (type == resources.GetString(Resource.String.opticalfloodtail))
             {
                 return TransitionType.Tail;
             }
@@ -1747,23 +1747,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetTransitionTypeString(Resources rscs, TransitionType type)
+        public static string GetTransitionTypeString(Resources resources, TransitionType type)
         {
             switch (type)
             {
                 case TransitionType.Middle:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodmiddle);
+                        return resources.GetString(Resource.String.opticalfloodmiddle);
                     }
 
                 case TransitionType.Tail:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodtail);
+                        return resources.GetString(Resource.String.opticalfloodtail);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodmiddle);
+                        return resources.GetString(Resource.String.opticalfloodmiddle);
                     }
             }
         }
@@ -1771,17 +1771,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives Forward.
         /// </summary>
-        public static LineDirection GetLineDirection(this Resources rscs, string type)
+        public static LineDirection GetLineDirection(this Resources resources, string type)
         {
             if (type == null)
             {
                 return LineDirection.Forward;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodforward))
+            else if (type == resources.GetString(Resource.String.opticalfloodforward))
             {
                 return LineDirection.Forward;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodbackward))
+            else if (type == resources.GetString(Resource.String.opticalfloodbackward))
             {
                 return LineDirection.Backward;
             }
@@ -1791,23 +1791,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetLineDirectionString(this Resources rscs, LineDirection type)
+        public static string GetLineDirectionString(this Resources resources, LineDirection type)
         {
             switch (type)
             {
                 case LineDirection.Forward:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodforward);
+                        return resources.GetString(Resource.String.opticalfloodforward);
                     }
 
                 case LineDirection.Backward:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodbackward);
+                        return resources.GetString(Resource.String.opticalfloodbackward);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodforward);
+                        return resources.GetString(Resource.String.opticalfloodforward);
                     }
             }
         }
@@ -1815,17 +1815,17 @@ namespace App.Droid.Methods
         /// <summary>
         /// Null or unrecognised text gives Left.
         /// </summary>
-        public static Services.Pcl.Utils.ArcCenterLiesAtChord GetArcCenterLiesAtChord(Resources rscs, string type)
+        public static Services.Pcl.Utils.ArcCenterLiesAtChord GetArcCenterLiesAtChord(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Utils.ArcCenterLiesAtChord.Left;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodleft))
+            else if (type == resources.GetString(Resource.String.opticalfloodleft))
             {
                 return Services.Pcl.Utils.ArcCenterLiesAtChord.Left;
             }
-            else if (type == rscs.GetString(Resource.String.opticalfloodright))
+            else if (type == resources.GetString(Resource.String.opticalfloodright))
             {
                 return Services.Pcl.Utils.ArcCenterLiesAtChord.Right;
             }
@@ -1835,23 +1835,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetArcCenterLiesAtChordString(Resources rscs, Services.Pcl.Utils.ArcCenterLiesAtChord type)
+        public static string GetArcCenterLiesAtChordString(Resources resources, Services.Pcl.Utils.ArcCenterLiesAtChord type)
         {
             switch (type)
             {
                 case Services.Pcl.Utils.ArcCenterLiesAtChord.Left:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodleft);
+                        return resources.GetString(Resource.String.opticalfloodleft);
                     }
 
                 case Services.Pcl.Utils.ArcCenterLiesAtChord.Right:
                     {
-                        return rscs.GetString(Resource.String.opticalfloodright);
+                        return resources.GetString(Resource.String.opticalfloodright);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.geometries_timeascending);
+                        return resources.GetString(Resource.String.geometries_timeascending);
                     }
             }
         }
@@ -1859,21 +1859,21 @@ namespace App.Droid.Methods
         /// <summary>
         /// The transition text maps to Spiral, and null or unrecognised text gives Line.
         /// </summary>
-        public static Services.Pcl.Roads.AlignmentHorizontalElementType GetAlignmentHorizontalElementType(this Resources rscs, string type)
+        public static Services.Pcl.Roads.AlignmentHorizontalElementType GetAlignmentHorizontalElementType(this Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Roads.AlignmentHorizontalElementType.Line;
             }
-            else if (type == rscs.GetString(Resource.String.theoretical_line))
+            else if (type == resources.GetString(Resource.String.theoretical_line))
             {
                 return Services.Pcl.Roads.AlignmentHorizontalElementType.Line;
             }
-            else if (type == rscs.GetString(Resource.String.theoretical_arc))
+            else if (type == resources.GetString(Resource.String.theoretical_arc))
             {
                 return Services.Pcl.Roads.AlignmentHorizontalElementType.Arc;
             }
-            else if (type == rscs.GetString(Resource.String.theoretical_transition))
+            else if (type == resources.GetString(Resource.String.theoretical_transition))
             {
                 return Services.Pcl.Roads.AlignmentHorizontalElementType.Spiral;
             }
@@ -1883,29 +1883,29 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetAlignmentHorizontalElementTypeString(Resources rscs, Services.Pcl.Roads.AlignmentHorizontalElementType type)
+        public static string GetAlignmentHorizontalElementTypeString(Resources resources, Services.Pcl.Roads.AlignmentHorizontalElementType type)
         {
             switch (type)
             {
                 case Services.Pcl.Roads.AlignmentHorizontalElementType.Line:
                     {
-                        return rscs.GetString(Resource.String.theoretical_line);
+                        return resources.GetString(Resource.String.theoretical_line);
                     }
 
                 case Services.Pcl.Roads.AlignmentHorizontalElementType.Arc:
                     {
-                        return rscs.GetString(Resource.String.theoretical_arc);
+                        return resources.GetString(Resource.String.theoretical_arc);
                     }
 
                 case Services.Pcl.Roads.AlignmentHorizontalElementType.Spiral:
                     {
 
-                        return rscs.GetString(Resource.String.theoretical_transition);
+                        return resources.GetString(Resource.String.theoretical_transition);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.theoretical_line);
+                        return resources.GetString(Resource.String.theoretical_line);
                     }
             }
         }
@@ -1914,13 +1914,13 @@ namespace App.Droid.Methods
         /// The vertical screen's type texts: Vertical parabola maps to VerticalParabola, Grade to
         /// LinearGradeCurve, and anything else (Curve) to VerticalCurve.
         /// </summary>
-        public static Services.Pcl.Roads.AlignmentVerticalElementType GetAlignmentVerticalElementType(Resources rscs, string type)
+        public static Services.Pcl.Roads.AlignmentVerticalElementType GetAlignmentVerticalElementType(Resources resources, string type)
         {
-            if (type == rscs.GetString(Resource.String.atom_VerticalParabola))
+            if (type == resources.GetString(Resource.String.atom_VerticalParabola))
             {
                 return Services.Pcl.Roads.AlignmentVerticalElementType.VerticalParabola;
             }
-            else if (type == rscs.GetString(Resource.String.atom_Grade))
+            else if (type == resources.GetString(Resource.String.atom_Grade))
             {
                 return Services.Pcl.Roads.AlignmentVerticalElementType.LinearGradeCurve;
             }
@@ -1930,23 +1930,23 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetAlignmentVerticalElementTypeString(Resources rscs, Services.Pcl.Roads.AlignmentVerticalElementType type)
+        public static string GetAlignmentVerticalElementTypeString(Resources resources, Services.Pcl.Roads.AlignmentVerticalElementType type)
         {
             switch (type)
             {
                 case Services.Pcl.Roads.AlignmentVerticalElementType.VerticalParabola:
                     {
-                        return rscs.GetString(Resource.String.atom_VerticalParabola);
+                        return resources.GetString(Resource.String.atom_VerticalParabola);
                     }
 
                 case Services.Pcl.Roads.AlignmentVerticalElementType.LinearGradeCurve:
                     {
-                        return rscs.GetString(Resource.String.atom_Grade);
+                        return resources.GetString(Resource.String.atom_Grade);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.atom_Curve);
+                        return resources.GetString(Resource.String.atom_Curve);
                     }
             }
         }
@@ -1955,13 +1955,13 @@ namespace App.Droid.Methods
         /// The intersection point types use the texts of the intersection fragment's type spinner.
         /// The three texts must stay distinct from each other for the reverse lookup to work.
         /// </summary>
-        public static Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType GetAlignmentHorizontalIntersectionPointType(Resources rscs, string type)
+        public static Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType GetAlignmentHorizontalIntersectionPointType(Resources resources, string type)
         {
-            if (type == rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_simpleCurve))
+            if (type == resources.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_simpleCurve))
             {
                 return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Simple;
             }
-            else if (type == rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_finish))
+            else if (type == resources.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_finish))
             {
                 return Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Finish;
             }
@@ -1975,23 +1975,23 @@ namespace App.Droid.Methods
         /// This is the inverse of GetAlignmentHorizontalIntersectionPointType and must use the same
         /// resource for each member.
         /// </summary>
-        public static string GetAlignmentHorizontalIntersectionPointTypeString(Resources rscs, Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType type)
+        public static string GetAlignmentHorizontalIntersectionPointTypeString(Resources resources, Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType type)
         {
             switch (type)
             {
                 case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Simple:
                     {
-                        return rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_simpleCurve);
+                        return resources.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_simpleCurve);
                     }
 
                 case Services.Pcl.Roads.AlignmentHorizontalIntersectionPointType.Finish:
                     {
-                        return rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_finish);
+                        return resources.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_finish);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_start);
+                        return resources.GetString(Resource.String.AlignmentHorizontalIntersectionFragment_start);
                     }
             }
         }
@@ -2002,17 +2002,17 @@ namespace App.Droid.Methods
         /// rupstream text with Downstream. Both methods must be changed together to keep the round
         /// trip.
         /// </summary>
-        public static Services.Pcl.Roads.AlignmentHorizontalDefineMethod GethorizontalDefineMethod(Resources rscs, string type)
+        public static Services.Pcl.Roads.AlignmentHorizontalDefineMethod GethorizontalDefineMethod(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Upstream;
             }
-            else if (type == rscs.GetString(Resource.String.theoretical_arc_rdownstream))
+            else if (type == resources.GetString(Resource.String.theoretical_arc_rdownstream))
             {
                 return Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Upstream;
             }
-            else if (type == rscs.GetString(Resource.String.theoretical_arc_rupstream))
+            else if (type == resources.GetString(Resource.String.theoretical_arc_rupstream))
             {
                 return Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Downstream;
             }
@@ -2026,44 +2026,44 @@ namespace App.Droid.Methods
         /// This is the mirror of GethorizontalDefineMethod. Any value other than Downstream is
         /// shown with the rdownstream text.
         /// </summary>
-        public static string GetAlignmentHorizontalDefineMethodString(Resources rscs, Services.Pcl.Roads.AlignmentHorizontalDefineMethod type)
+        public static string GetAlignmentHorizontalDefineMethodString(Resources resources, Services.Pcl.Roads.AlignmentHorizontalDefineMethod type)
         {
             if (type == Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Upstream)
             {
-                return rscs.GetString(Resource.String.theoretical_arc_rdownstream);
+                return resources.GetString(Resource.String.theoretical_arc_rdownstream);
             }
             else if (type == Services.Pcl.Roads.AlignmentHorizontalDefineMethod.Downstream)
             {
-                return rscs.GetString(Resource.String.theoretical_arc_rupstream);
+                return resources.GetString(Resource.String.theoretical_arc_rupstream);
             }
             else
             {
-                return rscs.GetString(Resource.String.theoretical_arc_rdownstream);
+                return resources.GetString(Resource.String.theoretical_arc_rdownstream);
             }
         }
 
         /// <summary>
         /// Null or unrecognised text gives Intersection.
         /// </summary>
-        public static Services.Pcl.Utils.RoadPileType GetRoadPileType(Resources rscs, string type)
+        public static Services.Pcl.Utils.RoadPileType GetRoadPileType(Resources resources, string type)
         {
             if (type == null)
             {
                 return Services.Pcl.Utils.RoadPileType.Intersection;
             }
-            else if (type == rscs.GetString(Resource.String.pile_intersection))
+            else if (type == resources.GetString(Resource.String.pile_intersection))
             {
                 return Services.Pcl.Utils.RoadPileType.Intersection;
             }
-            else if (type == rscs.GetString(Resource.String.pile_center))
+            else if (type == resources.GetString(Resource.String.pile_center))
             {
                 return Services.Pcl.Utils.RoadPileType.CenterLine;
             }
-            else if (type == rscs.GetString(Resource.String.pile_right))
+            else if (type == resources.GetString(Resource.String.pile_right))
             {
                 return Services.Pcl.Utils.RoadPileType.RightEdge;
             }
-            else if (type == rscs.GetString(Resource.String.pile_left))
+            else if (type == resources.GetString(Resource.String.pile_left))
             {
                 return Services.Pcl.Utils.RoadPileType.LeftEdge;
             }
@@ -2073,33 +2073,33 @@ namespace App.Droid.Methods
             }
         }
 
-        public static string GetRoadPileTypeString(Resources rscs, Services.Pcl.Utils.RoadPileType type)
+        public static string GetRoadPileTypeString(Resources resources, Services.Pcl.Utils.RoadPileType type)
         {
             switch (type)
             {
                 case Services.Pcl.Utils.RoadPileType.Intersection:
                     {
-                        return rscs.GetString(Resource.String.pile_intersection);
+                        return resources.GetString(Resource.String.pile_intersection);
                     }
 
                 case Services.Pcl.Utils.RoadPileType.CenterLine:
                     {
-                        return rscs.GetString(Resource.String.pile_center);
+                        return resources.GetString(Resource.String.pile_center);
                     }
 
                 case Services.Pcl.Utils.RoadPileType.RightEdge:
                     {
-                        return rscs.GetString(Resource.String.pile_right);
+                        return resources.GetString(Resource.String.pile_right);
                     }
 
                 case Services.Pcl.Utils.RoadPileType.LeftEdge:
                     {
-                        return rscs.GetString(Resource.String.pile_left);
+                        return resources.GetString(Resource.String.pile_left);
                     }
 
                 default:
                     {
-                        return rscs.GetString(Resource.String.pile_intersection);
+                        return resources.GetString(Resource.String.pile_intersection);
                     }
             }
         }

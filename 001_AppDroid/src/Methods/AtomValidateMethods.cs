@@ -87,12 +87,12 @@ namespace App.Droid.Methods
 
         #region Total Station
 
-        public static bool IsAntennaHeightInRange(Context context, Resources rsrs, AntennaModel antennaModel, string measureToShowName,
+        public static bool IsAntennaHeightInRange(Context context, Resources resources, AntennaModel antennaModel, string measureToShowName,
             double antennaHeight)
         {
             // The measure name shown in the UI is mapped back to its real name through the
             // resources, so the lookup depends on the current localized strings.
-            string measureType = AtomTypeParseMethods.GetRealName(AntennaModelConst.MeasureToList, rsrs, measureToShowName);
+            string measureType = AtomTypeParseMethods.GetRealName(AntennaModelConst.MeasureToList, resources, measureToShowName);
             double hOffset = PlateauService.antennaService.GetHOffsetWithMethod(antennaModel.TypeCode, measureType);
             // Only slope heights are range-checked. For any other height method this returns true
             // whatever the value.
@@ -102,12 +102,12 @@ namespace App.Droid.Methods
                 // the same arguments except the fifth flag (false here, true in the next check).
                 // Any failure returns false and skips the later check.
                 if (!BaseValidateMethods.IsInRange(context, antennaHeight, hOffset, AtomConst.MaxAntennaHeight,
-                    rsrs.GetString(Resource.String.antenna_height), false, true))
+                    resources.GetString(Resource.String.antenna_height), false, true))
                 {
                     return false;
                 }
                 if (!BaseValidateMethods.IsInRange(context, antennaHeight, hOffset, AtomConst.MaxAntennaHeight,
-                    rsrs.GetString(Resource.String.antenna_height), true, true))
+                    resources.GetString(Resource.String.antenna_height), true, true))
                 {
                     return false;
                 }
@@ -115,7 +115,7 @@ namespace App.Droid.Methods
             return true;
         }
 
-        public static bool IsAntennaHeightInRange(Context context, Resources rsrs, double hOffset,
+        public static bool IsAntennaHeightInRange(Context context, Resources resources, double hOffset,
             double antennaHeight)
         {
             // This overload takes a known horizontal offset instead of resolving it from the
@@ -124,12 +124,12 @@ namespace App.Droid.Methods
             if (PlateauService.antennaService.IsSlopeHeight(hOffset))
             {
                 if (!BaseValidateMethods.IsInRange(context, antennaHeight, hOffset, AtomConst.MaxAntennaHeight,
-                    rsrs.GetString(Resource.String.antenna_height), false, true))
+                    resources.GetString(Resource.String.antenna_height), false, true))
                 {
                     return false;
                 }
                 if (!BaseValidateMethods.IsInRange(context, antennaHeight, hOffset, AtomConst.MaxAntennaHeight,
-                    rsrs.GetString(Resource.String.antenna_height), true, true))
+                    resources.GetString(Resource.String.antenna_height), true, true))
                 {
                     return false;
                 }
@@ -144,17 +144,17 @@ namespace App.Droid.Methods
         /// Validate if current point is control point
         /// </summary>
         /// <returns>Text telling whether the point is a control point</returns>
-        public static string IsCtrlPoint(this PointPoco point, Resources rscs)
+        public static string IsCtrlPoint(this PointPoco point, Resources resources)
         {
             // The point counts as a control point only when every bit of ControlFlag is set.
             if ((point.Flags & PointFlagsEnum.ControlFlag) != PointFlagsEnum.ControlFlag)
             {
-                return rscs.GetString(Resource.String.look_csl_not_ctrl);
+                return resources.GetString(Resource.String.look_csl_not_ctrl);
             }
-            return rscs.GetString(Resource.String.look_csl_is_ctrl);
+            return resources.GetString(Resource.String.look_csl_is_ctrl);
         }
 
-        public static bool IsAngleOnlyPoint(this PointPoco point, Resources rscs)
+        public static bool IsAngleOnlyPoint(this PointPoco point, Resources resources)
         {
             return (point.Flags & PointFlagsEnum.AngleOnly) == PointFlagsEnum.AngleOnly;
         }

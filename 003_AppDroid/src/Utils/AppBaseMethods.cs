@@ -207,30 +207,30 @@ namespace App.Droid.Utils
         /// <summary>
         /// 获取仪器型号名称
         /// </summary>
-        /// <param name="rscs"></param>
+        /// <param name="resources"></param>
         /// <param name="serie"></param>
         /// <returns></returns>
-        public static string GetInstrumentSerieName(Resources rscs, Services.Pcl.Utils.InstrumentSeries serie)
+        public static string GetInstrumentSerieName(Resources resources, Services.Pcl.Utils.InstrumentSeries serie)
         {
             if (serie == Services.Pcl.Utils.InstrumentSeries.SpectraPrecisionGnss)
             {
-                return rscs.GetString(AppBase.Droid.Resource.String.spectra_precision_gnss);
+                return resources.GetString(AppBase.Droid.Resource.String.spectra_precision_gnss);
             }
             else if (serie == Services.Pcl.Utils.InstrumentSeries.TrimbleR4S)
             {
-                return rscs.GetString(AppBase.Droid.Resource.String.trimble_r4s);
+                return resources.GetString(AppBase.Droid.Resource.String.trimble_r4s);
             }
             else if (serie == Services.Pcl.Utils.InstrumentSeries.TrimbleR8S)
             {
-                return rscs.GetString(AppBase.Droid.Resource.String.trimble_r8s);
+                return resources.GetString(AppBase.Droid.Resource.String.trimble_r8s);
             }
             else if (serie == Services.Pcl.Utils.InstrumentSeries.SpectraPrecisionTotalStation)
             {
-                return rscs.GetString(AppBase.Droid.Resource.String.spectra_precision_total_station);
+                return resources.GetString(AppBase.Droid.Resource.String.spectra_precision_total_station);
             }
             else if (serie == Services.Pcl.Utils.InstrumentSeries.TrimbleTotalStation)
             {
-                return rscs.GetString(AppBase.Droid.Resource.String.trimble_total_station);
+                return resources.GetString(AppBase.Droid.Resource.String.trimble_total_station);
             }
             return serie.ToString();
         }
@@ -238,28 +238,28 @@ namespace App.Droid.Utils
         /// <summary>
         /// 获取仪器型号名称
         /// </summary>
-        /// <param name="rscs"></param>
+        /// <param name="resources"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        public static Services.Pcl.Utils.InstrumentSeries GetInstrumentSerieByName(Resources rscs, string name)
+        public static Services.Pcl.Utils.InstrumentSeries GetInstrumentSerieByName(Resources resources, string name)
         {
-            if (name == rscs.GetString(AppBase.Droid.Resource.String.spectra_precision_gnss))
+            if (name == resources.GetString(AppBase.Droid.Resource.String.spectra_precision_gnss))
             {
                 return Services.Pcl.Utils.InstrumentSeries.SpectraPrecisionGnss;
             }
-            else if (name == rscs.GetString(AppBase.Droid.Resource.String.trimble_r4s))
+            else if (name == resources.GetString(AppBase.Droid.Resource.String.trimble_r4s))
             {
                 return Services.Pcl.Utils.InstrumentSeries.TrimbleR4S;
             }
-            else if (name == rscs.GetString(AppBase.Droid.Resource.String.trimble_r8s))
+            else if (name == resources.GetString(AppBase.Droid.Resource.String.trimble_r8s))
             {
                 return Services.Pcl.Utils.InstrumentSeries.TrimbleR8S;
             }
-            else if (name == rscs.GetString(AppBase.Droid.Resource.String.spectra_precision_total_station))
+            else if (name == resources.GetString(AppBase.Droid.Resource.String.spectra_precision_total_station))
             {
                 return Services.Pcl.Utils.InstrumentSeries.SpectraPrecisionTotalStation;
             }
-            else if (name == rscs.GetString(AppBase.Droid.Resource.String.trimble_total_station))
+            else if (name == resources.GetString(AppBase.Droid.Resource.String.trimble_total_station))
             {
                 return Services.Pcl.Utils.InstrumentSeries.TrimbleTotalStation;
             }

@@ -70,17 +70,17 @@ namespace App.Droid.Activities
         /// Maps a displayed port label back to its port number: port_a is 1, port_2 is 2, port_3 is
         /// 3, and any other label, including empty, gives 0.
         /// </summary>
-        protected int TranslateExtRadioPort(Android.Content.Res.Resources rscs, string port)
+        protected int TranslateExtRadioPort(Android.Content.Res.Resources resources, string port)
         {
-            if (port == rscs.GetString(AppBase.Droid.Resource.String.port_a))
+            if (port == resources.GetString(AppBase.Droid.Resource.String.port_a))
             {
                 return 1;
             }
-            else if (port == rscs.GetString(AppBase.Droid.Resource.String.port_2))
+            else if (port == resources.GetString(AppBase.Droid.Resource.String.port_2))
             {
                 return 2;
             }
-            else if (port == rscs.GetString(AppBase.Droid.Resource.String.port_3))
+            else if (port == resources.GetString(AppBase.Droid.Resource.String.port_3))
             {
                 return 3;
             }
@@ -91,19 +91,19 @@ namespace App.Droid.Activities
         /// <summary>
         /// Inverse of TranslateExtRadioPort; numbers outside 1 to 3 give an empty string.
         /// </summary>
-        protected string GetPortString(Android.Content.Res.Resources rscs, int port)
+        protected string GetPortString(Android.Content.Res.Resources resources, int port)
         {
             if (port == 1)
             {
-                return rscs.GetString(AppBase.Droid.Resource.String.port_a);
+                return resources.GetString(AppBase.Droid.Resource.String.port_a);
             }
             else if (port == 2)
             {
-                return rscs.GetString(AppBase.Droid.Resource.String.port_2);
+                return resources.GetString(AppBase.Droid.Resource.String.port_2);
             }
             else if (port == 3)
             {
-                return rscs.GetString(AppBase.Droid.Resource.String.port_3);
+                return resources.GetString(AppBase.Droid.Resource.String.port_3);
             }
 
             return "";
@@ -113,13 +113,13 @@ namespace App.Droid.Activities
         /// Only models whose name contains SP80, SP60 or SMAX get an external radio port (port A).
         /// The match is case-sensitive and a null model throws.
         /// </summary>
-        protected List<string> GetExtRadioPort(string model, Android.Content.Res.Resources rscs)
+        protected List<string> GetExtRadioPort(string model, Android.Content.Res.Resources resources)
         {
             var extPort = new List<string>();
 
             if (model.Contains("SP80") || model.Contains("SP60") || model.Contains("SMAX"))
             {
-                extPort.Add(rscs.GetString(Resource.String.port_a));
+                extPort.Add(resources.GetString(Resource.String.port_a));
             }
 
             return extPort;
