@@ -1499,7 +1499,7 @@ namespace App.Droid.Activities
                             },
                             null,
                             0,
-                            (sander, ende) =>
+                            (sender, args) =>
                             {
                                 BaseMiscMethods.HideKeyboard(this, inputTextView.WindowToken);
                                 BaseDisposeMethods.DisposeView(inputTextView);
