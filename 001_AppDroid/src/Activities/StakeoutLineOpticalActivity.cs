@@ -1194,7 +1194,7 @@ namespace App.Droid.Activities
                 new double[] { this.observedPoint.East, this.observedPoint.North },
                 PlateauService.cogoService.CalcAzimuthByTwoPoints(tempLine.StartPosition, tempLine.EndPosition),
                 100);
-            var orivator = new PointPoco
+            var sightlinePoint = new PointPoco
             {
                 East = offsetPoint[0],
                 North = offsetPoint[1]
@@ -1202,7 +1202,7 @@ namespace App.Droid.Activities
 
             var refLine = new LinePoco();
             refLine.StartPosition = this.observedPoint;
-            refLine.EndPosition = orivator;
+            refLine.EndPosition = sightlinePoint;
 
             // tempLine is the sightline from the instrument through the observed point; the sign
             // of the target's distance from it picks left or right, with positive read as left.
@@ -1236,8 +1236,8 @@ namespace App.Droid.Activities
 
             // Observed minus design elevation; a positive value shows "move up", a zero or
             // negative value shows "move down".
-            var orivatorEval = this.observedPoint.Elevation - this.targetPoint.Elevation;
-            if (orivatorEval > 0)
+            var elevationDifference = this.observedPoint.Elevation - this.targetPoint.Elevation;
+            if (elevationDifference > 0)
             {
                 this.downUpText.SetText(Resource.String.stakeout_line_moveup);
             }
@@ -1246,7 +1246,7 @@ namespace App.Droid.Activities
                 this.downUpText.SetText(Resource.String.stakeout_line_movedown);
             }
 
-            this.downUp.DistanceText = Math.Abs(orivatorEval).ToString(CultureInfo.InvariantCulture);
+            this.downUp.DistanceText = Math.Abs(elevationDifference).ToString(CultureInfo.InvariantCulture);
             // Converts the grid azimuth from station to target into the horizontal angle the
             // instrument should read, using the backsight azimuth and the measured backsight
             // angle.
