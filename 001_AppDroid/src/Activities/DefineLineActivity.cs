@@ -746,10 +746,10 @@ namespace App.Droid.Activities
 
 			var dir = AtomTypeParseMethods.GetLineDirection(Resources, selectedDirectionItem);
 			var chord = AtomTypeParseMethods.GetArcCenterLiesAtChord(Resources, selectedCenterAtChordItem);
-			var arct = AtomTypeParseMethods.GetArcType(Resources, selectedArcTypeItem);
+			var selectedArcType = AtomTypeParseMethods.GetArcType(Resources, selectedArcTypeItem);
 			// Each arc type has its own required points. Start and end are already checked for
 			// every type, and the extra point is checked here only when that type needs it.
-			if (arct == ArcType.CenterInsideChordCenter)
+			if (selectedArcType == ArcType.CenterInsideChordCenter)
 			{
 				if (string.IsNullOrWhiteSpace(centerPoint.Text))
 				{
@@ -765,7 +765,7 @@ namespace App.Droid.Activities
 					return;
 				}
 			}
-			else if (arct == ArcType.ArcRadius)
+			else if (selectedArcType == ArcType.ArcRadius)
 			{
 				if (startPoint.Text.Equals(endPoint.Text))
 				{
@@ -782,7 +782,7 @@ namespace App.Droid.Activities
 					return;
 				}
 			}
-			else if (arct == ArcType.ArcCutAtArc)
+			else if (selectedArcType == ArcType.ArcCutAtArc)
 			{
 				if (string.IsNullOrWhiteSpace(arcPoint.Text))
 				{
@@ -813,7 +813,7 @@ namespace App.Droid.Activities
 
 			// The radius text is parsed for every arc type, even when its row is hidden and the
 			// field was never validated; only the radius-based type has its radius checked above.
-			var geoPoco = PlateauService.cogoService.CalcGeometryArcPoco(arct, dir, chord,
+			var geoPoco = PlateauService.cogoService.CalcGeometryArcPoco(selectedArcType, dir, chord,
 									 startPosition,
 									 endPosition,
 									 centerPosition,
@@ -836,7 +836,7 @@ namespace App.Droid.Activities
 			arcPoco.EndPoint = endPosition;
 			arcPoco.CenterPoint = centerPosition;
 			arcPoco.ArcPoint = arcPosition;
-			arcPoco.ArcType = arct;
+			arcPoco.ArcType = selectedArcType;
 			arcPoco.Direction = dir;
 			arcPoco.ArcCenterLiesAtChord = chord;
 			arcPoco.Interval = dblInterval;
