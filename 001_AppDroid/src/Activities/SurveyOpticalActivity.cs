@@ -926,16 +926,16 @@ namespace App.Droid.Activities
                 }
                 else
                 {
-                    List<Tuple<PointPoco, PointPoco>> tups = new List<Tuple<PointPoco, PointPoco>>();
+                    List<Tuple<PointPoco, PointPoco>> earlierRoundPairs = new List<Tuple<PointPoco, PointPoco>>();
                     // Only rounds before the current one are handed to the tolerance check, so the
                     // new face-2 reading is compared against completed pairs, not against itself.
                     for (int i = 0; i < currentRoundIndex; i++)
                     {
-                        tups.Add(new Tuple<PointPoco, PointPoco>(measureRoundsDatas[i].BacksightF1, measureRoundsDatas[i].BacksightF2));
+                        earlierRoundPairs.Add(new Tuple<PointPoco, PointPoco>(measureRoundsDatas[i].BacksightF1, measureRoundsDatas[i].BacksightF2));
                     }
                     // The face-2 backsight is stored only through the continuation, and only after
                     // the F1/F2 tolerance check lets it through.
-                    this.MeasureRoundsF2TolerenceExceed(measureRoundsSettings, measureRoundsDatas[currentRoundIndex].BacksightF1, position, tups, () =>
+                    this.MeasureRoundsF2TolerenceExceed(measureRoundsSettings, measureRoundsDatas[currentRoundIndex].BacksightF1, position, earlierRoundPairs, () =>
                     {
                         SurveySavePointMeasureRoundBacksightF2(position);
                     });
@@ -949,15 +949,15 @@ namespace App.Droid.Activities
                 }
                 else
                 {
-                    List<Tuple<PointPoco, PointPoco>> tups = new List<Tuple<PointPoco, PointPoco>>();
+                    List<Tuple<PointPoco, PointPoco>> earlierRoundPairs = new List<Tuple<PointPoco, PointPoco>>();
                     for (int i = 0; i < currentRoundIndex; i++)
                     {
                         // currentForesightIndex must already point at the same foresight in every
                         // earlier round. It indexes both ForesightsF1 and ForesightsF2 of those
                         // rounds.
-                        tups.Add(new Tuple<PointPoco, PointPoco>(measureRoundsDatas[i].ForesightsF1[currentForesightIndex], measureRoundsDatas[i].ForesightsF2[currentForesightIndex]));
+                        earlierRoundPairs.Add(new Tuple<PointPoco, PointPoco>(measureRoundsDatas[i].ForesightsF1[currentForesightIndex], measureRoundsDatas[i].ForesightsF2[currentForesightIndex]));
                     }
-                    this.MeasureRoundsF2TolerenceExceed(measureRoundsSettings, measureRoundsDatas[currentRoundIndex].ForesightsF1[currentForesightIndex], position, tups, () =>
+                    this.MeasureRoundsF2TolerenceExceed(measureRoundsSettings, measureRoundsDatas[currentRoundIndex].ForesightsF1[currentForesightIndex], position, earlierRoundPairs, () =>
                     {
                         SurveySavePointMeasureRoundForesightF2(position);
                     });
