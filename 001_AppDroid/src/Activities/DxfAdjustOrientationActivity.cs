@@ -298,7 +298,7 @@ namespace App.Droid.Activities
                         // result and keeps this screen open. Both run AdjustOrientation on a
                         // background task, and their continuations run on the UI thread so they
                         // can touch views.
-                        BasePopupMethods.AlertConfirm(this, Resource.String.adjustLocationQuestion, 2131165960
+                        BasePopupMethods.AlertConfirm(this, Resource.String.adjustLocationQuestion, Resource.String.adjusted_orientation_success
                             , () =>
                             {
                                 System.Threading.Tasks.Task.Factory.StartNew(() =>
@@ -369,7 +369,7 @@ namespace App.Droid.Activities
                                 progress.Show();
 
                                 return false;
-                            }, 2131166318, null, true, 0, 0);
+                            }, Resource.String.preview, null, true, 0, 0);
                     }
                 }
             }

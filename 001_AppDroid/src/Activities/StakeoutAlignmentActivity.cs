@@ -911,10 +911,10 @@ namespace App.Droid.Activities
 
             // The enabled state switches both the background drawable and the padding, so that
             // disabled fields look read-only.
-            AtomViewMethods.SwitchViewPaddingAndBackground(station, enable, Resource.Drawable.shape_corner_extra_normal, 2131230882, 0, 0, 10, 0);
-            AtomViewMethods.SwitchViewPaddingAndBackground(offset, enable, Resource.Drawable.shape_corner_extra_normal, 2131230882, 0, 0, 10, 0);
-            AtomViewMethods.SwitchViewPaddingAndBackground(stakeoutType, enable, Resource.Drawable.shape_corner_normal, 2131230882, 0, 0, 10, 0);
-            AtomViewMethods.SwitchViewPaddingAndBackground(crossSectionOffset, enable, Resource.Drawable.shape_corner_extra_normal, 2131230882, 0, 0, 10, 0);
+            AtomViewMethods.SwitchViewPaddingAndBackground(station, enable, Resource.Drawable.shape_corner_extra_normal, Resource.Color.transparent_00_percent, 0, 0, 10, 0);
+            AtomViewMethods.SwitchViewPaddingAndBackground(offset, enable, Resource.Drawable.shape_corner_extra_normal, Resource.Color.transparent_00_percent, 0, 0, 10, 0);
+            AtomViewMethods.SwitchViewPaddingAndBackground(stakeoutType, enable, Resource.Drawable.shape_corner_normal, Resource.Color.transparent_00_percent, 0, 0, 10, 0);
+            AtomViewMethods.SwitchViewPaddingAndBackground(crossSectionOffset, enable, Resource.Drawable.shape_corner_extra_normal, Resource.Color.transparent_00_percent, 0, 0, 10, 0);
         }
 
         /// <summary>

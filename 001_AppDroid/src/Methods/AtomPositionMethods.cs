@@ -79,16 +79,16 @@ namespace App.Droid.Methods
 				int resIdMsg;
 				if (isF2PositionMatch)
 				{
-					resIdTitle = 2131166611;
-					resIdMsg = 2131166309;
+					resIdTitle = Resource.String.change_face_to_measure;
+					resIdMsg = Resource.String.info;
 					// f1Point is written before the dialog opens, so it is already set even if the
 					// user cancels.
 					f1Point = AtomPositionMethods.GetFinalPoint(measurementType, isBacksight, position, prismconst, targetHeight, opticalStation);
 				}
 				else
 				{
-					resIdTitle = 2131166612;
-					resIdMsg = 2131165197;
+					resIdTitle = Resource.String.face_error_change_face;
+					resIdMsg = Resource.String.warning;
 				}
 				BasePopupMethods.AlertConfirm(context, resIdMsg, resIdTitle, delegate
 				{
@@ -104,7 +104,7 @@ namespace App.Droid.Methods
 					{
 						actionChangeFace();
 					}
-				}, true, 2131166338, 0);
+				}, true, Resource.String.measure, 0);
 				return;
 			}
 			if (faceOrder == FaceOrderSurvey.FIRST_F1_THEN_F2 && faceType == FaceType.FACE_I_1)
@@ -290,7 +290,7 @@ namespace App.Droid.Methods
 				{
 					if (PlateauService.receiverService.ReferenceStation == null)
 					{
-						BasePopupMethods.AlertOK(context, 2131166850);
+						BasePopupMethods.AlertOK(context, Resource.String.not_receive_base_info);
 						result = false;
 						return result;
 					}
