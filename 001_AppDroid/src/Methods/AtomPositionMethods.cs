@@ -75,22 +75,22 @@ namespace App.Droid.Methods
 			}
 			if (faceOrder == FaceOrderSurvey.FIRST_F1_THEN_F2 && faceType == FaceType.FACE_II_1)
 			{
-				int resIdTitle;
-				int resIdMsg;
+				int messageId;
+				int titleId;
 				if (isF2PositionMatch)
 				{
-					resIdTitle = Resource.String.change_face_to_measure;
-					resIdMsg = Resource.String.info;
+					messageId = Resource.String.change_face_to_measure;
+					titleId = Resource.String.info;
 					// f1Point is written before the dialog opens, so it is already set even if the
 					// user cancels.
 					f1Point = AtomPositionMethods.GetFinalPoint(measurementType, isBacksight, position, prismconst, targetHeight, opticalStation);
 				}
 				else
 				{
-					resIdTitle = Resource.String.face_error_change_face;
-					resIdMsg = Resource.String.warning;
+					messageId = Resource.String.face_error_change_face;
+					titleId = Resource.String.warning;
 				}
-				BasePopupMethods.AlertConfirm(context, resIdMsg, resIdTitle, delegate
+				BasePopupMethods.AlertConfirm(context, titleId, messageId, delegate
 				{
 					if (isF2PositionMatch)
 					{
