@@ -647,7 +647,7 @@ namespace App.Droid.Activities
             {
                 if (requestCode == AtomRequestCode.map_settings)
                 {
-                    if ((int)resultCode == (int)Result.Ok)
+                    if (resultCode == Result.Ok)
                     {
                         MapSettingsPoco settings = PlateauService.utilService.GetMapSettings();
                         if (settings != null)

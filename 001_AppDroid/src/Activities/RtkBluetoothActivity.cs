@@ -446,8 +446,8 @@ namespace App.Droid.Activities
 
 			try
 			{
-				// -1 is the integer value of Result.Ok, so only a successful scan is handled.
-				if (requestCode == AtomRequestCode.receiver_bluetooth_new_device && (int)resultCode == -1)
+				// Only a successful scan is handled.
+				if (requestCode == AtomRequestCode.receiver_bluetooth_new_device && resultCode == Result.Ok)
 				{
 					var pocos = JsonConvert.DeserializeObject<List<DevicePoco>>(data.GetStringExtra(ConstValue.NavBackKey));
 					SetNewDevice(pocos);

@@ -1172,7 +1172,7 @@ namespace App.Droid.Activities
             {
                 if (requestCode == AtomRequestCode.station_setup_survey_setting)
                 {
-                    if ((int)resultCode == (int)Result.Ok)
+                    if (resultCode == Result.Ok)
                     {
                         opticalSurveySettings = PlateauService.surveyService.GetOpticalSurveySettings();
                     }
