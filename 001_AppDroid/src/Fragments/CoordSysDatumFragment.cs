@@ -103,8 +103,7 @@ namespace App.Droid.Fragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var result = base.OnCreateView(inflater, container, savedInstanceState);
-            return result;
+            return base.OnCreateView(inflater, container, savedInstanceState);
         }
 
         public override void OnDestroy()

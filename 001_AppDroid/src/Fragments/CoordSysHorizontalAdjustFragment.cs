@@ -87,8 +87,7 @@ namespace App.Droid.Fragments
 
         protected override View Inflat(ViewGroup container)
         {
-            View view = inflater.Inflate(Resource.Layout.coord_sys_horizontal_adjust_fragment, container, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.coord_sys_horizontal_adjust_fragment, container, false);
         }
 
         protected override void FindViews()

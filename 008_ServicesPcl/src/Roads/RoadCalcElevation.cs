@@ -68,37 +68,31 @@ namespace Services.Pcl.Roads
             startMileage = item.station - tangentLength,
             endMileage = startMileage + curveLength;
 
-            double elevation;
             if (station <= startMileage)
             {
-                elevation = item.elevation - (item.station - station) * item.parameters.slopeL1 / 100;
-                return elevation;
+                return item.elevation - (item.station - station) * item.parameters.slopeL1 / 100;
             }
             else if (station > startMileage && station < item.station)
             {
                 double _elevation = item.elevation + (station - item.station) * item.parameters.slopeL1 / 100;
                 double offsety = Math.Pow(station - startMileage, 2) / 2 / R;
-                elevation = _elevation + offsety * neg_pos;
-                return elevation;
+                return _elevation + offsety * neg_pos;
             }
             else if (station == item.station)
             {
-                elevation = item.elevation + externalDistance * neg_pos;
-                return elevation;
+                return item.elevation + externalDistance * neg_pos;
             }
             else if (station > item.station && station < endMileage)
             {
                 double _elevation = item.elevation + (station - item.station) * item.parameters.slopeL2 / 100;
                 double offsety = Math.Pow(endMileage - station, 2) / 2 / R;
-                elevation = _elevation + offsety * neg_pos;
-                return elevation;
+                return _elevation + offsety * neg_pos;
             }
             else if (station >= endMileage)
             {
                 if (preItem.parameters == null)
                     return 0;
-                elevation = preItem.elevation + (station - preItem.station) * preItem.parameters.slopeL2 / 100;
-                return elevation;
+                return preItem.elevation + (station - preItem.station) * preItem.parameters.slopeL2 / 100;
             }
             return 0;
         }
@@ -198,8 +192,7 @@ namespace Services.Pcl.Roads
                         sectionElevation = list[i - 1].endSlopeElevation;
                         lastDistance = list[i - 1].distanceToCenter;
                     }
-                    double elevationOffset = sectionElevation + (offsetAbs - lastDistance) * list[i].slope;
-                    return elevationOffset;
+                    return sectionElevation + (offsetAbs - lastDistance) * list[i].slope;
                 }
             }
 

@@ -71,8 +71,7 @@ namespace Services.Pcl.Services
         /// <returns>za angle after correction</returns>
         public double CalcVaByInstrumentAndTargetHeight(double va1, double sd2, double instrumentHeight, double targetHeight)
         {
-            double vaT = OpticalManager.CalcVaCorrectionByInstrumentAndTargetHeight(va1, sd2, instrumentHeight, targetHeight);
-            return vaT;
+            return OpticalManager.CalcVaCorrectionByInstrumentAndTargetHeight(va1, sd2, instrumentHeight, targetHeight);
         }
 
         /// <summary>
