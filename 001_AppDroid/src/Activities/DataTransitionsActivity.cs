@@ -112,9 +112,9 @@ namespace App.Droid.Activities
 
                 if (jobPoco != null)
                 {
-                    // Offset 0 with a count of 100000000 asks for every transition of the job in
+                    // Offset 0 with a count of ServiceConst.MaxGeoObj asks for every transition of the job in
                     // one page. The sort direction comes from the user's data order setting.
-                    var t = PlateauService.dataService.ListTransitionsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, 100000000)
+                    var t = PlateauService.dataService.ListTransitionsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, ServiceConst.MaxGeoObj)
                         .ContinueWith((x) =>
                         {
                             // Dismissed on every outcome, so a failed or cancelled load does not
@@ -331,7 +331,7 @@ namespace App.Droid.Activities
                 {
                     // Loads every arc of the job in one page, ordered by the user's data order
                     // setting.
-                    var t = PlateauService.dataService.ListArcsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, 100000000)
+                    var t = PlateauService.dataService.ListArcsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, ServiceConst.MaxGeoObj)
                         .ContinueWith((x) =>
                         {
                             // Dismissed on every outcome, so a failed load does not leave the

@@ -381,7 +381,7 @@ namespace App.Droid.Activities
 					// The full name list is loaded once so that duplicate names can be refused at
 					// save time. Until the task ends the list stays empty, and a failed or empty
 					// result also leaves it empty, so no name is treated as taken.
-					PlateauService.dataService.ListLinesOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, 100000000).ContinueWith(x =>
+					PlateauService.dataService.ListLinesOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, ServiceConst.MaxGeoObj).ContinueWith(x =>
 					{
 						// The continuation runs on the UI thread through the captured
 						// synchronization context, which is needed because it touches the dialog
@@ -400,7 +400,7 @@ namespace App.Droid.Activities
 				}
 				else if (defineParam.lineType == LineType.Arc)
 				{
-					PlateauService.dataService.ListArcsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, 100000000).ContinueWith(x =>
+					PlateauService.dataService.ListArcsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, ServiceConst.MaxGeoObj).ContinueWith(x =>
 					{
 						progress.Dismiss();
 
@@ -414,7 +414,7 @@ namespace App.Droid.Activities
 				}
 				else if (defineParam.lineType == LineType.Transition)
 				{
-					PlateauService.dataService.ListTransitionsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, 100000000).ContinueWith(x =>
+					PlateauService.dataService.ListTransitionsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, ServiceConst.MaxGeoObj).ContinueWith(x =>
 					{
 						progress.Dismiss();
 

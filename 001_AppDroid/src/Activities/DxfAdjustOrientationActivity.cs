@@ -434,11 +434,11 @@ namespace App.Droid.Activities
         {
             try
             {
-                // The read is limited to 100000000 features. The flag -1 is cast to FeatureFlag,
+                // The read is limited to ServiceConst.MaxGeoObj features. The flag -1 is cast to FeatureFlag,
                 // which sets every bit.
                 IEnumerable<IGeoFeature> dxfLayerGeometries = PlateauService.dataService.ListGeoFeaturesOfDataSet(dxfLayerId, AtomMiscMethods.IsDataOrderDesending()
                     , unchecked((FeatureFlag)(-1))
-                    , 0, 100000000);
+                    , 0, ServiceConst.MaxGeoObj);
 
                 List<GeometryPoco> geometries = new List<GeometryPoco>();
                 foreach (IGeoFeature geometry in dxfLayerGeometries)

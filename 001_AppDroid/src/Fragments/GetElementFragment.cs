@@ -422,7 +422,7 @@ namespace App.Droid.Fragments
                     // Points from CRD dataset files are left out of the search.
                     var st = AtomTypeParseMethods.GetAllSourceTypeExcept(FeatureSourceType.CrdDatasetFile);
 
-                    // Start 0 to end 100000000 loads every point of the job in one list.
+                    // Start 0 to end ServiceConst.MaxGeoObj loads every point of the job in one list.
                     PlateauService.dataService
                       .ListPointsOfJobAsync(
                           JobPoco,
@@ -431,7 +431,7 @@ namespace App.Droid.Fragments
                           sourceTypes: st,
                           optsFlag: FeatureFlag.All,
                           start: 0,
-                          end: 100000000,
+                          end: ServiceConst.MaxGeoObj,
                           solution: SolutionType.All)
                       .ContinueWith(x =>
                       {

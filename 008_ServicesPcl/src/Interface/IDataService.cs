@@ -291,7 +291,7 @@ namespace Services.Pcl.Interface
             bool reverse,
             FeatureFlag flag = FeatureFlag.All,
             int startIndex = 0,
-            int count = 100000000);
+            int count = ServiceConst.MaxGeoObj);
 
         /// <summary>
         /// The list geometry count of data set async.
@@ -319,7 +319,7 @@ namespace Services.Pcl.Interface
             bool reverse,
             FeatureFlag flag = FeatureFlag.All,
             int startIndex = 0,
-            int count = 100000000);
+            int count = ServiceConst.MaxGeoObj);
 
         /// <summary>
         /// The list geometry count of data set.
@@ -347,7 +347,7 @@ namespace Services.Pcl.Interface
             bool reverse,
             FeatureFlag flag = FeatureFlag.All,
             int startIndex = 0,
-            int count = 100000000);
+            int count = ServiceConst.MaxGeoObj);
 
         #endregion
 
@@ -758,7 +758,7 @@ namespace Services.Pcl.Interface
             FeatureFlag flag = FeatureFlag.All,
             FeatureSourceType sourceType = FeatureSourceType.All,
             int startIndex = 0,
-            int count = 100000000);
+            int count = ServiceConst.MaxGeoObj);
 
         /// <summary>
         /// The get lines number of job.
@@ -790,7 +790,7 @@ namespace Services.Pcl.Interface
             FeatureFlag flag = FeatureFlag.All,
             FeatureSourceType sourceType = FeatureSourceType.All,
             int startIndex = 0,
-            int count = 100000000);
+            int count = ServiceConst.MaxGeoObj);
         /// <summary>
         /// The get line.
         /// </summary>
@@ -916,7 +916,7 @@ namespace Services.Pcl.Interface
             FeatureFlag flag = FeatureFlag.All,
             FeatureSourceType sourceType = FeatureSourceType.All,
             int startIndex = 0,
-            int count = 100000000);
+            int count = ServiceConst.MaxGeoObj);
         /// <summary>
         /// The get arc.
         /// </summary>
@@ -1042,7 +1042,7 @@ namespace Services.Pcl.Interface
             FeatureFlag flag = FeatureFlag.All,
             FeatureSourceType sourceType = FeatureSourceType.All,
             int startIndex = 0,
-            int count = 100000000);
+            int count = ServiceConst.MaxGeoObj);
         /// <summary>
         /// The get transition.
         /// </summary>
