@@ -77,7 +77,7 @@ namespace App.Tests
         private const string AlignmentRow = "| 0+000.0000m | 0+178.5398m | 178.5398m | ";
 
         [Fact]
-        public void J19AlignmentIsViewedEditedAndDeleted()
+        public void AlignmentIsViewedEditedAndDeleted()
         {
             using (AppSession app = new AppSession())
             {
@@ -99,7 +99,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J20RoadIsViewedEditedAndDeleted()
+        public void RoadIsViewedEditedAndDeleted()
         {
             using (AppSession app = new AppSession())
             {
@@ -120,7 +120,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J21CrossSectionSurveyedOnARoadIsListedAndDeleted()
+        public void CrossSectionSurveyedOnARoadIsListedAndDeleted()
         {
             using (AppSession app = new AppSession())
             {
@@ -144,7 +144,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J22TraverseIsListedViewedAndDeleted()
+        public void TraverseIsListedViewedAndDeleted()
         {
             using (AppSession app = new AppSession())
             {
@@ -175,7 +175,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J25DefineAlignmentByIntersectionPointsSavesItWithItsLength()
+        public void DefineAlignmentByIntersectionPointsSavesItWithItsLength()
         {
             using (AppSession app = new AppSession())
             {
@@ -187,7 +187,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J25DefineAlignmentByElementsKeepsEachElementsType()
+        public void DefineAlignmentByElementsKeepsEachElementsType()
         {
             using (AppSession app = new AppSession())
             {
@@ -206,7 +206,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J26DefineRoadByIntersectionPointsCreatesIt()
+        public void DefineRoadByIntersectionPointsCreatesIt()
         {
             using (AppSession app = new AppSession())
             {

@@ -23,7 +23,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J46ScanFindsTheReceiverAndTheDeviceListKeepsIt()
+        public void ScanFindsTheReceiverAndTheDeviceListKeepsIt()
         {
             using (AppSession app = new AppSession())
             {
@@ -35,7 +35,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J47ConnectAndDisconnectTheReceiver()
+        public void ConnectAndDisconnectTheReceiver()
         {
             using (AppSession app = new AppSession())
             {
@@ -49,7 +49,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J48PropertyTabShowsTheConnectedReceiver()
+        public void PropertyTabShowsTheConnectedReceiver()
         {
             using (AppSession app = new AppSession())
             {
@@ -72,7 +72,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J49RoverSetupIsSavedStartedAndStopped()
+        public void RoverSetupIsSavedStartedAndStopped()
         {
             using (AppSession app = new AppSession())
             {
@@ -93,7 +93,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J50BaseOnAMeasuredSiteIsSavedStartedAndStopped()
+        public void BaseOnAMeasuredSiteIsSavedStartedAndStopped()
         {
             using (AppSession app = new AppSession())
             {
@@ -112,7 +112,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J51RoverSetupsAreListedPickedAndDeleted()
+        public void RoverSetupsAreListedPickedAndDeleted()
         {
             using (AppSession app = new AppSession())
             {
@@ -130,7 +130,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J52RadioChannelAndInternalRadioSettingsAreKept()
+        public void RadioChannelAndInternalRadioSettingsAreKept()
         {
             using (AppSession app = new AppSession())
             {
@@ -149,7 +149,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J53NetworkSettingsKeepTheMountPointTheCasterLists()
+        public void NetworkSettingsKeepTheMountPointTheCasterLists()
         {
             TcpListener caster = Caster();
             using (AppSession app = new AppSession())
@@ -175,7 +175,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J54RoverPicksTheBaseReceiverFoundOverBluetooth()
+        public void RoverPicksTheBaseReceiverFoundOverBluetooth()
         {
             using (AppSession app = new AppSession())
             {
@@ -196,7 +196,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J55RtxSetupIsKeptAndItsStartFindsNoService()
+        public void RtxSetupIsKeptAndItsStartFindsNoService()
         {
             using (AppSession app = new AppSession())
             {
@@ -217,7 +217,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J65SurveyAPointStoresItInTheJob()
+        public void SurveyAPointStoresItInTheJob()
         {
             using (AppSession app = new AppSession())
             {

@@ -36,7 +36,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J56InternalAntennaHeightCorrectsThePosition()
+        public void InternalAntennaHeightCorrectsThePosition()
         {
             using (AppSession app = new AppSession())
             {
@@ -52,7 +52,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J57StatusTabShowsPositionAndSatellites()
+        public void StatusTabShowsPositionAndSatellites()
         {
             using (AppSession app = new AppSession())
             {
@@ -66,7 +66,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J58SatelliteListFollowsTheElevationMask()
+        public void SatelliteListFollowsTheElevationMask()
         {
             using (AppSession app = new AppSession())
             {
@@ -80,7 +80,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J59BatteryShowsTheReceiverLevel()
+        public void BatteryShowsTheReceiverLevel()
         {
             using (AppSession app = new AppSession())
             {
@@ -92,7 +92,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J60PositionPanelShowsTheLivePosition()
+        public void PositionPanelShowsTheLivePosition()
         {
             using (AppSession app = new AppSession())
             {
@@ -108,7 +108,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J61StaticSessionLogsToTheReceiver()
+        public void StaticSessionLogsToTheReceiver()
         {
             using (AppSession app = new AppSession())
             {
@@ -126,7 +126,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J62StopAndGoLogsAPointOccupation()
+        public void StopAndGoLogsAPointOccupation()
         {
             using (AppSession app = new AppSession())
             {
@@ -145,7 +145,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J63ReceiverFileIsDownloadedAndDeleted()
+        public void ReceiverFileIsDownloadedAndDeleted()
         {
             using (AppSession app = new AppSession())
             {
@@ -162,7 +162,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J66OffsetPointIsStoredAtDistanceAndAzimuth()
+        public void OffsetPointIsStoredAtDistanceAndAzimuth()
         {
             using (AppSession app = new AppSession())
             {
@@ -179,7 +179,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J67ContinuousSurveyStoresPointsUntilStopped()
+        public void ContinuousSurveyStoresPointsUntilStopped()
         {
             using (AppSession app = new AppSession())
             {
@@ -207,7 +207,7 @@ namespace App.Tests
             "    </HorizontalAlignment>\n  </Road>\n</RXL>\n";
 
         [Fact]
-        public void J68CrossSectionPointIsSurveyedOnARoad()
+        public void CrossSectionPointIsSurveyedOnARoad()
         {
             using (AppSession app = new AppSession())
             {

@@ -8,7 +8,7 @@ namespace App.Tests
     public class SettingsLicenceTests
     {
         [Fact]
-        public void J08SettingsKeepTheUnitsAsChosen()
+        public void SettingsKeepTheUnitsAsChosen()
         {
             using (AppSession app = new AppSession())
             {

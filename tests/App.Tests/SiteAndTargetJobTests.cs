@@ -28,7 +28,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J43GeoidAndShiftGridFilesLoadFromTheDevice()
+        public void GeoidAndShiftGridFilesLoadFromTheDevice()
         {
             using (AppSession app = new AppSession())
             {
@@ -52,7 +52,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J44SiteCalibrationFromTwoPairsIsAppliedAsANewSystem()
+        public void SiteCalibrationFromTwoPairsIsAppliedAsANewSystem()
         {
             using (AppSession app = new AppSession())
             {
@@ -79,7 +79,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J45RoverTakesTheBroadcastRtcmDatumIntoTheJob()
+        public void RoverTakesTheBroadcastRtcmDatumIntoTheJob()
         {
             using (AppSession app = new AppSession())
             {
@@ -99,7 +99,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J64TargetDialogKeepsTypeLaserAndHeight()
+        public void TargetDialogKeepsTypeLaserAndHeight()
         {
             using (AppSession app = new AppSession())
             {

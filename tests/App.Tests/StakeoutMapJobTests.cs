@@ -98,7 +98,7 @@ namespace App.Tests
         });
 
         [Fact]
-        public void J77GnssPointStakeoutGuidesToThePointAndStoresIt()
+        public void GnssPointStakeoutGuidesToThePointAndStoresIt()
         {
             using (AppSession app = new AppSession())
             {
@@ -119,7 +119,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J78GnssLineStakeoutGuidesToAStationAndStoresThePoint()
+        public void GnssLineStakeoutGuidesToAStationAndStoresThePoint()
         {
             using (AppSession app = new AppSession())
             {
@@ -164,7 +164,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J79GnssRoadStakeoutShowsTheLiveStationAndOffsetAndStoresThePoint()
+        public void GnssRoadStakeoutShowsTheLiveStationAndOffsetAndStoresThePoint()
         {
             using (AppSession app = new AppSession())
             {
@@ -188,7 +188,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J81OpticalLineStakeoutMeasuresTheOffsetsAndStoresThePoint()
+        public void OpticalLineStakeoutMeasuresTheOffsetsAndStoresThePoint()
         {
             using (AppSession app = OpticalSession())
             {
@@ -216,7 +216,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J82OpticalRoadStakeoutMeasuresTheOffsetsAndStoresThePoint()
+        public void OpticalRoadStakeoutMeasuresTheOffsetsAndStoresThePoint()
         {
             using (AppSession app = OpticalSession())
             {
@@ -238,7 +238,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J87MapListsTheJobFeaturesShowsTheirInfoAndSelectsOneForTheCaller()
+        public void MapListsTheJobFeaturesShowsTheirInfoAndSelectsOneForTheCaller()
         {
             using (AppSession app = new AppSession())
             {
@@ -258,7 +258,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J88MapSnapsTheMidpointOfALineAndStoresItInTheJob()
+        public void MapSnapsTheMidpointOfALineAndStoresItInTheJob()
         {
             using (AppSession app = new AppSession())
             {

@@ -24,7 +24,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J03LicenceScreenRefusesABadKeyAndAnyKeyThenTheTrialOpensTheMainScreen()
+        public void LicenceScreenRefusesABadKeyAndAnyKeyThenTheTrialOpensTheMainScreen()
         {
             using (AppSession app = new AppSession())
             {
@@ -41,7 +41,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J04MainScreenReopensTheLastJob()
+        public void MainScreenReopensTheLastJob()
         {
             using (AppSession app = new AppSession())
             {
@@ -53,7 +53,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J05SwitchToOpticalRestartsTheMainScreenWithTheOpticalSurveyMenu()
+        public void SwitchToOpticalRestartsTheMainScreenWithTheOpticalSurveyMenu()
         {
             using (AppSession app = new AppSession())
             {
@@ -68,7 +68,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J06AboutShowsVersionAndTrialAndTheHiddenTapTurnsOnDebug()
+        public void AboutShowsVersionAndTrialAndTheHiddenTapTurnsOnDebug()
         {
             using (AppSession app = new AppSession())
             {
@@ -83,7 +83,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J07LanguageChoiceReturnsToAboutInTheChosenLanguage()
+        public void LanguageChoiceReturnsToAboutInTheChosenLanguage()
         {
             using (AppSession app = new AppSession())
             {
@@ -99,7 +99,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J08SettingsAreSavedAndShownAgainAfterARestart()
+        public void SettingsAreSavedAndShownAgainAfterARestart()
         {
             using (AppSession app = new AppSession())
             {
@@ -114,7 +114,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J09NewJobWithACoordinateSystemBecomesTheActiveJob()
+        public void NewJobWithACoordinateSystemBecomesTheActiveJob()
         {
             using (AppSession app = new AppSession())
             {
@@ -127,7 +127,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J10OpenAClosedJobMakesItActiveWithItsCoordinateSystem()
+        public void OpenAClosedJobMakesItActiveWithItsCoordinateSystem()
         {
             using (AppSession app = new AppSession())
             {
@@ -142,7 +142,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J11ModifyTheCoordinateSystemOfAJob()
+        public void ModifyTheCoordinateSystemOfAJob()
         {
             using (AppSession app = new AppSession())
             {
@@ -155,7 +155,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J12CloseTheActiveJob()
+        public void CloseTheActiveJob()
         {
             using (AppSession app = new AppSession())
             {
@@ -167,7 +167,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void J13DeleteTheActiveJobAfterTwoConfirmations()
+        public void DeleteTheActiveJobAfterTwoConfirmations()
         {
             using (AppSession app = new AppSession())
             {
