@@ -456,10 +456,10 @@ namespace App.Droid.Methods
             animation0.FillAfter = fillAfter;
             view.StartAnimation(animation0);
         }
-        public static void SwitchViewPaddingAndBackground(this View view, bool opt, int rsc0 = 0, int rsc1 = 0, int left = 0, int bottom = 0, int right = 10, int top = 0)
+        public static void SwitchViewPaddingAndBackground(this View view, bool enabled, int enabledBackgroundId = 0, int disabledBackgroundId = 0, int left = 0, int bottom = 0, int right = 10, int top = 0)
         {
             view.SetPadding(left, bottom, right, top);
-            view.SetBackgroundResource(opt ? rsc0 : rsc1);
+            view.SetBackgroundResource(enabled ? enabledBackgroundId : disabledBackgroundId);
         }
 
         public static void GetImportExportFileSystemInfo(this Context context, ImageView imageAnimation, Action<string> callback, ImportExport importExport)
