@@ -14,7 +14,7 @@ using Xunit;
 namespace App.Tests
 {
     /// <summary>
-    /// Rules of part 007 that the value fields rest on: angle and unit text, decimal cutting,
+    /// Rules of Base.Droid that the value fields rest on: angle and unit text, decimal cutting,
     /// naming in a series and the input checks. The stand-in device and DEVICE_DIR are one per
     /// process (one UI thread, one resource table), so the tests that use them in this process share
     /// one collection and run one at a time; the job tests start the app in processes of their own.

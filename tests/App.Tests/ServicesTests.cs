@@ -11,7 +11,7 @@ using Xunit;
 namespace App.Tests
 {
     /// <summary>
-    /// Rules the services (part 008) and the project's Utils.Pcl add on top of the SDK. The
+    /// Rules the services (Services.Pcl) and the project's Utils.Pcl add on top of the SDK. The
     /// services store under DEVICE_DIR, which is one per process, so these tests run in the
     /// collection of the other tests that set it.
     /// </summary>

@@ -103,7 +103,7 @@ namespace Android.App
 
         // ---------------------------------------------------------------- resources
 
-        /// <summary>The app's Resources folder: Resources/ next to the program, else 001_AppDroid/Resources found upward from the working directory.</summary>
+        /// <summary>The app's Resources folder: Resources/ next to the program, else App.Droid/Resources found upward from the working directory.</summary>
         public static string ResourcesDir
         {
             get
@@ -115,7 +115,7 @@ namespace Android.App
                 }
                 for (DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null; dir = dir.Parent)
                 {
-                    string candidate = Path.Combine(dir.FullName, "001_AppDroid", "Resources");
+                    string candidate = Path.Combine(dir.FullName, "App.Droid", "Resources");
                     if (Directory.Exists(candidate))
                     {
                         return candidate;
@@ -123,7 +123,7 @@ namespace Android.App
                 }
                 for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
                 {
-                    string candidate = Path.Combine(dir.FullName, "001_AppDroid", "Resources");
+                    string candidate = Path.Combine(dir.FullName, "App.Droid", "Resources");
                     if (Directory.Exists(candidate))
                     {
                         return candidate;
