@@ -22,10 +22,10 @@ namespace Services.Pcl.Roads
         /// </summary>
         /// <param name="t">里程</param>
         /// <param name="element">路线元素</param>
-        /// <param name="ii">偏远距离</param>
-        /// <param name="jj">偏远角度</param>
+        /// <param name="offset">偏远距离</param>
+        /// <param name="offsetAngle">偏远角度</param>
         /// <returns></returns>
-        public static NEPoint Calc_NE(double t, AlignmentHorizontalElement element, double ii = 0, double jj = 90)
+        public static NEPoint Calc_NE(double t, AlignmentHorizontalElement element, double offset = 0, double offsetAngle = 90)
         {
             // Distance along this element. It is only meaningful between startStation and
             // endStation.
@@ -64,10 +64,10 @@ namespace Services.Pcl.Roads
                 WW1 * Math.Sin(s + direction * ZH_Factor * WW4 * roadLength * (C1 + WW4 * roadLength * Loss)) +
                 WW0 * Math.Sin(s + direction * ZH_Factor * WW5 * roadLength * (C1 + WW5 * roadLength * Loss)));
 
-            // Moves sideways by ii at angle jj measured from the tangent bearing. With jj = 90 a
-            // positive ii goes to the right.
-            double nextN = resultN + ii * RoadUtil.mcos(jj + Az),
-                nextE = resultE + ii * RoadUtil.msin(jj + Az);
+            // Moves sideways by offset at angle offsetAngle measured from the tangent bearing. With
+            // offsetAngle = 90 a positive offset goes to the right.
+            double nextN = resultN + offset * RoadUtil.mcos(offsetAngle + Az),
+                nextE = resultE + offset * RoadUtil.msin(offsetAngle + Az);
             // Coordinates are rounded to 4 decimals, but the azimuth is not.
             return new NEPoint { station = Math.Round(t, 4), n = Math.Round(nextN, 4), e = Math.Round(nextE, 4), azimuth = Az };
         }
