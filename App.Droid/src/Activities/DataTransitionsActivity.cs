@@ -112,8 +112,9 @@ namespace App.Droid.Activities
 
                 if (jobPoco != null)
                 {
-                    // Offset 0 with a count of ServiceConst.MaxGeoObj asks for every transition of the job in
-                    // one page. The sort direction comes from the user's data order setting.
+                    // Offset 0 with a count of ServiceConst.MaxGeoObj asks for every transition of
+                    // the job in one page. The sort direction comes from the user's data order
+                    // setting.
                     var t = PlateauService.dataService.ListTransitionsOfJobAsync(jobPoco, AtomMiscMethods.IsDataOrderDesending(), PlateauService.coordSysService.DefaultCrs, FeatureFlag.All, FeatureSourceType.All, 0, ServiceConst.MaxGeoObj)
                         .ContinueWith((x) =>
                         {

@@ -431,9 +431,8 @@ namespace App.Droid.Activities
             try
             {
                 // The null test on Tag runs before the cast to int, so the cast is reached only
-                // when a tag is set; when Tag matches the
-                // position the selection is treated as unchanged and the stored interval is not
-                // rewritten.
+                // when a tag is set; when Tag matches the position the selection is treated as
+                // unchanged and the stored interval is not rewritten.
                 if (((sender as Spinner).Tag == null) || ((int)(sender as Spinner).Tag != e.Position))
                 {
                     SelectedLogIntervalItems = LogIntervalItems[e.Position];

@@ -427,8 +427,8 @@ namespace App.Droid.Fragments
         }
         /// <summary>
         /// This validates the form and then either updates points[editIndex] or adds a new
-        /// point, keeping a trailing Finish last. It returns false if validation fails, so the insert path does not move a point
-        /// that was never added.
+        /// point, keeping a trailing Finish last. It returns false if validation fails, so the
+        /// insert path does not move a point that was never added.
         /// </summary>
         private bool Add()
         {

@@ -880,7 +880,8 @@ namespace App.Droid.Fragments
             this.CheckRtkNetwork();
 
             // The source and link the network screen writes for a base: IpBase for NTRIP, which
-            // keeps the mount points, else Hybrid; GSM for phone data, which keeps an APN, else TCP/IP.
+            // keeps the mount points, else Hybrid; GSM for phone data, which keeps an APN, else
+            // TCP/IP.
             if (configPoco != null && configPoco.RtkNetwork != null)
             {
                 configPoco.CorrectionDataSourceType = configPoco.RtkNetwork.MountPoint != null ? CorrectionDataSourceType.IpBase : CorrectionDataSourceType.Hybrid;
