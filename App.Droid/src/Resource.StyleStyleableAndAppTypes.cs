@@ -1105,7 +1105,7 @@ namespace App.Droid.Utils
         public static readonly Dictionary<String, int> ProjectionOptionList = new Dictionary<string, int>()
         {
             { "Origin at equator", Resource.String.projection_type_cassini},
-            { "Origin at center of projection", 2131166290},
+            { "Origin at center of projection", Resource.String.option_origin_at_center},
             { "North", Resource.String.projection_type_lambert_conformal_conic_2sp_michigan_north},
             { "South", Resource.String.projection_type_lambert_conformal_conic_2sp_michigan_south},
             { "Jutland", Resource.String.projection_type_system34_1_jutland},
