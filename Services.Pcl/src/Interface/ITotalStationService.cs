@@ -229,9 +229,9 @@ namespace Services.Pcl.Interface
         /// <summary>
         /// Builds a turn-to parameter that is then passed to TurnToByParameter.
         /// </summary>
-        void CreateTurnToParameter(object turnToParameterType);
+        object CreateTurnToParameter(object turnToParameterType);
 
-        void CreateTurnToFeature(object turnToFeatureType);
+        object CreateTurnToFeature(object turnToFeatureType);
 
         IEnumerable<object> ListSupportedTurnToParameterTypes();
 
@@ -252,14 +252,14 @@ namespace Services.Pcl.Interface
         /// <summary>
         /// Reads which face the instrument is on.
         /// </summary>
-        Task<ReturnCode> GetFaceAsync();
+        Task<object> GetFaceAsync();
 
         /// <summary>
         /// Turns the instrument over to the other face.
         /// </summary>
         Task<ReturnCode> ChangeFaceAsync();
 
-        void GetFace();
+        object GetFace();
 
         void ChangeFace(object parameter);
 
@@ -287,7 +287,7 @@ namespace Services.Pcl.Interface
         /// <summary>
         /// Builds the turn object passed to StartJoystick.
         /// </summary>
-        void CreateTurn(object turnType);
+        object CreateTurn(object turnType);
 
         /// <summary>
         /// Lists the supported turn types.
@@ -405,7 +405,7 @@ namespace Services.Pcl.Interface
 
         void CancelMeasure();
 
-        void CreateMeasurementParameter(object measurementParameterType);
+        object CreateMeasurementParameter(object measurementParameterType);
 
         IEnumerable<object> ListSupportedMeasurementTypes();
 

@@ -571,26 +571,22 @@ namespace Services.Pcl.Services
             instrumentManager.CancelTurnTo();
         }
 
-        /// <summary>
-        /// The Create methods in this region and in Measurement discard whatever the manager
-        /// produces, unlike CreateTarget and the other Create methods that return a result.
-        /// </summary>
-        public void CreateTurnToParameter(object turnToParameterType)
+        public object CreateTurnToParameter(object turnToParameterType)
         {
             if (!IsReady)
             {
-                return;
+                return (null);
             }
-            instrumentManager.CreateTurnToParameter(turnToParameterType);
+            return instrumentManager.CreateTurnToParameter(turnToParameterType);
         }
 
-        public void CreateTurnToFeature(object turnToFeatureType)
+        public object CreateTurnToFeature(object turnToFeatureType)
         {
             if (!IsReady)
             {
-                return;
+                return (null);
             }
-            instrumentManager.CreateTurnToFeature(turnToFeatureType);
+            return instrumentManager.CreateTurnToFeature(turnToFeatureType);
         }
 
         public IEnumerable<object> ListSupportedTurnToParameterTypes()
@@ -621,15 +617,11 @@ namespace Services.Pcl.Services
         #endregion
 
         #region Face
-        /// <summary>
-        /// The not-ready result is a return code like the manager's own, so callers cannot tell it
-        /// apart from a manager failure except by its value.
-        /// </summary>
-        public Task<ReturnCode> GetFaceAsync()
+        public Task<object> GetFaceAsync()
         {
             if (!IsReady)
             {
-                return Task.FromResult(ReturnCode.MANAGER_NOT_READY);
+                return Task.FromResult((object)null);
             }
             return instrumentManager.GetFaceAsync();
         }
@@ -643,13 +635,13 @@ namespace Services.Pcl.Services
             return instrumentManager.ChangeFaceAsync();
         }
 
-        public void GetFace()
+        public object GetFace()
         {
             if (!IsReady)
             {
-                return;
+                return (null);
             }
-            instrumentManager.GetFace();
+            return instrumentManager.GetFace();
         }
 
         /// <summary>
@@ -711,13 +703,13 @@ namespace Services.Pcl.Services
             instrumentManager.StopJoystick();
         }
 
-        public void CreateTurn(object turnType)
+        public object CreateTurn(object turnType)
         {
             if (!IsReady)
             {
-                return;
+                return (null);
             }
-            instrumentManager.CreateTurn(turnType);
+            return instrumentManager.CreateTurn(turnType);
         }
 
         public IEnumerable<object> ListSupportedTurnTypes()
@@ -1070,13 +1062,13 @@ namespace Services.Pcl.Services
             instrumentManager.CancelMeasure();
         }
 
-        public void CreateMeasurementParameter(object measurementParameterType)
+        public object CreateMeasurementParameter(object measurementParameterType)
         {
             if (!IsReady)
             {
-                return;
+                return (null);
             }
-            instrumentManager.CreateMeasurementParameter(measurementParameterType);
+            return instrumentManager.CreateMeasurementParameter(measurementParameterType);
         }
 
         public IEnumerable<object> ListSupportedMeasurementTypes()

@@ -176,7 +176,7 @@ namespace Trimble.Ems.Lsi
         IOpticalPositionReading Measure(OpticalMeasureParam measureParam);
         Task<ReturnCode> CancelMeasureAsync();
         void CancelMeasure();
-        void CreateMeasurementParameter(object measurementParameterType);
+        object CreateMeasurementParameter(object measurementParameterType);
         IEnumerable<object> ListSupportedMeasurementTypes();
         IEnumerable<object> ListSupportedMeasurementParameterTypes(object measurementType);
         object MeasurementState { get; }
@@ -228,15 +228,15 @@ namespace Trimble.Ems.Lsi
         void TurnToBySettings(object turnToSettings);
         void TurnToByParameter(object parameter);
         void CancelTurnTo();
-        void CreateTurnToParameter(object turnToParameterType);
-        void CreateTurnToFeature(object turnToFeatureType);
+        object CreateTurnToParameter(object turnToParameterType);
+        object CreateTurnToFeature(object turnToFeatureType);
         IEnumerable<object> ListSupportedTurnToParameterTypes();
         IEnumerable<object> ListSupportedTurnToFeatureTypes(object turnToParameterType);
         object TurnToState { get; }
 
-        Task<ReturnCode> GetFaceAsync();
+        Task<object> GetFaceAsync();
         Task<ReturnCode> ChangeFaceAsync();
-        void GetFace();
+        object GetFace();
         void ChangeFace(object parameter);
         IEnumerable<object> ListSupportedInstrumentFaces();
 
@@ -244,7 +244,7 @@ namespace Trimble.Ems.Lsi
         Task<ReturnCode> StopJoystickAsync();
         void StartJoystick(object turn);
         void StopJoystick();
-        void CreateTurn(object turnType);
+        object CreateTurn(object turnType);
         IEnumerable<object> ListSupportedTurnTypes();
         object TurningState { get; }
 

@@ -135,8 +135,9 @@ namespace Trimble.Ems.Lsi
         {
         }
 
-        public void CreateMeasurementParameter(object measurementParameterType)
+        public object CreateMeasurementParameter(object measurementParameterType)
         {
+            return null;
         }
 
         public IEnumerable<object> ListSupportedMeasurementTypes()
@@ -364,12 +365,14 @@ namespace Trimble.Ems.Lsi
         {
         }
 
-        public void CreateTurnToParameter(object turnToParameterType)
+        public object CreateTurnToParameter(object turnToParameterType)
         {
+            return null;
         }
 
-        public void CreateTurnToFeature(object turnToFeatureType)
+        public object CreateTurnToFeature(object turnToFeatureType)
         {
+            return null;
         }
 
         public IEnumerable<object> ListSupportedTurnToParameterTypes()
@@ -387,9 +390,9 @@ namespace Trimble.Ems.Lsi
             get { return null; }
         }
 
-        public Task<ReturnCode> GetFaceAsync()
+        public Task<object> GetFaceAsync()
         {
-            return Task.FromResult(ReturnCode.Success);
+            return Task.FromResult(GetFace());
         }
 
         public Task<ReturnCode> ChangeFaceAsync()
@@ -398,8 +401,10 @@ namespace Trimble.Ems.Lsi
             return Task.FromResult(ReturnCode.Success);
         }
 
-        public void GetFace()
+        /// <summary>The face the telescope is on now.</summary>
+        public object GetFace()
         {
+            return CurrentFace(Simulator.Settings);
         }
 
         /// <summary>Turns the telescope to the other face.</summary>
@@ -442,8 +447,9 @@ namespace Trimble.Ems.Lsi
         {
         }
 
-        public void CreateTurn(object turnType)
+        public object CreateTurn(object turnType)
         {
+            return null;
         }
 
         public IEnumerable<object> ListSupportedTurnTypes()
