@@ -223,14 +223,18 @@ namespace Services.Pcl.ImportExport
 
         /// <summary>
         /// This maps a point from block space into drawing space using its insert. The order is:
-        /// scale, then rotate about the block base point, then shift the base point onto the insert
-        /// location. A scale factor of 0 is treated as "no scaling", so it cannot collapse the
-        /// point. Without a delta the point passes through unchanged.
+        /// take the point relative to the block base point, scale, rotate, then shift onto the
+        /// insert location. A scale factor of 0 is treated as "no scaling", so it cannot collapse
+        /// the point. Without a delta the point passes through unchanged.
         /// </summary>
         private void ConvertCoordinate(ref double x, ref double y, ref double z, Delta delta = null)
         {
             if (delta != null)
             {
+                x = x - delta.DxfBlock.BasePoint.X;
+                y = y - delta.DxfBlock.BasePoint.Y;
+                z = z - delta.DxfBlock.BasePoint.Z;
+
                 if (delta.DxfInsert.XScaleFactor != 0)
                     x = x * delta.DxfInsert.XScaleFactor;
                 if (delta.DxfInsert.YScaleFactor != 0)
@@ -242,18 +246,18 @@ namespace Services.Pcl.ImportExport
                 if (delta.DxfInsert.Rotation != 0)
                 {
                     double angle = UtilsUnitMethods.DegreeToRadian(delta.DxfInsert.Rotation);
-                    double xx = x - delta.DxfBlock.BasePoint.X;
-                    double yy = y - delta.DxfBlock.BasePoint.Y;
-                    x = delta.DxfBlock.BasePoint.X + xx * Math.Cos(angle) - yy * Math.Sin(angle);
-                    y = delta.DxfBlock.BasePoint.Y + xx * Math.Sin(angle) + yy * Math.Cos(angle);
+                    double xx = x;
+                    double yy = y;
+                    x = xx * Math.Cos(angle) - yy * Math.Sin(angle);
+                    y = xx * Math.Sin(angle) + yy * Math.Cos(angle);
                 }
 
                 // After this shift, the block base point lands on the insert location. For
                 // example, base (1,1), location (10,20) and point (2,1) with no scale or rotation
                 // gives (11,20).
-                x = x + delta.DxfInsert.Location.X - delta.DxfBlock.BasePoint.X;
-                y = y + delta.DxfInsert.Location.Y - delta.DxfBlock.BasePoint.Y;
-                z = z + delta.DxfInsert.Location.Z - delta.DxfBlock.BasePoint.Z;
+                x = x + delta.DxfInsert.Location.X;
+                y = y + delta.DxfInsert.Location.Y;
+                z = z + delta.DxfInsert.Location.Z;
             }
         }
 
