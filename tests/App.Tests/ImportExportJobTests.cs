@@ -22,6 +22,17 @@ namespace App.Tests
             "  0\nLINE\n  8\n0\n 10\n2000.0\n 20\n1000.0\n 30\n0.0\n 11\n2050.0\n 21\n1050.0\n 31\n0.0\n" +
             "  0\nENDSEC\n  0\nEOF\n";
 
+        /// <summary>A drawing whose one insert, at (2000,1000) scaled 2, places block OUTER (base point (1,1)): a point at (3,1) and an
+        /// insert at (2,1) of block INNER (base point (0,0)), whose point is at (0,1).</summary>
+        private const string NestedBlockDxf =
+            "  0\nSECTION\n  2\nBLOCKS\n" +
+            "  0\nBLOCK\n  8\n0\n  2\nINNER\n 10\n0.0\n 20\n0.0\n 30\n0.0\n  0\nPOINT\n  8\n0\n 10\n0.0\n 20\n1.0\n 30\n0.0\n  0\nENDBLK\n" +
+            "  0\nBLOCK\n  8\n0\n  2\nOUTER\n 10\n1.0\n 20\n1.0\n 30\n0.0\n  0\nPOINT\n  8\n0\n 10\n3.0\n 20\n1.0\n 30\n0.0\n" +
+            "  0\nINSERT\n  8\n0\n  2\nINNER\n 10\n2.0\n 20\n1.0\n 30\n0.0\n  0\nENDBLK\n  0\nENDSEC\n" +
+            "  0\nSECTION\n  2\nENTITIES\n" +
+            "  0\nINSERT\n  8\n0\n  2\nOUTER\n 10\n2000.0\n 20\n1000.0\n 30\n0.0\n 41\n2.0\n 42\n2.0\n 43\n2.0\n" +
+            "  0\nENDSEC\n  0\nEOF\n";
+
         private const string RoadXml =
             "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" +
             "<RXL>\n" +
@@ -110,6 +121,20 @@ namespace App.Tests
                     "tap start_import", "wait 1000", "start ManageActivity", "tap ll_backgroundmap"));
                 Assert.Contains("File imported successfully", app.Screens[app.Screens.Count - 4]);
                 Assert.Matches("\\[0\\] Plan.dxf \\| 2 ", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void ImportDxfPlacesAScaledInsertOfANestedBlockInDrawingCoordinates()
+        {
+            using (AppSession app = new AppSession())
+            {
+                WriteImportFile(app, "plan.dxf", NestedBlockDxf);
+                app.Run(InNewUtmJob("start ToolsActivity", "tap rl_tools_import", "pick import_manage_list 1", "pick lvList 0", "type label_name_edit_text Plan",
+                    "tap start_import", "wait 1000", "start ManageActivity", "tap ll_backgroundmap", "longtap \"Plan.dxf\"", "dialog 0", "tap btn_select_from_list#2"));
+                // The drawing's points, north before east: OUTER's (3,1) and INNER's point, at (2,2) in OUTER, scaled 2 about (1,1).
+                Assert.Contains("| 1000.0000m | 2004.0000m |", app.Screen);
+                Assert.Contains("| 1002.0000m | 2002.0000m |", app.Screen);
             }
         }
 

@@ -40,18 +40,25 @@ namespace Services.Pcl.ImportExport
 		#region Internal class
 		/// <summary>
 		/// This pairs a block reference with the block it points to, so block entities can be
-		/// placed in drawing coordinates.
+		/// placed in drawing coordinates. For a reference inside another block, Outer is the
+		/// delta of the enclosing insert.
 		/// </summary>
 		protected class Delta
 		{
 			public DxfInsert DxfInsert { get; private set; }
 			public DxfBlock DxfBlock { get; private set; }
+			public Delta Outer { get; private set; }
 
-			public Delta(DxfInsert dxfInsert, DxfBlock dxfBlock)
+			public Delta(DxfInsert dxfInsert, DxfBlock dxfBlock, Delta outer = null)
 			{
 				this.DxfInsert = dxfInsert;
 				this.DxfBlock = dxfBlock;
+				this.Outer = outer;
 			}
+
+			// The X scale and the rotation of this insert combined with those of the enclosing inserts.
+			public double XScaleFactor { get { return this.DxfInsert.XScaleFactor * (this.Outer == null ? 1 : this.Outer.XScaleFactor); } }
+			public double Rotation { get { return this.DxfInsert.Rotation + (this.Outer == null ? 0 : this.Outer.Rotation); } }
 		}
 		#endregion
 
@@ -258,6 +265,9 @@ namespace Services.Pcl.ImportExport
                 x = x + delta.DxfInsert.Location.X;
                 y = y + delta.DxfInsert.Location.Y;
                 z = z + delta.DxfInsert.Location.Z;
+
+                // A nested insert's result is in the enclosing block's space; its insert maps it on.
+                ConvertCoordinate(ref x, ref y, ref z, delta.Outer);
             }
         }
 
@@ -272,7 +282,7 @@ namespace Services.Pcl.ImportExport
 					geometries.AddRange(this.GetGeoFromDXFPoint(entity as DxfModelPoint, ref attributes, delta));
 					break;
 				case DxfEntityType.Insert:
-					geometries.AddRange(this.GetGeoFromDXFInsert(entity as DxfInsert, ref attributes));
+					geometries.AddRange(this.GetGeoFromDXFInsert(entity as DxfInsert, ref attributes, delta));
 					break;
 				case DxfEntityType.Line:
 					geometries.AddRange(this.GetGeoFromDXFLine(entity as DxfLine, ref attributes, delta));
@@ -320,17 +330,18 @@ namespace Services.Pcl.ImportExport
 
 		/// <summary>
 		/// This expands a block reference into the geometries of every block with a matching name.
-		/// Each entity is transformed by this insert and its block base point. Unsupported entity
-		/// types inside the block add nothing.
+		/// Each entity is transformed by this insert and its block base point, then by the
+		/// enclosing inserts (outer) of a nested reference. Unsupported entity types inside the
+		/// block add nothing.
 		/// </summary>
-		protected virtual List<IGeometry> GetGeoFromDXFInsert(DxfInsert insert, ref Dictionary<string, string> attributes)
+		protected virtual List<IGeometry> GetGeoFromDXFInsert(DxfInsert insert, ref Dictionary<string, string> attributes, Delta outer = null)
 		{
 			var genericPointBase = new List<IGeometry>();
 			foreach (DxfBlock block in this.dxfFile.Blocks)
 			{
 				if (block.Name == insert.Name)
 				{
-                    Delta delta = new Delta(insert, block);
+                    Delta delta = new Delta(insert, block, outer);
                     for (int i=0;i<block.Entities.Count;i++)
 					{
                         this.GetGeometryFromEntity(block.Entities[i], ref genericPointBase, ref attributes, delta);
@@ -558,9 +569,9 @@ namespace Services.Pcl.ImportExport
                 return null;
             }
 
-            // Only the X scale factor of the insert scales the radius. A scale of 0 here gives
-            // radius 0, unlike point scaling, where 0 means unscaled.
-            var points = new Circle(X, Y, Z, this.DistanceUnitConvert(delta == null ? circle.Radius : circle.Radius * delta.DxfInsert.XScaleFactor), CoordinateType.Projected, latitude, longitude, height);
+            // Only the X scale factor of the insert (and of enclosing inserts) scales the radius. A
+            // scale of 0 here gives radius 0, unlike point scaling, where 0 means unscaled.
+            var points = new Circle(X, Y, Z, this.DistanceUnitConvert(delta == null ? circle.Radius : circle.Radius * delta.XScaleFactor), CoordinateType.Projected, latitude, longitude, height);
             geo.Add(points);
 
 			return geo;
@@ -578,9 +589,9 @@ namespace Services.Pcl.ImportExport
                 return null;
             }
             
-            // Start and end angles are in degrees and are offset by the insert rotation. The
-            // radius uses the X scale only.
-            var points = new Arc(X, Y, Z, CoordinateType.Projected, this.DistanceUnitConvert(delta == null ? arc.Radius : arc.Radius * delta.DxfInsert.XScaleFactor), delta == null ? arc.StartAngle : arc.StartAngle + delta.DxfInsert.Rotation, delta == null ? arc.EndAngle : arc.EndAngle + delta.DxfInsert.Rotation, latitude, longitude, height);
+            // Start and end angles are in degrees and are offset by the insert rotation (with
+            // that of enclosing inserts). The radius uses the X scale only.
+            var points = new Arc(X, Y, Z, CoordinateType.Projected, this.DistanceUnitConvert(delta == null ? arc.Radius : arc.Radius * delta.XScaleFactor), delta == null ? arc.StartAngle : arc.StartAngle + delta.Rotation, delta == null ? arc.EndAngle : arc.EndAngle + delta.Rotation, latitude, longitude, height);
             geo.Add(points);
 
 			return geo;
@@ -597,7 +608,7 @@ namespace Services.Pcl.ImportExport
             }
 
             // Arc-aligned text is imported only as the arc it follows, not as text.
-            var points = new Arc(X, Y, Z, CoordinateType.Projected, this.DistanceUnitConvert(delta == null ? arc.ArcRadius : arc.ArcRadius * delta.DxfInsert.XScaleFactor), delta == null ? arc.StartAngle : arc.StartAngle + delta.DxfInsert.Rotation, delta == null ? arc.EndAngle : arc.EndAngle + delta.DxfInsert.Rotation, latitude, longitude, height);
+            var points = new Arc(X, Y, Z, CoordinateType.Projected, this.DistanceUnitConvert(delta == null ? arc.ArcRadius : arc.ArcRadius * delta.XScaleFactor), delta == null ? arc.StartAngle : arc.StartAngle + delta.Rotation, delta == null ? arc.EndAngle : arc.EndAngle + delta.Rotation, latitude, longitude, height);
             geo.Add(points);
 
             return geo;
