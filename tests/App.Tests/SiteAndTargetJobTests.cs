@@ -120,5 +120,27 @@ namespace App.Tests
                 Assert.Contains("target_height_dr  DistanceEditText  \"1.25m\"", app.Screen);
             }
         }
+
+        [Fact]
+        public void TargetDialogStaysOpenAndKeepsTheOldTargetWhenTheInstrumentRefusesIt()
+        {
+            using (AppSession app = new AppSession())
+            {
+                string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
+                JObject settings = JObject.Parse(File.ReadAllText(configure));
+                settings["atom_instrument_type"]["Value"] = "2";
+                File.WriteAllText(configure, settings.ToString());
+                app.Run(
+                    "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok",
+                    "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
+                    "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect", "wait 1000",
+                    "start SurveyManageActivity", "tap station_setup", "pick alert_dialog_select_list 0",
+                    "simulator {\"targetRefused\": true}", "pick target_type 1", "type target_height_dr 1.25", "tap next", "dialog positive");
+                Assert.Contains("Could not set the target", app.Screens[app.Screens.Count - 2]);
+                Assert.Contains("[1]* Mini360HorizontalMountedTripodMode", app.Screen);
+                Assert.Contains("next  Button", app.Screen);
+                Assert.DoesNotContain("Mini360", File.ReadAllText(configure));
+            }
+        }
     }
 }

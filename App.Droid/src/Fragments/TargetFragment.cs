@@ -383,16 +383,25 @@ namespace App.Droid.Fragments
 				}
 				if (Dialog != null)
 				{
-					// In dialog mode the target is sent without waiting for the instrument's
-					// reply. It is saved and the dialog closes at once, so a failure here shows no
-					// alert.
-					PlateauService.totalStationService.SetTargetAsync(target);
-					SaveTarget(selectedTarget, selectedTargetType);
-					if (OnClose != null)
+					// In dialog mode the target is saved and the dialog closes only once the
+					// instrument has accepted it; a failure shows the alert and keeps the dialog
+					// open.
+					PlateauService.totalStationService.SetTargetAsync(target).ContinueWith(x =>
 					{
-						OnClose(closeId);
-					}
-					Dismiss();
+						if (x.Status == TaskStatus.RanToCompletion && x.Result.IsSuccess())
+						{
+							SaveTarget(selectedTarget, selectedTargetType);
+							if (OnClose != null)
+							{
+								OnClose(closeId);
+							}
+							Dismiss();
+						}
+						else
+						{
+							BasePopupMethods.AlertOK(context, Resource.String.Target_set_failure);
+						}
+					}, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
 				}
 				else
 				{

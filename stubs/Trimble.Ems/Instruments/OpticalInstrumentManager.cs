@@ -471,6 +471,10 @@ namespace Trimble.Ems.Lsi
 
         public Task<ReturnCode> SetTargetAsync(object target)
         {
+            if (Simulator.Settings.TargetRefused)
+            {
+                return Task.FromResult(ReturnCode.ParamError);
+            }
             SetTarget(target);
             return Task.FromResult(target is ITarget ? ReturnCode.Success : ReturnCode.ParamError);
         }

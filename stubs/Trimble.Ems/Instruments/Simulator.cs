@@ -4,7 +4,7 @@
 // at each reading, so a test can move the antenna and the target while the app runs. Keys (any left out keep
 // their default): antennaLatitude, antennaLongitude, antennaHeight, stationEast, stationNorth, stationElevation,
 // stationInstrumentHeight, stationOrientation, stationFace, targetEast, targetNorth, targetElevation, batteryPercent,
-// bluetoothOn, baseDatum. Example: {"antennaLatitude": 39.9, "antennaLongitude": 116.4, "targetEast": 1010.0}
+// bluetoothOn, baseDatum, targetRefused. Example: {"antennaLatitude": 39.9, "antennaLongitude": 116.4, "targetEast": 1010.0}
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,6 +43,9 @@ namespace Trimble.Ems.Bsi.Simulation
 
         /// <summary>The name of a library datum the simulated base broadcasts in RTCM datum messages; empty: it sends none.</summary>
         public string BaseDatum { get; set; } = string.Empty;
+
+        /// <summary>The total station refuses every target it is sent (as a real one refuses a target it can't use).</summary>
+        public bool TargetRefused { get; set; }
     }
 
     public static class Simulator
