@@ -20,7 +20,7 @@ namespace App.Droid.Utils
 	{
 		private Context context;
 		private ConnectivityManager connect;
-		private string domain = "http://upgrade.example:8010";
+		private string domain = "https://upgrade.example:8010";
 		private string route = "/upgrade";
 		private string service = "/check";
 		private string id;
