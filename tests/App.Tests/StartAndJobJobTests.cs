@@ -1,3 +1,9 @@
+using System;
+using System.Globalization;
+using System.IO;
+using App.Droid.Methods;
+using App.Droid.Utils;
+using Services.Pcl.Interface;
 using Xunit;
 
 namespace App.Tests
@@ -177,6 +183,40 @@ namespace App.Tests
                 Assert.Contains("== JobManageActivity: Job ==", app.Screen);
                 Assert.DoesNotContain("J1 |", app.Screen);
             }
+        }
+    }
+
+    /// <summary>
+    /// The hand-held's camera calibration file (CamCal/calibration.xml) that the main screen reads at start. The
+    /// services store under DEVICE_DIR, one per process, so this runs in the collection of the other tests that set it.
+    /// </summary>
+    [Collection("Device")]
+    public class StartCalibrationTests
+    {
+        [Fact]
+        public void ACalibrationFileWithDotDecimalsReadsTheSameUnderACommaLocale()
+        {
+            Environment.SetEnvironmentVariable("DEVICE_DIR", Path.Combine(Path.GetTempPath(), "calibration-tests-" + Guid.NewGuid().ToString("N")));
+            Trimble.Ems.PlatBase.StartWithAssemblies(new[] { "Services.Pcl" });
+            PlateauService.utilService = Trimble.Ems.PlatBase.GetService<IUtilService>();
+            string path = Path.Combine(Path.GetTempPath(), "calibration-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(path, "<cems><calibration><active>true</active><ax>0.5</ax><ay>1.25</ay><bx>-2.5</bx><by>3.75</by></calibration></cems>");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.True(AtomMiscMethods.Calibrate(path));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                File.Delete(path);
+            }
+            Trimble.Ems.Cross.CameraViewParameter parameters = PlateauService.utilService.GetCameraViewParameters();
+            Assert.Equal(0.5, parameters.Ax);
+            Assert.Equal(1.25, parameters.Ay);
+            Assert.Equal(-2.5, parameters.Bx);
+            Assert.Equal(3.75, parameters.By);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 
 using Android.App;
@@ -771,13 +772,13 @@ namespace App.Droid.Methods
                     {
                         CameraViewParameter mCameraViewParameters = new CameraViewParameter();
 
-                        // float.Parse uses the current culture, so a decimal comma setting can
-                        // throw. Missing elements throw as well. Both cases are logged and return
-                        // false.
-                        mCameraViewParameters.Ax = float.Parse(calibration.Element("ax").Value);
-                        mCameraViewParameters.Ay = float.Parse(calibration.Element("ay").Value);
-                        mCameraViewParameters.Bx = float.Parse(calibration.Element("bx").Value);
-                        mCameraViewParameters.By = float.Parse(calibration.Element("by").Value);
+                        // The file's values have dot decimals, so they are parsed with the
+                        // invariant culture whatever the device locale is. Missing elements throw;
+                        // that is logged and returns false.
+                        mCameraViewParameters.Ax = float.Parse(calibration.Element("ax").Value, CultureInfo.InvariantCulture);
+                        mCameraViewParameters.Ay = float.Parse(calibration.Element("ay").Value, CultureInfo.InvariantCulture);
+                        mCameraViewParameters.Bx = float.Parse(calibration.Element("bx").Value, CultureInfo.InvariantCulture);
+                        mCameraViewParameters.By = float.Parse(calibration.Element("by").Value, CultureInfo.InvariantCulture);
 
                         PlateauService.utilService.SetCameraViewParameters(mCameraViewParameters);
 
