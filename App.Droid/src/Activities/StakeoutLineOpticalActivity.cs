@@ -1234,16 +1234,16 @@ namespace App.Droid.Activities
             this.forwardBackward.DistanceText = Math.Abs(perOffsetStationCurrentToTarget).ToString(CultureInfo.InvariantCulture);
             this.stakeoutNavigation.ForwardBackward = Math.Abs(perOffsetStationCurrentToTarget);
 
-            // Observed minus design elevation; a positive value shows "move up", a zero or
-            // negative value shows "move down".
+            // Observed minus design elevation; a positive value shows "move down", a zero or
+            // negative value shows "move up".
             var elevationDifference = this.observedPoint.Elevation - this.targetPoint.Elevation;
             if (elevationDifference > 0)
             {
-                this.downUpText.SetText(Resource.String.stakeout_line_moveup);
+                this.downUpText.SetText(Resource.String.stakeout_line_movedown);
             }
             else
             {
-                this.downUpText.SetText(Resource.String.stakeout_line_movedown);
+                this.downUpText.SetText(Resource.String.stakeout_line_moveup);
             }
 
             this.downUp.DistanceText = Math.Abs(elevationDifference).ToString(CultureInfo.InvariantCulture);
