@@ -257,6 +257,21 @@ namespace App.Tests
             }
         }
 
+        /// <summary>A station keyed in before any transition is chosen has no coordinate: the target stays empty.</summary>
+        [Fact]
+        public void OpticalTransitionStakeoutWithoutATransitionLeavesTheTargetEmpty()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Join(OpticalJob(new string[0]), new[]
+                {
+                    "tap survey_stakeout_line_optical", "dialog 2", "tap next", "wait 500",
+                    "tap station", "type \"0\" 20", "tap alert_dialog_custom_view_ok",
+                }));
+                Assert.Contains("north  DistanceTextView  \"m\"\n  eastRow  TableRow\n  east  DistanceTextView  \"m\"", app.Screen);
+            }
+        }
+
         [Fact]
         public void MapListsTheJobFeaturesShowsTheirInfoAndSelectsOneForTheCaller()
         {

@@ -858,11 +858,11 @@ namespace App.Droid.Activities
             }
 
             var centerPoint = PlateauService.cogoService.CalcTransitionCoordinateByStation(this.transitionPoco, targetStation);
-            // When no coordinate comes back for this chainage, an empty point is returned without
-            // updating the stored target.
+            // When no coordinate comes back for this chainage, null is returned without updating
+            // the stored target.
             if (centerPoint == null)
             {
-                return targetPoint;
+                return null;
             }
 
             targetPoint.East = centerPoint.East;
