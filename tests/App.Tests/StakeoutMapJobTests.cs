@@ -272,6 +272,19 @@ namespace App.Tests
             }
         }
 
+        /// <summary>The optical line stakeout and the GNSS road stakeout, opened with no job, only alert.</summary>
+        [Fact]
+        public void StakeoutScreensOpenedWithoutAJobOnlyAlert()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run("start StakeoutLineOpticalActivity NavToKey={\"lineType\":0}", "wait 500", "start StakeoutAlignmentActivity NavToKey={\"isRoad\":true}", "wait 500");
+                Assert.Contains("alert_dialog_ok_text  TextView  \"No job is open\"", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("alert_dialog_ok_text  TextView  \"Open a job first\"", app.Screen);
+                Assert.DoesNotContain("NullReferenceException", File.ReadAllText(Path.Combine(app.DeviceDir, "log", "app.log")));
+            }
+        }
+
         [Fact]
         public void MapListsTheJobFeaturesShowsTheirInfoAndSelectsOneForTheCaller()
         {

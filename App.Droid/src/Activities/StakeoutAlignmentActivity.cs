@@ -585,6 +585,11 @@ namespace App.Droid.Activities
         /// </summary>
         private void LoadLastSaved()
         {
+            if (jobPoco == null)
+            {
+                return;
+            }
+
             if (param.isRoad)
             {
                 if (jobPoco.LastStakeoutRoad.NamePoco != null)

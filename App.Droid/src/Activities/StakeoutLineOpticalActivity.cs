@@ -437,6 +437,11 @@ namespace App.Droid.Activities
         /// </summary>
         private void LoadLastSaved()
         {
+            if (this.jobPoco == null)
+            {
+                return;
+            }
+
             if (this.param.lineType == LineType.StraightLine)
             {
                 // An Id of -1 means no geometry was used before for this type.
