@@ -285,6 +285,25 @@ namespace App.Tests
             }
         }
 
+        /// <summary>The point stored by the GNSS road stakeout is marked as measured by GNSS.</summary>
+        [Fact]
+        public void GnssRoadStakeoutStoresThePointAsMeasuredByGnss()
+        {
+            using (AppSession app = new AppSession())
+            {
+                app.Run(Join(GnssJob, RoadR1(4419050, 449320), new[] { "tap rlGps360Stakeout" }, InternalAntenna,
+                    new[]
+                    {
+                        "tap select", "wait 500", "pick listViewResult 0", "tap station", "type \"0\" 10", "tap alert_dialog_custom_view_ok",
+                        "type designElevation 60", "type tolerance 10", "tap start", "wait 2000",
+                        "tap endAndSave", "dialog positive", "type savePtName RS1", "tap alert_dialog_custom_view_ok", "wait 500",
+                    }));
+                string stored = string.Concat(System.Array.ConvertAll(Directory.GetFiles(Path.Combine(app.DeviceDir, "data"), "dataset-*.json"), File.ReadAllText));
+                Assert.Contains("\"PointCreationType\":\"MeasureByGPS\"", stored);
+                Assert.DoesNotContain("MeasureByTotalStation", stored);
+            }
+        }
+
         [Fact]
         public void MapListsTheJobFeaturesShowsTheirInfoAndSelectsOneForTheCaller()
         {

@@ -1550,9 +1550,8 @@ namespace App.Droid.Activities
                 position.OffsetUp = - ValueParseMethods.DoubleParse(toUp.DistanceText);
                 position.SourceType = FeatureSourceType.Gnss;
                 position.DataSetId = PlateauService.dataService.GetDatasetIdBySourceType(position.SourceType, jobPoco.DataSetList);
-                // The creation type depends on whether the instrument service reports ready, not
-                // on the source type set above.
-                position.PointCreationType = PlateauService.instrumentService.IsReady ? PointCreationType.MeasureByTotalStation : PointCreationType.MeasureByGPS;
+                // The saved position is the receiver's last one, so the point is measured by GNSS.
+                position.PointCreationType = PointCreationType.MeasureByGPS;
 
                 position.NumberOfPositionsUsed = 1;
 
