@@ -232,7 +232,7 @@ namespace App.Tests
                 Assert.Contains("toAlignmentStation  StationTextView  \"0+020.0003m\"", guiding);
                 Assert.Contains("toAlignmentOffset  DistanceTextView  \"2.0002m\"", guiding);
                 Assert.Contains("tv_leftRightText  TextView  \"Right\"\n  leftRight  DistanceTextView  \"1.6000m\"", guiding);
-                Assert.Contains("tv_downUpText  TextView  \"Down\"\n  downUp  DistanceTextView  \"0.2000m\"", guiding);
+                Assert.Contains("tv_downUpText  TextView  \"Up\"\n  downUp  DistanceTextView  \"0.2000m\"", guiding);
                 Assert.Matches("RO1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
             }
         }

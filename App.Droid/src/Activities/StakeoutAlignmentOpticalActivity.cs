@@ -963,7 +963,7 @@ namespace App.Droid.Activities
 			forwardBackwardText.SetText(forwardBackwardDistance > 0 ? Resource.String.job_forwardbackward : Resource.String.job_backwardforward);
 			forwardBackward.DistanceText = Math.Abs(forwardBackwardDistance).ToString(CultureInfo.InvariantCulture);
 			stakeoutNavigation.ForwardBackward = Math.Abs(forwardBackwardDistance);
-			downUpText.SetText(downUpDistance > 0 ? Resource.String.job_updown : Resource.String.job_downup);
+			downUpText.SetText(downUpDistance > 0 ? Resource.String.job_downup : Resource.String.job_updown);
 			downUp.DistanceText = Math.Abs(downUpDistance).ToString(CultureInfo.InvariantCulture);
 			var foresightHA = PlateauService.opticalAlgorithService.CalcForesightHAByBacksight(PlateauService.cogoService.CalcAzimuthByTwoPoints(stationSetup.station, targetPoint), stationSetup.BacksightAzimuth, stationSetup.Backsight.BacksightPointMeasured.HA);
 			haExpected.AngleText = foresightHA.ToString(CultureInfo.InvariantCulture);

@@ -445,12 +445,12 @@ namespace App.Droid.Activities
             forwardBackward.DistanceText = Math.Abs(forwardBackwardDistance).ToString(CultureInfo.InvariantCulture);
             stakeoutNavigation.ForwardBackward = Math.Abs(forwardBackwardDistance);
             // Positive means the prism is above the design elevation. For example, observed 12.40
-            // and target 12.25 give 0.15 with the up/down label.
+            // and target 12.25 give 0.15 with the down label: the rod is to move down.
             double downUpDistance = observedPoint.Elevation - targetPoint.Elevation;
             if (downUpDistance > 0)
-                downUpText.SetText(Resource.String.job_updown);
-            else
                 downUpText.SetText(Resource.String.job_downup);
+            else
+                downUpText.SetText(Resource.String.job_updown);
             downUp.DistanceText = Math.Abs(downUpDistance).ToString(CultureInfo.InvariantCulture);
             var foresightAzimuth = PlateauService.cogoService.CalcAzimuthByTwoPoints(stationSetup.station, targetPoint);
             // The expected horizontal angle is derived from the station-to-target azimuth and the
