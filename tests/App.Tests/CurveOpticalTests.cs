@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Services.Pcl.Interface;
 using Services.Pcl.Poco;
 using Services.Pcl.Roads;
@@ -77,6 +78,26 @@ namespace App.Tests
             var optical = Service<IOpticalAlgorithmService>();
             Assert.Equal(0, optical.Calc2C(optical.TransformHAF2ToHAF1(216.8698976458), 36.8698976458), 9);
             Assert.Equal(4 / 3600.0, optical.Calc2C(optical.TransformHAF2ToHAF1(216.8698976458 + 4 / 3600.0), 36.8698976458), 9);
+        }
+
+        /// <summary>
+        /// An angular closure of -3" over 5 angles has no whole-second share, and one of -13" a share of +2"; the
+        /// remainder seconds are added too, so the corrections sum to +3" and +13". A closure of +13" takes -13".
+        /// </summary>
+        [Theory]
+        [InlineData(-3)]
+        [InlineData(-13)]
+        [InlineData(13)]
+        public void AllOfAnAngularClosureIsDistributed(double seconds)
+        {
+            var interiors = new System.Collections.Generic.List<double> { 90, 90, 90, 90, 180 };
+            var legs = new System.Collections.Generic.List<Tuple<PointPoco, PointPoco>>();
+            for (int i = 0; i < interiors.Count; i++)
+            {
+                legs.Add(Tuple.Create(new PointPoco { North = 0, East = 0 }, new PointPoco { North = 10 * (i + 1), East = 0 }));
+            }
+            Service<IOpticalAlgorithmService>().CorrectTraverseInteriors(interiors, seconds / 3600, legs);
+            Assert.Equal(-seconds, (interiors.Sum() - 540) * 3600, 6);
         }
 
         /// <summary>A road of a start point and a finish point 100 m due east of it is one straight of bearing 90.</summary>

@@ -437,7 +437,7 @@ namespace Services.Pcl.Services
             try
             {
                 // handle anglular remainder
-                int res1 = (int)(MathTool.ModPositive(angleClosureError, interiors.Count) + 0.5);
+                int res1 = (int)(MathTool.ModPositive(Math.Abs(angleClosureError), interiors.Count) + 0.5);
                 List<TraverseAngleClosureErrSort> tasViewModels = new List<TraverseAngleClosureErrSort>();
                 // points is expected to hold one leg per interior, in the same order, because the
                 // sorted index is used to address interiors.
@@ -451,9 +451,9 @@ namespace Services.Pcl.Services
                 tasViewModels.Sort((x, y) => x.side.CompareTo(y.side));
                 for (int i = 0; i < res1; i++)
                 {
-                    // The sign of the whole-second share decides the direction of the remainder
-                    // seconds; when that share is 0 they are subtracted.
-                    if (res > 0)
+                    // The remainder seconds go against the sign of the closure error, as the
+                    // whole-second share does, also when that share is 0.
+                    if (angleClosureError < 0)
                     {
                         interiors[tasViewModels[i].index] += (1.0 / 3600);
 
