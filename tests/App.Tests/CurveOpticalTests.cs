@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Services.Pcl.Interface;
 using Services.Pcl.Poco;
 using Services.Pcl.Roads;
@@ -98,6 +99,67 @@ namespace App.Tests
             }
             Service<IOpticalAlgorithmService>().CorrectTraverseInteriors(interiors, seconds / 3600, legs);
             Assert.Equal(-seconds, (interiors.Sum() - 540) * 3600, 6);
+        }
+
+        /// <summary>
+        /// A closed traverse S1 (N 1000 E 1000), T1 (N 1000 E 1100), T2 (N 1100 E 1050) walked counter-clockwise with
+        /// right angles, from backsight B1: its right angles are exterior, so they are complemented into left
+        /// angles, and T1 is carried along the first leg of bearing 90 (the job's grid scale makes E 1100.0008).
+        /// </summary>
+        [Fact]
+        public void AClosedTraverseOfRightAnglesComplementedTurnsLeft()
+        {
+            using (AppSession app = new AppSession())
+            {
+                string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
+                JObject settings = JObject.Parse(File.ReadAllText(configure));
+                settings["atom_instrument_type"]["Value"] = "2";
+                File.WriteAllText(configure, settings.ToString());
+                var commands = new System.Collections.Generic.List<string>
+                {
+                    "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok",
+                    "start ToolsActivity", "tap rl_tools_define", "pick alert_dialog_select_list 0",
+                    "type atom_define_point_name S1", "type atom_define_point_coor_north 1000", "type atom_define_point_coor_east 1000",
+                    "type atom_define_point_coor_elevation 100", "tap atom_define_point_add",
+                    "type atom_define_point_name B1", "type atom_define_point_coor_north 1040", "type atom_define_point_coor_east 1030",
+                    "type atom_define_point_coor_elevation 102.3", "tap atom_define_point_add",
+                    "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
+                    "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok",
+                    "tap connect", "wait 1000",
+                    "start SurveyManageActivity", "tap traverse_survey", "pick alert_dialog_select_list 0",
+                    "type traverseName TR1", "pick traverseType 1", "type temperature 20", "type pressure 1013",
+                    "tap btn_down_list", "tap btn_select_from_list", "pick data_points_frag_point_table 0",
+                    "tap btn_down_list#2", "tap btn_select_from_list", "pick data_points_frag_point_table 1",
+                    "tap ok", "tap ic_action_setting", "pick FaceOrder 0", "pick TurnAngleWaySpinner 1", "tap ok",
+                };
+                commands.AddRange(TraverseStation("1000 1000", "1040 1030", "T1", "1000 1100"));
+                commands.AddRange(TraverseStation("1000 1100", "1000 1000", "T2", "1100 1050", "tap btn_continue_to_measure"));
+                commands.AddRange(TraverseStation("1100 1050", "1000 1100", "S1", "1000 1000", "tap btn_continue_to_measure"));
+                commands.AddRange(TraverseStation("1000 1000", "1100 1050", "T1", "1000 1100", "tap btn_continue_to_measure", "check lastStationCheck"));
+                commands.Add("tap btn_finish_traverse_points");
+                app.Run(commands.ToArray());
+                Assert.Contains("[1] T1 | 1000.0000m | 1100.0008m |", app.Screen);
+                Assert.Contains("[2] T2 | 1100.0008m | 1050.0004m |", app.Screen);
+            }
+        }
+
+        /// <summary>
+        /// One traverse row, opened by the commands OPEN: the instrument at STATION ("N E"), the backsight then the
+        /// foresight NAME measured to the prism placed at each, the rounds accepted.
+        /// </summary>
+        private static string[] TraverseStation(string station, string backsight, string name, string foresight, params string[] open)
+        {
+            string at = "simulator {\"stationNorth\": " + station.Replace(" ", ", \"stationEast\": ") + ", \"targetNorth\": ";
+            var commands = new System.Collections.Generic.List<string>(open);
+            commands.AddRange(new[]
+            {
+                at + backsight.Replace(" ", ", \"targetEast\": ") + ", \"targetElevation\": 100}",
+                "type edtiSurveyInstrumentHeight 1.5", "type edtiSurveyTargetHeight 1.5", "tap btnSurveyMeasure", "wait 1000",
+                "type edtiSurveyPointName " + name,
+                at + foresight.Replace(" ", ", \"targetEast\": ") + ", \"targetElevation\": 100}",
+                "tap btnSurveyMeasure", "wait 1000", "tap btMeasureRoundsResultOk", "dialog positive",
+            });
+            return commands.ToArray();
         }
 
         /// <summary>A road of a start point and a finish point 100 m due east of it is one straight of bearing 90.</summary>

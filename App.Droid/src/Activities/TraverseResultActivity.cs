@@ -509,9 +509,9 @@ namespace App.Droid.Activities
             PointPoco point0Backsight = traversePoco.Points[0].Backsight;
             PointPoco point0Station = traversePoco.Points[0].Station;
             double initialAzimuth = PlateauService.opticalAlgorithService.CalcAzimuthByTwoPoints(point0Backsight, point0Station);
-            // Once the angles have been complemented they no longer follow the job's left-turn
-            // convention, so the left flag is forced off for transformed lists.
-            return PlateauService.opticalAlgorithService.CalcTraverseAzimuths(traversePoco.TurnAngleType == TurnAngleType.LeftAngle && !transformed, initialAzimuth, interiors);
+            // A complemented angle (360 - a) turns the other way, left angles becoming right ones
+            // and right angles left ones, so the left flag is flipped for transformed lists.
+            return PlateauService.opticalAlgorithService.CalcTraverseAzimuths((traversePoco.TurnAngleType == TurnAngleType.LeftAngle) != transformed, initialAzimuth, interiors);
         }
 
         private List<double> CalcDistances(bool isClosed)
