@@ -109,29 +109,9 @@ namespace App.Tests
         [Fact]
         public void AClosedTraverseOfRightAnglesComplementedTurnsLeft()
         {
-            using (AppSession app = new AppSession())
+            using (AppSession app = OpticalSession())
             {
-                string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
-                JObject settings = JObject.Parse(File.ReadAllText(configure));
-                settings["atom_instrument_type"]["Value"] = "2";
-                File.WriteAllText(configure, settings.ToString());
-                var commands = new System.Collections.Generic.List<string>
-                {
-                    "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok",
-                    "start ToolsActivity", "tap rl_tools_define", "pick alert_dialog_select_list 0",
-                    "type atom_define_point_name S1", "type atom_define_point_coor_north 1000", "type atom_define_point_coor_east 1000",
-                    "type atom_define_point_coor_elevation 100", "tap atom_define_point_add",
-                    "type atom_define_point_name B1", "type atom_define_point_coor_north 1040", "type atom_define_point_coor_east 1030",
-                    "type atom_define_point_coor_elevation 102.3", "tap atom_define_point_add",
-                    "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-                    "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok",
-                    "tap connect", "wait 1000",
-                    "start SurveyManageActivity", "tap traverse_survey", "pick alert_dialog_select_list 0",
-                    "type traverseName TR1", "pick traverseType 1", "type temperature 20", "type pressure 1013",
-                    "tap btn_down_list", "tap btn_select_from_list", "pick data_points_frag_point_table 0",
-                    "tap btn_down_list#2", "tap btn_select_from_list", "pick data_points_frag_point_table 1",
-                    "tap ok", "tap ic_action_setting", "pick FaceOrder 0", "pick TurnAngleWaySpinner 1", "tap ok",
-                };
+                var commands = RightAngleTraverse(1, "S1 1000 1000 100", "B1 1040 1030 102.3");
                 commands.AddRange(TraverseStation("1000 1000", "1040 1030", "T1", "1000 1100"));
                 commands.AddRange(TraverseStation("1000 1100", "1000 1000", "T2", "1100 1050", "tap btn_continue_to_measure"));
                 commands.AddRange(TraverseStation("1100 1050", "1000 1100", "S1", "1000 1000", "tap btn_continue_to_measure"));
@@ -141,6 +121,69 @@ namespace App.Tests
                 Assert.Contains("[1] T1 | 1000.0000m | 1100.0008m |", app.Screen);
                 Assert.Contains("[2] T2 | 1100.0008m | 1050.0004m |", app.Screen);
             }
+        }
+
+        /// <summary>
+        /// A connecting traverse S1, T1 (N 1000 E 1100), E1 (N 1100 E 1100) of right angles, its end foresight F1
+        /// sighted 20.6" clockwise of where it is: the carried end azimuth is 20.6" too big, so the right angles
+        /// are made 7" bigger, turning each leg 7" anticlockwise, as left angles 7" smaller do (T1 N 1000.0013
+        /// E 1100.0038).
+        /// </summary>
+        [Fact]
+        public void AConnectingTraverseOfRightAnglesTakesOutItsAngularClosure()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                var commands = RightAngleTraverse(2, "S1 1000 1000 100", "B1 1040 1030 102.3", "E1 1100 1100 100", "F1 1200 1100 100");
+                commands.AddRange(TraverseStation("1000 1000", "1040 1030", "T1", "1000 1100"));
+                commands.AddRange(TraverseStation("1000 1100", "1000 1000", "E1", "1100 1100", "tap btn_continue_to_measure"));
+                commands.AddRange(TraverseStation("1100 1100", "1000 1100", "F1", "1200 1100.01", "tap btn_continue_to_measure", "check lastStationCheck"));
+                commands.Add("tap btn_finish_traverse_points");
+                app.Run(commands.ToArray());
+                Assert.Contains("[1] T1 | 1000.0013m | 1100.0038m |", app.Screen);
+            }
+        }
+
+        /// <summary>The instrument type is the total station (the licence alert covers the main screen's switch).</summary>
+        private static AppSession OpticalSession()
+        {
+            AppSession app = new AppSession();
+            string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
+            JObject settings = JObject.Parse(File.ReadAllText(configure));
+            settings["atom_instrument_type"]["Value"] = "2";
+            File.WriteAllText(configure, settings.ToString());
+            return app;
+        }
+
+        /// <summary>
+        /// A job of the POINTS, SIMTS-0002 connected, and a new traverse TR1 of the type at TRAVERSETYPE on right
+        /// angles, from the first point with the second as backsight (a connecting one ends on the third with the
+        /// fourth as foresight); its measure screen is open.
+        /// </summary>
+        private static System.Collections.Generic.List<string> RightAngleTraverse(int traverseType, params string[] points)
+        {
+            var commands = new System.Collections.Generic.List<string> { "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok" };
+            commands.AddRange(Steps.Points(points));
+            commands.AddRange(new[]
+            {
+                "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
+                "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok",
+                "tap connect", "wait 1000",
+                "start SurveyManageActivity", "tap traverse_survey", "pick alert_dialog_select_list 0",
+                "type traverseName TR1", "pick traverseType " + traverseType, "type temperature 20", "type pressure 1013",
+                "tap btn_down_list", "tap btn_select_from_list", "pick data_points_frag_point_table 0",
+                "tap btn_down_list#2", "tap btn_select_from_list", "pick data_points_frag_point_table 1",
+            });
+            if (points.Length > 2)
+            {
+                commands.AddRange(new[]
+                {
+                    "tap btn_down_list#3", "tap btn_select_from_list", "pick data_points_frag_point_table 2",
+                    "tap btn_down_list#4", "tap btn_select_from_list", "pick data_points_frag_point_table 3",
+                });
+            }
+            commands.AddRange(new[] { "tap ok", "tap ic_action_setting", "pick FaceOrder 0", "pick TurnAngleWaySpinner 1", "tap ok" });
+            return commands;
         }
 
         /// <summary>

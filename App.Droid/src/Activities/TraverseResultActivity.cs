@@ -284,7 +284,10 @@ namespace App.Droid.Activities
                     interiors,traversePoco.TurnAngleType == TurnAngleType.LeftAngle,
                     startAzimuth,
                     endAzimuth);
-                DoAngleClosureErrorCorrection(interiors,angleClosureError,false);
+                // The error is the carried end azimuth's excess. Right angles turn the azimuth the
+                // other way, so for them it is an angle shortfall and is corrected with its sign
+                // turned.
+                DoAngleClosureErrorCorrection(interiors,traversePoco.TurnAngleType == TurnAngleType.LeftAngle ? angleClosureError : -angleClosureError,false);
 
                 List<double> azimuths = CalcAzimuth(interiors);
                 List<double> distances = CalcDistances(false);
