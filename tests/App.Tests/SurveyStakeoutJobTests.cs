@@ -405,6 +405,54 @@ namespace App.Tests
             }
         }
 
+        /// <summary>
+        /// Back from the connected total station's screen, B2 is defined east of the simulated station and a new
+        /// resection R1 is opened with keyed corrections and heights; the point list holds S1, B1, B2.
+        /// </summary>
+        private static readonly string[] ResectionOpened =
+        {
+            "back", "start ToolsActivity", "tap rl_tools_define", "pick alert_dialog_select_list 0",
+            "type atom_define_point_name B2", "type atom_define_point_coor_north 1000", "type atom_define_point_coor_east 1050",
+            "type atom_define_point_coor_elevation 101", "tap atom_define_point_add",
+            "start SurveyManageActivity", "tap station_setup", "pick alert_dialog_select_list 0",
+            "type target_height_prism 1.5", "type prism_constant 0", "tap next",
+            "pick setupType 2", "type stationPointNameEditable R1",
+            "type temperature 20", "type pressure 1013", "type instrumentHeight 1.5", "type targetHeight 1.5",
+        };
+
+        /// <summary>
+        /// Backsight B2 and then B1 measured with the prism on each (a re-measure, where asked, is confirmed),
+        /// calculated and accepted.
+        /// </summary>
+        private static readonly string[] ResectionMeasuredAndAccepted =
+        {
+            "tap btn_down_list#2", "tap btn_select_from_list", "pick data_points_frag_point_table 2",
+            "simulator {\"targetNorth\": 1000, \"targetEast\": 1050, \"targetElevation\": 101}", "tap measure", "wait 1000",
+            "tap btn_down_list#2", "tap btn_select_from_list", "pick data_points_frag_point_table 1",
+            "simulator {\"targetNorth\": 1040, \"targetEast\": 1030, \"targetElevation\": 102.3}", "tap measure", "wait 1000",
+            "dialog positive", "wait 1000", "tap calc", "tap Accept",
+        };
+
+        /// <summary>
+        /// A measurement of B1 fails with the total station disconnected; B2 and then B1 are measured. The setup's
+        /// backsight is B1 with its own reading, so a topo point measured on the prism at B1 lands on B1.
+        /// </summary>
+        [Fact]
+        public void ResectionAfterAFailedMeasurementOrientsOnTheRightBacksight()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(Then(Then(ConnectedTotalStation, ResectionOpened),
+                    "tap btn_down_list#2", "tap btn_select_from_list", "pick data_points_frag_point_table 1",
+                    "tap menu_totalStatuion", "tap disconnect", "back", "tap measure", "dialog positive",
+                    "tap menu_totalStatuion", "tap connect", "wait 1000", "back"), ResectionMeasuredAndAccepted),
+                    "tap topo_point_survey", "tap next", "type optical_survey_ptName T1", "pick optical_survey_method 0",
+                    "tap optical_survey_measure", "wait 1000",
+                    "start DataPointsActivity NavToKey={}"));
+                Assert.Matches("T1 \\|.*\\| 1040.000\\dm \\| 1030.000\\dm \\| 102.3000m", app.Screen);
+            }
+        }
+
         [Fact]
         public void CogoSavesTheSingleResultAfterItsLabelRowIsTapped()
         {

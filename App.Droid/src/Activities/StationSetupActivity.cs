@@ -573,9 +573,8 @@ namespace App.Droid.Activities
                         // immediately as well.
                         return;
                     }
-                    // The point is recorded before the measurement runs, so a measurement that
-                    // fails leaves a resection point without a matching measured entry.
-                    backsightPointsResection.Add(backsightPoint);
+                    // A new point is recorded only when its measurement is saved, in
+                    // SurveySavePoint, so a measurement that fails leaves both lists unchanged.
                 }
                 else
                 {
@@ -708,7 +707,8 @@ namespace App.Droid.Activities
                     {
                         // In resection mode, a backsight with the same name as the current point
                         // replaces the existing entry, so its index in the list stays the same;
-                        // otherwise the new measurement is appended at the end.
+                        // otherwise the new measurement and its known point are appended at the
+                        // end of both lists.
                         int i = 0;
                         for (; i < BacksightPointsMeasured.Count; i++)
                         {
@@ -728,6 +728,7 @@ namespace App.Droid.Activities
                         // The loop only ends with i equal to Count when no name matched.
                         if (i >= BacksightPointsMeasured.Count)
                         {
+                            backsightPointsResection.Add(backsightPoint);
                             BacksightPointsMeasured.Add(new StationSetupPoint
                             {
                                 MeasurementType = measurementType,
