@@ -453,6 +453,20 @@ namespace App.Tests
             }
         }
 
+        /// <summary>A resection setup opened again, set to resection and accepted without a new calculation, is saved.</summary>
+        [Fact]
+        public void ALoadedResectionIsSavedAgainWithoutANewCalculation()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(Then(ConnectedTotalStation, ResectionOpened), ResectionMeasuredAndAccepted),
+                    "tap station_setup", "pick alert_dialog_select_list 1", "tap next",
+                    "pick setupType 2", "tap Accept", "dialog positive"));
+                Assert.Contains("toast: Station setup saved", app.Screen);
+                Assert.Contains("== SurveyManageActivity:", app.Screen);
+            }
+        }
+
         [Fact]
         public void CogoSavesTheSingleResultAfterItsLabelRowIsTapped()
         {

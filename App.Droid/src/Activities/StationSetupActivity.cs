@@ -1096,9 +1096,10 @@ namespace App.Droid.Activities
                     };
                     PlateauService.dataEnvironmentService.AddStationRecord(stationRecord, jobPoco);
                 }
-                // Only a resection creates a new station point; the other setup types reuse an
+                // Only a resection calculated on this screen creates a new station point; the
+                // other setup types, and a loaded resection not calculated again, reuse an
                 // existing point.
-                if (stationSetup.StationSetupType == StationSetupType.Resection)
+                if (stationSetup.StationSetupType == StationSetupType.Resection && pointResection != null)
                 {
                     AtomPositionMethods.ConfigTotalStationPositionLinkNames(pointResection, stationSetup, target, true);
                     PlateauService.dataService.SavePoint(pointResection, crs, PlateauService.coordSysService.DefaultCrs, isGridCoor, 0.0);
