@@ -467,6 +467,19 @@ namespace App.Tests
             }
         }
 
+        /// <summary>A resection setup opened again shows its type, so Accept saves it as it is.</summary>
+        [Fact]
+        public void ALoadedResectionKeepsItsSetupType()
+        {
+            using (AppSession app = OpticalSession())
+            {
+                app.Run(Then(Then(Then(ConnectedTotalStation, ResectionOpened), ResectionMeasuredAndAccepted),
+                    "tap station_setup", "pick alert_dialog_select_list 1", "tap next", "tap Accept", "dialog positive"));
+                Assert.Contains("[2]* Resection", app.Screens[app.Screens.Count - 3]);
+                Assert.Contains("toast: Station setup saved", app.Screen);
+            }
+        }
+
         [Fact]
         public void CogoSavesTheSingleResultAfterItsLabelRowIsTapped()
         {

@@ -841,7 +841,19 @@ namespace App.Droid.Activities
             }
         }
 
-        public string SelectedSetupTypeItem { get; set; }
+        public string SelectedSetupTypeItem
+        {
+            get { return selectedSetupTypeItem; }
+            set
+            {
+                // As for the measure method, the spinner shows the type set in code, e.g. that of
+                // a loaded setup, so its first selection report does not replace it.
+                if (BaseViewMethods.SetSpinnerSelection(setupType, BaseCollectionMethods.GetConstIndex(SetupTypeItems, value)))
+                {
+                    selectedSetupTypeItem = value;
+                }
+            }
+        }
 
         public List<StationSetupPoint> BacksightPointsMeasured
         {
@@ -1306,6 +1318,7 @@ namespace App.Droid.Activities
 
         private double combinedScaleFactor = 1.0;
         private List<string> setupTypeItems = new List<string>();
+        private string selectedSetupTypeItem;
         private List<StationSetupPoint> backsightPointsMeasured = new List<StationSetupPoint>();
         private List<string> measureMethodItems = new List<string>();
         private string selectedMeasureMethodItem;
