@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using Services.Pcl.Interface;
 using Services.Pcl.Poco;
 using Services.Pcl.Roads;
@@ -109,7 +108,7 @@ namespace App.Tests
         [Fact]
         public void AClosedTraverseOfRightAnglesComplementedTurnsLeft()
         {
-            using (AppSession app = OpticalSession())
+            using (AppSession app = Steps.OpticalSession())
             {
                 var commands = RightAngleTraverse(1, "S1 1000 1000 100", "B1 1040 1030 102.3");
                 commands.AddRange(TraverseStation("1000 1000", "1040 1030", "T1", "1000 1100"));
@@ -132,7 +131,7 @@ namespace App.Tests
         [Fact]
         public void AConnectingTraverseOfRightAnglesTakesOutItsAngularClosure()
         {
-            using (AppSession app = OpticalSession())
+            using (AppSession app = Steps.OpticalSession())
             {
                 var commands = RightAngleTraverse(2, "S1 1000 1000 100", "B1 1040 1030 102.3", "E1 1100 1100 100", "F1 1200 1100 100");
                 commands.AddRange(TraverseStation("1000 1000", "1040 1030", "T1", "1000 1100"));
@@ -142,17 +141,6 @@ namespace App.Tests
                 app.Run(commands.ToArray());
                 Assert.Contains("[1] T1 | 1000.0013m | 1100.0038m |", app.Screen);
             }
-        }
-
-        /// <summary>The instrument type is the total station (the licence alert covers the main screen's switch).</summary>
-        private static AppSession OpticalSession()
-        {
-            AppSession app = new AppSession();
-            string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
-            JObject settings = JObject.Parse(File.ReadAllText(configure));
-            settings["atom_instrument_type"]["Value"] = "2";
-            File.WriteAllText(configure, settings.ToString());
-            return app;
         }
 
         /// <summary>

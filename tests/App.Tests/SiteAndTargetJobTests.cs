@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using static App.Tests.Steps;
 
@@ -98,22 +97,25 @@ namespace App.Tests
             }
         }
 
+        /// <summary>A job, SIMTS-0002 connected, and the station setup's target dialog opened.</summary>
+        private static readonly string[] TargetDialogOpened =
+        {
+            "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok",
+            "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
+            "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect", "wait 1000",
+            "start SurveyManageActivity", "tap station_setup", "pick alert_dialog_select_list 0",
+        };
+
         [Fact]
         public void TargetDialogKeepsTypeLaserAndHeight()
         {
-            using (AppSession app = new AppSession())
+            using (AppSession app = OpticalSession())
             {
-                string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
-                JObject settings = JObject.Parse(File.ReadAllText(configure));
-                settings["atom_instrument_type"]["Value"] = "2";
-                File.WriteAllText(configure, settings.ToString());
-                app.Run(
-                    "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok",
-                    "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-                    "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect", "wait 1000",
-                    "start SurveyManageActivity", "tap station_setup", "pick alert_dialog_select_list 0",
+                app.Run(Join(TargetDialogOpened, new[]
+                {
                     "pick target_type 1", "type target_height_dr 1.25", "check target_laser", "tap next",
-                    "back", "dialog positive", "tap station_setup", "pick alert_dialog_select_list 0");
+                    "back", "dialog positive", "tap station_setup", "pick alert_dialog_select_list 0",
+                }));
                 Assert.Contains("targetHeight  DistanceEditText  \"1.25m\"", app.Screens[app.Screens.Count - 5]);
                 Assert.Contains("[1]* Mini360HorizontalMountedTripodMode", app.Screen);
                 Assert.Contains("target_laser  CheckBox  [x]", app.Screen);
@@ -124,22 +126,16 @@ namespace App.Tests
         [Fact]
         public void TargetDialogStaysOpenAndKeepsTheOldTargetWhenTheInstrumentRefusesIt()
         {
-            using (AppSession app = new AppSession())
+            using (AppSession app = OpticalSession())
             {
-                string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
-                JObject settings = JObject.Parse(File.ReadAllText(configure));
-                settings["atom_instrument_type"]["Value"] = "2";
-                File.WriteAllText(configure, settings.ToString());
-                app.Run(
-                    "start JobManageActivity", "tap job_newJob", "type jobName J1", "pick coordSys 1", "tap ok",
-                    "start SettingActivity", "tap misc_instrumentName_row", "tap action_accept",
-                    "tap menu_totalStatuion", "tap newDevice", "pick select_device_bluetooth_device 1", "tap select_device_ok", "tap connect", "wait 1000",
-                    "start SurveyManageActivity", "tap station_setup", "pick alert_dialog_select_list 0",
-                    "simulator {\"targetRefused\": true}", "pick target_type 1", "type target_height_dr 1.25", "tap next", "dialog positive");
+                app.Run(Join(TargetDialogOpened, new[]
+                {
+                    "simulator {\"targetRefused\": true}", "pick target_type 1", "type target_height_dr 1.25", "tap next", "dialog positive",
+                }));
                 Assert.Contains("Could not set the target", app.Screens[app.Screens.Count - 2]);
                 Assert.Contains("[1]* Mini360HorizontalMountedTripodMode", app.Screen);
                 Assert.Contains("next  Button", app.Screen);
-                Assert.DoesNotContain("Mini360", File.ReadAllText(configure));
+                Assert.DoesNotContain("Mini360", File.ReadAllText(Path.Combine(app.DeviceDir, "settings", "configure.json")));
             }
         }
     }

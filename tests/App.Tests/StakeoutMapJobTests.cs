@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using static App.Tests.Steps;
 
@@ -47,20 +46,6 @@ namespace App.Tests
                 "pick AlignmentHorizontalIntersectionFragment_type 2", "tap btn_down_list#1", "tap btn_select_from_list", "tap \"P3\"",
                 "tap AlignmentHorizontalIntersectionFragment_add", "back", "type main_road_name R1", "type main_road_interval 10", "tap main_road_create",
             });
-        }
-
-        /// <summary>
-        /// An optical session: the instrument type is the total station (the main screen's switch sets it, and the
-        /// licence alert covers that switch here).
-        /// </summary>
-        private static AppSession OpticalSession()
-        {
-            AppSession app = new AppSession();
-            string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
-            JObject settings = JObject.Parse(File.ReadAllText(configure));
-            settings["atom_instrument_type"]["Value"] = "2";
-            File.WriteAllText(configure, settings.ToString());
-            return app;
         }
 
         /// <summary>
@@ -184,6 +169,9 @@ namespace App.Tests
                 Assert.Contains("toTargetOffset  DistanceTextView  \"0.1190m\"", guiding);
                 Assert.Contains("toUp  DistanceTextView  \"1.8580m\"", guiding);
                 Assert.Matches("RS1 \\|.*\\| 4419060.1185m \\| 449324.7914m \\| 58.1415m", app.Screen);
+                string stored = string.Concat(System.Array.ConvertAll(Directory.GetFiles(Path.Combine(app.DeviceDir, "data"), "dataset-*.json"), File.ReadAllText));
+                Assert.Contains("\"PointCreationType\":\"MeasureByGPS\"", stored);
+                Assert.DoesNotContain("MeasureByTotalStation", stored);
             }
         }
 
@@ -282,25 +270,6 @@ namespace App.Tests
                 Assert.Contains("alert_dialog_ok_text  TextView  \"No job is open\"", app.Screens[app.Screens.Count - 3]);
                 Assert.Contains("alert_dialog_ok_text  TextView  \"Open a job first\"", app.Screen);
                 Assert.DoesNotContain("NullReferenceException", File.ReadAllText(Path.Combine(app.DeviceDir, "log", "app.log")));
-            }
-        }
-
-        /// <summary>The point stored by the GNSS road stakeout is marked as measured by GNSS.</summary>
-        [Fact]
-        public void GnssRoadStakeoutStoresThePointAsMeasuredByGnss()
-        {
-            using (AppSession app = new AppSession())
-            {
-                app.Run(Join(GnssJob, RoadR1(4419050, 449320), new[] { "tap rlGps360Stakeout" }, InternalAntenna,
-                    new[]
-                    {
-                        "tap select", "wait 500", "pick listViewResult 0", "tap station", "type \"0\" 10", "tap alert_dialog_custom_view_ok",
-                        "type designElevation 60", "type tolerance 10", "tap start", "wait 2000",
-                        "tap endAndSave", "dialog positive", "type savePtName RS1", "tap alert_dialog_custom_view_ok", "wait 500",
-                    }));
-                string stored = string.Concat(System.Array.ConvertAll(Directory.GetFiles(Path.Combine(app.DeviceDir, "data"), "dataset-*.json"), File.ReadAllText));
-                Assert.Contains("\"PointCreationType\":\"MeasureByGPS\"", stored);
-                Assert.DoesNotContain("MeasureByTotalStation", stored);
             }
         }
 

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 
 namespace App.Tests
 {
@@ -19,6 +21,20 @@ namespace App.Tests
 
         /// <summary>The antenna dialog answered (internal antenna, height 1.8 m), then time for the opened GNSS screen's first positions.</summary>
         public static readonly string[] InternalAntenna = { "wait 500", "pick antennaType 0", "type antennaHeight 1.8", "tap next", "wait 2000" };
+
+        /// <summary>
+        /// An optical session: the instrument type is the total station (the main screen's switch sets it, and the
+        /// licence alert covers that switch here).
+        /// </summary>
+        public static AppSession OpticalSession()
+        {
+            AppSession app = new AppSession();
+            string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
+            JObject settings = JObject.Parse(File.ReadAllText(configure));
+            settings["atom_instrument_type"]["Value"] = "2";
+            File.WriteAllText(configure, settings.ToString());
+            return app;
+        }
 
         /// <summary>Tools > Define > Point for each "NAME NORTH EAST ELEVATION", back on the tools screen.</summary>
         public static List<string> Points(params string[] points)

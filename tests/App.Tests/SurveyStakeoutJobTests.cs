@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using static App.Tests.Steps;
 
@@ -18,21 +17,6 @@ namespace App.Tests
             commands.AddRange(Points(points));
             commands.Add("tap rl_tools_cogo");
             return commands.ToArray();
-        }
-
-        /// <summary>
-        /// An optical session: the instrument type is the total station (the main screen's switch sets it, and the
-        /// licence alert covers that switch here), the job holds station S1 and backsight B1 of the simulated total
-        /// station, the instrument-name filter is off, and SIMTS-0002 is added and connected.
-        /// </summary>
-        private static AppSession OpticalSession()
-        {
-            AppSession app = new AppSession();
-            string configure = Path.Combine(app.DeviceDir, "settings", "configure.json");
-            JObject settings = JObject.Parse(File.ReadAllText(configure));
-            settings["atom_instrument_type"]["Value"] = "2";
-            File.WriteAllText(configure, settings.ToString());
-            return app;
         }
 
         private static readonly string[] ConnectedTotalStation =
@@ -453,23 +437,12 @@ namespace App.Tests
             }
         }
 
-        /// <summary>A resection setup opened again, set to resection and accepted without a new calculation, is saved.</summary>
+        /// <summary>
+        /// A resection setup opened again shows its type, and Accept without a new calculation saves it as it is and
+        /// closes the screen.
+        /// </summary>
         [Fact]
-        public void ALoadedResectionIsSavedAgainWithoutANewCalculation()
-        {
-            using (AppSession app = OpticalSession())
-            {
-                app.Run(Then(Then(Then(ConnectedTotalStation, ResectionOpened), ResectionMeasuredAndAccepted),
-                    "tap station_setup", "pick alert_dialog_select_list 1", "tap next",
-                    "pick setupType 2", "tap Accept", "dialog positive"));
-                Assert.Contains("toast: Station setup saved", app.Screen);
-                Assert.Contains("== SurveyManageActivity:", app.Screen);
-            }
-        }
-
-        /// <summary>A resection setup opened again shows its type, so Accept saves it as it is.</summary>
-        [Fact]
-        public void ALoadedResectionKeepsItsSetupType()
+        public void ALoadedResectionKeepsItsSetupTypeAndIsSavedAgainWithoutANewCalculation()
         {
             using (AppSession app = OpticalSession())
             {
@@ -477,6 +450,7 @@ namespace App.Tests
                     "tap station_setup", "pick alert_dialog_select_list 1", "tap next", "tap Accept", "dialog positive"));
                 Assert.Contains("[2]* Resection", app.Screens[app.Screens.Count - 3]);
                 Assert.Contains("toast: Station setup saved", app.Screen);
+                Assert.Contains("== SurveyManageActivity:", app.Screen);
             }
         }
 
