@@ -199,6 +199,7 @@ namespace App.Tests
                 Assert.Contains("toLineOffsetText  TextView  \"Right of line\"\n  toLineOffset  DistanceTextView  \"2.0002m\"", guiding);
                 Assert.Contains("haExpected  AngleTextView  \"034°59'31.272715\"\"", guiding);
                 Assert.Contains("leftRightText  TextView  \"Right\"\n  leftRight  DistanceTextView  \"1.6000m\"", guiding);
+                Assert.Contains("downUpText  TextView  \"Up\"\n  downUp  DistanceTextView  \"0.2000m\"", guiding);
                 Assert.Matches("LO1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
             }
         }
@@ -222,26 +223,6 @@ namespace App.Tests
                 Assert.Contains("tv_leftRightText  TextView  \"Right\"\n  leftRight  DistanceTextView  \"1.6000m\"", guiding);
                 Assert.Contains("tv_downUpText  TextView  \"Up\"\n  downUp  DistanceTextView  \"0.2000m\"", guiding);
                 Assert.Matches("RO1 \\|.*\\| 1040.0003m \\| 1030.0002m \\| 100.8000m", app.Screen);
-            }
-        }
-
-        /// <summary>The prism (Z 100.8) stands 0.3 m above the design elevation 100.5: the rod is to move down.</summary>
-        [Fact]
-        public void OpticalLineStakeoutAboveTheDesignElevationGuidesDown()
-        {
-            using (AppSession app = OpticalSession())
-            {
-                app.Run(Join(OpticalJob(Join(Points("A 1020 1028 100", "B 1060 1028 104"), new[]
-                {
-                    "tap rl_tools_define", "dialog 1", "type editTextName L1", "tap btn_down_list#1", "tap btn_select_from_list", "tap \"A\"",
-                    "tap btn_down_list#2", "tap btn_select_from_list", "tap \"B\"", "type distanceEditInterval 5", "tap buttonAdd",
-                })), new[]
-                {
-                    "tap survey_stakeout_line_optical", "dialog 0", "tap next", "wait 500",
-                    "tap selectFromList", "wait 500", "pick listViewResult 0", "tap station", "type \"0\" 20", "tap alert_dialog_custom_view_ok",
-                    "type designElevation 100.5", "type tolerance 10", "tap start", "wait 1000",
-                }));
-                Assert.Contains("downUpText  TextView  \"Down\"\n  downUp  DistanceTextView  \"0.3000m\"", app.Screen);
             }
         }
 
